@@ -12,10 +12,9 @@ namespace EKRpunn
             // With no arguments, the files are taken from the current directory with fixed names.
             if (args.Length == 0)
             {
-                // The path is built with a backslash separator.
-                string mappingfile = Directory.GetCurrentDirectory() + @"\mapping.config";
-                string inputfile = Directory.GetCurrentDirectory() + @"\Inputdata.csv";
-                string outputfile = Directory.GetCurrentDirectory() + @"\Outputdata.csv";
+                string mappingfile = Path.Combine(Directory.GetCurrentDirectory(), "mapping.config");
+                string inputfile = Path.Combine(Directory.GetCurrentDirectory(), "Inputdata.csv");
+                string outputfile = Path.Combine(Directory.GetCurrentDirectory(), "Outputdata.csv");
                 EKRfiles ekrfiles = new EKRfiles(mappingfile, inputfile, outputfile);
                 ekrfiles.ReadAnalyseAndWriteEKR();
             }

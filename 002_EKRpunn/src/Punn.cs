@@ -127,7 +127,8 @@ namespace EKRpunn
             d_EKR_Macrofauna = -1;
             d_EKR_Vissen = -1;
 
-            //read the values that are present
+            //read the values that are present; an empty field reads as on a fresh object
+            d_Oeve = d_Peil = d_Onde = d_Conn = d_Mean = d_Stuw = d_Scha = d_Sche = d_BZV = d_Chl = d_TotP = d_TotN = -1;
             if (splittedString[d_pos_in_string[3]].Length > 0) { d_Oeve = Convert.ToDouble(splittedString[d_pos_in_string[3]], CultureInfo.InvariantCulture); }
             if (splittedString[d_pos_in_string[4]].Length > 0) { d_Peil = Convert.ToDouble(splittedString[d_pos_in_string[4]], CultureInfo.InvariantCulture); }
             if (splittedString[d_pos_in_string[5]].Length > 0) { d_Onde = Convert.ToDouble(splittedString[d_pos_in_string[5]], CultureInfo.InvariantCulture); }
