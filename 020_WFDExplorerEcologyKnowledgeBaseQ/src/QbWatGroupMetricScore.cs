@@ -17,5 +17,10 @@ namespace WFDExplorer.EcologyKnowledgeBase.QBWAT
         public string Name { get; set; }
         public float[] ScoreValues { get; set; }
         public ICollection<IQbWatMetricScore> Submetrics { get; set; }
+
+        /// <summary>
+        /// The scored samples, in the order of <see cref="ScoreValues"/>; set on the result of a run.
+        /// </summary>
+        public IList<IQbWatSample> Samples { get; set; }
     }
 }

@@ -37,7 +37,7 @@ namespace WFDExplorer.EcologyKnowledgeBase.QBWAT
             // only the final comma, so the column count equals the sample count.
             string sampleNames = qbwatSampleInput.Samples.Aggregate("monster" + delimitter,
                                                                     (current, sample) =>
-                                                                    current + sample.Name + delimitter).TrimEnd(
+                                                                    current + sample.SampleName + delimitter).TrimEnd(
                                                                         new[] {','} );
 
             string sampleTypes = qbwatSampleInput.Samples.Aggregate("type" + delimitter,
@@ -50,16 +50,16 @@ namespace WFDExplorer.EcologyKnowledgeBase.QBWAT
             string sampleSubmers = qbwatSampleInput.Samples.Aggregate("submers" + delimitter,
                                                                       (current, sample) =>
                                                                       current +
-                                                                      (float.IsNaN( sample.Submers )
+                                                                      (float.IsNaN( sample.GetSubmers() )
                                                                            ? " "
-                                                                           : sample.Submers.ToString(
+                                                                           : sample.GetSubmers().ToString(
                                                                                CultureInfo.InvariantCulture )) + delimitter).TrimEnd(
                                                                                    new[] {','} );
 
             // Only hydrobiologic input carries these rows; fish input goes straight from the type
             // row to the species rows. Each row has one value per sample, so with 3 samples the
             // ge2 row reads "ge2,10,10,10".
-            string emptyMetricLines = qbwatSampleInput.SpeciesType != SpeciesType.HydroBiologic
+            string emptyMetricLines = qbwatSampleInput.GetSpeciesType() != SpeciesType.HydroBiologic
                                           ? ""
                                           : sampleSubmers
                                             + "\r\noever," + RepeatString( "0,", qbwatSampleInput.Samples.Count ).TrimEnd( new[] {','} )

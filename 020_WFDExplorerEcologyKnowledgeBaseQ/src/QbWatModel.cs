@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using ObraZo.Utils.IO;
 using WFDFileLibrary;
@@ -40,6 +41,18 @@ namespace WFDExplorer.EcologyKnowledgeBase.QBWAT
         public int TimeOut { get; set; }
 
         /// <summary>
+        /// Folder of the case the run is made for; when set, the run's input and output files are
+        /// kept there as well.
+        /// </summary>
+        public string ProjectCaseFolder { get; set; }
+
+        /// <summary>
+        /// QBWAT version: 4 scores one sample per station ("s_" name) or water body ("w_" name), 5
+        /// one sample per ecotope of a station (see <see cref="QbWatSample"/>).
+        /// </summary>
+        public int QbwatVersion { get; set; }
+
+        /// <summary>
         /// Returns null when the tool leaves no output file, for example when it failed to score
         /// the input.
         /// </summary>
@@ -49,8 +62,8 @@ namespace WFDExplorer.EcologyKnowledgeBase.QBWAT
             // QBWat folder it creates.
             PrepareWorkingDirectory( ModelDirectory );
 
-            string outFileName = GetMetricFileName( input.SpeciesType, "o" );
-            string inFileName = GetMetricFileName( input.SpeciesType, "i" );
+            string outFileName = GetMetricFileName( input.GetSpeciesType(), "o" );
+            string inFileName = GetMetricFileName( input.GetSpeciesType(), "i" );
 
             // QbwatDirectory ends with a separator, so a plain concatenation gives a valid path.
             string outputPath = QbwatDirectory + outFileName;
@@ -61,7 +74,7 @@ namespace WFDExplorer.EcologyKnowledgeBase.QBWAT
 
             // The batch file makes DOSBox start the tool with the input and output file names and
             // the switches for this species type.
-            File.WriteAllText( QbwatDirectory + "Run.bat", String.Format( "QBW.EXE {0} {1} /Q /F /N {2} ", inFileName, outFileName, GetExcludeParameters( input.SpeciesType ) ) );
+            File.WriteAllText( QbwatDirectory + "Run.bat", String.Format( "QBW.EXE {0} {1} /Q /F /N {2} ", inFileName, outFileName, GetExcludeParameters( input.GetSpeciesType() ) ) );
 
             File.WriteAllText( QbwatDirectory + inFileName, QbWatInputFileDataBuilder.CreateInputFileData( input ) );
 
@@ -69,7 +82,32 @@ namespace WFDExplorer.EcologyKnowledgeBase.QBWAT
             // TimeoutException is thrown and no result is read.
             RunProcess( DosboxDirectory + "DOSBox.exe", String.Format( "\"{0}\" -exit -noconsole -conf \"{1}\"", QbwatDirectory + "Run.bat", DosboxDirectory + "dosbox-0.74.config" ), TimeOut );
 
-            return File.Exists( outputPath ) ? QbWatOutputParser.Parse( File.ReadAllText( outputPath ), input.SpeciesType ) : null;
+            if (!File.Exists( outputPath ))
+            {
+                return null;
+            }
+            CopyToProjectCaseFolder( QbwatDirectory + inFileName, outputPath );
+
+            // The samples go with the scores, in the order of the score values.
+            var metricScore = (QbWatGroupMetricScore) QbWatOutputParser.Parse( File.ReadAllText( outputPath ), input.GetSpeciesType() );
+            metricScore.Samples = input.Samples.Select( s => (IQbWatSample) new QbWatSample( s, QbwatVersion ) ).ToList();
+            return metricScore;
+        }
+
+        /// <summary>
+        /// Keeps the input and output files of the run in the case folder, when one is set.
+        /// </summary>
+        private void CopyToProjectCaseFolder(params string[] files)
+        {
+            if (String.IsNullOrEmpty( ProjectCaseFolder ))
+            {
+                return;
+            }
+            Directory.CreateDirectory( ProjectCaseFolder );
+            foreach (var file in files)
+            {
+                File.Copy( file, Path.Combine( ProjectCaseFolder, Path.GetFileName( file ) ), true );
+            }
         }
 
         /// <summary>
@@ -89,12 +127,12 @@ namespace WFDExplorer.EcologyKnowledgeBase.QBWAT
         /// </summary>
         private string DosboxDirectory
         {
-            get { return Path.Combine( ModelDirectory, "Dosbox\\" ); }
+            get { return Path.Combine( ModelDirectory, "DosBox" ) + Path.DirectorySeparatorChar; }
         }
 
         private string QbwatDirectory
         {
-            get { return Path.Combine( ModelDirectory, "QBWat\\" ); }
+            get { return Path.Combine( ModelDirectory, "QBWat" ) + Path.DirectorySeparatorChar; }
         }
 
         /// <summary>
@@ -158,9 +196,9 @@ namespace WFDExplorer.EcologyKnowledgeBase.QBWAT
         public static void PrepareWorkingDirectory(string workingDirectory)
         {
             //Dosbox directory
-            string dosBoxDirectory = workingDirectory + "\\DosBox\\";
+            string dosBoxDirectory = Path.Combine( workingDirectory, "DosBox" ) + Path.DirectorySeparatorChar;
             //QBWat directory
-            string qbWatDirectory = workingDirectory + "\\QBWat\\";
+            string qbWatDirectory = Path.Combine( workingDirectory, "QBWat" ) + Path.DirectorySeparatorChar;
 
             // The presence of qbwat.exe is the only check. A folder with qbwat.exe but other files
             // missing is not repaired.
