@@ -1,0 +1,13 @@
+using System;
+
+namespace ObraZo.Utils.Aop
+{
+    /// <summary>
+    /// A property of an entity whose sets raise no change events and whose value's events are
+    /// not passed on.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Property | AttributeTargets.Field)]
+    public class NoNotifyPropertyChangeAttribute : Attribute
+    {
+    }
+}
