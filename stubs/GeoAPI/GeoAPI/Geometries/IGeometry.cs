@@ -20,6 +20,11 @@ namespace GeoAPI.Geometries
         Coordinate[] Coordinates { get; }
 
         /// <summary>
+        /// The number of vertices (the length of <see cref="Coordinates"/>).
+        /// </summary>
+        int NumPoints { get; }
+
+        /// <summary>
         /// The bounding box of the vertices (empty for an empty geometry).
         /// </summary>
         Envelope EnvelopeInternal { get; }

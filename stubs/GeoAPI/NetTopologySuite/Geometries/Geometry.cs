@@ -22,6 +22,11 @@ namespace NetTopologySuite.Geometries
 
         public abstract Coordinate[] Coordinates { get; }
 
+        public int NumPoints
+        {
+            get { return Coordinates.Length; }
+        }
+
         public Envelope EnvelopeInternal
         {
             get
