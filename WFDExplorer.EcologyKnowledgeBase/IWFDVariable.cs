@@ -1,12 +1,13 @@
 using System;
+using System.ComponentModel;
 
 namespace WFDExplorer.EcologyKnowledgeBase
 {
     /// <summary>
     /// A variable of the knowledge base (a control variable, a metric or a substance), known by its
-    /// name.
+    /// name, that tells of changes to its properties.
     /// </summary>
-    public interface IWFDVariable : IComparable, IComparable<IWFDVariable>
+    public interface IWFDVariable : IComparable, IComparable<IWFDVariable>, INotifyPropertyChanged
     {
         /// <summary>
         /// Gets or sets the variable name

@@ -1,5 +1,6 @@
 using System;
 using WFDExplorer.EcologyKnowledgeBase;
+using ObraZo.Utils.Aop;
 using ObraZo.Utils.Aop.NotifyPropertyChange;
 
 namespace WFDExplorer.EcologyKnowledgeBase.DecisionTrees.DataObjects

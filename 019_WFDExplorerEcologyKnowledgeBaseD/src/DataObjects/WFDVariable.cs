@@ -11,7 +11,8 @@ namespace WFDExplorer.EcologyKnowledgeBase.DecisionTrees.DataObjects
     /// </summary>
     [Entity]
     [AddNotifyPropertyChangeInterface]
-    public abstract class WFDVariable : Unique<long>, IWFDVariable
+    public abstract class WFDVariable : Unique<long>, IWFDVariable, INotifyPropertyChange, IComposed<INotifyPropertyChange>,
+        IProtectedInterface<ObraZo.Utils.Aop.NotifyPropertyChange.IFirePropertyChange>
     {
         /// <summary>
         /// Gets or sets the variable name
