@@ -28,8 +28,6 @@ namespace ObraZo.Utils.Tests
         [Aggregation]
         public Catchment Downstream { get; set; }
 
-        [NoNotifyPropertyChange]
-        public int Version { get; set; }
     }
 
     /// <summary>

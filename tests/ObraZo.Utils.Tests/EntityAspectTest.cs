@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.Threading;
 using System.Windows.Forms;
 using ObraZo.Utils.Collections;
+using WFDExplorer.EcologyKnowledgeBase.DecisionTrees.DataObjects;
 using Xunit;
 
 namespace ObraZo.Utils.Tests
@@ -10,18 +11,24 @@ namespace ObraZo.Utils.Tests
     public class EntityAspectTest
     {
         [Fact]
-        public void PropertySetRaisesChangingThenChangedWithTheEntityAsSender()
+        public void PropertySetOfAKnowledgeBaseVariableRaisesChangingThenChanged()
         {
-            var catchment = new Catchment();
+            // an [Entity] of the first commit (hand-woven interface in WFDVariable, setters woven)
+            var variable = new EcologicalSubstanceVariable();
             var log = new List<string>();
-            var notifying = (INotifyPropertyChange) catchment;
-            notifying.PropertyChanging += (s, e) => log.Add("changing " + e.PropertyName + " " + ReferenceEquals(s, catchment) + " " + catchment.Name);
-            notifying.PropertyChanged += (s, e) => log.Add("changed " + e.PropertyName + " " + ReferenceEquals(s, catchment) + " " + catchment.Name);
+            var notifying = (INotifyPropertyChange) variable;
+            notifying.PropertyChanging += (s, e) => log.Add("changing " + e.PropertyName + " " + ReferenceEquals(s, variable) + " " + variable.Name);
+            notifying.PropertyChanged += (s, e) => log.Add("changed " + e.PropertyName + " " + ReferenceEquals(s, variable) + " " + variable.Name);
 
-            catchment.Name = "Dommel";
-            catchment.Version = 2;
+            variable.Name = "Ntot";
+            variable.UseDecay = true;
+            variable.CalculationId = 2;
 
-            Assert.Equal(new[] { "changing Name True ", "changed Name True Dommel" }, log);
+            Assert.Equal(new[]
+                             {
+                                 "changing Name True ", "changed Name True Ntot",
+                                 "changing UseDecay True Ntot", "changed UseDecay True Ntot"
+                             }, log);
         }
 
         [Fact]
