@@ -1,5 +1,6 @@
 using System;
 using System.ComponentModel;
+using ObraZo.Utils;
 
 namespace WFDExplorer.EcologyKnowledgeBase
 {
@@ -7,13 +8,8 @@ namespace WFDExplorer.EcologyKnowledgeBase
     /// A variable of the knowledge base (a control variable, a metric or a substance), known by its
     /// name, that tells of changes to its properties.
     /// </summary>
-    public interface IWFDVariable : IComparable, IComparable<IWFDVariable>, INotifyPropertyChanged
+    public interface IWFDVariable : INameable, IComparable, IComparable<IWFDVariable>, INotifyPropertyChanged
     {
-        /// <summary>
-        /// Gets or sets the variable name
-        /// </summary>
-        string Name { get; set; }
-
         /// <summary>
         /// Gets or sets the variable display name
         /// </summary>
