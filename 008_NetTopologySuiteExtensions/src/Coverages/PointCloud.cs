@@ -6,7 +6,6 @@ using ObraZo.Utils.Data;
 using GeoAPI.Extensions.CoordinateSystems;
 using GeoAPI.Extensions.Coverages;
 using GeoAPI.Extensions.Feature;
-using GeoAPI.Extensions.Metadata;
 using GeoAPI.Geometries;
 
 namespace NetTopologySuite.Extensions.Coverages

@@ -9,17 +9,6 @@ namespace ObraZo.Utils.Collections.Extensions
     public static class EnumerableExtensions
     {
         /// <summary>
-        /// Runs the action on each item in order.
-        /// </summary>
-        public static void ForEach<T>(this IEnumerable<T> source, Action<T> action)
-        {
-            foreach (var item in source)
-            {
-                action(item);
-            }
-        }
-
-        /// <summary>
         /// Adds the items at the end of the collection in order.
         /// </summary>
         public static void AddRange<T>(this ICollection<T> collection, IEnumerable<T> items)

@@ -1,0 +1,14 @@
+using GeoAPI.CoordinateSystems.Transformations;
+
+namespace GeoAPI.Extensions.CoordinateSystems
+{
+    /// <summary>
+    /// Creates coordinate systems and the transformations between them.
+    /// </summary>
+    public interface ICoordinateSystemFactory
+    {
+        ICoordinateSystem CreateFromEPSG(int code);
+
+        ICoordinateTransformation CreateTransformation(ICoordinateSystem src, ICoordinateSystem dst);
+    }
+}
