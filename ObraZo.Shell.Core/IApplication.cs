@@ -1,0 +1,60 @@
+using System;
+using System.Collections.Generic;
+using System.Configuration;
+
+namespace ObraZo.Shell.Core
+{
+    /// <summary>
+    /// The running application: its plugins, the registered data types, importers and exporters,
+    /// and the open project.
+    /// </summary>
+    public interface IApplication : IDisposable
+    {
+        /// <summary>
+        /// Raised after a project was created or opened and set as the application's project.
+        /// </summary>
+        event Action<Project> ProjectOpened;
+
+        /// <summary>
+        /// Raised before the open project is closed or replaced.
+        /// </summary>
+        event Action<Project> ProjectClosing;
+
+        /// <summary>
+        /// Raised at the end of Run, when all plugins are active.
+        /// </summary>
+        event Action AfterRun;
+
+        IList<ApplicationPlugin> Plugins { get; }
+
+        Project Project { get; set; }
+
+        IEnumerable<DataItemInfo> DataItemInfos { get; }
+
+        IEnumerable<IFileImporter> FileImporters { get; }
+
+        IEnumerable<IFileExporter> FileExporters { get; }
+
+        /// <summary>
+        /// Folder where the open project keeps its data files.
+        /// </summary>
+        string ProjectDataDirectory { get; }
+
+        /// <summary>
+        /// User settings of the application; a write marks them for saving.
+        /// </summary>
+        ApplicationSettingsBase UserSettings { get; }
+
+        bool IsRunning { get; }
+
+        void Run();
+
+        void CreateNewProject();
+
+        void CloseProject();
+
+        void Exit();
+
+        string GetUserSettingsDirectoryPath();
+    }
+}

@@ -1,0 +1,10 @@
+namespace ObraZo.Shell.Core
+{
+    /// <summary>
+    /// Exports a project item to a file.
+    /// </summary>
+    public interface IFileExporter
+    {
+        string Name { get; }
+    }
+}

@@ -1,0 +1,10 @@
+namespace ObraZo.Shell.Core
+{
+    /// <summary>
+    /// Imports a file into the project.
+    /// </summary>
+    public interface IFileImporter
+    {
+        string Name { get; }
+    }
+}
