@@ -95,7 +95,7 @@ namespace DalreNix.Plugins.WFDExplorer
             }
             else
             {
-                Log.ErrorFormat(NetTopologySuite.Extensions.Properties.Resources.WFDExplorerModelProvider_CreateWFDCases_dates_not_valid);
+                Log.ErrorFormat(DalreNix.Plugins.WFDExplorer.Properties.Resources.WFDExplorerModelProvider_CreateWFDCases_Not_all_dates_that_are_specified_in_Periods_are_valid__Please_modify_dates_first_);
             }
 
             return wfdCases;

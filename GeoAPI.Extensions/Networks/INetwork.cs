@@ -1,5 +1,6 @@
 using GeoAPI.Extensions.Feature;
 using ObraZo.Utils;
+using ObraZo.Utils.Collections;
 using ObraZo.Utils.Collections.Generic;
 using ObraZo.Utils.Editing;
 
@@ -8,7 +9,7 @@ namespace GeoAPI.Extensions.Networks
     /// <summary>
     /// Nodes connected by branches.
     /// </summary>
-    public interface INetwork : IComplexFeature, INameable, IEditableObject
+    public interface INetwork : IComplexFeature, INameable, IEditableObject, INotifyPropertyChange, INotifyCollectionChange
     {
         IEventedList<INode> Nodes { get; }
 

@@ -12,7 +12,7 @@ namespace NetTopologySuite.Extensions.Networks
     /// changing its source or target moves it between the nodes' outgoing and incoming branches.
     /// </summary>
     [Entity(FireOnCollectionChange = false)]
-    public class Branch : Unique<long>, IBranch
+    public class Branch : EditableObjectUnique<long>, IBranch
     {
         private INode source;
         private INode target;

@@ -12,7 +12,7 @@ namespace NetTopologySuite.Extensions.Networks
     /// A node of a network; the network keeps its incoming and outgoing branches up to date.
     /// </summary>
     [Entity(FireOnCollectionChange = false)]
-    public class Node : Unique<long>, INode
+    public class Node : EditableObjectUnique<long>, INode
     {
         public Node() : this("node")
         {

@@ -2,7 +2,6 @@ using ObraZo.Units;
 using ObraZo.Utils.Aop;
 using DalreNix.Plugins.WFDExplorer.Properties;
 using GeoAPI.Geometries;
-using NetTopologySuite.Extensions.Annotations;
 using NetTopologySuite.Extensions.Coverages;
 using NetTopologySuite.Extensions.Geometries;
 using NetTopologySuite.Extensions.Networks;
