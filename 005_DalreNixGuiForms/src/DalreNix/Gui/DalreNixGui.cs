@@ -1,0 +1,178 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using DalreNix.Core;
+using DalreNix.Gui.Forms;
+using DalreNix.Gui.Forms.MainWindow;
+using DalreNix.Gui.Forms.MessageWindow;
+using DalreNix.Gui.Forms.ViewManager;
+using ObraZo.Controls;
+using ObraZo.Shell.Core;
+using ObraZo.Shell.Gui;
+using ObraZo.Utils.Collections;
+using log4net;
+
+namespace DalreNix.Gui
+{
+    /// <summary>
+    /// The gui of the application: runs the application, loads the gui plugins, registers their
+    /// views and property infos, activates them and shows the main window with the messages and
+    /// the properties of the selection.
+    /// </summary>
+    public class DalreNixGui : IGui
+    {
+        private static readonly ILog log = LogManager.GetLogger(typeof(DalreNixGui));
+
+        private readonly DalreNixApplication application;
+        private readonly List<GuiPlugin> plugins = new List<GuiPlugin>();
+        private readonly List<PropertyInfo> propertyInfos = new List<PropertyInfo>();
+        private object selection;
+
+        public event EventHandler<SelectedItemChangedEventArgs> SelectionChanged;
+
+        public DalreNixGui(DalreNixApplication application)
+        {
+            this.application = application;
+        }
+
+        public IApplication Application
+        {
+            get { return application; }
+        }
+
+        public IList<GuiPlugin> Plugins
+        {
+            get { return plugins; }
+        }
+
+        public MainWindow MainWindow { get; private set; }
+
+        IMainWindow IGui.MainWindow
+        {
+            get { return MainWindow; }
+        }
+
+        public IViewList DocumentViews { get; private set; }
+
+        public IViewList ToolWindowViews { get; private set; }
+
+        public IViewResolver DocumentViewsResolver { get; private set; }
+
+        public IGuiCommandHandler CommandHandler { get; private set; }
+
+        public IList<PropertyInfo> PropertyInfos
+        {
+            get { return propertyInfos; }
+        }
+
+        public object Selection
+        {
+            get { return selection; }
+            set
+            {
+                if (selection == value)
+                {
+                    return;
+                }
+                selection = value;
+                if (SelectionChanged != null)
+                {
+                    SelectionChanged(this, new SelectedItemChangedEventArgs(value));
+                }
+            }
+        }
+
+        public void Run()
+        {
+            if (!application.IsRunning)
+            {
+                application.Run();
+            }
+
+            MainWindow = new MainWindow(this);
+            MainWindow.FormClosed += (s, e) =>
+                                         {
+                                             DeactivatePlugins();
+                                             application.Exit();
+                                         };
+            DocumentViews = new ViewList(MainWindow.GetTabControl, ViewLocation.Document);
+            ToolWindowViews = new ViewList(MainWindow.GetTabControl, ViewLocation.Left);
+            DocumentViewsResolver = new ViewResolver(DocumentViews);
+            CommandHandler = new GuiCommandHandler(this);
+            DocumentViews.CollectionChanged += DocumentViewsCollectionChanged;
+
+            var messageWindow = new MessageWindow();
+            ToolWindowViews.Add(messageWindow, ViewLocation.Bottom);
+            MessageWindowLogAppender.MessageWindow = messageWindow;
+            ToolWindowViews.Add(new PropertyGridView(this, propertyInfos), ViewLocation.Right);
+
+            foreach (var plugin in application.LoadPlugins<GuiPlugin>())
+            {
+                plugin.Gui = this;
+                plugins.Add(plugin);
+            }
+
+            var enabledPlugins = plugins.Where(p => !application.IsPluginDisabled(p)).ToList();
+            foreach (var plugin in enabledPlugins)
+            {
+                foreach (var viewInfo in plugin.GetViewInfoObjects())
+                {
+                    DocumentViewsResolver.ViewInfos.Add(viewInfo);
+                }
+                propertyInfos.AddRange(plugin.GetPropertyInfos());
+            }
+            foreach (var plugin in enabledPlugins)
+            {
+                log.DebugFormat("Activating gui plugin '{0}'...", plugin.Name);
+                plugin.Activate();
+            }
+
+            MainWindow.Show();
+            Selection = application.Project;
+            log.InfoFormat("{0} gui plugin(s) active", plugins.Count(p => p.IsActive));
+        }
+
+        public void Exit()
+        {
+            if (MainWindow != null && !MainWindow.IsDisposed)
+            {
+                MainWindow.Close();
+            }
+            application.Exit();
+        }
+
+        public void Dispose()
+        {
+            MessageWindowLogAppender.MessageWindow = null;
+            DeactivatePlugins();
+            if (MainWindow != null && !MainWindow.IsDisposed)
+            {
+                MainWindow.Dispose();
+            }
+        }
+
+        private void DeactivatePlugins()
+        {
+            foreach (var plugin in plugins.Where(p => p.IsActive))
+            {
+                plugin.Deactivate();
+            }
+        }
+
+        private void DocumentViewsCollectionChanged(object sender, NotifyCollectionChangingEventArgs e)
+        {
+            var view = e.Item as IView;
+            foreach (var plugin in plugins.Where(p => p.IsActive))
+            {
+                if (e.Action == NotifyCollectionChangeAction.Add)
+                {
+                    plugin.OnViewAdded(view);
+                }
+                else if (e.Action == NotifyCollectionChangeAction.Remove)
+                {
+                    plugin.OnViewRemoved(view);
+                }
+            }
+        }
+    }
+}

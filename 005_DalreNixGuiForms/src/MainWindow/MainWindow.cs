@@ -1,0 +1,113 @@
+using System;
+using System.Drawing;
+using System.Windows.Forms;
+using ObraZo.Shell.Gui;
+
+namespace DalreNix.Gui.Forms.MainWindow
+{
+    /// <summary>
+    /// Main window: the menu, the tool windows on the left, right and bottom, and the document
+    /// views in the middle.
+    /// </summary>
+    public class MainWindow : Form, IMainWindow
+    {
+        private readonly IGui gui;
+        private readonly SplitContainer leftAndRest;
+        private readonly SplitContainer documentsAndRight;
+        private readonly SplitContainer middleAndBottom;
+
+        public MainWindow(IGui gui)
+        {
+            this.gui = gui;
+
+            Text = "DalreNix";
+            Size = new Size(1200, 800);
+            StartPosition = FormStartPosition.CenterScreen;
+
+            DocumentTabs = new TabControl { Dock = DockStyle.Fill };
+            LeftTabs = new TabControl { Dock = DockStyle.Fill };
+            RightTabs = new TabControl { Dock = DockStyle.Fill };
+            BottomTabs = new TabControl { Dock = DockStyle.Fill };
+
+            documentsAndRight = new SplitContainer { Dock = DockStyle.Fill };
+            documentsAndRight.Panel1.Controls.Add(DocumentTabs);
+            documentsAndRight.Panel2.Controls.Add(RightTabs);
+
+            middleAndBottom = new SplitContainer { Dock = DockStyle.Fill, Orientation = Orientation.Horizontal };
+            middleAndBottom.Panel1.Controls.Add(documentsAndRight);
+            middleAndBottom.Panel2.Controls.Add(BottomTabs);
+
+            leftAndRest = new SplitContainer { Dock = DockStyle.Fill };
+            leftAndRest.Panel1.Controls.Add(LeftTabs);
+            leftAndRest.Panel2.Controls.Add(middleAndBottom);
+
+            Controls.Add(leftAndRest);
+            MainMenuStrip = CreateMenu();
+            Controls.Add(MainMenuStrip);
+        }
+
+        public TabControl DocumentTabs { get; private set; }
+
+        /// <summary>
+        /// The tool windows get their sizes once the window has its own.
+        /// </summary>
+        protected override void OnLoad(EventArgs e)
+        {
+            base.OnLoad(e);
+            leftAndRest.SplitterDistance = 260;
+            middleAndBottom.SplitterDistance = Math.Max(100, middleAndBottom.Height - 180);
+            documentsAndRight.SplitterDistance = Math.Max(100, documentsAndRight.Width - 300);
+        }
+
+        public TabControl LeftTabs { get; private set; }
+
+        public TabControl RightTabs { get; private set; }
+
+        public TabControl BottomTabs { get; private set; }
+
+        public string Title
+        {
+            get { return Text; }
+            set { Text = value; }
+        }
+
+        public TabControl GetTabControl(ViewLocation location)
+        {
+            switch (location)
+            {
+                case ViewLocation.Left:
+                    return LeftTabs;
+                case ViewLocation.Right:
+                    return RightTabs;
+                case ViewLocation.Bottom:
+                    return BottomTabs;
+                default:
+                    return DocumentTabs;
+            }
+        }
+
+        private MenuStrip CreateMenu()
+        {
+            var fileMenu = new ToolStripMenuItem("&File");
+            fileMenu.DropDownItems.Add("&New project", null, (s, e) => gui.CommandHandler.CreateNewProject());
+            fileMenu.DropDownItems.Add(new ToolStripSeparator());
+            fileMenu.DropDownItems.Add("E&xit", null, (s, e) => gui.Exit());
+
+            var toolsMenu = new ToolStripMenuItem("&Tools");
+            toolsMenu.DropDownItems.Add("&Plugins...", null, (s, e) => ShowPluginDialog());
+
+            var menu = new MenuStrip { Dock = DockStyle.Top };
+            menu.Items.Add(fileMenu);
+            menu.Items.Add(toolsMenu);
+            return menu;
+        }
+
+        private void ShowPluginDialog()
+        {
+            using (var dialog = new PluginDialog.PluginDialog(gui))
+            {
+                dialog.ShowDialog(this);
+            }
+        }
+    }
+}

@@ -1,0 +1,322 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Drawing;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using System.Windows.Forms;
+using ObraZo.Utils.Collections;
+using ObraZo.Utils.Collections.Generic;
+
+namespace ObraZo.Controls.Swf.TreeViewControls
+{
+    /// <summary>
+    /// Tree view showing its Data and the objects below it; each object is shown by the node
+    /// presenter registered for its type. The nodes follow the changes the data raises.
+    /// </summary>
+    public class TreeView : System.Windows.Forms.TreeView, ITreeView
+    {
+        private readonly EventedList<ITreeNodePresenter> nodePresenters = new EventedList<ITreeNodePresenter>();
+        private readonly Dictionary<Image, string> imageKeys = new Dictionary<Image, string>();
+        private object data;
+        private bool refreshPending;
+
+        public TreeView()
+        {
+            ImageList = new ImageList { ColorDepth = ColorDepth.Depth32Bit };
+            HideSelection = false;
+            nodePresenters.CollectionChanged += NodePresentersCollectionChanged;
+        }
+
+        public ICollection<ITreeNodePresenter> NodePresenters
+        {
+            get { return nodePresenters; }
+        }
+
+        /// <summary>
+        /// Right mouse click selects the node under the mouse.
+        /// </summary>
+        public bool SelectNodeOnRightMouseClick { get; set; }
+
+        public object Data
+        {
+            get { return data; }
+            set
+            {
+                Unsubscribe(data);
+                data = value;
+                Subscribe(data);
+
+                Nodes.Clear();
+                if (data != null)
+                {
+                    var rootNode = CreateNode(null, data);
+                    Nodes.Add(rootNode);
+                    rootNode.Expand();
+                }
+            }
+        }
+
+        /// <summary>
+        /// The presenter registered for the exact type of the data, else the one for the nearest
+        /// base type or interface.
+        /// </summary>
+        public ITreeNodePresenter GetTreeViewNodePresenter(object nodeData)
+        {
+            if (nodeData == null)
+            {
+                return null;
+            }
+
+            var type = nodeData.GetType();
+            var exact = nodePresenters.FirstOrDefault(p => p.NodeTagType == type);
+            if (exact != null)
+            {
+                return exact;
+            }
+
+            var candidates = nodePresenters.Where(p => p.NodeTagType.IsAssignableFrom(type)).ToList();
+            return candidates.FirstOrDefault(p => !candidates.Any(o => o != p && p.NodeTagType.IsAssignableFrom(o.NodeTagType)));
+        }
+
+        public ITreeNode GetNodeByTag(object tag)
+        {
+            return AllNodes(Nodes).FirstOrDefault(n => ReferenceEquals(n.Tag, tag));
+        }
+
+        public override void Refresh()
+        {
+            refreshPending = false;
+            BeginUpdate();
+            try
+            {
+                foreach (var node in Nodes.OfType<TreeNode>().ToList())
+                {
+                    RefreshNode(node);
+                }
+            }
+            finally
+            {
+                EndUpdate();
+            }
+            base.Refresh();
+        }
+
+        internal string GetImageKey(Image image)
+        {
+            if (image == null)
+            {
+                return null;
+            }
+
+            string key;
+            if (!imageKeys.TryGetValue(image, out key))
+            {
+                key = RuntimeHelpers.GetHashCode(image).ToString();
+                imageKeys[image] = key;
+                ImageList.Images.Add(key, image);
+            }
+            return key;
+        }
+
+        protected override void OnBeforeExpand(TreeViewCancelEventArgs e)
+        {
+            var node = e.Node as TreeNode;
+            if (node != null && !node.IsLoaded)
+            {
+                LoadChildNodes(node);
+            }
+            base.OnBeforeExpand(e);
+        }
+
+        protected override void OnNodeMouseClick(TreeNodeMouseClickEventArgs e)
+        {
+            if (e.Button == MouseButtons.Right && SelectNodeOnRightMouseClick)
+            {
+                SelectedNode = e.Node;
+            }
+            base.OnNodeMouseClick(e);
+        }
+
+        private TreeNode CreateNode(TreeNode parentNode, object nodeData)
+        {
+            var presenter = GetTreeViewNodePresenter(nodeData);
+            var node = new TreeNode(this, presenter, nodeData);
+            UpdateNode(parentNode, node);
+            if (GetChildNodeObjects(node).Any())
+            {
+                node.ChildNodes.Add(new System.Windows.Forms.TreeNode());
+            }
+            else
+            {
+                node.IsLoaded = true;
+            }
+            return node;
+        }
+
+        private void UpdateNode(TreeNode parentNode, TreeNode node)
+        {
+            if (node.Presenter != null)
+            {
+                node.Presenter.UpdateNode(parentNode, node, node.Tag);
+            }
+            else
+            {
+                node.Text = node.Tag.ToString();
+            }
+        }
+
+        private static IEnumerable<object> GetChildNodeObjects(TreeNode node)
+        {
+            if (node.Presenter == null)
+            {
+                return Enumerable.Empty<object>();
+            }
+            var children = node.Presenter.GetChildNodeObjects(node.Tag, node);
+            return children == null ? Enumerable.Empty<object>() : children.Cast<object>().Where(c => c != null);
+        }
+
+        private void LoadChildNodes(TreeNode node)
+        {
+            node.ChildNodes.Clear();
+            foreach (var child in GetChildNodeObjects(node))
+            {
+                node.ChildNodes.Add(CreateNode(node, child));
+            }
+            node.IsLoaded = true;
+        }
+
+        /// <summary>
+        /// Updates the node, keeps the child nodes whose objects are still there, removes the
+        /// others and adds nodes for new objects, in the order the presenter gives them.
+        /// </summary>
+        private void RefreshNode(TreeNode node)
+        {
+            UpdateNode(node.Parent as TreeNode, node);
+
+            if (!node.IsLoaded)
+            {
+                if (node.ChildNodes.Count == 0 && GetChildNodeObjects(node).Any())
+                {
+                    node.ChildNodes.Add(new System.Windows.Forms.TreeNode());
+                }
+                return;
+            }
+
+            var children = GetChildNodeObjects(node).ToList();
+            var existing = node.ChildNodes.OfType<TreeNode>().ToList();
+            foreach (var childNode in existing.Where(n => !children.Any(c => ReferenceEquals(c, n.Tag))))
+            {
+                childNode.Remove();
+            }
+
+            for (var i = 0; i < children.Count; i++)
+            {
+                var childNode = node.ChildNodes.OfType<TreeNode>().FirstOrDefault(n => ReferenceEquals(n.Tag, children[i]));
+                if (childNode == null)
+                {
+                    childNode = CreateNode(node, children[i]);
+                    node.ChildNodes.Insert(i, childNode);
+                    continue;
+                }
+                if (childNode.Index != i)
+                {
+                    childNode.Remove();
+                    node.ChildNodes.Insert(i, childNode);
+                }
+                RefreshNode(childNode);
+            }
+        }
+
+        private static IEnumerable<ITreeNode> AllNodes(System.Windows.Forms.TreeNodeCollection nodes)
+        {
+            foreach (var node in nodes.OfType<TreeNode>())
+            {
+                yield return node;
+                foreach (var child in AllNodes(node.ChildNodes))
+                {
+                    yield return child;
+                }
+            }
+        }
+
+        private void NodePresentersCollectionChanged(object sender, NotifyCollectionChangingEventArgs e)
+        {
+            var presenter = e.Item as ITreeNodePresenter;
+            if (presenter != null && e.Action == NotifyCollectionChangeAction.Add)
+            {
+                presenter.TreeView = this;
+            }
+        }
+
+        private void Subscribe(object value)
+        {
+            var propertyChanged = value as INotifyPropertyChanged;
+            if (propertyChanged != null)
+            {
+                propertyChanged.PropertyChanged += DataPropertyChanged;
+            }
+            var collectionChanged = value as INotifyCollectionChanged;
+            if (collectionChanged != null)
+            {
+                collectionChanged.CollectionChanged += DataCollectionChanged;
+            }
+        }
+
+        private void Unsubscribe(object value)
+        {
+            var propertyChanged = value as INotifyPropertyChanged;
+            if (propertyChanged != null)
+            {
+                propertyChanged.PropertyChanged -= DataPropertyChanged;
+            }
+            var collectionChanged = value as INotifyCollectionChanged;
+            if (collectionChanged != null)
+            {
+                collectionChanged.CollectionChanged -= DataCollectionChanged;
+            }
+        }
+
+        private void DataPropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            RequestRefresh();
+        }
+
+        private void DataCollectionChanged(object sender, NotifyCollectionChangingEventArgs e)
+        {
+            RequestRefresh();
+        }
+
+        /// <summary>
+        /// Many changes in a row give one refresh, on the control's thread.
+        /// </summary>
+        private void RequestRefresh()
+        {
+            if (IsDisposed)
+            {
+                return;
+            }
+            if (!IsHandleCreated)
+            {
+                Refresh();
+                return;
+            }
+            if (refreshPending)
+            {
+                return;
+            }
+            refreshPending = true;
+            BeginInvoke(new Action(Refresh));
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                Unsubscribe(data);
+            }
+            base.Dispose(disposing);
+        }
+    }
+}

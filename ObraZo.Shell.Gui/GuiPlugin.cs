@@ -1,0 +1,83 @@
+using System.Collections.Generic;
+using System.Drawing;
+using ObraZo.Controls;
+using ObraZo.Shell.Core;
+
+namespace ObraZo.Shell.Gui
+{
+    /// <summary>
+    /// Plugin of the user interface: it offers views, property infos, project tree node
+    /// presenters and context menus.
+    /// </summary>
+    public abstract class GuiPlugin : IPlugin
+    {
+        private IGui gui;
+
+        public abstract string Name { get; }
+
+        public abstract string DisplayName { get; }
+
+        public abstract string Description { get; }
+
+        public abstract string Version { get; }
+
+        public abstract string FileFormatVersion { get; }
+
+        public virtual Image Image
+        {
+            get { return null; }
+        }
+
+        public virtual bool IsActive { get; protected set; }
+
+        /// <summary>
+        /// Set by the gui when the plugin is loaded.
+        /// </summary>
+        public virtual IGui Gui
+        {
+            get { return gui; }
+            set { gui = value; }
+        }
+
+        public virtual void Activate()
+        {
+            IsActive = true;
+        }
+
+        public virtual void Deactivate()
+        {
+            IsActive = false;
+        }
+
+        public virtual IEnumerable<PropertyInfo> GetPropertyInfos()
+        {
+            yield break;
+        }
+
+        public virtual IEnumerable<ViewInfo> GetViewInfoObjects()
+        {
+            yield break;
+        }
+
+        public virtual IEnumerable<ITreeNodePresenter> GetProjectTreeViewNodePresenters()
+        {
+            yield break;
+        }
+
+        /// <summary>
+        /// Menu items the plugin adds to the context menu of the data; null for none.
+        /// </summary>
+        public virtual IMenuItem GetContextMenu(object sender, object data)
+        {
+            return null;
+        }
+
+        public virtual void OnViewAdded(IView view)
+        {
+        }
+
+        public virtual void OnViewRemoved(IView view)
+        {
+        }
+    }
+}

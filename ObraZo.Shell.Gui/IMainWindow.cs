@@ -1,0 +1,14 @@
+namespace ObraZo.Shell.Gui
+{
+    /// <summary>
+    /// The main window of the application.
+    /// </summary>
+    public interface IMainWindow
+    {
+        string Title { get; set; }
+
+        bool Visible { get; }
+
+        void Close();
+    }
+}

@@ -1,0 +1,24 @@
+using System.Collections.Generic;
+using ObraZo.Controls;
+
+namespace ObraZo.Shell.Gui
+{
+    /// <summary>
+    /// Finds and opens the views for data through the registered view infos.
+    /// </summary>
+    public interface IViewResolver
+    {
+        IList<ViewInfo> ViewInfos { get; }
+
+        /// <summary>
+        /// The view infos that can show the data (or the value of a data item).
+        /// </summary>
+        IEnumerable<ViewInfo> GetViewInfosFor(object data);
+
+        /// <summary>
+        /// Activates a view open for the data, else opens the first view that can show it; false
+        /// when none can.
+        /// </summary>
+        bool OpenViewForData(object data);
+    }
+}
