@@ -1,0 +1,34 @@
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace ObraZo.Functions.Filters
+{
+    /// <summary>
+    /// Selects the given values of a variable. The values can be changed afterwards (e.g. the time
+    /// shown by a time-filtered function).
+    /// </summary>
+    public class VariableValueFilter<T> : VariableFilter, IVariableValueFilter
+    {
+        private readonly List<T> values;
+
+        public VariableValueFilter(IVariable variable, T value) : this(variable, new[] { value })
+        {
+        }
+
+        public VariableValueFilter(IVariable variable, IEnumerable<T> values) : base(variable)
+        {
+            this.values = values.ToList();
+        }
+
+        public IList<T> Values
+        {
+            get { return values; }
+        }
+
+        IList IVariableValueFilter.Values
+        {
+            get { return values; }
+        }
+    }
+}

@@ -1,0 +1,13 @@
+using System;
+using ObraZo.Functions.Generic;
+
+namespace ObraZo.Functions
+{
+    /// <summary>
+    /// A function of time.
+    /// </summary>
+    public interface ITimeSeries : IFunction
+    {
+        IVariable<DateTime> Time { get; }
+    }
+}
