@@ -630,12 +630,30 @@ namespace ObraZo.Functions
             }
         }
 
+        /// <summary>
+        /// Moves the variable into the store of the function; a function that holds nothing yet
+        /// joins the store of the variable instead (e.g. a coverage built over variables read from
+        /// a file).
+        /// </summary>
         private void AddToStore(IVariable variable)
         {
-            if (store != null && parent == null && !ReferenceEquals(variable, this) && !store.Functions.Contains(variable))
+            if (store == null || parent != null || ReferenceEquals(variable, this) || store.Functions.Contains(variable))
             {
-                store.Functions.Add(variable);
+                return;
             }
+
+            var variableStore = variable.Store;
+            if (variableStore != null && !ReferenceEquals(variableStore, store) && store is MemoryFunctionStore &&
+                store.Functions.All(f => ReferenceEquals(f, this)))
+            {
+                if (!variableStore.Functions.Contains(this))
+                {
+                    variableStore.Functions.Add(this);
+                }
+                Store = variableStore;
+                return;
+            }
+            store.Functions.Add(variable);
         }
 
         /// <summary>

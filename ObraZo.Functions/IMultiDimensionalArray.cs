@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using ObraZo.Utils.Collections;
 
 namespace ObraZo.Functions
 {
@@ -9,10 +8,14 @@ namespace ObraZo.Functions
     /// shape [n, m] is i * m + j (Stride [m, 1]). The IList members work on the flat values;
     /// adding and removing as a list is possible when the array has one dimension, and then keeps
     /// the values sorted when IsAutoSorted. Every change raises CollectionChanging (cancellable)
-    /// and CollectionChanged with FunctionValuesChangingEventArgs, unless FireEvents is off.
+    /// and CollectionChanged, unless FireEvents is off.
     /// </summary>
-    public interface IMultiDimensionalArray : IList, INotifyCollectionChange, ICloneable
+    public interface IMultiDimensionalArray : IList, ICloneable
     {
+        event EventHandler<MultiDimensionalArrayChangingEventArgs> CollectionChanging;
+
+        event EventHandler<MultiDimensionalArrayChangingEventArgs> CollectionChanged;
+
         int Rank { get; }
 
         /// <summary>

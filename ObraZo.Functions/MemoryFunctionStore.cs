@@ -361,33 +361,51 @@ namespace ObraZo.Functions
         /// <summary>
         /// Values added to an independent variable must be new (unless it skips the check).
         /// </summary>
-        private void ArrayCollectionChanging(object sender, NotifyCollectionChangingEventArgs e)
+        private void ArrayCollectionChanging(object sender, MultiDimensionalArrayChangingEventArgs e)
         {
             var array = (IMultiDimensionalArray) sender;
             var variable = variablesByArray[array];
-            var args = (FunctionValuesChangingEventArgs) e;
             if (variable.IsIndependent && !variable.SkipUniqueValuesCheck)
             {
-                ThrowIfNotUnique(variable, array, args);
+                ThrowIfNotUnique(variable, array, e);
             }
-            args.Function = variable;
-            OnFunctionValuesChanging(args);
+            var args = CreateFunctionValuesArgs(variable, e);
+            if (!OnFunctionValuesChanging(args))
+            {
+                e.Cancel = true;
+            }
         }
 
-        private void ArrayCollectionChanged(object sender, NotifyCollectionChangingEventArgs e)
+        private void ArrayCollectionChanged(object sender, MultiDimensionalArrayChangingEventArgs e)
         {
             var array = (IMultiDimensionalArray) sender;
             var variable = variablesByArray[array];
-            var args = (FunctionValuesChangingEventArgs) e;
             if (variable.IsIndependent)
             {
-                UpdateDependentVariables(variable, args);
+                UpdateDependentVariables(variable, e);
             }
-            args.Function = variable;
-            OnFunctionValuesChanged(args);
+            OnFunctionValuesChanged(CreateFunctionValuesArgs(variable, e));
         }
 
-        private static void ThrowIfNotUnique(IVariable variable, IMultiDimensionalArray array, FunctionValuesChangingEventArgs args)
+        private static FunctionValuesChangingEventArgs CreateFunctionValuesArgs(IVariable variable, MultiDimensionalArrayChangingEventArgs e)
+        {
+            return new FunctionValuesChangingEventArgs
+                       {
+                           Function = variable,
+                           Action = e.Action,
+                           Index = e.Index,
+                           OldIndex = e.OldIndex,
+                           Item = e.Item,
+                           OldItem = e.OldItem,
+                           Items = e.Items,
+                           Dimension = e.Dimension,
+                           Length = e.Length,
+                           Shape = e.Shape,
+                           Stride = e.Stride
+                       };
+        }
+
+        private static void ThrowIfNotUnique(IVariable variable, IMultiDimensionalArray array, MultiDimensionalArrayChangingEventArgs args)
         {
             IEnumerable<object> newValues;
             switch (args.Action)
@@ -426,7 +444,7 @@ namespace ObraZo.Functions
         /// Fits the arrays of the variables that have the independent variable as argument to its
         /// change, without events of their own: the change of the argument is reported for all.
         /// </summary>
-        private void UpdateDependentVariables(IVariable independentVariable, FunctionValuesChangingEventArgs args)
+        private void UpdateDependentVariables(IVariable independentVariable, MultiDimensionalArrayChangingEventArgs args)
         {
             foreach (var dependentVariable in arrays.Keys.Where(v => !v.IsIndependent).ToList())
             {

@@ -34,12 +34,10 @@ namespace ObraZo.Functions
         }
 
         [field: NonSerialized]
-        public event NotifyCollectionChangingEventHandler CollectionChanging;
+        public event EventHandler<MultiDimensionalArrayChangingEventArgs> CollectionChanging;
 
         [field: NonSerialized]
-        public event NotifyCollectionChangedEventHandler CollectionChanged;
-
-        public bool SkipChildItemEventBubbling { get; set; }
+        public event EventHandler<MultiDimensionalArrayChangingEventArgs> CollectionChanged;
 
         #region Storage
 
@@ -150,7 +148,7 @@ namespace ObraZo.Functions
                 hasPlaces = MultiDimensionalArrayHelper.IncrementIndex(index, newShape);
             }
 
-            var args = new FunctionValuesChangingEventArgs { Action = NotifyCollectionChangeAction.Reset, Index = -1, Shape = (int[]) newShape.Clone() };
+            var args = new MultiDimensionalArrayChangingEventArgs { Action = NotifyCollectionChangeAction.Reset, Index = -1, Shape = (int[]) newShape.Clone() };
             if (!OnCollectionChanging(args))
             {
                 return;
@@ -183,7 +181,7 @@ namespace ObraZo.Functions
 
             var newShape = (int[]) shape.Clone();
             newShape[dimension] += length;
-            var args = new FunctionValuesChangingEventArgs
+            var args = new MultiDimensionalArrayChangingEventArgs
                            {
                                Action = NotifyCollectionChangeAction.Add,
                                Index = index,
@@ -238,7 +236,7 @@ namespace ObraZo.Functions
 
             var newShape = (int[]) shape.Clone();
             newShape[dimension] -= length;
-            var args = new FunctionValuesChangingEventArgs
+            var args = new MultiDimensionalArrayChangingEventArgs
                            {
                                Action = NotifyCollectionChangeAction.Remove,
                                Index = index,
@@ -270,7 +268,7 @@ namespace ObraZo.Functions
                 storage.Add(value);
             }
 
-            var args = new FunctionValuesChangingEventArgs { Action = NotifyCollectionChangeAction.Reset, Index = -1, Items = storage, Shape = newShape };
+            var args = new MultiDimensionalArrayChangingEventArgs { Action = NotifyCollectionChangeAction.Reset, Index = -1, Items = storage, Shape = newShape };
             if (!OnCollectionChanging(args))
             {
                 return;
@@ -433,7 +431,7 @@ namespace ObraZo.Functions
             var list = Storage;
             var oldValue = list[index];
             var newIndex = IsAutoSorted && shape.Length == 1 ? FindSortedIndex(value, index) : index;
-            var args = new FunctionValuesChangingEventArgs
+            var args = new MultiDimensionalArrayChangingEventArgs
                            {
                                Action = NotifyCollectionChangeAction.Replace,
                                Index = newIndex,
@@ -551,7 +549,7 @@ namespace ObraZo.Functions
         /// <summary>
         /// Returns false when a handler cancelled the change.
         /// </summary>
-        private bool OnCollectionChanging(FunctionValuesChangingEventArgs args)
+        private bool OnCollectionChanging(MultiDimensionalArrayChangingEventArgs args)
         {
             if (fireEvents && CollectionChanging != null)
             {
@@ -560,7 +558,7 @@ namespace ObraZo.Functions
             return !args.Cancel;
         }
 
-        private void OnCollectionChanged(FunctionValuesChangingEventArgs args)
+        private void OnCollectionChanged(MultiDimensionalArrayChangingEventArgs args)
         {
             if (fireEvents && CollectionChanged != null)
             {
