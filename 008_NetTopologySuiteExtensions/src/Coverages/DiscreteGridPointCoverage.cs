@@ -1,0 +1,123 @@
+using System.Collections.Generic;
+using System.Linq;
+using GeoAPI.Extensions.Coverages;
+using GeoAPI.Geometries;
+using ObraZo.Functions;
+using ObraZo.Functions.Generic;
+
+namespace NetTopologySuite.Extensions.Coverages
+{
+    /// <summary>
+    /// A coverage on the points of a structured grid of Size1 by Size2 points: arguments Index1
+    /// and Index2 (after Time, when time-dependent), one value per point, and the X and Y of each
+    /// point as variables of Index1 and Index2.
+    /// </summary>
+    public class DiscreteGridPointCoverage : Coverage, IDiscreteGridPointCoverage
+    {
+        public DiscreteGridPointCoverage() : base("grid points")
+        {
+            Arguments.Add(new Variable<int>("n"));
+            Arguments.Add(new Variable<int>("m"));
+            Components.Add(new Variable<double>("value"));
+            // X and Y are functions of the indices kept in the coverage's store, so they share the
+            // index values and go along when the store is cloned or saved.
+            foreach (var name in new[] {"x", "y"})
+            {
+                var coordinate = new Variable<double>(name);
+                coordinate.Arguments.Add(Index1);
+                coordinate.Arguments.Add(Index2);
+                Store.Functions.Add(coordinate);
+            }
+        }
+
+        public DiscreteGridPointCoverage(int size1, int size2, IEnumerable<double> xValues, IEnumerable<double> yValues) : this()
+        {
+            Resize(size1, size2, xValues.ToArray(), yValues.ToArray());
+        }
+
+        public virtual IVariable<int> Index1
+        {
+            get { return (IVariable<int>) Arguments.First(a => a.Name == "n"); }
+        }
+
+        public virtual IVariable<int> Index2
+        {
+            get { return (IVariable<int>) Arguments.First(a => a.Name == "m"); }
+        }
+
+        public virtual IVariable<double> X
+        {
+            get { return GetCoordinateVariable("x"); }
+        }
+
+        public virtual IVariable<double> Y
+        {
+            get { return GetCoordinateVariable("y"); }
+        }
+
+        /// <summary>
+        /// The variable of the store over this coverage's indices; of a filtered coverage, that of
+        /// the coverage it was filtered from.
+        /// </summary>
+        private IVariable<double> GetCoordinateVariable(string name)
+        {
+            var variable = Store.Functions.OfType<IVariable<double>>()
+                                .FirstOrDefault(v => v.Name == name && v.Arguments.Contains(Index1) && v.Arguments.Contains(Index2));
+            if (variable == null && Parent is DiscreteGridPointCoverage)
+            {
+                return ((DiscreteGridPointCoverage) Parent).GetCoordinateVariable(name);
+            }
+            return variable;
+        }
+
+        public virtual int Size1
+        {
+            get { return Index1.Values.Count; }
+        }
+
+        public virtual int Size2
+        {
+            get { return Index2.Values.Count; }
+        }
+
+        /// <summary>
+        /// The envelope of the grid points.
+        /// </summary>
+        public override IGeometry Geometry
+        {
+            get
+            {
+                var envelope = new Envelope();
+                var xs = X.Values;
+                var ys = Y.Values;
+                for (var i = 0; i < xs.Count; i++)
+                {
+                    if (!double.IsNaN(xs[i]) && !double.IsNaN(ys[i]))
+                    {
+                        envelope.ExpandToInclude(xs[i], ys[i]);
+                    }
+                }
+                if (envelope.IsNull)
+                {
+                    return null;
+                }
+                return new NetTopologySuite.Geometries.Polygon(new NetTopologySuite.Geometries.LinearRing(new[]
+                    {
+                        new Coordinate(envelope.MinX, envelope.MinY), new Coordinate(envelope.MaxX, envelope.MinY),
+                        new Coordinate(envelope.MaxX, envelope.MaxY), new Coordinate(envelope.MinX, envelope.MaxY),
+                        new Coordinate(envelope.MinX, envelope.MinY)
+                    }), null);
+            }
+            set { }
+        }
+
+        public virtual void Resize(int size1, int size2, double[] xValues, double[] yValues)
+        {
+            Clear();
+            Index1.SetValues(Enumerable.Range(0, size1));
+            Index2.SetValues(Enumerable.Range(0, size2));
+            X.SetValues(xValues);
+            Y.SetValues(yValues);
+        }
+    }
+}
