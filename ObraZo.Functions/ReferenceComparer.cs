@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 
@@ -6,6 +7,7 @@ namespace ObraZo.Functions
     /// <summary>
     /// Compares objects by reference, for dictionaries keyed by functions and arrays.
     /// </summary>
+    [Serializable]
     internal class ReferenceComparer<T> : IEqualityComparer<T> where T : class
     {
         public static readonly ReferenceComparer<T> Instance = new ReferenceComparer<T>();
