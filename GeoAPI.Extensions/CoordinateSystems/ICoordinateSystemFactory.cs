@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using GeoAPI.CoordinateSystems.Transformations;
 
 namespace GeoAPI.Extensions.CoordinateSystems
@@ -10,5 +11,10 @@ namespace GeoAPI.Extensions.CoordinateSystems
         ICoordinateSystem CreateFromEPSG(int code);
 
         ICoordinateTransformation CreateTransformation(ICoordinateSystem src, ICoordinateSystem dst);
+
+        /// <summary>
+        /// The systems a user can choose from.
+        /// </summary>
+        IList<ICoordinateSystem> SupportedCoordinateSystems { get; }
     }
 }

@@ -291,7 +291,7 @@ namespace DalreNix.Plugins.WFDExplorer.Models
         private static IDictionary<IFeature, float> CreateFeatureValueLookup(IFeatureCoverage featureCoverage,
                                                                              IList<IFeature> features)
         {
-            List<IFeature> noScoresFeatures = features.Except(featureCoverage.FeatureVariable.Values).ToList();
+            List<IFeature> noScoresFeatures = features.Except(featureCoverage.FeatureVariable.Values.Cast<IFeature>()).ToList();
             List<IFeature> calculatedFeatures = features.Except(noScoresFeatures).ToList();
 
 
