@@ -19,14 +19,14 @@ namespace NetTopologySuite.Extensions.Coverages
             Arguments.Add(new Variable<int>("n"));
             Arguments.Add(new Variable<int>("m"));
             Components.Add(new Variable<double>("value"));
-            // X and Y are functions of the indices kept in the coverage's store, so they share the
-            // index values and go along when the store is cloned or saved.
+            // X and Y are functions of the indices; taking the indices as arguments puts them in
+            // the coverage's store, so they share the index values and go along when the store is
+            // cloned or saved.
             foreach (var name in new[] {"x", "y"})
             {
                 var coordinate = new Variable<double>(name);
                 coordinate.Arguments.Add(Index1);
                 coordinate.Arguments.Add(Index2);
-                Store.Functions.Add(coordinate);
             }
         }
 
@@ -37,35 +37,36 @@ namespace NetTopologySuite.Extensions.Coverages
 
         public virtual IVariable<int> Index1
         {
-            get { return (IVariable<int>) Arguments.First(a => a.Name == "n"); }
+            get { return Arguments.OfType<IVariable<int>>().First(); }
         }
 
         public virtual IVariable<int> Index2
         {
-            get { return (IVariable<int>) Arguments.First(a => a.Name == "m"); }
+            get { return Arguments.OfType<IVariable<int>>().Skip(1).First(); }
         }
 
         public virtual IVariable<double> X
         {
-            get { return GetCoordinateVariable("x"); }
+            get { return GetCoordinateVariable(0); }
         }
 
         public virtual IVariable<double> Y
         {
-            get { return GetCoordinateVariable("y"); }
+            get { return GetCoordinateVariable(1); }
         }
 
         /// <summary>
-        /// The variable of the store over this coverage's indices; of a filtered coverage, that of
-        /// the coverage it was filtered from.
+        /// The first (X) or second (Y) variable of the store over this coverage's indices that is
+        /// no component; of a filtered coverage, that of the coverage it was filtered from.
         /// </summary>
-        private IVariable<double> GetCoordinateVariable(string name)
+        private IVariable<double> GetCoordinateVariable(int index)
         {
             var variable = Store.Functions.OfType<IVariable<double>>()
-                                .FirstOrDefault(v => v.Name == name && v.Arguments.Contains(Index1) && v.Arguments.Contains(Index2));
+                                .Where(v => !Components.Contains(v) && v.Arguments.Contains(Index1) && v.Arguments.Contains(Index2))
+                                .Skip(index).FirstOrDefault();
             if (variable == null && Parent is DiscreteGridPointCoverage)
             {
-                return ((DiscreteGridPointCoverage) Parent).GetCoordinateVariable(name);
+                return ((DiscreteGridPointCoverage) Parent).GetCoordinateVariable(index);
             }
             return variable;
         }

@@ -29,14 +29,24 @@ namespace NetTopologySuite.Extensions.Coverages
             Resize(sizeX, sizeY, deltaX, deltaY, new NetTopologySuite.Geometries.Point(0, 0));
         }
 
+        /// <summary>
+        /// The last argument with double values.
+        /// </summary>
         public virtual IVariable<double> X
         {
-            get { return (IVariable<double>) Arguments.First(a => a.Name == "x"); }
+            get { return Arguments.OfType<IVariable<double>>().Last(); }
         }
 
+        /// <summary>
+        /// The argument with double values before X.
+        /// </summary>
         public virtual IVariable<double> Y
         {
-            get { return (IVariable<double>) Arguments.First(a => a.Name == "y"); }
+            get
+            {
+                var coordinates = Arguments.OfType<IVariable<double>>().ToList();
+                return coordinates[coordinates.Count - 2];
+            }
         }
 
         public virtual int SizeX
@@ -49,19 +59,30 @@ namespace NetTopologySuite.Extensions.Coverages
             get { return Y.Values.Count; }
         }
 
+        /// <summary>
+        /// The distance between the first two X values (as set by Resize for fewer values).
+        /// </summary>
         public virtual double DeltaX
         {
-            get { return deltaX; }
+            get { return X.Values.Count > 1 ? X.Values[1] - X.Values[0] : deltaX; }
         }
 
         public virtual double DeltaY
         {
-            get { return deltaY; }
+            get { return Y.Values.Count > 1 ? Y.Values[1] - Y.Values[0] : deltaY; }
         }
 
+        /// <summary>
+        /// The first grid point (as set by Resize for a grid without points).
+        /// </summary>
         public virtual IPoint Origin
         {
-            get { return origin; }
+            get
+            {
+                return X.Values.Count > 0 && Y.Values.Count > 0
+                           ? new NetTopologySuite.Geometries.Point(X.Values[0], Y.Values[0])
+                           : origin;
+            }
         }
 
         public virtual RegularGridPointPosition PointPosition { get; set; }
@@ -75,10 +96,10 @@ namespace NetTopologySuite.Extensions.Coverages
             {
                 // a grid point is the centre or the upper right corner of its cell
                 var offset = PointPosition == RegularGridPointPosition.CellCenter ? 0.5 : 1.0;
-                var minX = origin.X - offset * deltaX;
-                var minY = origin.Y - offset * deltaY;
-                var maxX = minX + SizeX * deltaX;
-                var maxY = minY + SizeY * deltaY;
+                var minX = Origin.X - offset * DeltaX;
+                var minY = Origin.Y - offset * DeltaY;
+                var maxX = minX + SizeX * DeltaX;
+                var maxY = minY + SizeY * DeltaY;
                 return new NetTopologySuite.Geometries.Polygon(new NetTopologySuite.Geometries.LinearRing(new[]
                     {
                         new Coordinate(minX, minY), new Coordinate(maxX, minY), new Coordinate(maxX, maxY),
