@@ -46,7 +46,7 @@ namespace ObraZo.Shell.Core
         public virtual IEventedList<IProjectItem> Items
         {
             get { return items; }
-            protected set
+            set
             {
                 if (items != null)
                 {

@@ -1,4 +1,5 @@
 using System;
+using System.Linq.Expressions;
 using DalreNix.Core.Properties;
 using ObraZo.Shell.Core;
 using ObraZo.Shell.Core.Dao;
@@ -29,6 +30,13 @@ namespace DalreNix.Core
         {
             Path = null;
             IsOpen = false;
+        }
+
+        /// <summary>
+        /// Nothing to load: a project in memory holds all its objects.
+        /// </summary>
+        public void PreLoad<T>(params Expression<Func<T, object>>[] collectionsToPreLoad)
+        {
         }
 
         public void Dispose()

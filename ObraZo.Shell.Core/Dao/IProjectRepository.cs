@@ -1,4 +1,5 @@
 using System;
+using System.Linq.Expressions;
 
 namespace ObraZo.Shell.Core.Dao
 {
@@ -22,5 +23,10 @@ namespace ObraZo.Shell.Core.Dao
         Project Open(string path);
 
         void Close();
+
+        /// <summary>
+        /// Loads the given collections of all objects of type T at once, before they are read.
+        /// </summary>
+        void PreLoad<T>(params Expression<Func<T, object>>[] collectionsToPreLoad);
     }
 }

@@ -4,6 +4,7 @@ using System.Data;
 using System.IO;
 using System.Linq;
 using ObraZo.Functions;
+using ObraZo.Functions.Generic;
 using ObraZo.Shell.Core;
 using ObraZo.Shell.Core.Workflow.DataItems;
 using ObraZo.Utils.Csv;
