@@ -31,7 +31,7 @@ namespace DalreNix.Plugins.NetCDF
     /// Stores functions as NetCDF variables. Independent variables map to dimensions, and dependent
     /// ones span all dimensions. Transactions write to a ".changes" file next to the original.
     /// </summary>
-    public class NetCdfFunctionStore : Unique<long>, IFunctionStore
+    public class NetCdfFunctionStore : Unique<long>, IFunctionStore, IFileBased
     {
         private const int CharArraySize = 30;
         private static readonly ILog log = LogManager.GetLogger(typeof (NetCdfFunctionStore));
@@ -2307,7 +2307,7 @@ namespace DalreNix.Plugins.NetCDF
             // read again afterwards.
             CloseNetCdfFile();
 
-            IEnumerable<IFunctionBuilder> functionBuilders = FunctionBuilders
+            IList<IFunctionBuilder> functionBuilders = FunctionBuilders
                 .Concat(CreateFunctionBuildersToReadFromFile()).ToList();
 
             // Also passes the names of variables with fixed size 0, whose dimension the file

@@ -18,5 +18,19 @@ namespace ObraZo.Utils.Collections
                 action(item);
             }
         }
+
+        /// <summary>
+        /// Removes every item of the collection that matches the predicate.
+        /// </summary>
+        public static void RemoveAllWhere<T>(this ICollection<T> source, Func<T, bool> predicate)
+        {
+            foreach (var item in new List<T>(source))
+            {
+                if (predicate(item))
+                {
+                    source.Remove(item);
+                }
+            }
+        }
     }
 }

@@ -1,0 +1,51 @@
+using System.Collections.Generic;
+using System.Drawing;
+using ObraZo.Shell.Core;
+using DalreNix.Plugins.NetCDF.Properties;
+using Mono.Addins;
+
+namespace DalreNix.Plugins.NetCDF
+{
+    /// <summary>
+    /// The NetCDF plugin: offers the importer of regular grids from NetCDF files. Mono.Addins finds
+    /// it through the IPlugin extension attribute.
+    /// </summary>
+    [Extension(typeof (IPlugin))]
+    public class NetCdfApplicationPlugin : ApplicationPlugin
+    {
+        public override string Name
+        {
+            get { return "NetCDF"; }
+        }
+
+        public override string DisplayName
+        {
+            get { return Resources.NetCdfApplicationPlugin_DisplayName_NetCDF_Plugin; }
+        }
+
+        public override string Description
+        {
+            get { return Resources.NetCdfApplicationPlugin_Description; }
+        }
+
+        public override string Version
+        {
+            get { return GetType().Assembly.GetName().Version.ToString(); }
+        }
+
+        public override string FileFormatVersion
+        {
+            get { return NetCdfFunctionStore.DalreNixNetCdfFileVersion.ToString(); }
+        }
+
+        public override Image Image
+        {
+            get { return Resources.NetCDF; }
+        }
+
+        public override IEnumerable<IFileImporter> GetFileImporters()
+        {
+            yield return new NetCdfFileImporter();
+        }
+    }
+}
