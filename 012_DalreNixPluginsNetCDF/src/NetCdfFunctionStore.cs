@@ -1317,6 +1317,11 @@ namespace DalreNix.Plugins.NetCDF
             foreach (NetCdfDimension dimension in dimensions)
             {
                 string dimensionName = ncFile.GetDimensionName(dimension);
+                // the characters of stored strings are no argument
+                if (dimensionName.Equals("char_array"))
+                {
+                    continue;
+                }
 
                 var variableForDimension = (IVariable) functions.FirstOrDefault(f => f.Name == dimensionName && f != variable);
 

@@ -59,6 +59,28 @@ namespace DalreNix.Plugins.NetCDF.Tests
         }
 
         [Fact]
+        public void StringArgumentValuesAreReadBack()
+        {
+            var path = Path.Combine(directory, "names.nc");
+            var store = new NetCdfFunctionStore();
+            store.CreateNew(path);
+            var function = new Function("loads");
+            function.Arguments.Add(new Variable<string>("substance"));
+            function.Components.Add(new Variable<double>("load"));
+            store.Functions.Add(function);
+            function["nitrogen"] = 1.0;
+            function["phosphorus"] = 2.0;
+            store.Close();
+
+            store = new NetCdfFunctionStore();
+            store.Open(path);
+            function = (Function) store.Functions.Single(f => f.Name == "loads");
+            Assert.Equal(new[] { "nitrogen", "phosphorus" }, function.Arguments[0].Values.Cast<string>());
+            Assert.Equal(2.0, function["phosphorus"]);
+            store.Close();
+        }
+
+        [Fact]
         public void GridCoverageIsReadBackLazilyAndThroughFilters()
         {
             var path = Path.Combine(directory, "grid.nc");
