@@ -1852,8 +1852,8 @@ namespace DalreNix.Plugins.NetCDF
             {
                 for (int i = 0; i < array.GetLength(0); i++)
                 {
-                    DateTime val = isUnixEpoch ? NetCdfFunctionStoreHelper.GetDateTimeUnixEpoch((double)array.GetValue(i))
-                                               : NetCdfFunctionStoreHelper.GetDateTime((double)array.GetValue(i), unitString);
+                    DateTime val = isUnixEpoch ? NetCdfFunctionStoreHelper.GetDateTimeUnixEpoch(Convert.ToDouble(array.GetValue(i)))
+                                               : NetCdfFunctionStoreHelper.GetDateTime(Convert.ToDouble(array.GetValue(i)), unitString);
                     values.Add(val);
                 }
                 return values;
@@ -1875,7 +1875,7 @@ namespace DalreNix.Plugins.NetCDF
             // DateTime afterwards.
             if(variable.ValueType == typeof(DateTime))
             {
-                minMax = new ObraZo.Utils.Tuple<IComparable, IComparable>(GetDateTimeValue(variable, (double)minMax.First), GetDateTimeValue(variable, (double)minMax.Second));
+                minMax = new ObraZo.Utils.Tuple<IComparable, IComparable>(GetDateTimeValue(variable, Convert.ToDouble(minMax.First)), GetDateTimeValue(variable, Convert.ToDouble(minMax.Second)));
             }
 
             return minMax;

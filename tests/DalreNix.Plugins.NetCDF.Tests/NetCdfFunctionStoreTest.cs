@@ -135,30 +135,36 @@ namespace DalreNix.Plugins.NetCDF.Tests
         [Fact]
         public void RegularGridIsImportedFromNetCdfFile()
         {
+            // a grid as other programs write it (CF conventions): whole days since a date
             var path = Path.Combine(directory, "depth.nc");
             var file = NetCdfFile.CreateNew(path);
+            var time = file.AddUnlimitedDimension("time");
             var y = file.AddDimension("y", 2);
             var x = file.AddDimension("x", 3);
+            var timeVariable = file.AddVariable("time", typeof (int), new[] { time });
+            file.AddAttribute(timeVariable, new NetCdfAttribute("units", "days since 2000-01-01 00:00:00"));
             var yVariable = file.AddVariable("y", typeof (double), new[] { y });
             var xVariable = file.AddVariable("x", typeof (double), new[] { x });
-            var depth = file.AddVariable("depth", typeof (double), new[] { y, x });
+            var depth = file.AddVariable("depth", typeof (double), new[] { time, y, x });
             file.AddAttribute(depth, new NetCdfAttribute("_FillValue", -999.0));
             file.Create();
+            file.Write(timeVariable, new[] { 0 }, new[] { 1 }, new[] { 31 });
             file.Write(yVariable, new[] { 0 }, new[] { 2 }, new[] { 100.0, 150.0 });
             file.Write(xVariable, new[] { 0 }, new[] { 3 }, new[] { 10.0, 20.0, 30.0 });
-            file.Write(depth, new[] { 0, 0 }, new[] { 2, 3 }, new[,] { { 1.0, 2.0, 3.0 }, { 4.0, 5.0, -999.0 } });
+            file.Write(depth, new[] { 0, 0, 0 }, new[] { 1, 2, 3 }, new[,] { { 1.0, 2.0, 3.0 }, { 4.0, 5.0, -999.0 } });
             file.Close();
 
             var importer = new NetCdfApplicationPlugin().GetFileImporters().Single();
             var grid = (IRegularGridCoverage) importer.ImportItem(path);
 
+            Assert.Equal(new DateTime(2000, 2, 1), grid.Time.Values.Single());
             Assert.Equal(3, grid.SizeX);
             Assert.Equal(2, grid.SizeY);
             Assert.Equal(10.0, grid.DeltaX);
             Assert.Equal(50.0, grid.DeltaY);
             Assert.Equal(100.0, grid.Origin.Y);
             Assert.Equal(new[] { 1.0, 2.0, 3.0, 4.0, 5.0, -999.0 }, grid.Components[0].Values.Cast<double>());
-            Assert.Equal(-999.0, grid.Components[0].NoDataValue);
+            Assert.Equal(1.0, grid.Components[0].MinValue); // the fill value is no data
         }
 
         [Fact]
