@@ -17,6 +17,8 @@ namespace ObraZo.Controls
 
         Image Image { get; set; }
 
+        bool Visible { get; }
+
         /// <summary>
         /// The view info the view was made from; null for views made otherwise.
         /// </summary>

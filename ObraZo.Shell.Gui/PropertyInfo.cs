@@ -10,7 +10,8 @@ namespace ObraZo.Shell.Gui
         public Type ObjectType { get; set; }
 
         /// <summary>
-        /// An IObjectProperties type with a constructor without arguments.
+        /// An IObjectProperties type with a constructor without arguments, or (a property page of
+        /// the older plugins) a type whose constructor takes the object.
         /// </summary>
         public Type PropertyType { get; set; }
 
@@ -22,8 +23,18 @@ namespace ObraZo.Shell.Gui
         /// <summary>
         /// The object properties of the data.
         /// </summary>
-        public IObjectProperties CreateObjectProperties(object data)
+        public object CreateObjectProperties(object data)
         {
+            if (!typeof(IObjectProperties).IsAssignableFrom(PropertyType))
+            {
+                var propertyPage = Activator.CreateInstance(PropertyType, data);
+                if (AfterCreate != null)
+                {
+                    AfterCreate(propertyPage);
+                }
+                return propertyPage;
+            }
+
             var objectProperties = (IObjectProperties) Activator.CreateInstance(PropertyType);
             objectProperties.Data = data;
             if (AfterCreate != null)

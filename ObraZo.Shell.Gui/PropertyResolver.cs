@@ -14,7 +14,7 @@ namespace ObraZo.Shell.Gui
         /// a data item without one of its own is shown through its value. Null when no property
         /// info fits.
         /// </summary>
-        public static IObjectProperties GetObjectProperties(IEnumerable<PropertyInfo> propertyInfos, object data)
+        public static object GetObjectProperties(IEnumerable<PropertyInfo> propertyInfos, object data)
         {
             if (data == null)
             {

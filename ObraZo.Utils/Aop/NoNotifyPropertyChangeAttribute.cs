@@ -6,7 +6,7 @@ namespace ObraZo.Utils.Aop
     /// A property of an entity whose sets raise no change events and whose value's events are
     /// not passed on.
     /// </summary>
-    [AttributeUsage(AttributeTargets.Property | AttributeTargets.Field)]
+    [AttributeUsage(AttributeTargets.Property | AttributeTargets.Field | AttributeTargets.Method)]
     public class NoNotifyPropertyChangeAttribute : Attribute
     {
     }

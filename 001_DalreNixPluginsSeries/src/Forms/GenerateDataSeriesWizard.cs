@@ -3,7 +3,7 @@ using System.Windows.Forms;
 using ObraZo.Controls.Swf;
 using ObraZo.Controls.Swf.Editors;
 using ObraZo.Functions;
-using DalreNix.Plugins.Series.Services;
+using DalreNix.Plugins.CommonTools.Functions;
 using MessageBox = ObraZo.Controls.Swf.MessageBox;
 
 namespace DalreNix.Plugins.Series.Forms

@@ -5,6 +5,7 @@ using System.Linq;
 using System.Windows.Forms;
 using ObraZo.Controls.Swf.TimeNavigation;
 using ObraZo.Utils;
+using ObraZo.Utils.Aop;
 using DalreNix.Plugins.CommonTools.Gui.Properties;
 using log4net;
 

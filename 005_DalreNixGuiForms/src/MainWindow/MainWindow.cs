@@ -91,6 +91,9 @@ namespace DalreNix.Gui.Forms.MainWindow
             var fileMenu = new ToolStripMenuItem("&File");
             fileMenu.DropDownItems.Add("&New project", null, (s, e) => gui.CommandHandler.CreateNewProject());
             fileMenu.DropDownItems.Add(new ToolStripSeparator());
+            fileMenu.DropDownItems.Add("&Import...", null, (s, e) => new GuiImportExportHandler(gui).ImportToSelection());
+            fileMenu.DropDownItems.Add("&Export...", null, (s, e) => new GuiImportExportHandler(gui).ExportSelection());
+            fileMenu.DropDownItems.Add(new ToolStripSeparator());
             fileMenu.DropDownItems.Add("E&xit", null, (s, e) => gui.Exit());
 
             var toolsMenu = new ToolStripMenuItem("&Tools");

@@ -33,6 +33,21 @@ namespace ObraZo.Controls.Swf.TreeViewControls
             return null;
         }
 
+        /// <summary>
+        /// Whether the user may rename the node; not unless a presenter allows it.
+        /// </summary>
+        public virtual bool CanRenameNode(ITreeNode node)
+        {
+            return false;
+        }
+
+        /// <summary>
+        /// Gives the data of a renamed node its new name.
+        /// </summary>
+        public virtual void OnNodeRenamed(T nodeData, string newName)
+        {
+        }
+
         void ITreeNodePresenter.UpdateNode(ITreeNode parentNode, ITreeNode node, object nodeData)
         {
             UpdateNode(parentNode, node, (T) nodeData);

@@ -1,0 +1,64 @@
+using System.Drawing;
+using System.Windows.Forms;
+using ObraZo.Controls;
+using ObraZo.Controls.Swf.Charting;
+using ObraZo.Shell.Gui;
+
+namespace DalreNix.Plugins.CommonTools.Gui.Forms.Charting
+{
+    /// <summary>
+    /// Tool window listing the chart of the active view and its series; the one clicked becomes
+    /// the selection, so its properties show in the property grid.
+    /// </summary>
+    public class ChartLegendView : UserControl, IView
+    {
+        private readonly GuiPlugin guiPlugin;
+        private readonly ListBox listBox;
+        private IChart chart;
+
+        public ChartLegendView(GuiPlugin guiPlugin)
+        {
+            this.guiPlugin = guiPlugin;
+            listBox = new ListBox { Dock = DockStyle.Fill };
+            listBox.Format += (s, e) => e.Value = e.ListItem == chart ? (string.IsNullOrEmpty(chart.Title) ? "Chart" : chart.Title) : ((ObraZo.Controls.Swf.Charting.Series.IChartSeries) e.ListItem).Title;
+            listBox.SelectedIndexChanged += (s, e) =>
+                                                {
+                                                    if (listBox.SelectedItem != null && guiPlugin.Gui != null)
+                                                    {
+                                                        guiPlugin.Gui.Selection = listBox.SelectedItem;
+                                                    }
+                                                };
+            Controls.Add(listBox);
+        }
+
+        /// <summary>
+        /// The chart listed (an IChart).
+        /// </summary>
+        public object Data
+        {
+            get { return chart; }
+            set
+            {
+                chart = (IChart) value;
+                listBox.Items.Clear();
+                if (chart == null)
+                {
+                    return;
+                }
+                listBox.Items.Add(chart);
+                foreach (var series in chart.Series)
+                {
+                    listBox.Items.Add(series);
+                }
+            }
+        }
+
+        public Image Image { get; set; }
+
+        public ViewInfo ViewInfo { get; set; }
+
+        public void EnsureVisible(object item)
+        {
+        }
+    }
+}

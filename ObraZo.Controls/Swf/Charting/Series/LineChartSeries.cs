@@ -1,0 +1,9 @@
+namespace ObraZo.Controls.Swf.Charting.Series
+{
+    /// <summary>
+    /// A series drawn as a line through its points.
+    /// </summary>
+    public class LineChartSeries : ChartSeries, ILineChartSeries
+    {
+    }
+}

@@ -1,0 +1,68 @@
+using System.Drawing;
+using System.Windows.Forms;
+
+namespace ObraZo.Controls.Swf.Table
+{
+    /// <summary>
+    /// A table of the rows of its data (a list, binding list or data table), one column per
+    /// member of the rows; editable where the data is.
+    /// </summary>
+    public class TableView : UserControl, IView
+    {
+        private readonly DataGridView dataGridView;
+        private object data;
+
+        public TableView()
+        {
+            dataGridView = new DataGridView
+                               {
+                                   Dock = DockStyle.Fill,
+                                   AutoGenerateColumns = true,
+                                   SelectionMode = DataGridViewSelectionMode.FullRowSelect,
+                                   AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.AllCells,
+                                   BackgroundColor = SystemColors.Window
+                               };
+            Controls.Add(dataGridView);
+        }
+
+        public object Data
+        {
+            get { return data; }
+            set
+            {
+                data = value;
+                dataGridView.DataSource = value;
+            }
+        }
+
+        public Image Image { get; set; }
+
+        public ViewInfo ViewInfo { get; set; }
+
+        public int RowCount
+        {
+            get { return dataGridView.RowCount; }
+        }
+
+        public void EnsureVisible(object item)
+        {
+        }
+
+        /// <summary>
+        /// Selects the row (and scrolls it into view), after clearing the selection when asked.
+        /// </summary>
+        public void SelectRow(int index, bool clearOldSelection)
+        {
+            if (clearOldSelection)
+            {
+                dataGridView.ClearSelection();
+            }
+            if (index < 0 || index >= dataGridView.RowCount)
+            {
+                return;
+            }
+            dataGridView.Rows[index].Selected = true;
+            dataGridView.FirstDisplayedScrollingRowIndex = index;
+        }
+    }
+}
