@@ -9,9 +9,10 @@ namespace GeoAPI.Extensions.Coverages
 {
     /// <summary>
     /// A function over a spatial domain: its arguments locate the values in space (and, for a
-    /// time-dependent coverage, in time, with Time as the first argument).
+    /// time-dependent coverage, in time, with Time as the first argument). A coverage is a feature
+    /// too: the one feature of a map layer or of a spatial operation's data.
     /// </summary>
-    public interface ICoverage : IFunction, IEditableObject
+    public interface ICoverage : IFunction, IEditableObject, GeoAPI.Extensions.Feature.IComplexFeature
     {
         ICoordinateSystem CoordinateSystem { get; set; }
 

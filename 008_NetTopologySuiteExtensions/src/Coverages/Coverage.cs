@@ -24,6 +24,11 @@ namespace NetTopologySuite.Extensions.Coverages
         {
         }
 
+        /// <summary>
+        /// The feature attributes of the coverage (its function attributes are <see cref="Function.Attributes"/>).
+        /// </summary>
+        GeoAPI.Extensions.Feature.IFeatureAttributeCollection GeoAPI.Extensions.Feature.IFeature.Attributes { get; set; }
+
         public virtual ICoordinateSystem CoordinateSystem
         {
             get { return coordinateSystem; }

@@ -18,7 +18,6 @@ using SharpMap.Api.SpatialOperations;
 using SharpMap.Api.Editors;
 using SharpMap.Data.Providers;
 using SharpMap.Editors;
-using SharpMap.Editors.Interactors;
 using SharpMap.Rendering;
 using SharpMap.Rendering.Thematics;
 using SharpMap.SpatialOperations;
@@ -102,8 +101,8 @@ namespace SharpMap.Layers
             {
                 if (spatialOperationSet != null)
                 {
-                    spatialOperationSet.CollectionChanged -= SpatialOperationsOnCollectionChanged;
-                    spatialOperationSet.PropertyChanged -= SpatialOperationSetPropertyChanged;
+                    ((INotifyCollectionChange) spatialOperationSet).CollectionChanged -= SpatialOperationsOnCollectionChanged;
+                    ((INotifyPropertyChanged) spatialOperationSet).PropertyChanged -= SpatialOperationSetPropertyChanged;
                 }
 
                 spatialOperationSet = value;
@@ -133,8 +132,8 @@ namespace SharpMap.Layers
                     // The handlers are attached only after the existing operations have layers, so
                     // building those layers raises no collection events that would add them a
                     // second time.
-                    spatialOperationSet.CollectionChanged += SpatialOperationsOnCollectionChanged;
-                    spatialOperationSet.PropertyChanged += SpatialOperationSetPropertyChanged;
+                    ((INotifyCollectionChange) spatialOperationSet).CollectionChanged += SpatialOperationsOnCollectionChanged;
+                    ((INotifyPropertyChanged) spatialOperationSet).PropertyChanged += SpatialOperationSetPropertyChanged;
 
                     ShowOutputOnly();
                 }

@@ -496,7 +496,7 @@ namespace SharpMap.SpatialOperations
             // The single-argument accessors are the default. Only discrete grid point coverages
             // need the two-argument form.
             locationTransform = null;
-            getCoverageValue = GetCoverageValueSingleArgument;
+            getCoverageValue = GetCoverageValueSingleArgument<T>;
             setCoverageValue = SetCoverageValueSingleArgument;
             
             // The three unstructured checks run in sequence, and flow link takes precedence
@@ -530,7 +530,7 @@ namespace SharpMap.SpatialOperations
             else if (coverage is IDiscreteGridPointCoverage)
             {
                 locationTransform = GetDiscreteGridPointCoverageLocation;
-                getCoverageValue = GetCoverageValueTwoArguments;
+                getCoverageValue = GetCoverageValueTwoArguments<T>;
                 setCoverageValue = SetCoverageValueTwoArguments;
                 return;
             }

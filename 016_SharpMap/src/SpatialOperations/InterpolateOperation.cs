@@ -183,7 +183,7 @@ namespace SharpMap.SpatialOperations
             var samplesCloned = new PointCloudFeatureProvider(); 
             foreach (var samples in Samples)
             {
-                foreach (var feature in samples.Provider.Features)
+                foreach (IFeature feature in samples.Provider.Features)
                 {
                     // Samples are cloned so masking and interpolation cannot alter the source
                     // features.

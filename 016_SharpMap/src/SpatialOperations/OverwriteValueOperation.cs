@@ -6,7 +6,6 @@ using log4net;
 using SharpMap.Api;
 using SharpMap.Api.SpatialOperations;
 using SharpMap.Data.Providers;
-using SharpMap.Helpers;
 using GeoAPI.Extensions.CoordinateSystems;
 
 namespace SharpMap.SpatialOperations

@@ -11,7 +11,6 @@ using GeoAPI.Extensions.CoordinateSystems;
 using log4net;
 using SharpMap.Api;
 using SharpMap.Api.SpatialOperations;
-using SharpMap.Utilities.Indexing;
 
 namespace SharpMap.SpatialOperations
 {

@@ -110,5 +110,14 @@ namespace SharpMap.Rendering.Optimize
         {
             return fillColorsArray[cellIndex];
         }
+
+        // The merged cells are polygons with a colour, drawn as they are; they have no edges or
+        // grid topology.
+        public bool IsEdgeBlocked(int edgeIndex) { throw new System.NotSupportedException(); }
+        public int GetVertexFromIndexForEdge(int edgeIndex) { throw new System.NotSupportedException(); }
+        public int GetVertexToIndexForEdge(int edgeIndex) { throw new System.NotSupportedException(); }
+        public Coordinate GetCellCenter(int cellIndex) { throw new System.NotSupportedException(); }
+        public IList<int> GetCellIndicesForVertex(int vertexIndex) { throw new System.NotSupportedException(); }
+        public IList<int> GetVertexIndicesForCell(int cellIndex) { throw new System.NotSupportedException(); }
     }
 }

@@ -19,12 +19,10 @@ namespace SharpMap.Rendering.Thematics
         private string attributeName;
         public IStyle DefaultStyle
         {
-            [Entity]
             get
             {
                 return _DefaultStyle;
             }
-            [Entity]
             set
             {
                 _DefaultStyle = value;
@@ -33,12 +31,10 @@ namespace SharpMap.Rendering.Thematics
         private IStyle _DefaultStyle;
         public GetStyleMethod StyleDelegate
         {
-            [Entity]
             get
             {
                 return _getStyleDelegate;
             }
-            [Entity]
             set
             {
                 _getStyleDelegate = value;
@@ -84,7 +80,6 @@ namespace SharpMap.Rendering.Thematics
         {
             return _DefaultStyle;
         }
-        [Entity]
         public virtual IEventedList<IThemeItem> ThemeItems
         {
             get
@@ -104,7 +99,6 @@ namespace SharpMap.Rendering.Thematics
         {
             throw new NotImplementedException();
         }
-        [Entity]
         public virtual string AttributeName
         {
             get

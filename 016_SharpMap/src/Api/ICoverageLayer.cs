@@ -1,0 +1,19 @@
+using System;
+using GeoAPI.Extensions.Coverages;
+
+using SharpMap.Api.Layers;
+
+namespace SharpMap.Api
+{
+    /// <summary>
+    /// A layer that shows a coverage.
+    /// </summary>
+    public interface ICoverageLayer : ILayer
+    {
+        ICoverage Coverage { get; set; }
+
+        IComparable MinValue { get; }
+
+        IComparable MaxValue { get; }
+    }
+}
