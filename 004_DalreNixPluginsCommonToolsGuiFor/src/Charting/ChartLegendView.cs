@@ -20,7 +20,6 @@ namespace DalreNix.Plugins.CommonTools.Gui.Forms.Charting
         {
             this.guiPlugin = guiPlugin;
             listBox = new ListBox { Dock = DockStyle.Fill };
-            listBox.Format += (s, e) => e.Value = e.ListItem == chart ? (string.IsNullOrEmpty(chart.Title) ? "Chart" : chart.Title) : ((ObraZo.Controls.Swf.Charting.Series.IChartSeries) e.ListItem).Title;
             listBox.SelectedIndexChanged += (s, e) =>
                                                 {
                                                     if (listBox.SelectedItem != null && guiPlugin.Gui != null)

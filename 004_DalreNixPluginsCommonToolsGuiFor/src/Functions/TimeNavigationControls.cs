@@ -95,6 +95,7 @@ namespace DalreNix.Plugins.CommonTools.Gui.Forms.Functions
             var button = new Button { Image = image, Size = new Size(22, 22), Margin = new Padding(1), Text = image == null ? toolTip.Substring(0, 1) : "" };
             new ToolTip().SetToolTip(button, toolTip);
             button.Click += click;
+            button.Click += (s, e) => UpdateCurrentTimeLabel();
             buttonsPanel.Controls.Add(button);
         }
     }

@@ -54,6 +54,11 @@ namespace ObraZo.Controls.Swf.Charting
             get { return series; }
         }
 
+        public override string ToString()
+        {
+            return string.IsNullOrEmpty(Title) ? "Chart" : Title;
+        }
+
         /// <summary>
         /// Makes the curves of the graph pane from the series.
         /// </summary>

@@ -18,8 +18,8 @@ namespace ObraZo.Controls.Swf.Table
                                {
                                    Dock = DockStyle.Fill,
                                    AutoGenerateColumns = true,
+                                   AllowUserToAddRows = false,
                                    SelectionMode = DataGridViewSelectionMode.FullRowSelect,
-                                   AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.AllCells,
                                    BackgroundColor = SystemColors.Window
                                };
             Controls.Add(dataGridView);

@@ -196,6 +196,7 @@ namespace DalreNix.Gui
                 form.Controls.Add(listBox);
                 form.Controls.Add(okButton);
                 form.AcceptButton = okButton;
+                form.ActiveControl = listBox;
                 return form.ShowDialog() == DialogResult.OK ? items[listBox.SelectedIndex] : null;
             }
         }

@@ -184,6 +184,11 @@ namespace ObraZo.Controls.Swf.Charting.Series
             OnChanged();
         }
 
+        public override string ToString()
+        {
+            return Title;
+        }
+
         /// <summary>
         /// The ZedGraph curve drawing the series.
         /// </summary>
