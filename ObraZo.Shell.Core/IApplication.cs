@@ -47,6 +47,11 @@ namespace ObraZo.Shell.Core
 
         bool IsRunning { get; }
 
+        /// <summary>
+        /// Runs scripts; the scripting plugin replaces it when it is loaded.
+        /// </summary>
+        IScriptRunner ScriptRunner { get; set; }
+
         void Run();
 
         void CreateNewProject();

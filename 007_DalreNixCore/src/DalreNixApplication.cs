@@ -39,6 +39,7 @@ namespace DalreNix.Core
         {
             userSettings = new DalreNixApplicationSettings(Settings.Default);
             ProjectRepositoryFactory = new ProjectRepositoryFactory<InMemoryProjectRepository>();
+            ScriptRunner = new NoScriptRunner();
         }
 
         /// <summary>
@@ -73,6 +74,8 @@ namespace DalreNix.Core
         }
 
         public bool IsRunning { get; private set; }
+
+        public IScriptRunner ScriptRunner { get; set; }
 
         public Project Project
         {

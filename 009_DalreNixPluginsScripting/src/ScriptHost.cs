@@ -280,7 +280,8 @@ namespace DalreNix.Plugins.Scripting
         public void UpdateModules(bool reloadOutdated)
         {
             PythonDictionary modules = Python.GetSysModule(engine).GetVariable<PythonDictionary>("modules");
-            var reload = Python.GetBuiltinModule(engine).GetVariable<BuiltinFunction>("reload");
+            // Python 3 has no builtin reload: modules are reloaded through the importer
+            var context = new ModuleContext(new PythonDictionary(), (PythonContext)HostingHelpers.GetLanguageContext(engine)).GlobalContext;
 
             foreach (var module in modules.Select(kvp => kvp.Value).OfType<PythonModule>())
             {
@@ -309,7 +310,7 @@ namespace DalreNix.Plugins.Scripting
                     {
                         try
                         {
-                            engine.Operations.Invoke(reload, module);
+                            Importer.ReloadModule(context, module);
                         }
                         catch (Exception exception)
                         {
@@ -481,7 +482,7 @@ namespace DalreNix.Plugins.Scripting
             // make sure system.drawing is always there
             engine.Operations.Invoke(addReferenceDelegate, @"System.Drawing");
 
-            string path = Path.Combine(dir, @"DLLs\AddAsClrRef.txt");
+            string path = Path.Combine(dir, Path.Combine("DLLs", "AddAsClrRef.txt"));
             if (!File.Exists(path))
             {
                 return;
@@ -497,7 +498,7 @@ namespace DalreNix.Plugins.Scripting
                     // Each line of AddAsClrRef.txt is taken as a file name relative to the DLLs
                     // folder. The bitness check uses that full path, but AddReference receives the
                     // bare line.
-                    var dllPath = Path.Combine(dir, @"DLLs\" + line);
+                    var dllPath = Path.Combine(dir, Path.Combine("DLLs", line));
                     var dllIs64Bit = AssemblyUtils.Is64BitDll(dllPath);
 
                     // A DLL whose bitness differs from the current process is skipped with a
@@ -558,7 +559,7 @@ namespace DalreNix.Plugins.Scripting
         {
             ICollection<string> paths = engine.GetSearchPaths();
             paths.Add(Path.Combine(dir, @"Lib"));
-            paths.Add(Path.Combine(dir, @"Lib\site-packages"));
+            paths.Add(Path.Combine(dir, Path.Combine("Lib", "site-packages")));
             paths.Add(Path.Combine(dir, @"DLLs"));
             // Additional search paths are static and shared by all hosts. They are read only when
             // a runtime is created, and only when default libraries are not skipped.
