@@ -13,6 +13,7 @@ using ObraZo.Utils.Collections.Generic;
 using ObraZo.Utils.Data;
 using SharpMap.Api;
 using SharpMap.Api.Layers;
+using SharpMap.Layers;
 
 namespace SharpMap
 {
@@ -272,7 +273,7 @@ namespace SharpMap
         public virtual Envelope GetExtents()
         {
             Envelope extents = null;
-            foreach (var layer in Layers)
+            foreach (var layer in Layers.Where(l => !l.ExcludeFromMapExtent))
             {
                 Envelope envelope;
                 try

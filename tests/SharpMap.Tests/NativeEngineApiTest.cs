@@ -1,7 +1,8 @@
+using System.IO;
 using System.Linq;
 using NetTopologySuite.Extensions.Grids;
+using ObraZo.Utils.NetCdf;
 using SharpMap.Api;
-using SharpMap.Api.GridGeom;
 using Xunit;
 
 namespace SharpMap.Tests
@@ -9,29 +10,49 @@ namespace SharpMap.Tests
     public class NativeEngineApiTest
     {
         [Fact]
-        public void GridGeomFindsTheCellsOfAGridWithoutCells()
+        public void CellsOfANetFileAreFoundAndBuildTheGrid()
         {
             var grid = TestData.CreateUnstructuredGrid(false);
-
-            DisposableMeshGeometry mesh;
-            using (var api = new RemoteGridGeomApi())
+            var path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + "_net.nc");
+            var file = NetCdfFile.CreateNew(path);
+            var nodes = file.AddDimension("nNetNode", grid.Vertices.Count);
+            var links = file.AddDimension("nNetLink", grid.Edges.Count);
+            var linkPoints = file.AddDimension("nNetLinkPts", 2);
+            var x = file.AddVariable("NetNode_x", typeof(double), new[] { nodes });
+            var y = file.AddVariable("NetNode_y", typeof(double), new[] { nodes });
+            var netLink = file.AddVariable("NetLink", typeof(int), new[] { links, linkPoints });
+            file.Create();
+            file.Write(x, grid.Vertices.Select(v => v.X).ToArray());
+            file.Write(y, grid.Vertices.Select(v => v.Y).ToArray());
+            var linkArray = new int[grid.Edges.Count, 2];
+            for (var i = 0; i < grid.Edges.Count; i++)
             {
-                mesh = api.CreateCells(new DisposableMeshGeometry(grid));
+                linkArray[i, 0] = grid.Edges[i].VertexFromIndex + 1;
+                linkArray[i, 1] = grid.Edges[i].VertexToIndex + 1;
             }
+            file.Write(netLink, linkArray);
+            file.Close();
 
-            Assert.Equal(4, mesh.numberOfFaces);
-            Assert.Equal(4, mesh.maxNumberOfFaceNodes);
-            // 1-based vertex numbers, as the grid factory reads them from a net file
-            var cellArray = new int[mesh.numberOfFaces, mesh.maxNumberOfFaceNodes];
-            for (var i = 0; i < mesh.numberOfFaces; i++)
+            int[] cellData;
+            int numberOfCells;
+            try
             {
-                for (var j = 0; j < mesh.maxNumberOfFaceNodes; j++)
+                using (var api = new RemoteGeometryApi())
                 {
-                    cellArray[i, j] = mesh.faceNodes[i * mesh.maxNumberOfFaceNodes + j];
+                    cellData = api.FindCells(path, out numberOfCells);
                 }
             }
-            var cells = UnstructuredGridFactory.ConstructCells(cellArray, grid);
-            Assert.Equal(new[] { "15,15", "15,5", "5,15", "5,5" }, cells.Select(c => c.CenterX + "," + c.CenterY).OrderBy(s => s).ToArray());
+            finally
+            {
+                File.Delete(path);
+            }
+
+            // the rows are read as the net file importer does: 1-based corner numbers
+            Assert.Equal(4, numberOfCells);
+            var cells = new int[numberOfCells, cellData.Length / numberOfCells];
+            System.Buffer.BlockCopy(cellData, 0, cells, 0, cellData.Length * sizeof(int));
+            var built = UnstructuredGridFactory.CreateFromVertexAndEdgeList(grid.Vertices, linkArray, cells);
+            Assert.Equal(new[] { "15,15", "15,5", "5,15", "5,5" }, built.Cells.Select(c => c.CenterX + "," + c.CenterY).OrderBy(s => s).ToArray());
         }
     }
 }

@@ -41,6 +41,7 @@ namespace SharpMap.Layers
         {
             Visible = true;
             Selectable = true;
+            ShowInTreeView = true;
             Opacity = 1f;
             CustomRenderers = new List<IFeatureRenderer>();
             renderRequired = true;
@@ -74,6 +75,10 @@ namespace SharpMap.Layers
         public virtual bool Selectable { get; set; }
 
         public virtual bool ReadOnly { get; set; }
+
+        public virtual bool ShowInTreeView { get; set; }
+
+        public virtual bool ExcludeFromMapExtent { get; set; }
 
         [Aggregation]
         public virtual IMap Map { get; set; }
@@ -164,13 +169,14 @@ namespace SharpMap.Layers
         public virtual IList<IFeatureRenderer> CustomRenderers { get; set; }
 
         /// <summary>
-        /// The smallest value of the theme attribute over the features (0 without values).
+        /// The smallest value of the coverage of a coverage layer, else of the theme attribute
+        /// over the features (0 without values).
         /// </summary>
         public virtual double MinDataValue
         {
             get
             {
-                var values = GetThemeAttributeValues().ToList();
+                var values = GetDataValues().ToList();
                 return values.Count > 0 ? values.Min() : 0.0;
             }
         }
@@ -179,7 +185,7 @@ namespace SharpMap.Layers
         {
             get
             {
-                var values = GetThemeAttributeValues().ToList();
+                var values = GetDataValues().ToList();
                 return values.Count > 0 ? values.Max() : 0.0;
             }
         }
@@ -290,6 +296,8 @@ namespace SharpMap.Layers
             clone.NameIsReadOnly = NameIsReadOnly;
             clone.Visible = Visible;
             clone.Selectable = Selectable;
+            clone.ShowInTreeView = ShowInTreeView;
+            clone.ExcludeFromMapExtent = ExcludeFromMapExtent;
             clone.Opacity = Opacity;
             clone.ThemeGroup = ThemeGroup;
             clone.AutoUpdateThemeOnDataSourceChanged = AutoUpdateThemeOnDataSourceChanged;
@@ -391,8 +399,20 @@ namespace SharpMap.Layers
             OnDataChanged();
         }
 
-        private IEnumerable<double> GetThemeAttributeValues()
+        private IEnumerable<double> GetDataValues()
         {
+            var coverageLayer = this as ICoverageLayer;
+            if (coverageLayer != null)
+            {
+                var coverage = coverageLayer.Coverage;
+                if (coverage == null || coverage.Components.Count == 0)
+                {
+                    return Enumerable.Empty<double>();
+                }
+                var component = coverage.Components[0];
+                return new[] { component.MinValue, component.MaxValue }.Where(v => v != null).Select(Convert.ToDouble);
+            }
+
             if (DataSource == null || Theme == null || string.IsNullOrEmpty(Theme.AttributeName))
             {
                 return Enumerable.Empty<double>();

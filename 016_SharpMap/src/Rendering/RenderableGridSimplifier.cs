@@ -6,6 +6,7 @@ using GeoAPI.Extensions.Coverages;
 using GeoAPI.Geometries;
 using SharpMap.Api;
 using SharpMap.Api.Layers;
+using SharpMap.Layers;
 using SharpMap.Rendering.Optimize;
 
 namespace SharpMap.Rendering

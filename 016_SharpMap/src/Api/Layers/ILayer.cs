@@ -26,6 +26,16 @@ namespace SharpMap.Api.Layers
 
         bool ReadOnly { get; set; }
 
+        /// <summary>
+        /// The layer is listed in the layer tree of the map.
+        /// </summary>
+        bool ShowInTreeView { get; set; }
+
+        /// <summary>
+        /// The layer is left out of the extent of the map (zoom to extents).
+        /// </summary>
+        bool ExcludeFromMapExtent { get; set; }
+
         IMap Map { get; set; }
 
         IFeatureProvider DataSource { get; set; }

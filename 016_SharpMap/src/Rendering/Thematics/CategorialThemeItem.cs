@@ -14,6 +14,13 @@ namespace SharpMap.Rendering.Thematics
         {
         }
 
+        /// <summary>
+        /// A legend entry without a value (matching no value).
+        /// </summary>
+        public CategorialThemeItem(string label, IStyle style, Image symbol) : this(label, style, symbol, null)
+        {
+        }
+
         public CategorialThemeItem(string label, IStyle style, Image symbol, object value)
         {
             Label = label;

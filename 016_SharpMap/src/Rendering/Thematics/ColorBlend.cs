@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.Drawing.Drawing2D;
 
 namespace SharpMap.Rendering.Thematics
 {
@@ -47,6 +48,20 @@ namespace SharpMap.Rendering.Thematics
                 }
             }
             return Colors[Colors.Length - 1];
+        }
+
+        /// <summary>
+        /// A brush painting the blend over the rectangle in the direction of the angle (degrees,
+        /// clockwise from the x axis).
+        /// </summary>
+        public LinearGradientBrush ToBrush(Rectangle rectangle, float angle)
+        {
+            var brush = new LinearGradientBrush(rectangle, Color.Black, Color.White, angle, true);
+            if (Colors.Length > 1)
+            {
+                brush.InterpolationColors = new System.Drawing.Drawing2D.ColorBlend { Colors = Colors, Positions = Positions };
+            }
+            return brush;
         }
 
         public object Clone()

@@ -54,7 +54,7 @@ namespace SharpMap.Rendering.Thematics
         /// gives the labels.
         /// </summary>
         public static CategorialTheme CreateCategorialTheme(string attributeName, VectorStyle defaultStyle, ColorBlend blend,
-                                                            int numberOfClasses, IList values, IList<string> categories,
+                                                            int numberOfClasses, IList<IComparable> values, IList<string> categories,
                                                             int sizeMin, int sizeMax)
         {
             var theme = new CategorialTheme(attributeName, (VectorStyle) defaultStyle.Clone());

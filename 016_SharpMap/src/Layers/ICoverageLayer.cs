@@ -2,8 +2,7 @@ using System;
 using GeoAPI.Extensions.Coverages;
 
 using SharpMap.Api.Layers;
-
-namespace SharpMap.Api
+namespace SharpMap.Layers
 {
     /// <summary>
     /// A layer that shows a coverage.
