@@ -72,7 +72,16 @@ namespace DalreNix.Gui
             }
 
             importer.TargetDataDirectory = gui.Application.ProjectDataDirectory;
-            var item = importer.ImportItem(path, folder);
+            object item;
+            try
+            {
+                item = importer.ImportItem(path, folder);
+            }
+            catch (Exception exception)
+            {
+                log.Error(string.Format("{0} failed: {1}", importer.Name, exception.Message), exception);
+                return;
+            }
             if (item == null)
             {
                 log.ErrorFormat("Nothing was imported by {0}", importer.Name);
@@ -128,13 +137,20 @@ namespace DalreNix.Gui
                 }
             }
 
-            if (exporter.Export(exportItem, path))
+            try
             {
-                log.InfoFormat("Exported {0} with {1}", exportItem, exporter.Name);
+                if (exporter.Export(exportItem, path))
+                {
+                    log.InfoFormat("Exported {0} with {1}", exportItem, exporter.Name);
+                }
+                else
+                {
+                    log.ErrorFormat("{0} did not export {1}", exporter.Name, exportItem);
+                }
             }
-            else
+            catch (Exception exception)
             {
-                log.ErrorFormat("{0} did not export {1}", exporter.Name, exportItem);
+                log.Error(string.Format("{0} failed: {1}", exporter.Name, exception.Message), exception);
             }
         }
 
