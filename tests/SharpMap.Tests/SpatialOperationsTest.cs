@@ -7,6 +7,7 @@ using NetTopologySuite.Extensions.Features;
 using NetTopologySuite.Geometries;
 using SharpMap.Api.SpatialOperations;
 using SharpMap.Data.Providers;
+using SharpMap.Extensions.CoordinateSystems;
 using SharpMap.SpatialOperations;
 using Xunit;
 
@@ -153,6 +154,21 @@ namespace SharpMap.Tests
                 Assert.Equal(new[] { 1.0, 11, 12, 13, 7, 7, 7, 7 }, TestData.PointValues(set.Output.Provider));
                 Assert.Equal(new[] { 0.0, 5, 10, 12 }, set.Output.Provider.Features.Cast<IPointValue>().Skip(4).Select(p => p.X).ToArray());
                 Assert.False(ContourOperation.ValidateSampleDistance(0.0005, new[] { new Feature { Geometry = new LineString(new[] { new Coordinate(0, 0), new Coordinate(12, 0) }) } }));
+
+                // imported samples are taken into the system of the data (here from WGS 84 to RD)
+                Map.CoordinateSystemFactory = new OgrCoordinateSystemFactory();
+                File.WriteAllLines(file, new[] { "5 52 1" });
+                var import = new ImportSamplesOperation(false)
+                                 {
+                                     Name = "import",
+                                     FilePath = file,
+                                     SourceCoordinateSystem = Map.CoordinateSystemFactory.CreateFromEPSG(4326),
+                                     TargetCoordinateSystem = Map.CoordinateSystemFactory.CreateFromEPSG(28992)
+                                 };
+                import.Execute();
+                var point = import.Output.Provider.Features.Cast<IPointValue>().Single();
+                Assert.Equal(128410, point.X, 0);
+                Assert.Equal(445807, point.Y, 0);
             }
             finally
             {
