@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.Linq;
@@ -9,6 +10,7 @@ using GeoAPI.Extensions.Feature;
 using GeoAPI.Geometries;
 using NetTopologySuite.Geometries;
 using ObraZo.Utils.Aop;
+using ObraZo.Utils.Collections;
 using SharpMap.Api;
 using SharpMap.Api.Editors;
 using SharpMap.Api.Layers;
@@ -51,6 +53,16 @@ namespace SharpMap.Layers
         {
             this.name = name;
         }
+
+        // The change events of the layer (raised by the entity aspect: its own property changes
+        // and those of its sub-layers and theme), declared so views can subscribe to a layer.
+        public virtual event PropertyChangingEventHandler PropertyChanging;
+
+        public virtual event PropertyChangedEventHandler PropertyChanged;
+
+        public virtual event NotifyCollectionChangingEventHandler CollectionChanging;
+
+        public virtual event NotifyCollectionChangedEventHandler CollectionChanged;
 
         /// <summary>
         /// A read-only name (<see cref="NameIsReadOnly"/>) is not changed.
