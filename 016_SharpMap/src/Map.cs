@@ -48,6 +48,16 @@ namespace SharpMap
             Layers = new EventedList<ILayer>();
         }
 
+        // The change events of the map (raised by the entity aspect: its own property changes and
+        // those of its layers), declared so views can subscribe to a map.
+        public virtual event PropertyChangingEventHandler PropertyChanging;
+
+        public virtual event PropertyChangedEventHandler PropertyChanged;
+
+        public virtual event NotifyCollectionChangingEventHandler CollectionChanging;
+
+        public virtual event NotifyCollectionChangedEventHandler CollectionChanged;
+
         /// <summary>
         /// Makes the coordinate systems of the program and the transformations between them; set
         /// by the GIS plugin at its start.
