@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using GeoAPI.CoordinateSystems.Transformations;
 using GeoAPI.Extensions.CoordinateSystems;
+using ObraZo.Utils;
 using ObraZo.Utils.Collections.Generic;
 using ObraZo.Utils.Data;
 
@@ -10,7 +11,7 @@ namespace SharpMap.Api.SpatialOperations
     /// An operation on spatial data (coverages, point clouds, features): reads its inputs, writes
     /// its output, and runs inside a spatial operation set.
     /// </summary>
-    public interface ISpatialOperation : IUnique<long>
+    public interface ISpatialOperation : IUnique<long>, INameable
     {
         string Name { get; set; }
 
