@@ -95,7 +95,7 @@ namespace DalreNix.Plugins.ProjectExplorer
                 selecting = true;
                 try
                 {
-                    treeView.SelectedNode = node;
+                    treeView.SelectedNode = (ITreeNode) node;
                 }
                 finally
                 {

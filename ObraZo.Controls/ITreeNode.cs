@@ -32,5 +32,7 @@ namespace ObraZo.Controls
         ITreeNodePresenter Presenter { get; }
 
         void Collapse();
+
+        void Collapse(bool ignoreChildren);
     }
 }

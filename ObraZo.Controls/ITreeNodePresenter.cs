@@ -18,5 +18,17 @@ namespace ObraZo.Controls
         IEnumerable GetChildNodeObjects(object parentNodeData, ITreeNode node);
 
         IMenuItem GetContextMenu(ITreeNode sender, object nodeData);
+
+        /// <summary>
+        /// Called when the user checked or unchecked the node.
+        /// </summary>
+        void OnNodeChecked(ITreeNode node);
+
+        bool CanRemove(object nodeData);
+
+        /// <summary>
+        /// Removes the data of a node from its parent's data; false when it was not removed.
+        /// </summary>
+        bool RemoveNodeData(object parentNodeData, object nodeData);
     }
 }

@@ -10,5 +10,12 @@ namespace ObraZo.Shell.Gui
         bool Visible { get; }
 
         void Close();
+
+        /// <summary>
+        /// Shows the wait cursor over the window until SetWaitCursorOff.
+        /// </summary>
+        void SetWaitCursorOn();
+
+        void SetWaitCursorOff();
     }
 }

@@ -21,10 +21,25 @@ namespace ObraZo.Shell.Gui
         public Action<object> AfterCreate { get; set; }
 
         /// <summary>
+        /// Only data for which it returns true is shown through this property info; none: all.
+        /// </summary>
+        public Func<object, bool> AdditionalDataCheck { get; set; }
+
+        /// <summary>
+        /// The object whose properties are shown for the data; none: the data itself.
+        /// </summary>
+        public Func<object, object> GetObjectPropertiesData { get; set; }
+
+        /// <summary>
         /// The object properties of the data.
         /// </summary>
         public object CreateObjectProperties(object data)
         {
+            if (GetObjectPropertiesData != null)
+            {
+                data = GetObjectPropertiesData(data);
+            }
+
             if (!typeof(IObjectProperties).IsAssignableFrom(PropertyType))
             {
                 var propertyPage = Activator.CreateInstance(PropertyType, data);
@@ -51,6 +66,8 @@ namespace ObraZo.Shell.Gui
     public class PropertyInfo<TObject, TProperty> : PropertyInfo where TProperty : IObjectProperties, new()
     {
         private Action<TProperty> afterCreate;
+        private Func<TObject, bool> additionalDataCheck;
+        private Func<TObject, object> getObjectPropertiesData;
 
         public PropertyInfo()
         {
@@ -65,6 +82,26 @@ namespace ObraZo.Shell.Gui
             {
                 afterCreate = value;
                 base.AfterCreate = value == null ? (Action<object>) null : o => value((TProperty) o);
+            }
+        }
+
+        public new Func<TObject, bool> AdditionalDataCheck
+        {
+            get { return additionalDataCheck; }
+            set
+            {
+                additionalDataCheck = value;
+                base.AdditionalDataCheck = value == null ? (Func<object, bool>) null : o => value((TObject) o);
+            }
+        }
+
+        public new Func<TObject, object> GetObjectPropertiesData
+        {
+            get { return getObjectPropertiesData; }
+            set
+            {
+                getObjectPropertiesData = value;
+                base.GetObjectPropertiesData = value == null ? (Func<object, object>) null : o => value((TObject) o);
             }
         }
     }

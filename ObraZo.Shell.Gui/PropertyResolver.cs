@@ -34,9 +34,9 @@ namespace ObraZo.Shell.Gui
         private static PropertyInfo GetPropertyInfo(IList<PropertyInfo> propertyInfos, object data)
         {
             var type = data.GetType();
-            var candidates = propertyInfos.Where(pi => pi.ObjectType.IsAssignableFrom(type)).ToList();
+            var candidates = propertyInfos.Where(pi => pi.ObjectType.IsAssignableFrom(type) && (pi.AdditionalDataCheck == null || pi.AdditionalDataCheck(data))).ToList();
             return candidates.FirstOrDefault(pi => pi.ObjectType == type) ??
-                   candidates.FirstOrDefault(pi => !candidates.Any(o => o != pi && pi.ObjectType.IsAssignableFrom(o.ObjectType)));
+                   candidates.FirstOrDefault(pi => !candidates.Any(o => o.ObjectType != pi.ObjectType && pi.ObjectType.IsAssignableFrom(o.ObjectType)));
         }
     }
 }

@@ -13,6 +13,14 @@ namespace ObraZo.Utils
             return Snap(timeNavigatable, timeNavigatable.SnappingMode, start);
         }
 
+        /// <summary>
+        /// The start moved onto the times by the given snapping mode.
+        /// </summary>
+        public static DateTime GetStartTime(ITimeNavigatable timeNavigatable, SnappingMode snappingMode, DateTime start, DateTime? end)
+        {
+            return Snap(timeNavigatable, snappingMode, start);
+        }
+
         public static DateTime GetEndTime(ITimeNavigatable timeNavigatable, DateTime start, DateTime end)
         {
             return Snap(timeNavigatable, timeNavigatable.SnappingMode, end);

@@ -17,6 +17,12 @@ namespace GeoAPI.Extensions.Coverages
         ICoordinateSystem CoordinateSystem { get; set; }
 
         /// <summary>
+        /// The attributes of the coverage as a function (its feature attributes are those of
+        /// IFeature).
+        /// </summary>
+        new System.Collections.Generic.IDictionary<string, string> Attributes { get; set; }
+
+        /// <summary>
         /// The area the coverage covers.
         /// </summary>
         IGeometry Geometry { get; }

@@ -7,7 +7,7 @@ namespace ObraZo.Utils.Drawing
         /// <summary>
         /// A copy of the image with the overlay drawn on it at (x, y), in its own size.
         /// </summary>
-        public static Image AddOverlayImage(this Image image, Image overlayImage, int x, int y)
+        public static Bitmap AddOverlayImage(this Image image, Image overlayImage, int x, int y)
         {
             return image.AddOverlayImage(overlayImage, x, y, overlayImage.Width, overlayImage.Height);
         }
@@ -15,7 +15,7 @@ namespace ObraZo.Utils.Drawing
         /// <summary>
         /// A copy of the image with the overlay drawn on it in the rectangle (x, y, width, height).
         /// </summary>
-        public static Image AddOverlayImage(this Image image, Image overlayImage, int x, int y, int width, int height)
+        public static Bitmap AddOverlayImage(this Image image, Image overlayImage, int x, int y, int width, int height)
         {
             var result = new Bitmap(image);
             using (var graphics = Graphics.FromImage(result))

@@ -71,6 +71,18 @@ namespace DalreNix.Gui.Forms.MainWindow
             set { Text = value; }
         }
 
+        public void SetWaitCursorOn()
+        {
+            UseWaitCursor = true;
+            Cursor = Cursors.WaitCursor;
+        }
+
+        public void SetWaitCursorOff()
+        {
+            UseWaitCursor = false;
+            Cursor = Cursors.Default;
+        }
+
         public TabControl GetTabControl(ViewLocation location)
         {
             switch (location)

@@ -60,6 +60,14 @@ namespace NetTopologySuite.Extensions.Features
             return displayName != null ? displayName.DisplayName : attributeName;
         }
 
+        /// <summary>
+        /// The [FeatureAttribute] properties of the type.
+        /// </summary>
+        public static IEnumerable<PropertyInfo> GetFeatureProperties(this Type featureType)
+        {
+            return GetFeatureAttributeProperties(featureType);
+        }
+
         private static IEnumerable<PropertyInfo> GetFeatureAttributeProperties(Type featureType)
         {
             // An overriding property carries the attribute itself, so each name is taken once.

@@ -8,7 +8,7 @@ namespace ObraZo.Controls.Swf.Charting
     /// <summary>
     /// Draws a chart (its Data) with a ZedGraph control, again each time the chart changes.
     /// </summary>
-    public class ChartView : UserControl, IChartView
+    public partial class ChartView : UserControl, IChartView
     {
         private readonly ZedGraphControl graphControl;
         private Chart chart;
@@ -69,6 +69,7 @@ namespace ObraZo.Controls.Swf.Charting
         private void UpdateChart()
         {
             chart.UpdateCurves();
+            AddToolCurves();
             graphControl.AxisChange();
             graphControl.Invalidate();
         }

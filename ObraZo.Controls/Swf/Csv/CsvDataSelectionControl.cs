@@ -26,6 +26,20 @@ namespace ObraZo.Controls.Swf.Csv
         }
 
         /// <summary>
+        /// Shows the choice of column per field.
+        /// </summary>
+        public bool ColumnSelectionVisible
+        {
+            get { return fieldsPanel.Visible; }
+            set { fieldsPanel.Visible = value; }
+        }
+
+        /// <summary>
+        /// Whether row filters would be offered; this control has none (see Filters).
+        /// </summary>
+        public bool FilteringVisible { get; set; }
+
+        /// <summary>
         /// True while a field has no column.
         /// </summary>
         public bool HasErrors
@@ -44,6 +58,14 @@ namespace ObraZo.Controls.Swf.Csv
                 }
                 return mapping;
             }
+        }
+
+        /// <summary>
+        /// The conditions on the rows to import; this control sets none, so all rows are read.
+        /// </summary>
+        public IEnumerable<CsvFilter> Filters
+        {
+            get { return Enumerable.Empty<CsvFilter>(); }
         }
 
         public void SetData(DataTable dataTable, IEnumerable<CsvRequiredField> requiredFields)

@@ -7,7 +7,7 @@ namespace ObraZo.Controls.Swf.Table
     /// A table of the rows of its data (a list, binding list or data table), one column per
     /// member of the rows; editable where the data is.
     /// </summary>
-    public class TableView : UserControl, IView
+    public partial class TableView : UserControl, IView
     {
         private readonly DataGridView dataGridView;
         private object data;
@@ -23,6 +23,7 @@ namespace ObraZo.Controls.Swf.Table
                                    BackgroundColor = SystemColors.Window
                                };
             Controls.Add(dataGridView);
+            InitializeGridEvents();
         }
 
         public object Data

@@ -15,7 +15,7 @@ namespace ObraZo.Controls.Swf.TreeViewControls
     /// Tree view showing its Data and the objects below it; each object is shown by the node
     /// presenter registered for its type. The nodes follow the changes the data raises.
     /// </summary>
-    public class TreeView : System.Windows.Forms.TreeView, ITreeView
+    public partial class TreeView : System.Windows.Forms.TreeView, ITreeView
     {
         private readonly EventedList<ITreeNodePresenter> nodePresenters = new EventedList<ITreeNodePresenter>();
         private readonly Dictionary<Image, string> imageKeys = new Dictionary<Image, string>();
@@ -48,11 +48,11 @@ namespace ObraZo.Controls.Swf.TreeViewControls
                 data = value;
                 Subscribe(data);
 
-                Nodes.Clear();
+                base.Nodes.Clear();
                 if (data != null)
                 {
                     var rootNode = CreateNode(null, data);
-                    Nodes.Add(rootNode);
+                    base.Nodes.Add(rootNode);
                     rootNode.Expand();
                 }
             }
@@ -82,7 +82,7 @@ namespace ObraZo.Controls.Swf.TreeViewControls
 
         public ITreeNode GetNodeByTag(object tag)
         {
-            return AllNodes(Nodes).FirstOrDefault(n => ReferenceEquals(n.Tag, tag));
+            return AllNodes(base.Nodes).FirstOrDefault(n => ReferenceEquals(n.Tag, tag));
         }
 
         public override void Refresh()
@@ -91,7 +91,7 @@ namespace ObraZo.Controls.Swf.TreeViewControls
             BeginUpdate();
             try
             {
-                foreach (var node in Nodes.OfType<TreeNode>().ToList())
+                foreach (var node in base.Nodes.OfType<TreeNode>().ToList())
                 {
                     RefreshNode(node);
                 }
@@ -134,7 +134,7 @@ namespace ObraZo.Controls.Swf.TreeViewControls
         {
             if (e.Button == MouseButtons.Right && SelectNodeOnRightMouseClick)
             {
-                SelectedNode = e.Node;
+                base.SelectedNode = e.Node;
             }
             base.OnNodeMouseClick(e);
         }

@@ -48,6 +48,41 @@ namespace ObraZo.Controls.Swf.TreeViewControls
         {
         }
 
+        /// <summary>
+        /// What dragging the node may do; nothing unless a presenter allows it.
+        /// </summary>
+        public virtual DragOperations CanDrag(T nodeData)
+        {
+            return DragOperations.None;
+        }
+
+        public virtual void OnNodeChecked(ITreeNode node)
+        {
+        }
+
+        /// <summary>
+        /// Whether the user may delete the node's data; not unless a presenter allows it.
+        /// </summary>
+        protected virtual bool CanRemove(T nodeData)
+        {
+            return false;
+        }
+
+        protected virtual bool RemoveNodeData(object parentNodeData, T nodeData)
+        {
+            return false;
+        }
+
+        bool ITreeNodePresenter.CanRemove(object nodeData)
+        {
+            return nodeData is T && CanRemove((T) nodeData);
+        }
+
+        bool ITreeNodePresenter.RemoveNodeData(object parentNodeData, object nodeData)
+        {
+            return RemoveNodeData(parentNodeData, (T) nodeData);
+        }
+
         void ITreeNodePresenter.UpdateNode(ITreeNode parentNode, ITreeNode node, object nodeData)
         {
             UpdateNode(parentNode, node, (T) nodeData);

@@ -184,6 +184,11 @@ namespace ObraZo.Controls.Swf.Charting.Series
             OnChanged();
         }
 
+        public void Refresh()
+        {
+            CheckDataSource();
+        }
+
         public override string ToString()
         {
             return Title;

@@ -27,5 +27,10 @@ namespace ObraZo.Controls.Swf.Charting.Series
         /// Reads the values from the data source again.
         /// </summary>
         void CheckDataSource();
+
+        /// <summary>
+        /// Reads the values from the data source again and draws them.
+        /// </summary>
+        void Refresh();
     }
 }

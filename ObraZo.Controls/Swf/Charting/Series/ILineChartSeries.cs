@@ -1,3 +1,5 @@
+using System.Drawing;
+
 namespace ObraZo.Controls.Swf.Charting.Series
 {
     /// <summary>
@@ -6,5 +8,16 @@ namespace ObraZo.Controls.Swf.Charting.Series
     public interface ILineChartSeries : IChartSeries
     {
         PointerStyles PointerStyle { get; set; }
+
+        int PointerSize { get; set; }
+
+        Color PointerColor { get; set; }
+
+        bool PointerLineVisible { get; set; }
+
+        /// <summary>
+        /// Width of the line.
+        /// </summary>
+        int Width { get; set; }
     }
 }

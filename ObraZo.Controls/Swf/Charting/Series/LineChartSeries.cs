@@ -5,5 +5,10 @@ namespace ObraZo.Controls.Swf.Charting.Series
     /// </summary>
     public class LineChartSeries : ChartSeries, ILineChartSeries
     {
+        public int Width
+        {
+            get { return LineWidth; }
+            set { LineWidth = value; }
+        }
     }
 }

@@ -1,0 +1,15 @@
+namespace ObraZo.Controls
+{
+    /// <summary>
+    /// A view showing its data as rows and columns.
+    /// </summary>
+    public interface ITableView : IView
+    {
+        int RowCount { get; }
+
+        /// <summary>
+        /// Sizes the columns to their contents (and headers).
+        /// </summary>
+        void BestFitColumns(bool useOnlyFirstWordOfHeader = true);
+    }
+}
