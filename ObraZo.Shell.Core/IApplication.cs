@@ -56,6 +56,23 @@ namespace ObraZo.Shell.Core
 
         void CreateNewProject();
 
+        /// <summary>
+        /// Path of the file of the open project; a new project lives in the temporary folder until
+        /// it is saved elsewhere.
+        /// </summary>
+        string ProjectFilePath { get; }
+
+        /// <summary>
+        /// True while the open project was never saved by the user (it lives in the temporary folder).
+        /// </summary>
+        bool IsProjectTemporary { get; }
+
+        void OpenProject(string path);
+
+        void SaveProject();
+
+        void SaveProjectAs(string path);
+
         void CloseProject();
 
         void Exit();

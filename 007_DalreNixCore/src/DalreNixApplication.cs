@@ -8,6 +8,7 @@ using System.Linq;
 using DalreNix.Core.Properties;
 using ObraZo.Shell.Core;
 using ObraZo.Shell.Core.Dao;
+using ObraZo.Shell.Core.Services;
 using ObraZo.Utils;
 using log4net;
 
@@ -101,6 +102,16 @@ namespace DalreNix.Core
             get { return projectService != null ? projectService.ProjectDataDirectory : null; }
         }
 
+        public string ProjectFilePath
+        {
+            get { return projectService != null && projectService.ProjectRepository != null ? projectService.ProjectRepository.Path : null; }
+        }
+
+        public bool IsProjectTemporary
+        {
+            get { return projectService != null && projectService.IsTemporary; }
+        }
+
         /// <summary>
         /// True when the plugin is named in the disabledPlugins setting: it is loaded but not
         /// activated.
@@ -175,6 +186,41 @@ namespace DalreNix.Core
 
             CloseProject();
             Project = projectService.CreateNewProjectInTemporaryFolder();
+            SetProjectRepositoryOfProjectImportersAndExporters();
+        }
+
+        /// <summary>
+        /// Closes the open project and opens the one in the project file; when that fails a new
+        /// project is open.
+        /// </summary>
+        public void OpenProject(string path)
+        {
+            if (!IsRunning)
+            {
+                throw new InvalidOperationException(Resources.DalreNixApplication_CreateNewProject_Run___must_be_called_first_before_project_can_be_opened);
+            }
+
+            CloseProject();
+            try
+            {
+                Project = projectService.Open(path);
+            }
+            catch (Exception)
+            {
+                CreateNewProject();
+                throw;
+            }
+            SetProjectRepositoryOfProjectImportersAndExporters();
+        }
+
+        public void SaveProject()
+        {
+            projectService.SaveProject(project);
+        }
+
+        public void SaveProjectAs(string path)
+        {
+            projectService.SaveProjectAs(project, path);
         }
 
         public void CloseProject()
@@ -224,6 +270,23 @@ namespace DalreNix.Core
             {
                 CloseProject();
                 IsRunning = false;
+            }
+        }
+
+        /// <summary>
+        /// The project importer and exporter read and write other project files through a
+        /// repository of the same kind as the open project's.
+        /// </summary>
+        private void SetProjectRepositoryOfProjectImportersAndExporters()
+        {
+            var repository = projectService.ProjectRepository as IHybridProjectRepository;
+            foreach (var importer in fileImporters.OfType<IProjectImporter>())
+            {
+                importer.HybridProjectRepository = repository;
+            }
+            foreach (var exporter in fileExporters.OfType<IProjectItemExporter>())
+            {
+                exporter.HybridProjectRepository = repository;
             }
         }
 

@@ -26,6 +26,18 @@ namespace DalreNix.Core
             throw new NotSupportedException(Resources.InMemoryProjectRepository_Open_Can_t_read_project_from_path__project_can_be_only_created_in_memory_using_this_project_repository);
         }
 
+        /// <summary>
+        /// Nothing to write: the project is kept in memory only.
+        /// </summary>
+        public void SaveOrUpdate(Project project)
+        {
+        }
+
+        public void SaveProjectAs(Project project, string path)
+        {
+            throw new NotSupportedException(Resources.InMemoryProjectRepository_Open_Can_t_read_project_from_path__project_can_be_only_created_in_memory_using_this_project_repository);
+        }
+
         public void Close()
         {
             Path = null;

@@ -1,5 +1,7 @@
 using System.Collections.Generic;
 using System.Drawing;
+using System.Reflection;
+using NetTopologySuite.Extensions.Coverages;
 using ObraZo.Shell.Core;
 using DalreNix.Plugins.NetCDF.Properties;
 using Mono.Addins;
@@ -46,6 +48,14 @@ namespace DalreNix.Plugins.NetCDF
         public override IEnumerable<IFileImporter> GetFileImporters()
         {
             yield return new NetCdfFileImporter();
+        }
+
+        /// <summary>
+        /// The imported grid coverages are saved with the project (their values in the project file).
+        /// </summary>
+        public override IEnumerable<Assembly> GetPersistentAssemblies()
+        {
+            yield return typeof(RegularGridCoverage).Assembly;
         }
     }
 }

@@ -17,6 +17,37 @@ namespace ObraZo.Shell.Core.Dao
         {
         }
 
+        public virtual void OnPostLoad(object entity, object[] state, string[] propertyNames)
+        {
+        }
+
+        public virtual bool OnPreUpdate(object entity, object[] state, string[] propertyNames)
+        {
+            return false;
+        }
+
+        public virtual bool OnPreInsert(object entity, object[] state, string[] propertyNames)
+        {
+            return false;
+        }
+
+        public virtual void OnPostUpdate(object entity, object[] state, string[] propertyNames)
+        {
+        }
+
+        public virtual void OnPostInsert(object entity, object[] state, string[] propertyNames)
+        {
+        }
+
+        public virtual bool OnPreDelete(object entity, object[] deletedState, string[] propertyNames)
+        {
+            return false;
+        }
+
+        public virtual void OnPostDelete(object entity, object[] deletedState, string[] propertyNames)
+        {
+        }
+
         public abstract object Clone();
     }
 }

@@ -22,6 +22,16 @@ namespace ObraZo.Shell.Core.Dao
 
         Project Open(string path);
 
+        /// <summary>
+        /// Writes the project (all its items) to the storage at Path.
+        /// </summary>
+        void SaveOrUpdate(Project project);
+
+        /// <summary>
+        /// Writes the project to new storage at path, which becomes the repository's Path.
+        /// </summary>
+        void SaveProjectAs(Project project, string path);
+
         void Close();
 
         /// <summary>

@@ -70,6 +70,16 @@ namespace DalreNix.Plugins.Data.NHibernate.ObraZo.Shell.Core.Dao
             return FromByteArray((byte[])o);
         }
 
+        object IUserType.NullSafeGet(System.Data.Common.DbDataReader rs, string[] names, global::NHibernate.Engine.ISessionImplementor session, object owner)
+        {
+            return NullSafeGet(rs, names, owner);
+        }
+
+        void IUserType.NullSafeSet(System.Data.Common.DbCommand cmd, object value, int index, global::NHibernate.Engine.ISessionImplementor session)
+        {
+            NullSafeSet(cmd, value, index);
+        }
+
         /// <summary>
         /// The value is cast to T before serializing, so it must be a T.
         /// </summary>
@@ -77,7 +87,7 @@ namespace DalreNix.Plugins.Data.NHibernate.ObraZo.Shell.Core.Dao
         {
             var bytes = ToByteArray((T)value);
 
-            NHibernateUtil.Binary.NullSafeSet(cmd, bytes, index);
+            ((IDataParameter) cmd.Parameters[index]).Value = bytes;
         }
 
         /// <summary>

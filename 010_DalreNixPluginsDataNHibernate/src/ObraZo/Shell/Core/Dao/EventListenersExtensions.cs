@@ -98,8 +98,6 @@ namespace DalreNix.Plugins.Data.NHibernate.ObraZo.Shell.Core.Dao
                 yield return listener;
             foreach (var listener in listeners.SaveEventListeners)
                 yield return listener;
-            foreach (var listener in listeners.SaveOrUpdateCopyEventListeners)
-                yield return listener;
             foreach (var listener in listeners.SaveOrUpdateEventListeners)
                 yield return listener;
             // Every listener is returned as object, since the kinds share no common listener

@@ -452,8 +452,8 @@ namespace DalreNix.Plugins.Data.NHibernate.ObraZo.Shell.Core.Dao
                 throw new InvalidOperationException(Properties.Resources.NHibernateConfigurationProvider_ThrowIfAnyMappingWasCorrupted_);
             }
 
-            // The meta type keeps its keys in a non-public field, read by reflection.
-            var metaValues = (System.Collections.IDictionary)TypeUtils.GetField(metaType, "keys");
+            // The meta type keeps its keys in a non-public field (_keys in NHibernate 5), read by reflection.
+            var metaValues = (System.Collections.IDictionary)TypeUtils.GetField(metaType, "_keys");
 
             if (metaValues.Count != expectedNumberOfMetaValues)
                 throw new InvalidOperationException(Properties.Resources.NHibernateConfigurationProvider_ThrowIfAnyMappingWasCorrupted_);

@@ -1,0 +1,81 @@
+using System;
+using System.IO;
+using System.Linq;
+using DalreNix.Core;
+using DalreNix.Plugins.Data.NHibernate.ObraZo.Shell.Core.Dao;
+using DalreNix.Plugins.Scripting;
+using NetTopologySuite.Extensions.Coverages;
+using ObraZo.Functions;
+using ObraZo.Functions.Generic;
+using ObraZo.Shell.Core;
+using ObraZo.Shell.Core.Workflow.DataItems;
+using ObraZo.Utils;
+using Xunit;
+
+namespace DalreNix.Plugins.Data.NHibernate.Tests
+{
+    public class ProjectFileTest : IDisposable
+    {
+        private readonly string directory = Path.Combine(Path.GetTempPath(), "ProjectFileTest", Path.GetRandomFileName());
+        private readonly DalreNixApplication app;
+
+        public ProjectFileTest()
+        {
+            Directory.CreateDirectory(directory);
+            app = new DalreNixApplication { ProjectRepositoryFactory = new NHibernateProjectRepositoryFactory() };
+            app.ScriptRunner.SkipDefaultLibraries = true;
+            app.ScriptRunner.SkipStartUpSpeedUpUsingSeparateThread = true;
+            app.Run();
+        }
+
+        public void Dispose()
+        {
+            app.Dispose();
+            Directory.Delete(directory, true);
+        }
+
+        [Fact]
+        public void SavedProjectOpensUnchanged()
+        {
+            var folder = new Folder("measurements");
+            app.Project.RootFolder.Add(folder);
+            var levels = new TimeSeries { Name = "levels" };
+            levels.Components.Add(new Variable<double>("level") { Unit = new global::ObraZo.Units.Unit("m") });
+            levels[new DateTime(2020, 1, 1)] = 1.5;
+            levels[new DateTime(2020, 1, 2)] = 2.5;
+            folder.Add(new DataItem(levels));
+            var grid = new RegularGridCoverage(3, 2, 10, 20) { Name = "depth" };
+            grid.SetValues(new[] { 1.0, 2.0, 3.0, 4.0, 5.0, 6.0 });
+            app.Project.RootFolder.Add(new DataItem(grid));
+            app.Project.RootFolder.Add(new DataItem(new Script { Name = "calc", Code = "x = 1" }));
+            app.Project.RootFolder.Add(new DataItem(new TextDocument { Name = "notes", Content = "dry summer" }));
+
+            var path = Path.Combine(directory, "saved.dsproj");
+            app.SaveProjectAs(path);
+            app.OpenProject(path);
+
+            var root = app.Project.RootFolder;
+            Assert.Equal("saved", app.Project.Name);
+            Assert.Equal(new[] { "measurements", "depth", "calc", "notes" }, root.Items.Select(i => i.Name));
+            var openedFolder = (Folder) root.Items[0];
+            Assert.Same(root, openedFolder.Parent);
+            var openedLevels = (TimeSeries) openedFolder.DataItems.Single().Value;
+            Assert.Equal(new[] { new DateTime(2020, 1, 1), new DateTime(2020, 1, 2) }, openedLevels.Time.Values);
+            Assert.Equal(new[] { 1.5, 2.5 }, openedLevels.Components[0].Values.Cast<double>());
+            Assert.Equal("m", openedLevels.Components[0].Unit.Symbol);
+            var openedGrid = (RegularGridCoverage) root.DataItems.First().Value;
+            Assert.Equal(new[] { 3, 2 }, new[] { openedGrid.SizeX, openedGrid.SizeY });
+            Assert.Equal(new[] { 1.0, 2.0, 3.0, 4.0, 5.0, 6.0 }, openedGrid.Components[0].Values.Cast<double>());
+            Assert.Equal("x = 1", ((Script) root.DataItems.ElementAt(1).Value).Code);
+            Assert.Equal("dry summer", ((TextDocument) root.DataItems.ElementAt(2).Value).Content);
+
+            // a change is saved into the same file
+            openedLevels[new DateTime(2020, 1, 3)] = 3.5;
+            root.Items.RemoveAt(2);
+            app.SaveProject();
+            app.OpenProject(path);
+            Assert.Equal(3, ((TimeSeries) ((Folder) app.Project.RootFolder.Items[0]).DataItems.Single().Value).Time.Values.Count);
+            Assert.Equal(new[] { "measurements", "depth", "notes" }, app.Project.RootFolder.Items.Select(i => i.Name));
+        }
+    }
+}
