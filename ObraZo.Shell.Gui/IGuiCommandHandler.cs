@@ -10,6 +10,21 @@ namespace ObraZo.Shell.Gui
         void CreateNewProject();
 
         /// <summary>
+        /// Asks for a project file and opens the project in it.
+        /// </summary>
+        void OpenProject();
+
+        /// <summary>
+        /// Saves the project to its file; a new project is saved as a file the user chooses.
+        /// </summary>
+        void SaveProject();
+
+        /// <summary>
+        /// Asks for a file and saves the project as that file, where it lives from then on.
+        /// </summary>
+        void SaveProjectAs();
+
+        /// <summary>
         /// Makes a new item of the data type and adds it to the folder, then selects it.
         /// </summary>
         void AddNewItem(Folder folder, DataItemInfo dataItemInfo);

@@ -1,8 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using DalreNix.Core;
 using DalreNix.Plugins.Data.NHibernate.ObraZo.Shell.Core.Dao;
+using DalreNix.Plugins.CommonTools;
 using DalreNix.Plugins.Scripting;
 using NetTopologySuite.Extensions.Coverages;
 using ObraZo.Functions;
@@ -76,6 +78,77 @@ namespace DalreNix.Plugins.Data.NHibernate.Tests
             app.OpenProject(path);
             Assert.Equal(3, ((TimeSeries) ((Folder) app.Project.RootFolder.Items[0]).DataItems.Single().Value).Time.Values.Count);
             Assert.Equal(new[] { "measurements", "depth", "notes" }, app.Project.RootFolder.Items.Select(i => i.Name));
+        }
+    
+        [Fact]
+        public void SaveAsMovesTheProjectToTheNewFile()
+        {
+            app.Project.RootFolder.Add(new Folder("a"));
+            var temporaryPath = app.ProjectFilePath;
+            var first = Path.Combine(directory, "first.dsproj");
+            var second = Path.Combine(directory, "second.dsproj");
+
+            app.SaveProjectAs(first);
+            Assert.False(File.Exists(temporaryPath));
+            Assert.False(app.IsProjectTemporary);
+
+            app.SaveProjectAs(second);
+            ((Folder) app.Project.RootFolder.Items[0]).Name = "b";
+            app.SaveProject();
+            Assert.Equal(second, app.ProjectFilePath);
+            Assert.True(Directory.Exists(second + "_data"));
+
+            app.OpenProject(first);
+            Assert.Equal("a", app.Project.RootFolder.Items[0].Name);
+            app.OpenProject(second);
+            Assert.Equal("b", app.Project.RootFolder.Items[0].Name);
+        }
+
+        [Fact]
+        public void FileThatIsNoProjectIsNotOpened()
+        {
+            var textFile = Path.Combine(directory, "notes.dsproj");
+            File.WriteAllText(textFile, "no project");
+
+            Assert.Throws<FileNotFoundException>(() => app.OpenProject(Path.Combine(directory, "missing.dsproj")));
+            Assert.Throws<InvalidOperationException>(() => app.OpenProject(textFile));
+            Assert.True(app.IsProjectTemporary);
+        }
+
+        [Fact]
+        public void RepositoryKeepsOneProject()
+        {
+            using (var repository = new NHibernateProjectRepositoryFactory().CreateNew())
+            {
+                repository.Create(Path.Combine(directory, "one.dsproj"));
+                repository.SaveOrUpdate(new Project("one"));
+                Assert.Throws<ArgumentException>(() => repository.SaveOrUpdate(new Project("other")));
+                Assert.Throws<ArgumentNullException>(() => repository.SaveOrUpdate(null));
+            }
+        }
+
+        [Fact]
+        public void FolderExportedToProjectFileIsImportedBack()
+        {
+            var series = new TimeSeries { Name = "flow" };
+            series.Components.Add(new Variable<double>("discharge"));
+            series[new DateTime(2021, 5, 1)] = 12.0;
+            var folder = new Folder("export");
+            folder.Add(new DataItem(series));
+            app.Project.RootFolder.Add(folder);
+            var exportPath = Path.Combine(directory, "exported.dsproj");
+
+            var exporter = app.FileExporters.OfType<ProjectItemExporter>().Single();
+            Assert.True(exporter.Export(folder, exportPath));
+            Assert.Throws<InvalidOperationException>(() => exporter.Export(folder, app.ProjectFilePath));
+
+            var importer = app.FileImporters.OfType<ProjectImporter>().Single();
+            importer.TargetDataDirectory = app.ProjectDataDirectory;
+            var imported = ((IEnumerable<IProjectItem>) importer.ImportItem(exportPath)).Single();
+
+            var importedSeries = (TimeSeries) ((IDataItem) imported).Value;
+            Assert.NotSame(series, importedSeries);
+            Assert.Equal(12.0, importedSeries.Components[0].Values.Cast<double>().Single());
         }
     }
 }

@@ -102,6 +102,9 @@ namespace DalreNix.Gui.Forms.MainWindow
         {
             var fileMenu = new ToolStripMenuItem("&File");
             fileMenu.DropDownItems.Add("&New project", null, (s, e) => gui.CommandHandler.CreateNewProject());
+            fileMenu.DropDownItems.Add("&Open project...", null, (s, e) => gui.CommandHandler.OpenProject());
+            fileMenu.DropDownItems.Add("&Save project", null, (s, e) => gui.CommandHandler.SaveProject());
+            fileMenu.DropDownItems.Add("Save project &as...", null, (s, e) => gui.CommandHandler.SaveProjectAs());
             fileMenu.DropDownItems.Add(new ToolStripSeparator());
             fileMenu.DropDownItems.Add("&Import...", null, (s, e) => new GuiImportExportHandler(gui).ImportToSelection());
             fileMenu.DropDownItems.Add("&Export...", null, (s, e) => new GuiImportExportHandler(gui).ExportSelection());

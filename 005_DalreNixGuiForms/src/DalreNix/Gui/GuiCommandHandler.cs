@@ -1,3 +1,5 @@
+using System;
+using System.Windows.Forms;
 using ObraZo.Shell.Core;
 using ObraZo.Shell.Core.Workflow.DataItems;
 using ObraZo.Shell.Gui;
@@ -12,6 +14,8 @@ namespace DalreNix.Gui
     {
         private static readonly ILog log = LogManager.GetLogger(typeof(GuiCommandHandler));
 
+        private const string ProjectFileFilter = "DalreNix project files (*.dsproj)|*.dsproj";
+
         private readonly IGui gui;
 
         public GuiCommandHandler(IGui gui)
@@ -24,6 +28,77 @@ namespace DalreNix.Gui
             gui.DocumentViews.Clear();
             gui.Application.CreateNewProject();
             gui.Selection = gui.Application.Project;
+        }
+
+        public void OpenProject()
+        {
+            using (var dialog = new OpenFileDialog { Filter = ProjectFileFilter, Title = "Open project" })
+            {
+                if (dialog.ShowDialog() == DialogResult.OK)
+                {
+                    OpenProject(dialog.FileName);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Opens the project in the file; when that fails the error is logged and a new project is
+        /// open.
+        /// </summary>
+        public void OpenProject(string path)
+        {
+            gui.DocumentViews.Clear();
+            try
+            {
+                gui.Application.OpenProject(path);
+            }
+            catch (Exception e)
+            {
+                log.ErrorFormat("Can't open project '{0}': {1}", path, e.Message);
+            }
+            gui.Selection = gui.Application.Project;
+        }
+
+        public void SaveProject()
+        {
+            if (gui.Application.IsProjectTemporary)
+            {
+                SaveProjectAs();
+                return;
+            }
+
+            try
+            {
+                gui.Application.SaveProject();
+            }
+            catch (Exception e)
+            {
+                log.ErrorFormat("Can't save project '{0}': {1}", gui.Application.Project.Name, e.Message);
+            }
+        }
+
+        public void SaveProjectAs()
+        {
+            using (var dialog = new SaveFileDialog { Filter = ProjectFileFilter, Title = "Save project as", FileName = gui.Application.Project.Name })
+            {
+                if (dialog.ShowDialog() != DialogResult.OK)
+                {
+                    return;
+                }
+                SaveProjectAs(dialog.FileName);
+            }
+        }
+
+        public void SaveProjectAs(string path)
+        {
+            try
+            {
+                gui.Application.SaveProjectAs(path);
+            }
+            catch (Exception e)
+            {
+                log.ErrorFormat("Can't save project as '{0}': {1}", path, e.Message);
+            }
         }
 
         /// <summary>

@@ -1,5 +1,6 @@
 using System;
 using DalreNix.Core;
+using DalreNix.Plugins.Data.NHibernate.ObraZo.Shell.Core.Dao;
 using log4net;
 using log4net.Config;
 
@@ -19,7 +20,7 @@ namespace DalreNix.Gui
             XmlConfigurator.Configure();
             System.Windows.Forms.Application.EnableVisualStyles();
 
-            using (var application = new DalreNixApplication())
+            using (var application = new DalreNixApplication { ProjectRepositoryFactory = new NHibernateProjectRepositoryFactory() })
             using (var gui = new DalreNixGui(application))
             {
                 gui.Run();
