@@ -104,16 +104,16 @@ namespace DalreNix.Plugins.SharpMapGis.Gui.Forms
             {
                 if (feature != null)
                 {
-                    feature.PropertyChanging -= OnFeaturePropertyChanging;
-                    feature.PropertyChanged -= OnFeaturePropertyChanged;
+                    ((INotifyPropertyChanging) feature).PropertyChanging -= OnFeaturePropertyChanging;
+                    ((INotifyPropertyChanged) feature).PropertyChanged -= OnFeaturePropertyChanged;
                 }
                 
                 feature = value;
                 
                 if (feature != null)
                 {
-                    feature.PropertyChanging += OnFeaturePropertyChanging;
-                    feature.PropertyChanged += OnFeaturePropertyChanged;
+                    ((INotifyPropertyChanging) feature).PropertyChanging += OnFeaturePropertyChanging;
+                    ((INotifyPropertyChanged) feature).PropertyChanged += OnFeaturePropertyChanged;
                 }
             }
         }

@@ -12,6 +12,7 @@ using DalreNix.Plugins.SharpMapGis.Gui.Properties;
 using GeoAPI.Extensions.Coverages;
 using GeoAPI.Extensions.Feature;
 using NetTopologySuite.Extensions.Features;
+using ObraZo.Hydro2D.Features;
 using SharpMap.Api;
 using SharpMap.Api.Layers;
 using SharpMap.Api.SpatialOperations;

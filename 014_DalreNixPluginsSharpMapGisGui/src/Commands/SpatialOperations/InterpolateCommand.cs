@@ -14,6 +14,7 @@ using GeoAPI.Extensions.Coverages;
 using GeoAPI.Extensions.Feature;
 using log4net;
 using NetTopologySuite.Extensions.Features;
+using ObraZo.Hydro2D.Features;
 using SharpMap.Api;
 using SharpMap.Api.Layers;
 using SharpMap.Api.SpatialOperations;

@@ -18,6 +18,7 @@ namespace DalreNix.Plugins.SharpMapGis.Gui.Commands.SpatialOperations
     using GeoAPI.Geometries;
     using log4net;
     using NetTopologySuite.Extensions.Features;
+    using ObraZo.Hydro2D.Features;
     using NetTopologySuite.Geometries;
     using SharpMap;
     using SharpMap.Api;

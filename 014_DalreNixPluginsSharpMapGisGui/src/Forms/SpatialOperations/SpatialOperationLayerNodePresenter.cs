@@ -7,7 +7,6 @@ using ObraZo.Controls;
 using ObraZo.Controls.Swf.TreeViewControls;
 using ObraZo.Utils;
 using ObraZo.Utils.Drawing;
-using DalreNix.Plugins.SharpMapGis.Gui.Helpers;
 using DalreNix.Plugins.SharpMapGis.Gui.Properties;
 using GeoAPI.Extensions.Coverages;
 using GeoAPI.Extensions.Feature;
@@ -16,7 +15,6 @@ using SharpMap.Api;
 using SharpMap.Api.Layers;
 using SharpMap.Api.SpatialOperations;
 using SharpMap.Extensions.CoordinateSystems;
-using SharpMap.Functions;
 using SharpMap.Layers;
 using SharpMap.SpatialOperations;
 using SharpMap.UI;
@@ -153,7 +151,7 @@ namespace DalreNix.Plugins.SharpMapGis.Gui.Forms.SpatialOperations
 
                     // Each child is an (operation data, layer) pair; inputs come first, in the
                     // operation's input order.
-                    yield return new Tuple<ISpatialOperationData, ILayer>(inputData, layer);
+                    yield return new System.Tuple<ISpatialOperationData, ILayer>(inputData, layer);
                 }
 
                 // get output layer and yield it
@@ -163,7 +161,7 @@ namespace DalreNix.Plugins.SharpMapGis.Gui.Forms.SpatialOperations
                 var outputLayer = parentNodeData.Layers.FirstOrDefault(l => l.DataSource == outputData.Provider);
                 if (outputLayer != null)
                 {
-                    yield return new Tuple<ISpatialOperationData, ILayer>(outputData, outputLayer);    
+                    yield return new System.Tuple<ISpatialOperationData, ILayer>(outputData, outputLayer);    
                 }
             }
         }

@@ -237,7 +237,7 @@ namespace DalreNix.Plugins.SharpMapGis.Gui.Forms.SpatialOperations
             }
             else
             {
-                var spatialOperationData = nodeTag as Tuple<ISpatialOperationData, ILayer>;
+                var spatialOperationData = nodeTag as System.Tuple<ISpatialOperationData, ILayer>;
                 if(spatialOperationData != null)
                 {
                     ExportData(spatialOperationData.Item2.DataSource);
@@ -310,7 +310,7 @@ namespace DalreNix.Plugins.SharpMapGis.Gui.Forms.SpatialOperations
                 var selData = treeView.SelectedNode.Tag as ILayer;
                 if (selData == null)
                 {
-                    var tupleSelData = treeView.SelectedNode.Tag as Tuple<ISpatialOperationData, ILayer>;
+                    var tupleSelData = treeView.SelectedNode.Tag as System.Tuple<ISpatialOperationData, ILayer>;
                     if (tupleSelData != null)
                         selData = tupleSelData.Item2;
                     
