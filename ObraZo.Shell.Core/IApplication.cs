@@ -52,6 +52,11 @@ namespace ObraZo.Shell.Core
         /// </summary>
         IScriptRunner ScriptRunner { get; set; }
 
+        /// <summary>
+        /// Runs the activities (file imports, ...) and tells of their status changes.
+        /// </summary>
+        Workflow.IActivityRunner ActivityRunner { get; }
+
         void Run();
 
         void CreateNewProject();

@@ -41,6 +41,7 @@ namespace DalreNix.Core
             userSettings = new DalreNixApplicationSettings(Settings.Default);
             ProjectRepositoryFactory = new ProjectRepositoryFactory<InMemoryProjectRepository>();
             ScriptRunner = new NoScriptRunner();
+            ActivityRunner = new ObraZo.Shell.Core.Workflow.ActivityRunner();
         }
 
         /// <summary>
@@ -77,6 +78,8 @@ namespace DalreNix.Core
         public bool IsRunning { get; private set; }
 
         public IScriptRunner ScriptRunner { get; set; }
+
+        public ObraZo.Shell.Core.Workflow.IActivityRunner ActivityRunner { get; private set; }
 
         public Project Project
         {

@@ -1,3 +1,5 @@
+using System.ComponentModel;
+using ObraZo.Controls;
 using ObraZo.Controls.Swf.TreeViewControls;
 
 namespace ObraZo.Shell.Gui.Swf
@@ -21,6 +23,13 @@ namespace ObraZo.Shell.Gui.Swf
         protected IGui Gui
         {
             get { return GuiPlugin != null ? GuiPlugin.Gui : null; }
+        }
+
+        /// <summary>
+        /// Called when the data of the node raised a property change.
+        /// </summary>
+        protected virtual void OnPropertyChanged(T item, ITreeNode node, PropertyChangedEventArgs e)
+        {
         }
     }
 }

@@ -182,6 +182,14 @@ namespace ObraZo.Utils.NetCdf
             return AddVariable(name, NetCdfConstants.GetNetCdfDataType(type), dimensions);
         }
 
+        /// <summary>
+        /// A variable without dimensions (a single value).
+        /// </summary>
+        public NetCdfVariable AddVariable(string name, NetCdfDataType type)
+        {
+            return AddVariable(name, type, new NetCdfDimension[0]);
+        }
+
         public NetCdfVariable AddVariable(string name, NetCdfDataType type, NetCdfDimension[] dimensions)
         {
             int varid;

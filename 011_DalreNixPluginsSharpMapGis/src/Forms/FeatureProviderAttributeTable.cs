@@ -10,6 +10,7 @@ namespace DalreNix.Plugins.SharpMapGis.Forms
     using ObraZo.Controls;
     using ObraZo.Controls.Swf.Table;
     using NetTopologySuite.Extensions.Features;
+    using SharpMap.Api;
     using SharpMap.Data.Providers;
 
     /// <summary>
@@ -142,6 +143,8 @@ namespace DalreNix.Plugins.SharpMapGis.Forms
         public void EnsureVisible(object item)
         {
         }
+
+        public ViewInfo ViewInfo { get; set; }
 
         #endregion
         

@@ -50,9 +50,9 @@ namespace DalreNix.Plugins.SharpMapGis.ImportExport
             var gridPointCoverage = item as DiscreteGridPointCoverage;
             if (gridPointCoverage != null)
             {
-                var xValues = gridPointCoverage.X.GetValues();
-                var yValues = gridPointCoverage.Y.GetValues();
-                var values = gridPointCoverage.Components.OfType<IVariable<double>>().First().GetValues();
+                var xValues = gridPointCoverage.X.GetValues<double>();
+                var yValues = gridPointCoverage.Y.GetValues<double>();
+                var values = gridPointCoverage.Components.OfType<IVariable<double>>().First().GetValues<double>();
                 // The count is taken from the values, and X and Y are read by the same index, so
                 // all three lists must be at least as long as values.
                 return Enumerable.Range(0, values.Count).Select(i => new PointValue { X = xValues[i], Y = yValues[i], Value = values[i] });

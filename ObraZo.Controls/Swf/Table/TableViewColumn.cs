@@ -18,6 +18,14 @@ namespace ObraZo.Controls.Swf.Table
 
         internal DataGridViewColumn GridColumn { get; private set; }
 
+        /// <summary>
+        /// The name of the member of the rows the column shows.
+        /// </summary>
+        public string Name
+        {
+            get { return string.IsNullOrEmpty(GridColumn.DataPropertyName) ? GridColumn.Name : GridColumn.DataPropertyName; }
+        }
+
         public string Caption
         {
             get { return GridColumn.HeaderText; }

@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using SharpMap.Api;
+using SharpMap.Api.Layers;
 using SharpMap.Layers;
 using SharpMap.Rendering.Thematics;
 
@@ -10,12 +12,12 @@ namespace DalreNix.Plugins.SharpMapGis.Forms.MapLegendView
     /// </summary>
     public class MapLayerLegend
     {
-        private List<SharpMap.Styles.IStyle> styles;
+        private List<SharpMap.Api.IStyle> styles;
         private readonly ILayer layer;
         
         public MapLayerLegend(ILayer layer)
         {
-            styles = new List<SharpMap.Styles.IStyle>();
+            styles = new List<SharpMap.Api.IStyle>();
             this.layer = layer;
 
             var vlayer = layer as VectorLayer;
@@ -86,7 +88,7 @@ namespace DalreNix.Plugins.SharpMapGis.Forms.MapLegendView
             }
         }
 
-        public List<SharpMap.Styles.IStyle> Styles
+        public List<SharpMap.Api.IStyle> Styles
         {
             get { return styles; }
             set { styles = value; }

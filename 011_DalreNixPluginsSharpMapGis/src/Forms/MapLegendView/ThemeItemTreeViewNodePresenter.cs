@@ -2,6 +2,7 @@ using System.ComponentModel;
 using ObraZo.Controls;
 using ObraZo.Shell.Gui;
 using ObraZo.Shell.Gui.Swf;
+using SharpMap.Api;
 using SharpMap.Rendering.Thematics;
 using SharpMap.Styles;
 
@@ -10,7 +11,7 @@ namespace DalreNix.Plugins.SharpMapGis.Forms.MapLegendView
     public class ThemeItemTreeViewNodePresenter : TreeViewNodePresenterBaseForPluginGui<IThemeItem>
     {
         public ThemeItemTreeViewNodePresenter() : base(null) { }
-        public ThemeItemTreeViewNodePresenter(IPluginGui pluginGui) : base(pluginGui) { }
+        public ThemeItemTreeViewNodePresenter(GuiPlugin pluginGui) : base(pluginGui) { }
 
         /// <summary>
         /// The label is copied whenever it changes. The image is only set for vector styles, so an

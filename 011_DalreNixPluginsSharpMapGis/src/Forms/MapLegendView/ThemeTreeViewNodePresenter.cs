@@ -4,6 +4,7 @@ using ObraZo.Controls;
 using ObraZo.Shell.Gui;
 using ObraZo.Shell.Gui.Swf;
 using DalreNix.Plugins.SharpMapGis.Properties;
+using SharpMap.Api;
 using SharpMap.Rendering.Thematics;
 
 namespace DalreNix.Plugins.SharpMapGis.Forms.MapLegendView
@@ -11,7 +12,7 @@ namespace DalreNix.Plugins.SharpMapGis.Forms.MapLegendView
     public class ThemeTreeViewNodePresenter : TreeViewNodePresenterBaseForPluginGui<ITheme>
     {
         public ThemeTreeViewNodePresenter() : base(null) { }
-        public ThemeTreeViewNodePresenter(IPluginGui pluginGui) : base(pluginGui) { }
+        public ThemeTreeViewNodePresenter(GuiPlugin pluginGui) : base(pluginGui) { }
 
         /// <summary>
         /// Accepts the same theme types as MapLayerLegend and throws for any other. Unlike the

@@ -3,6 +3,7 @@ using System.Drawing;
 using ObraZo.Controls;
 using ObraZo.Shell.Gui;
 using ObraZo.Shell.Gui.Swf;
+using SharpMap.Api;
 using SharpMap.Styles;
 
 namespace DalreNix.Plugins.SharpMapGis.Forms.MapLegendView
@@ -10,7 +11,7 @@ namespace DalreNix.Plugins.SharpMapGis.Forms.MapLegendView
     public class VectorStyleTreeViewNodePresenter : TreeViewNodePresenterBaseForPluginGui<VectorStyle>
     {
         public VectorStyleTreeViewNodePresenter() : base(null) {}
-        public VectorStyleTreeViewNodePresenter(IPluginGui pluginGui) : base(pluginGui) { }
+        public VectorStyleTreeViewNodePresenter(GuiPlugin pluginGui) : base(pluginGui) { }
 
         /// <summary>
         /// Each property is written only when it differs, so an unchanged node is not reassigned.
