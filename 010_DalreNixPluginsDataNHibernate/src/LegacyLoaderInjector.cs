@@ -27,7 +27,7 @@ namespace DalreNix.Plugins.Data.NHibernate
     /// layer treats it as a normal persister. The one addition is a hook that lets an ILegacyLoader
     /// upgrade each entity after it is loaded. Subclasses only decide which loader is supplied.
     /// </summary>
-    public abstract class LegacyLoaderInjector : IOuterJoinLoadable
+    public abstract partial class LegacyLoaderInjector : IOuterJoinLoadable
     {
         private readonly AbstractEntityPersister actualPersister;
 
@@ -301,7 +301,7 @@ namespace DalreNix.Plugins.Data.NHibernate
         /// <summary>
         /// The rootLoadable argument is not used.
         /// </summary>
-        public object[] Hydrate(IDataReader rs, object id, object obj, ILoadable rootLoadable, string[][] suffixedPropertyColumns, bool allProperties, ISessionImplementor session)
+        public object[] Hydrate(System.Data.Common.DbDataReader rs, object id, object obj, ILoadable rootLoadable, string[][] suffixedPropertyColumns, bool allProperties, ISessionImplementor session)
         {
             // The wrapped persister is passed as the root loadable instead of the caller's
             // rootLoadable, so hydration runs as if this wrapper were not there.
@@ -436,9 +436,9 @@ namespace DalreNix.Plugins.Data.NHibernate
             return actualPersister.SelectFragment(rhs, rhsAlias, lhsAlias, entitySuffix, collectionSuffix, includeCollectionColumns);
         }
 
-        public bool IsInstrumented(EntityMode entityMode)
+        public bool IsInstrumented
         {
-            return actualPersister.IsInstrumented(entityMode);
+            get { return actualPersister.IsInstrumented; }
         }
 
         /// <summary>
@@ -454,94 +454,94 @@ namespace DalreNix.Plugins.Data.NHibernate
             OnAfterInitialize(entity, session.Connection);
         }
 
-        public Type GetMappedClass(EntityMode entityMode)
+        public Type MappedClass
         {
-            return actualPersister.GetMappedClass(entityMode);
+            get { return actualPersister.MappedClass; }
         }
 
-        public bool ImplementsLifecycle(EntityMode entityMode)
+        public bool ImplementsLifecycle
         {
-            return actualPersister.ImplementsLifecycle(entityMode);
+            get { return actualPersister.ImplementsLifecycle; }
         }
 
-        public bool ImplementsValidatable(EntityMode entityMode)
+        public bool ImplementsValidatable
         {
-            return actualPersister.ImplementsValidatable(entityMode);
+            get { return actualPersister.ImplementsValidatable; }
         }
 
-        public Type GetConcreteProxyClass(EntityMode entityMode)
+        public Type ConcreteProxyClass
         {
-            return actualPersister.GetConcreteProxyClass(entityMode);
+            get { return actualPersister.ConcreteProxyClass; }
         }
 
-        public void SetPropertyValues(object obj, object[] values, EntityMode entityMode)
+        public void SetPropertyValues(object obj, object[] values)
         {
-            actualPersister.SetPropertyValues(obj, values, entityMode);
+            actualPersister.SetPropertyValues(obj, values);
         }
 
-        public void SetPropertyValue(object obj, int i, object value, EntityMode entityMode)
+        public void SetPropertyValue(object obj, int i, object value)
         {
-            actualPersister.SetPropertyValue(obj, i, value, entityMode);
+            actualPersister.SetPropertyValue(obj, i, value);
         }
 
-        public object[] GetPropertyValues(object obj, EntityMode entityMode)
+        public object[] GetPropertyValues(object obj)
         {
-            return actualPersister.GetPropertyValues(obj, entityMode);
+            return actualPersister.GetPropertyValues(obj);
         }
 
-        public object GetPropertyValue(object obj, int i, EntityMode entityMode)
+        public object GetPropertyValue(object obj, int i)
         {
-            return actualPersister.GetPropertyValue(obj, i, entityMode);
+            return actualPersister.GetPropertyValue(obj, i);
         }
 
-        public object GetPropertyValue(object obj, string propertyName, EntityMode entityMode)
+        public object GetPropertyValue(object obj, string propertyName)
         {
-            return actualPersister.GetPropertyValue(obj, propertyName, entityMode);
+            return actualPersister.GetPropertyValue(obj, propertyName);
         }
 
-        public object GetIdentifier(object obj, EntityMode entityMode)
+        public object GetIdentifier(object obj)
         {
-            return actualPersister.GetIdentifier(obj, entityMode);
+            return actualPersister.GetIdentifier(obj);
         }
 
-        public void SetIdentifier(object obj, object id, EntityMode entityMode)
+        public void SetIdentifier(object obj, object id)
         {
-            actualPersister.SetIdentifier(obj, id, entityMode);
+            actualPersister.SetIdentifier(obj, id);
         }
 
-        public object GetVersion(object obj, EntityMode entityMode)
+        public object GetVersion(object obj)
         {
-            return actualPersister.GetVersion(obj, entityMode);
+            return actualPersister.GetVersion(obj);
         }
 
-        public object Instantiate(object id, EntityMode entityMode)
+        public object Instantiate(object id)
         {
-            return actualPersister.Instantiate(id, entityMode);
+            return actualPersister.Instantiate(id);
         }
 
-        public bool IsInstance(object entity, EntityMode entityMode)
+        public bool IsInstance(object entity)
         {
-            return actualPersister.IsInstance(entity, entityMode);
+            return actualPersister.IsInstance(entity);
         }
 
-        public bool HasUninitializedLazyProperties(object obj, EntityMode entityMode)
+        public bool HasUninitializedLazyProperties(object obj)
         {
-            return actualPersister.HasUninitializedLazyProperties(obj, entityMode);
+            return actualPersister.HasUninitializedLazyProperties(obj);
         }
 
-        public void ResetIdentifier(object entity, object currentId, object currentVersion, EntityMode entityMode)
+        public void ResetIdentifier(object entity, object currentId, object currentVersion)
         {
-            actualPersister.ResetIdentifier(entity, currentId, currentVersion, entityMode);
+            actualPersister.ResetIdentifier(entity, currentId, currentVersion);
         }
 
-        public IEntityPersister GetSubclassEntityPersister(object instance, ISessionFactoryImplementor factory, EntityMode entityMode)
+        public IEntityPersister GetSubclassEntityPersister(object instance, ISessionFactoryImplementor factory)
         {
-            return actualPersister.GetSubclassEntityPersister(instance, factory, entityMode);
+            return actualPersister.GetSubclassEntityPersister(instance, factory);
         }
 
         public EntityMode? GuessEntityMode(object obj)
         {
-            return actualPersister.GuessEntityMode(obj);
+            return actualPersister.IsInstance(obj) ? actualPersister.EntityMode : (EntityMode?) null;
         }
 
         public object[] GetPropertyValuesToInsert(object obj, IDictionary mergeMap, ISessionImplementor session)
@@ -564,9 +564,9 @@ namespace DalreNix.Plugins.Data.NHibernate
             return actualPersister.GetNaturalIdentifierSnapshot(id, session);
         }
 
-        public void SetPropertyValue(object obj, string propertyName, object value, EntityMode entityMode)
+        public void SetPropertyValue(object obj, string propertyName, object value)
         {
-            actualPersister.SetPropertyValue(obj, propertyName, value, entityMode);
+            actualPersister.SetPropertyValue(obj, propertyName, value);
         }
 
         public string GetPropertyTableName(string propertyName)
@@ -711,7 +711,7 @@ namespace DalreNix.Plugins.Data.NHibernate
 
         public int[] NaturalIdentifierProperties { get { return actualPersister.NaturalIdentifierProperties; } }
 
-        public string[][] ContraintOrderedTableKeyColumnClosure { get { return actualPersister.ContraintOrderedTableKeyColumnClosure; } }
+        public string[][] ConstraintOrderedTableKeyColumnClosure { get { return actualPersister.ConstraintOrderedTableKeyColumnClosure; } }
 
         public IType DiscriminatorType { get { return actualPersister.DiscriminatorType; } }
 

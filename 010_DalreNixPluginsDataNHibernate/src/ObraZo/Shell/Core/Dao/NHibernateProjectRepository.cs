@@ -85,6 +85,7 @@ namespace DalreNix.Plugins.Data.NHibernate.ObraZo.Shell.Core.Dao
             if (configurationInfo.IsBackwardCompatibilityRequired)
             {
                 log.Info(Resources.NHibernateProjectRepository_MigrateSession_Opening_legacy_project__The_current_project_is_automatically_converted_to_the_new_format_);
+                LegacyLoaderInjector.OnAfterProjectMigrated(project);
             }
 
             return project;
