@@ -5,6 +5,7 @@ using System.Linq;
 using DalreNix.Core;
 using DalreNix.Plugins.Data.NHibernate.ObraZo.Shell.Core.Dao;
 using DalreNix.Plugins.CommonTools;
+using DalreNix.Plugins.NetCDF;
 using DalreNix.Plugins.Scripting;
 using NetTopologySuite.Extensions.Coverages;
 using ObraZo.Functions;
@@ -12,6 +13,7 @@ using ObraZo.Functions.Generic;
 using ObraZo.Shell.Core;
 using ObraZo.Shell.Core.Workflow.DataItems;
 using ObraZo.Utils;
+using ObraZo.Utils.NetCdf;
 using Xunit;
 
 namespace DalreNix.Plugins.Data.NHibernate.Tests
@@ -149,6 +151,35 @@ namespace DalreNix.Plugins.Data.NHibernate.Tests
             var importedSeries = (TimeSeries) ((IDataItem) imported).Value;
             Assert.NotSame(series, importedSeries);
             Assert.Equal(12.0, importedSeries.Components[0].Values.Cast<double>().Single());
+        }
+    
+        [Fact]
+        public void GridImportedFromNetCdfFileIsKeptInTheProjectFile()
+        {
+            var ncPath = Path.Combine(directory, "depth.nc");
+            var file = NetCdfFile.CreateNew(ncPath);
+            var y = file.AddDimension("y", 2);
+            var x = file.AddDimension("x", 2);
+            var yVariable = file.AddVariable("y", typeof(double), new[] { y });
+            var xVariable = file.AddVariable("x", typeof(double), new[] { x });
+            var depth = file.AddVariable("depth", typeof(double), new[] { y, x });
+            file.Create();
+            file.Write(yVariable, new[] { 0 }, new[] { 2 }, new[] { 100.0, 150.0 });
+            file.Write(xVariable, new[] { 0 }, new[] { 2 }, new[] { 10.0, 20.0 });
+            file.Write(depth, new[] { 0, 0 }, new[] { 2, 2 }, new[,] { { 1.0, 2.0 }, { 3.0, 4.0 } });
+            file.Close();
+            var grid = (RegularGridCoverage) app.FileImporters.OfType<NetCdfFileImporter>().Single().ImportItem(ncPath);
+            app.Project.RootFolder.Add(new DataItem(grid, "depth"));
+
+            var path = Path.Combine(directory, "grid.dsproj");
+            app.SaveProjectAs(path);
+            app.OpenProject(path);
+
+            var openedGrid = (RegularGridCoverage) app.Project.RootFolder.DataItems.Single().Value;
+            Assert.IsType<MemoryFunctionStore>(openedGrid.Store);
+            Assert.Equal(new[] { 10.0, 20.0 }, openedGrid.X.Values);
+            Assert.Equal(new[] { 100.0, 150.0 }, openedGrid.Y.Values);
+            Assert.Equal(new[] { 1.0, 2.0, 3.0, 4.0 }, openedGrid.Components[0].Values.Cast<double>());
         }
     }
 }
