@@ -33,7 +33,25 @@ namespace SharpMap.UI.Tools
         {
             Name = "select";
             Tolerance = 4;
+            CanSelect = true;
+            CanDelete = true;
+            CanMove = true;
         }
+
+        /// <summary>
+        /// Features may be selected by clicking them.
+        /// </summary>
+        public bool CanSelect { get; set; }
+
+        /// <summary>
+        /// Selected features may be deleted (with the Delete key).
+        /// </summary>
+        public bool CanDelete { get; set; }
+
+        /// <summary>
+        /// Selected features may be dragged to another place.
+        /// </summary>
+        public bool CanMove { get; set; }
 
         public event EventHandler SelectionChanged;
 
@@ -138,7 +156,7 @@ namespace SharpMap.UI.Tools
 
         public override void OnMouseDown(Coordinate worldPosition, MouseEventArgs e)
         {
-            if (e.Button != MouseButtons.Left || Map == null)
+            if (e.Button != MouseButtons.Left || Map == null || !CanSelect)
             {
                 return;
             }
@@ -149,6 +167,10 @@ namespace SharpMap.UI.Tools
             var hitSelected = hit.FirstOrDefault(h => selection.Contains(h.Value));
             if (hitSelected.Value != null && (Control.ModifierKeys & Keys.Control) == 0)
             {
+                if (!CanMove)
+                {
+                    return;
+                }
                 draggedInteractor = interactors.FirstOrDefault(i => i.SourceFeature == hitSelected.Value && i.AllowMove());
                 if (draggedInteractor != null)
                 {
@@ -242,7 +264,7 @@ namespace SharpMap.UI.Tools
         public void DeleteSelection()
         {
             var deletable = interactors.Where(i => i.AllowDeletion()).ToList();
-            if (deletable.Count == 0)
+            if (!CanDelete || deletable.Count == 0)
             {
                 return;
             }
