@@ -41,7 +41,7 @@ namespace DalreNix.Plugins.Data.NHibernate.Tests
         [Fact]
         public void SavedProjectOpensUnchanged()
         {
-            var folder = new Folder("measurements");
+            var folder = new Folder("measurements") { ReadOnly = true };
             app.Project.RootFolder.Add(folder);
             var levels = new TimeSeries { Name = "levels" };
             levels.Components.Add(new Variable<double>("level") { Unit = new global::ObraZo.Units.Unit("m") });
@@ -63,6 +63,7 @@ namespace DalreNix.Plugins.Data.NHibernate.Tests
             Assert.Equal(new[] { "measurements", "depth", "calc", "notes" }, root.Items.Select(i => i.Name));
             var openedFolder = (Folder) root.Items[0];
             Assert.Same(root, openedFolder.Parent);
+            Assert.True(openedFolder.ReadOnly);
             var openedLevels = (TimeSeries) openedFolder.DataItems.Single().Value;
             Assert.Equal(new[] { new DateTime(2020, 1, 1), new DateTime(2020, 1, 2) }, openedLevels.Time.Values);
             Assert.Equal(new[] { 1.5, 2.5 }, openedLevels.Components[0].Values.Cast<double>());
