@@ -144,6 +144,8 @@ namespace DalreNix.Plugins.Data.NHibernate.Tests
             var exporter = app.FileExporters.OfType<ProjectItemExporter>().Single();
             Assert.True(exporter.Export(folder, exportPath));
             Assert.Throws<InvalidOperationException>(() => exporter.Export(folder, app.ProjectFilePath));
+            Assert.True(exporter.Export(folder.Items[0], Path.Combine(directory, "item.dsproj")));
+            Assert.Same(folder, ((IDataItem) folder.Items[0]).Owner);
 
             var importer = app.FileImporters.OfType<ProjectImporter>().Single();
             importer.TargetDataDirectory = app.ProjectDataDirectory;

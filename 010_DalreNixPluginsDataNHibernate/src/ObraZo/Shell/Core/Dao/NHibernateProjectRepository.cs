@@ -9,6 +9,7 @@ using NHibernate.Engine;
 using ObraZo.Shell.Core;
 using ObraZo.Shell.Core.Extensions;
 using ObraZo.Shell.Core.Services;
+using ObraZo.Utils.Collections.Generic;
 using log4net;
 
 namespace DalreNix.Plugins.Data.NHibernate.ObraZo.Shell.Core.Dao
@@ -194,7 +195,9 @@ namespace DalreNix.Plugins.Data.NHibernate.ObraZo.Shell.Core.Dao
             Folder exportedFolder;
             try
             {
-                exportedFolder = folder != null ? folder.DeepClone() : new Folder { Items = { projectItem } }.DeepClone();
+                // an item other than a folder is copied as the item of a folder that does not take it
+                // over (a list given its items raises no events)
+                exportedFolder = folder != null ? folder.DeepClone() : new Folder { Items = new EventedList<IProjectItem>(new[] { projectItem }) }.DeepClone();
             }
             catch (Exception e)
             {
