@@ -20,5 +20,10 @@ namespace ObraZo.Shell.Gui
         /// when none can.
         /// </summary>
         bool OpenViewForData(object data);
+
+        /// <summary>
+        /// The open views showing the data, with (when asked) the views inside composite views.
+        /// </summary>
+        IList<IView> GetViewsForData(object data, bool includeChildViews);
     }
 }

@@ -3,6 +3,7 @@ using System.Linq;
 using ObraZo.Controls;
 using ObraZo.Shell.Core;
 using ObraZo.Shell.Gui;
+using DalreNix.Plugins.SharpMapGis.Forms;
 using DalreNix.Plugins.SharpMapGis.Gui.Forms;
 using DalreNix.Plugins.SharpMapGis.Gui.Properties;
 using SharpMap.Api;

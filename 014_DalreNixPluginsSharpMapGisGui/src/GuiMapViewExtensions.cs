@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using ObraZo.Controls;
 using ObraZo.Shell.Gui;
+using DalreNix.Plugins.SharpMapGis.Forms;
 using DalreNix.Plugins.SharpMapGis.Gui.Forms;
 
 namespace DalreNix.Plugins.SharpMapGis.Gui

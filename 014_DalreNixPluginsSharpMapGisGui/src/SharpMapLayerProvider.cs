@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using ObraZo.Shell.Gui;
-using ObraZo.Utils.Aop.NotifyPropertyChanged;
 using GeoAPI.Extensions.Coverages;
 using GeoAPI.Geometries;
 using NetTopologySuite.Extensions.Coverages;

@@ -7,6 +7,11 @@ namespace ObraZo.Controls.Swf
     /// </summary>
     public static class MessageBox
     {
+        public static DialogResult Show(string text)
+        {
+            return System.Windows.Forms.MessageBox.Show(text);
+        }
+
         public static DialogResult Show(string text, string caption, MessageBoxButtons buttons, MessageBoxIcon icon)
         {
             return System.Windows.Forms.MessageBox.Show(text, caption, buttons, icon);

@@ -12,7 +12,7 @@ namespace ObraZo.Utils.Binding
     /// </summary>
     public static class EnumBindingHelper
     {
-        public static IList<KeyValuePair<T, string>> ToList<T>()
+        public static List<KeyValuePair<T, string>> ToList<T>()
         {
             return Enum.GetValues(typeof(T)).Cast<T>().Distinct().Select(v => new KeyValuePair<T, string>(v, GetDescription(v))).ToList();
         }

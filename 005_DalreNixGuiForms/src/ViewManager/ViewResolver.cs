@@ -72,6 +72,16 @@ namespace DalreNix.Gui.Forms.ViewManager
             return true;
         }
 
+        public IList<IView> GetViewsForData(object data, bool includeChildViews)
+        {
+            var views = viewList.AllViews.ToList();
+            if (includeChildViews)
+            {
+                views.AddRange(views.OfType<ICompositeView>().SelectMany(v => v.ChildViews).ToList());
+            }
+            return views.Where(v => Equals(v.Data, data)).ToList();
+        }
+
         /// <summary>
         /// The data, or the value of a data item when no view info takes the data item itself.
         /// </summary>

@@ -7,6 +7,12 @@ namespace DalreNix.Plugins.SharpMapGis.ImportExport
     public enum NetworkLocationImportFormat
     {
         BranchChainage,
-        XYValues
+        XYValues,
+
+        /// <summary>
+        /// The names the import wizard uses for <see cref="BranchChainage"/> and <see cref="XYValues"/>.
+        /// </summary>
+        BranchIdAndChainage = BranchChainage,
+        XYCoordinates = XYValues
     }
 }

@@ -1,6 +1,6 @@
 using ObraZo.Controls;
 using ObraZo.Shell.Gui;
-using DalreNix.Plugins.SharpMapGis.Gui.Forms;
+using DalreNix.Plugins.SharpMapGis.Forms;
 using SharpMap.UI.Tools;
 
 namespace DalreNix.Plugins.SharpMapGis.Gui.Commands

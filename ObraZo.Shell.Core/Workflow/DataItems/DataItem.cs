@@ -78,6 +78,12 @@ namespace ObraZo.Shell.Core.Workflow.DataItems
             set { this.value = value; }
         }
 
+        /// <summary>
+        /// Keeps the value in another form (e.g. the spatial operations computing it); none for a
+        /// plain value.
+        /// </summary>
+        public virtual IValueConverter ValueConverter { get; set; }
+
         public virtual Type ValueType { get; set; }
 
         public virtual DataItemRole Role { get; set; }

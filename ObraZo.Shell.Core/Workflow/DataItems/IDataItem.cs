@@ -11,6 +11,8 @@ namespace ObraZo.Shell.Core.Workflow.DataItems
     {
         object Value { get; set; }
 
+        IValueConverter ValueConverter { get; set; }
+
         Type ValueType { get; set; }
 
         DataItemRole Role { get; set; }

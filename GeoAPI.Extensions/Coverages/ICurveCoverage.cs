@@ -1,0 +1,9 @@
+namespace GeoAPI.Extensions.Coverages
+{
+    /// <summary>
+    /// A coverage of values along a curve (by the distance along it).
+    /// </summary>
+    public interface ICurveCoverage : ICoverage
+    {
+    }
+}
