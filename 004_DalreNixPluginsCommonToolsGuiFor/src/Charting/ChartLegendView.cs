@@ -1,3 +1,4 @@
+using System;
 using System.Drawing;
 using System.Windows.Forms;
 using ObraZo.Controls;
@@ -12,19 +13,28 @@ namespace DalreNix.Plugins.CommonTools.Gui.Forms.Charting
     /// </summary>
     public class ChartLegendView : UserControl, IView
     {
-        private readonly GuiPlugin guiPlugin;
         private readonly ListBox listBox;
         private IChart chart;
 
-        public ChartLegendView(GuiPlugin guiPlugin)
+        public ChartLegendView(GuiPlugin guiPlugin) : this(() => guiPlugin.Gui)
         {
-            this.guiPlugin = guiPlugin;
+        }
+
+        /// <summary>
+        /// For the plugin gui of the older generation (series).
+        /// </summary>
+        public ChartLegendView(IPluginGui pluginGui) : this(() => pluginGui.Gui)
+        {
+        }
+
+        private ChartLegendView(Func<IGui> getGui)
+        {
             listBox = new ListBox { Dock = DockStyle.Fill };
             listBox.SelectedIndexChanged += (s, e) =>
                                                 {
-                                                    if (listBox.SelectedItem != null && guiPlugin.Gui != null)
+                                                    if (listBox.SelectedItem != null && getGui() != null)
                                                     {
-                                                        guiPlugin.Gui.Selection = listBox.SelectedItem;
+                                                        getGui().Selection = listBox.SelectedItem;
                                                     }
                                                 };
             Controls.Add(listBox);
