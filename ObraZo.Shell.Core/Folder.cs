@@ -75,6 +75,14 @@ namespace ObraZo.Shell.Core
             get { return Items.OfType<IModel>(); }
         }
 
+        /// <summary>
+        /// Whether the item may be copied into this folder.
+        /// </summary>
+        public virtual bool CanCopy(IDataItem item)
+        {
+            return true;
+        }
+
         public virtual void Add(IProjectItem item)
         {
             Items.Add(item);
@@ -91,7 +99,7 @@ namespace ObraZo.Shell.Core
         }
 
         /// <summary>
-        /// Items added to the folder get it as their parent (folders) or owner (data items).
+        /// Items added to the folder get it as their parent (folders) or owner (data items, models).
         /// </summary>
         private void ItemsCollectionChanged(object sender, NotifyCollectionChangingEventArgs e)
         {
@@ -110,6 +118,11 @@ namespace ObraZo.Shell.Core
             if (dataItem != null)
             {
                 dataItem.Owner = removed ? null : this;
+            }
+            var model = e.Item as IModel;
+            if (model != null)
+            {
+                model.Owner = removed ? null : this;
             }
         }
     }

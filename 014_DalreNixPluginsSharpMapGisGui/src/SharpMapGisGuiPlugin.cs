@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using ObraZo.Controls;
+using ObraZo.Controls.Swf;
+using ObraZo.Functions;
 using ObraZo.Shell.Core;
 using ObraZo.Shell.Core.Workflow.DataItems;
 using ObraZo.Shell.Gui;
@@ -17,6 +19,7 @@ using DalreNix.Plugins.SharpMapGis.Gui.NodePresenters;
 using DalreNix.Plugins.SharpMapGis.Gui.Properties;
 using DalreNix.Plugins.SharpMapGis.Gui.Tools;
 using DalreNix.Plugins.SharpMapGis.ImportExport;
+using DalreNix.Plugins.SharpMapGis.ImportExport.Dialog;
 using GeoAPI.Extensions.Coverages;
 using GeoAPI.Geometries;
 using log4net;
@@ -58,6 +61,12 @@ namespace DalreNix.Plugins.SharpMapGis.Gui
         /// The plugin as loaded by the gui (the last one made).
         /// </summary>
         public static SharpMapGisGuiPlugin Instance { get; private set; }
+
+        /// <summary>
+        /// The map the data of the open project is shown on by default (set by the first plugin
+        /// that asks for it).
+        /// </summary>
+        public static Map DefaultMap { get; set; }
 
         public override string Name
         {
@@ -162,6 +171,46 @@ namespace DalreNix.Plugins.SharpMapGis.Gui
                              {
                                  Description = Resources.SharpMapGisGuiPlugin_GetViewInfoObjects_Network_Data__CSV_
                              };
+            yield return new ViewInfo<TimeDependentGridFileImporter, ImportMultipleFilesIntoTimeDependentGridWizardDialog>
+                             {
+                                 Description = Resources.ImportMultipleFilesIntoTimeDependentGridWizardDialog_ImportMultipleFilesIntoTimeDependentGridWizardDialog_Import
+                             };
+        }
+
+        /// <summary>
+        /// A function or coverage of one or two arguments (in a folder) can be filtered on its
+        /// argument values and components into a new data item beside it.
+        /// </summary>
+        public override IMenuItem GetContextMenu(object sender, object data)
+        {
+            var dataItem = data as IDataItem;
+            var function = dataItem != null ? dataItem.Value as IFunction : null;
+            var folder = dataItem != null ? dataItem.Owner as Folder : null;
+            if (function == null || folder == null || function.Arguments.Count < 1 || function.Arguments.Count > 2 || function.Components.Count == 0)
+            {
+                return null;
+            }
+
+            var filterItem = new ClonableToolStripMenuItem { Text = string.Format(Resources.FilterFunctionDialog_FillDialog_Filter___0__, function.Name) + "...", Tag = dataItem };
+            filterItem.Click += (s, e) => FilterFunction(folder, function);
+            var contextMenu = new ContextMenuStrip();
+            contextMenu.Items.Add(filterItem);
+            return new MenuItemContextMenuStripAdapter(contextMenu);
+        }
+
+        private void FilterFunction(Folder folder, IFunction function)
+        {
+            using (var dialog = new FilterFunctionDialog())
+            {
+                dialog.SetFunction(function, "copy");
+                if (dialog.ShowDialog() != DialogResult.OK || dialog.FilteredFunction == null)
+                {
+                    return;
+                }
+                var filteredItem = new DataItem(dialog.FilteredFunction, string.Format(Resources.FilterFunctionDialog_FillDialog_Filter___0__, function.Name));
+                folder.Add(filteredItem);
+                Gui.Selection = filteredItem;
+            }
         }
 
         public override IEnumerable<ITreeNodePresenter> GetProjectTreeViewNodePresenters()

@@ -5,10 +5,10 @@ using ObraZo.Utils.Collections.Generic;
 namespace ObraZo.Shell.Core.Workflow
 {
     /// <summary>
-    /// A model in a project: it owns data items (its input and output) and decides which of them
+    /// A model in a project, run as an activity: it owns data items (its input and output) and decides which of them
     /// are valid and which links to them are allowed.
     /// </summary>
-    public interface IModel : IProjectItem, IDataItemOwner
+    public interface IModel : IProjectItem, IDataItemOwner, IActivity
     {
         /// <summary>
         /// The object holding the model (a folder or a composite model).

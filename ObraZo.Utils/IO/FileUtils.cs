@@ -17,5 +17,46 @@ namespace ObraZo.Utils.IO
                 File.Delete(path);
             }
         }
+
+        /// <summary>
+        /// Creates the directory when it does not exist; with recursive its missing parent
+        /// directories too, else the parent must exist.
+        /// </summary>
+        public static void CreateDirectoryIfNotExists(string path, bool recursive)
+        {
+            if (Directory.Exists(path))
+            {
+                return;
+            }
+            var parent = Path.GetDirectoryName(Path.GetFullPath(path).TrimEnd(Path.DirectorySeparatorChar));
+            if (!recursive && parent != null && !Directory.Exists(parent))
+            {
+                throw new DirectoryNotFoundException(parent);
+            }
+            Directory.CreateDirectory(path);
+        }
+
+        /// <summary>
+        /// Copies the files and sub directories of source into target (created when missing),
+        /// overwriting files there; files and directories named ignoreName are left out.
+        /// </summary>
+        public static void CopyAll(DirectoryInfo source, DirectoryInfo target, string ignoreName)
+        {
+            Directory.CreateDirectory(target.FullName);
+            foreach (var file in source.GetFiles())
+            {
+                if (file.Name != ignoreName)
+                {
+                    file.CopyTo(Path.Combine(target.FullName, file.Name), true);
+                }
+            }
+            foreach (var directory in source.GetDirectories())
+            {
+                if (directory.Name != ignoreName)
+                {
+                    CopyAll(directory, new DirectoryInfo(Path.Combine(target.FullName, directory.Name)), ignoreName);
+                }
+            }
+        }
     }
 }

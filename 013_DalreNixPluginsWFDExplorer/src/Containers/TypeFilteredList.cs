@@ -1,7 +1,9 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Linq;
+using ObraZo.Utils;
 using ObraZo.Utils.Collections;
 using ObraZo.Utils.Collections.Generic;
 
@@ -30,7 +32,10 @@ namespace DalreNix.Plugins.WFDExplorer.Containers
         {
             this.sourceList = sourceList;
             sourceList.CollectionChanged += SourceListCollectionChanged;
-            list = new EventedList<TFilteredType>(sourceList.OfType<TFilteredType>());
+            var eventedList = new EventedList<TFilteredType>(sourceList.OfType<TFilteredType>());
+            eventedList.PropertyChanging += (s, e) => { if (PropertyChanging != null) PropertyChanging(s, e); };
+            eventedList.PropertyChanged += (s, e) => { if (PropertyChanged != null) PropertyChanged(s, e); };
+            list = eventedList;
         }
 
         public bool SkipChildItemEventBubbling { get; set; }
@@ -141,6 +146,12 @@ namespace DalreNix.Plugins.WFDExplorer.Containers
         public event NotifyCollectionChangingEventHandler CollectionChanging;
 
         public event NotifyCollectionChangedEventHandler CollectionChanged;
+
+        public event PropertyChangingEventHandler PropertyChanging;
+
+        public event PropertyChangedEventHandler PropertyChanged;
+
+        bool INotifyPropertyChange.HasParent { get; set; }
 
         /// <summary>
         /// The item is read before list.RemoveAt so that the source and RemoveAction get the item

@@ -10,10 +10,8 @@ using ObraZo.Utils.Collections.Generic;
 using ObraZo.Utils.IO;
 using DalreNix.Plugins.WFDExplorer.DataObjects.Ecology;
 using DalreNix.Plugins.WFDExplorer.DataObjects.Ecology.Ecotopes;
-using DalreNix.Plugins.WFDExplorer.DataObjects.Ecology.WaterBodies;
 using DalreNix.Plugins.WFDExplorer.DataObjects.Network;
 using DalreNix.Plugins.WFDExplorer.DataObjects.Network.Nodes;
-using DalreNix.Plugins.WFDExplorer.DataObjects.Network.NodeType;
 using DalreNix.Plugins.WFDExplorer.Importers.DataObjects;
 using DalreNix.Plugins.WFDExplorer.Properties;
 

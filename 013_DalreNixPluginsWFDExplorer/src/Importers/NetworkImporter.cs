@@ -10,6 +10,7 @@ using ObraZo.Utils.Data;
 using ObraZo.Utils.Editing;
 using ObraZo.Utils.Reflection;
 using DalreNix.Plugins.WFDExplorer.DataObjects.Ecology.DecisionTrees;
+using DalreNix.Plugins.WFDExplorer.DataObjects.Ecology;
 using DalreNix.Plugins.WFDExplorer.DataObjects.Emissions;
 using DalreNix.Plugins.WFDExplorer.DataObjects.Network;
 using DalreNix.Plugins.WFDExplorer.DataObjects.Network.Branches;
@@ -20,6 +21,7 @@ using DalreNix.Plugins.WFDExplorer.EditActions;
 using DalreNix.Plugins.WFDExplorer.Extensions;
 using DalreNix.Plugins.WFDExplorer.Importers.DataObjects;
 using DalreNix.Plugins.WFDExplorer.Properties;
+using DalreNix.Plugins.WFDExplorer.Services;
 using log4net;
 using GeoAPI.Extensions.Networks;
 using WFDExplorer.EcologyKnowledgeBase;
@@ -576,7 +578,7 @@ namespace DalreNix.Plugins.WFDExplorer.Importers
                     {
                         LogErrorFormat(Resources.NetworkImporter_ImportEcologicalVariables_Node_0_NodeId_could_not_be_found_in_the_network, variableValuesForNode.Key);
                     }
-                    else if (surfaceWaterUnit.EcologyCalculationMethod != EcologicalDataCalculationMethod.DecisionTree)
+                    else if (surfaceWaterUnit.EcologyCalculationMethod != EcologyCalculationMethod.RegionalKnowledgeRules)
                     {
                         LogErrorFormat(Resources.NetworkImporter_ImportEcologicalVariables_Node_has_wrong_calculation_method, variableValuesForNode.Key);
                     }

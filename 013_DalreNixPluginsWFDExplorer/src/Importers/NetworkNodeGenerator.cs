@@ -57,7 +57,7 @@ namespace DalreNix.Plugins.WFDExplorer.Importers
                 wfdProject.WFDNetwork.CoordinateSystem = featureCoordinateSystem;
             }
             
-            foreach (var feature in provider.Features)
+            foreach (IFeature feature in provider.Features)
             {
                 // Progress is reported before the feature is handled, so the last value passed is
                 // below 100.
@@ -94,7 +94,7 @@ namespace DalreNix.Plugins.WFDExplorer.Importers
         /// </summary>
         public static string AddDraingageBasinToNetwork(IWFDNetwork network, IFeature feature, IEnumerable<string> nodeNames, ICoordinateSystem featureCoordinateSystem)
         {
-            var drainageBasin = new DataObjects.Network.Nodes.DrainageBasin();
+            var drainageBasin = new DrainageBasin();
             var drainageBasinMap = new DrainageBasinMap(feature);
 
             var result = CheckNodeDoesNotExist(nodeNames, drainageBasinMap.NodeId);
@@ -107,7 +107,7 @@ namespace DalreNix.Plugins.WFDExplorer.Importers
                                     SharpMap.Map.CoordinateSystemFactory.CreateTransformation(featureCoordinateSystem, network.CoordinateSystem)
                                     : null;
 
-            AddWFDNodeProperties(feature, drainageBasinMap, drainageBasin, typeof(DataObjects.Network.Nodes.DrainageBasin), transform);
+            AddWFDNodeProperties(feature, drainageBasinMap, drainageBasin, typeof(DrainageBasin), transform);
             AddSourceNodeProperties(drainageBasinMap, drainageBasin);
 
             network.Add(drainageBasin);
@@ -137,7 +137,7 @@ namespace DalreNix.Plugins.WFDExplorer.Importers
                 wfdProject.WFDNetwork.CoordinateSystem = featureCoordinateSystem;
             }
             
-            foreach (var feature in provider.Features)
+            foreach (IFeature feature in provider.Features)
             {
                 if (setProgress != null) setProgress(Convert.ToInt32(progress));
                 progress += increment;
@@ -164,7 +164,7 @@ namespace DalreNix.Plugins.WFDExplorer.Importers
             Log.InfoFormat(Resources.NetworkNodeGenerator_GenerateSurfaceWaterUnits_Finished, addedSurfaceWaterUnits);
         }
 
-        public static string AddSurfaceWaterUnitToNetwork(IWFDProject wfdproject, IFeature sourceFeature, IEnumerable<DataObjects.Network.WaterBody> waterBodyList, IEnumerable<string> nodeNamesToCheckWith, ICoordinateSystem featureCoordinateSystem)
+        public static string AddSurfaceWaterUnitToNetwork(IWFDProject wfdproject, IFeature sourceFeature, IEnumerable<WaterBody> waterBodyList, IEnumerable<string> nodeNamesToCheckWith, ICoordinateSystem featureCoordinateSystem)
         {
             var surfaceWaterUnit = new SurfaceWaterUnit();
             var surfaceWaterUnitMap = new SurfaceWaterUnitMap(sourceFeature, wfdproject);
@@ -199,7 +199,7 @@ namespace DalreNix.Plugins.WFDExplorer.Importers
             return string.Format(Resources.NetworkNodeGenerator_CheckNodeNameDoesNotExist_Duplicate_node_id, nodeId);
         }
 
-        public static void AddWFDNodeProperties(IFeature feature, WFDNodeMap map, DataObjects.Network.Nodes.IWFDNode node, Type nodeType, ICoordinateTransformation transformation)
+        public static void AddWFDNodeProperties(IFeature feature, WFDNodeMap map, IWFDNode node, Type nodeType, ICoordinateTransformation transformation)
         {
             node.Name = map.NodeId;
             node.LongName = map.Name;
@@ -227,7 +227,7 @@ namespace DalreNix.Plugins.WFDExplorer.Importers
             node.HorizontalSurface = map.HorizontalSurface;
         }
 
-        private static void AddSurfaceWaterUnitProperties(IFeature feature, SurfaceWaterUnitMap map, SurfaceWaterUnit surfaceWaterUnit, IEnumerable<DataObjects.Network.WaterBody> waterBodyList)
+        private static void AddSurfaceWaterUnitProperties(IFeature feature, SurfaceWaterUnitMap map, SurfaceWaterUnit surfaceWaterUnit, IEnumerable<WaterBody> waterBodyList)
         {
             surfaceWaterUnit.WFDType = new global::WFDExplorer.EcologyKnowledgeBase.DecisionTrees.DataObjects.WaterType {Name = map.WFDTypeName};
             surfaceWaterUnit.EcologyCalculationMethod = map.EcologyCalculationMethod;
@@ -235,7 +235,7 @@ namespace DalreNix.Plugins.WFDExplorer.Importers
             // A water body name that is missing from the list yields a new water body with that
             // name. An empty name leaves WaterBody null.
             var waterBody = waterBodyList.FirstOrDefault(wb => wb.Name == map.WaterBodyName);
-            if (waterBody == null && !string.IsNullOrEmpty(map.WaterBodyName)) waterBody = new DataObjects.Network.WaterBody {Name = map.WaterBodyName};
+            if (waterBody == null && !string.IsNullOrEmpty(map.WaterBodyName)) waterBody = new WaterBody {Name = map.WaterBodyName};
             surfaceWaterUnit.WaterBody = waterBody;
 
             // Only polygon or multipolygon sources keep their outline. Other geometries keep just

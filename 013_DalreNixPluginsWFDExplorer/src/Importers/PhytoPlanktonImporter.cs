@@ -39,7 +39,7 @@ namespace DalreNix.Plugins.WFDExplorer.Importers
         {
             if (network == null)
             {
-                throw new ArgumentNullException("network", Resources.PhytoPlanktonImporter_Import_Network_must_be_defined);
+                throw new ArgumentNullException("network", Resources.EcotopeAreaImporter_ImportEcotopeAreas_Network_must_be_defined_);
             }
             SetProgress(setProgress, 0);
 

@@ -52,7 +52,7 @@ namespace DalreNix.Plugins.WFDExplorer.Models
                 if (ecoData.DataTypeMacrophytes == EcotopeDataDefinitionDataType.Species && 
                     ecoData.EcotopeDataDefinitions.Count(def => def.Macrophytes.Data.Arguments[0].Values.Count > 0) > 0)
                 {
-                    if (ecologyModel.EcotopesMethodType == QbwatRunner.EcotopesMethodType.Metrics2006)
+                    if (ecologyModel.EcotopesMethodType == QbwatRunner.EcotopesMethodType.Metrics2007)
                     {
                         if (ecoData.DataTypeAbundance != EcotopeDataDefinitionDataType.Value)
                         {

@@ -9,7 +9,6 @@ using DalreNix.Plugins.WFDExplorer.DataObjects.Models.Output;
 using DalreNix.Plugins.WFDExplorer.DataObjects.Network.Nodes;
 using DalreNix.Plugins.WFDExplorer.Models.EcologyRunner;
 using DalreNix.Plugins.WFDExplorer.Services.Configuration;
-using DalreNix.Plugins.WFDExplorer.Utils;
 using ObraZo.Functions;
 using ObraZo.Shell.Core.Workflow.DataItems;
 using log4net;

@@ -273,7 +273,7 @@ namespace DalreNix.Plugins.WFDExplorer.Models
                                      ? phytoBenthosScoreLookup[feature]
                                      : float.NaN;
 
-                aquaticFlora[(IFeature)feature] = Convert.ToDouble(GetAverage(macroScore, eyrScore, phytoScore, ((IFeature)feature).Name, messages));
+                aquaticFlora[(IFeature)feature] = Convert.ToDouble(GetAverage(macroScore, eyrScore, phytoScore, ((ObraZo.Utils.INameable)feature).Name, messages));
             }
             if (messages.Count != 0)
             {
@@ -301,7 +301,7 @@ namespace DalreNix.Plugins.WFDExplorer.Models
             IEnumerable<float> featureValues = calculatedFeatures.Any() ? featureCoverage.GetValues<double>().Select(Convert.ToSingle) : Enumerable.Empty<float>();
             // Relies on the coverage values being in the same order as its feature values. Zip
             // stops at the shorter of the two sequences.
-            IEnumerable<Tuple<IFeature, float>> calculatedValues = featureCoverage.FeatureVariable.Values.Zip(featureValues, (f, v) => new Tuple<IFeature, float>(f, v));
+            IEnumerable<Tuple<IFeature, float>> calculatedValues = featureCoverage.FeatureVariable.Values.Cast<IFeature>().Zip(featureValues, (f, v) => new Tuple<IFeature, float>(f, v));
             // ToDictionary throws if a feature occurs twice, for example in both the covered and
             // uncovered parts.
             return calculatedValues.Concat(nanValues).ToDictionary(t => t.Item1, t => t.Item2);
@@ -663,7 +663,7 @@ namespace DalreNix.Plugins.WFDExplorer.Models
             {
                 return;
             }
-            var features = sourceCoverage.FeatureVariable.Values.ToArray();
+            var features = sourceCoverage.FeatureVariable.Values.Cast<IFeature>().ToArray();
             var values = sourceCoverage.GetValues().OfType<double>().ToArray();
 
             // Features not yet in the target are added first, so setting their values can find

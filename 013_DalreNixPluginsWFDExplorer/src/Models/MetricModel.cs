@@ -5,10 +5,13 @@ using System.Linq;
 using ObraZo.Functions;
 using ObraZo.Functions.Filters;
 using ObraZo.Shell.Core.Workflow.DataItems;
+using ObraZo.Shell.Core.Workflow;
 using ObraZo.Utils;
 using ObraZo.Utils.Aop;
 using ObraZo.Utils.Collections.Extensions;
+using ObraZo.Utils.Collections.Generic;
 using DalreNix.Plugins.WFDExplorer.DataObjects.Ecology.DecisionTrees;
+using DalreNix.Plugins.WFDExplorer.DataObjects.Ecology;
 using DalreNix.Plugins.WFDExplorer.DataObjects.Metrics;
 using DalreNix.Plugins.WFDExplorer.DataObjects.Models.Input;
 using DalreNix.Plugins.WFDExplorer.DataObjects.Models.Output;
@@ -237,7 +240,7 @@ namespace DalreNix.Plugins.WFDExplorer.Models
             SurfaceWaterUnit suw =
                 WFDProject.WFDNetwork.SurfaceWaterUnits.FirstOrDefault(n => n == metric.Node);
 
-            if(suw == null || suw.EcologyCalculationMethod != EcologyCalculationMethod.DecisionTree)
+            if(suw == null || suw.EcologyCalculationMethod != EcologyCalculationMethod.RegionalKnowledgeRules)
                 return float.NaN;
 
             // Reads the decision-tree result for the filter's year and variable; the cast assumes

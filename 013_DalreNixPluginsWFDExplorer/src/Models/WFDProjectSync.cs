@@ -27,7 +27,6 @@ using DalreNix.Plugins.WFDExplorer.DataObjects.SubstancesAndProcesses;
 using DalreNix.Plugins.WFDExplorer.Extensions;
 using WFDExplorer.EcologyKnowledgeBase;
 using WFDExplorer.EcologyKnowledgeBase.DecisionTrees.DataObjects;
-using WFDExplorer.EcologyKnowledgeBase.QBWAT.DataObjects;
 
 namespace DalreNix.Plugins.WFDExplorer.Models
 {

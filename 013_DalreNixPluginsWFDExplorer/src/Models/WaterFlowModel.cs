@@ -277,7 +277,7 @@ namespace DalreNix.Plugins.WFDExplorer.Models
             // DimensionalDataType, mark the output as outdated. Other property changes keep the
             // results.
             if (sender is DimensionalDataDefinition ||
-                (sender is ISourceNode && e.PropertyName == Reflect.GetPropertyName<ISourceNode>(s => s.DimensionalDataType)))
+                (sender is ISourceNode && e.PropertyName == TypeUtils.GetMemberName<ISourceNode>(s => s.DimensionalDataType)))
             {
                 SetOutputOutOfSync();
             }

@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Linq;
 using DalreNix.Plugins.SharpMapGis.Gui.Forms.CoverageViews;
 using DalreNix.Plugins.SharpMapGis.Gui.Forms;
+using DalreNix.Plugins.SharpMapGis.Forms;
 using DalreNix.Plugins.WFDExplorer.DataObjects.Models.Output;
 using Geometries = GeoAPI.Geometries;
 using SharpMap.Api;

@@ -14,7 +14,7 @@ namespace DalreNix.Plugins.WFDExplorer.Services
         /// Copies each non-null flow file path into the directory, named by its file name without
         /// extension. A null dictionary does nothing.
         /// </summary>
-        public static void WriteFlowFilesInDirectoryForWaq(IDictionary<string, string> fileDictionary, string directory)
+        public static void WriteFlowFilesInDirectoryForWaq(this IDictionary<string, string> fileDictionary, string directory)
         {
             if (fileDictionary == null)
             {

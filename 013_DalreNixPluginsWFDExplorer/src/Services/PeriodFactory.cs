@@ -52,7 +52,7 @@ namespace DalreNix.Plugins.WFDExplorer.Services
         /// <summary>
         /// Keeps input order and includes only definitions flagged as summer.
         /// </summary>
-        public static IEnumerable<Period> SummerPeriodList(IList<PeriodDefinition> periodDefinitions)
+        public static IEnumerable<Period> SummerPeriodList(this IList<PeriodDefinition> periodDefinitions)
         {
             var summerPeriods = new List<Period>();
             foreach(var periodDefinition in periodDefinitions)

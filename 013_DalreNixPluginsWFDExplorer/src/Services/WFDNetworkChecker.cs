@@ -153,13 +153,13 @@ namespace DalreNix.Plugins.WFDExplorer.Services
             bool isValid = true;
 
             // Also water quality should have emissions of some substance
-            if (!(from n in network.SourceNodes
+            if (!((from n in network.SourceNodes
                   where n.Sources.Count != 0
                   from s in n.Sources
                   where s.Emissions.Count != 0
                   from e in s.Emissions
                   where e.Substance != waterSubstance.Name && e.Year == year && (period == 0 || e.Period == period || e.Period == 0)
-                  select e).FirstOrDefault() != null)
+                  select e).FirstOrDefault() != null))
             {
                 // The network's source nodes are searched first. Sub-area sources of the selected
                 // subsets are only a fallback, and they are consulted only when area division
@@ -188,13 +188,13 @@ namespace DalreNix.Plugins.WFDExplorer.Services
             foreach (string substanceName in substances)
             {
                 if (
-                    !(from n in network.SourceNodes
+                    !((from n in network.SourceNodes
                       where n.Sources.Count != 0
                       from s in n.Sources
                       where s.Emissions.Count != 0
                       from e in s.Emissions
                       where e.Substance == substanceName && e.Year == year && (period == 0 || e.Period == period || e.Period == 0)
-                      select e).FirstOrDefault() != null)
+                      select e).FirstOrDefault() != null))
                 {
                     var isWaterQualityDataAvailable = false;
                     if (areaDivisionSubsetPairs != null)
@@ -272,7 +272,7 @@ namespace DalreNix.Plugins.WFDExplorer.Services
             {
                 // VolumeSurface nodes carry a single fixed volume and surface that hold for every
                 // year. Other nodes look up per-year or per-period definitions below.
-                if (node.DimensionalDataType == DimensionalType.VolumeSurface)
+                if (node.DimensionalDataType == DimensionalDataType.Constant)
                 {
                     if (node.Volume == 0)
                     {

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using DalreNix.Plugins.WFDExplorer.Extensions;
 using DalreNix.Plugins.WFDExplorer.DataObjects.Network;
+using DalreNix.Plugins.WFDExplorer.DataObjects.Network.Nodes;
 using WFDExplorer.EcologyKnowledgeBase;
 
 namespace DalreNix.Plugins.WFDExplorer.Services
@@ -34,7 +35,7 @@ namespace DalreNix.Plugins.WFDExplorer.Services
                 float volume;
                 float horizontalSurface;
 
-                if (sourceNode.DimensionalDataType == NODE_DIMENSIONALTYPE.NODE_DIMENSIONAL_TYPE_CONSTANT)
+                if (sourceNode.DimensionalDataType == DimensionalDataType.Constant)
                 {
                     volume = sourceNode.Volume;
                     horizontalSurface = sourceNode.HorizontalSurface;

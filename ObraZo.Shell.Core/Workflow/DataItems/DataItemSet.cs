@@ -22,6 +22,11 @@ namespace ObraZo.Shell.Core.Workflow.DataItems
             Name = name;
         }
 
+        /// <summary>
+        /// The items of a read-only set are not to be removed or renamed by the user.
+        /// </summary>
+        public virtual bool ReadOnly { get; set; }
+
         public virtual IEventedList<IDataItem> DataItems
         {
             get { return dataItems; }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using ObraZo.Utils.Aop;
-using ObraZo.Utils.Properties;
 
 namespace DalreNix.Plugins.WFDExplorer.DataObjects.Metrics
 {

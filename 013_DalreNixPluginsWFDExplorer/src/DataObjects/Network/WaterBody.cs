@@ -18,7 +18,7 @@ namespace DalreNix.Plugins.WFDExplorer.DataObjects.Network
     /// <summary>
     /// Water body model
     /// </summary>
-    public class WaterBody : Unique<long>, IFeature, INotifyCollectionChange, INotifyPropertyChange
+    public class WaterBody : Unique<long>, IFeature, INameable, INotifyCollectionChange, INotifyPropertyChange
     {
         private string name;
         private string shapeId;

@@ -1,6 +1,8 @@
 using System.Collections.Generic;
+using System.ComponentModel;
 using ObraZo.Functions;
 using ObraZo.Utils;
+using ObraZo.Utils.Collections;
 using ObraZo.Utils.Collections.Generic;
 using ObraZo.Utils.Data;
 using DalreNix.Plugins.WFDExplorer.DataObjects.Ecology.Ecotopes;
@@ -19,9 +21,9 @@ namespace DalreNix.Plugins.WFDExplorer.DataObjects.Project
 {
     /// <summary>
     /// The project is both an item container and nameable, so the shell can list its contents and
-    /// rename it.
+    /// rename it; it tells of the changes of its data.
     /// </summary>
-    public interface IWFDProject : IItemContainer, INameable
+    public interface IWFDProject : IItemContainer, INameable, INotifyPropertyChanged, INotifyCollectionChanged
     {
         /// <summary>
         /// Read-only, so the working directory cannot be changed through this interface.

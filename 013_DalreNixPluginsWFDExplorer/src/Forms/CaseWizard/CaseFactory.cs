@@ -217,8 +217,8 @@ namespace DalreNix.Plugins.WFDExplorer.Forms.CaseWizard
             // Two case periods select SummerOfOneYear. Null periods, or three or more, select
             // SummerIntegratedOverYear.
             var outputOption = options.CasePeriods != null && options.CasePeriods.Count() == 2 ?
-                                           OutputOptions.SummerOfOneYear :
-                                           OutputOptions.SummerIntegratedOverYear;
+                                           OutputOptions.Summer :
+                                           OutputOptions.Year;
 
             // Without a project period definition set, the defaults of a new PeriodDefinitionSet
             // supply the summer periods.

@@ -235,7 +235,7 @@ namespace DalreNix.Plugins.WFDExplorer.Models.EcologyRunner
                         coverageToValueMap[coverage] = fcValueMapping;
                     }
 
-                    fcValueMapping[swu] = Convert.ToDouble(ecoResults[coverage.WFDVariable].Score);
+                    fcValueMapping[swu] = Convert.ToDouble(ecoResults[(IEcologicalVariable)coverage.WFDVariable].Score);
                 }
             }
 

@@ -27,7 +27,7 @@ namespace DalreNix.Plugins.WFDExplorer.DataObjects.Ecology.DecisionTrees
             get { return ((Variable<int>)Arguments[0]).Values; }
         }
 
-        public IEnumerable<IEcologicalVariable> EcologicalVariables
+        public IMultiDimensionalArray<IEcologicalVariable> EcologicalVariables
         {
             get { return ((Variable<IEcologicalVariable>)Arguments[1]).Values; }
         }

@@ -2,11 +2,9 @@ using ObraZo.Utils;
 using ObraZo.Utils.Aop;
 using ObraZo.Utils.Data;
 using DalreNix.Plugins.WFDExplorer.DataObjects.EmissionsOnPlots;
-using DalreNix.Plugins.WFDExplorer.DataObjects.Measures.DecisionTreeMeasures.DecisionTreeRules;
 using log4net;
 using WFDExplorer.EcologyKnowledgeBase;
 using WFDExplorer.EcologyKnowledgeBase.DecisionTrees;
-using WFDExplorer.EcologyKnowledgeBase.DecisionTrees.DecisionRules;
 
 namespace DalreNix.Plugins.WFDExplorer.DataObjects.Measures.DecisionTreeMeasures
 {

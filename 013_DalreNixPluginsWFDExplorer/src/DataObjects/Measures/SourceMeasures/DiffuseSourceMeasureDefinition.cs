@@ -10,7 +10,6 @@ using DalreNix.Plugins.WFDExplorer.DataObjects.Emissions;
 using DalreNix.Plugins.WFDExplorer.DataObjects.EmissionsOnPlots;
 using DalreNix.Plugins.WFDExplorer.DataObjects.Measures.DecisionTreeMeasures;
 using DalreNix.Plugins.WFDExplorer.Properties;
-using SharpMap.Extensions.Data.Providers;
 using SharpMap.Layers;
 using SharpMap.Rendering.Thematics;
 using SharpMap.Styles;

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using ObraZo.Utils.Aop;
 using ObraZo.Utils.Editing;
-using ObraZo.Utils.Properties;
 using DalreNix.Plugins.WFDExplorer.DataObjects.Emissions;
 using DalreNix.Plugins.WFDExplorer.Properties;
 

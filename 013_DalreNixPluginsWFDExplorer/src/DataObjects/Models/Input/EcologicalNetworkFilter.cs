@@ -189,7 +189,7 @@ namespace DalreNix.Plugins.WFDExplorer.DataObjects.Models.Input
             {
                 IEnumerable<IMeasureDefinition> measureDefinitionList = null;
                 // Measures are attached only to units calculated with knowledge rules.
-                if ((surfaceWaterUnit.EcologyCalculationMethod == EcologyCalculationMethod.KnowledgeRules) &&
+                if ((surfaceWaterUnit.EcologyCalculationMethod == EcologyCalculationMethod.RegionalKnowledgeRules) &&
                     filteredMeasures != null)
                 {
                     measureDefinitionList =
@@ -200,7 +200,7 @@ namespace DalreNix.Plugins.WFDExplorer.DataObjects.Models.Input
                 IEcologicalVariable variable;
                 // For knowledge-rule units, the variable is shown only if the knowledge base lists
                 // it for the unit's water type. Otherwise the variable is null.
-                if (surfaceWaterUnit.EcologyCalculationMethod == EcologyCalculationMethod.KnowledgeRules)
+                if (surfaceWaterUnit.EcologyCalculationMethod == EcologyCalculationMethod.RegionalKnowledgeRules)
                     variable = KnowledgeBaseModel != null &&
                                KnowledgeBaseModel.GetControlVariablesForWaterType(surfaceWaterUnit.WFDType).Contains(
                                    ecologicalVariable)

@@ -6,6 +6,7 @@ using ObraZo.Utils.Data;
 using GeoAPI.Extensions.Feature;
 using GeoAPI.Geometries;
 using DalreNix.Plugins.WFDExplorer.DataObjects.Ecology.DecisionTrees;
+using DalreNix.Plugins.WFDExplorer.DataObjects.Ecology;
 using DalreNix.Plugins.WFDExplorer.DataObjects.Ecology.Ecotopes;
 using DalreNix.Plugins.WFDExplorer.DataObjects.Measures;
 using DalreNix.Plugins.WFDExplorer.DataObjects.Measures.DecisionTreeMeasures;
@@ -68,7 +69,7 @@ namespace DalreNix.Plugins.WFDExplorer.DataObjects.Models.Input
                
                 // Decision-tree units store DecisionTreeData, and other units are read as
                 // EcotopeData; a mismatch throws an InvalidCastException.
-                if (surfaceWaterUnit.EcologyCalculationMethod == EcologyCalculationMethod.WFDDecisionTree)
+                if (surfaceWaterUnit.EcologyCalculationMethod == EcologyCalculationMethod.RegionalKnowledgeRules)
                 {
                     var function = ((DecisionTreeData) surfaceWaterUnit.EcologicalData).EcologicalFunction;
                     

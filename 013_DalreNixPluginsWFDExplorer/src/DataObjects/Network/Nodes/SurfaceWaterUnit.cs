@@ -1,4 +1,3 @@
-using DalreNix.Plugins.SharpMapGis.GisEditor;
 using GeoAPI.Geometries;
 using Mono.Addins;
 using NetTopologySuite.Extensions.Networks;
@@ -6,14 +5,11 @@ using System.Xml.Serialization;
 using ObraZo.Units;
 using ObraZo.Utils.Data;
 using ObraZo.Utils.Editing;
-using DalreNix.Plugins.SharpMapGis.Layers.EditSymbols;
 using DalreNix.Plugins.WFDExplorer.DataObjects.Ecology;
 using DalreNix.Plugins.WFDExplorer.DataObjects.Ecology.DecisionTrees;
-using DalreNix.Plugins.WFDExplorer.DataObjects.Measures.Routing;
 using DalreNix.Plugins.WFDExplorer.Properties;
 using WFDExplorer.EcologyKnowledgeBase;
 using WFDExplorer.EcologyKnowledgeBase.DecisionTrees.DataObjects;
-using WFDExplorer.EcologyKnowledgeBase.QBWAT.DataObjects;
 
 namespace DalreNix.Plugins.WFDExplorer.DataObjects.Network.Nodes
 {
