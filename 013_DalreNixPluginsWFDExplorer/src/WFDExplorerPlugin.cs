@@ -45,14 +45,14 @@ namespace DalreNix.Plugins.WFDExplorer
             // provide default QBWAT directory
 
             WaterFlowModelApi.DefaultWorkingDirectory = 
-                Application.GetUserSettingsDirectoryPath() + @"\Plugins\WfdExplorer\WaterFlowModel0D\";
+                System.IO.Path.Combine(Application.GetUserSettingsDirectoryPath(), "Plugins", "WfdExplorer", "WaterFlowModel0D") + System.IO.Path.DirectorySeparatorChar;
             WaterQualityModelApi.DefaultWorkingDirectory =
-                Application.GetUserSettingsDirectoryPath() + @"\Plugins\WfdExplorer\WaterQualityModel0D\";
+                System.IO.Path.Combine(Application.GetUserSettingsDirectoryPath(), "Plugins", "WfdExplorer", "WaterQualityModel0D") + System.IO.Path.DirectorySeparatorChar;
             EcologyModel.DefaultWorkingDirectory =
-                Application.GetUserSettingsDirectoryPath() + @"\Plugins\WfdExplorer\Ecology\";
+                System.IO.Path.Combine(Application.GetUserSettingsDirectoryPath(), "Plugins", "WfdExplorer", "Ecology") + System.IO.Path.DirectorySeparatorChar;
 
             Importers.EcotopeDataImporter.DefaultWorkingDirectory =
-                Application.GetUserSettingsDirectoryPath() + @"\Plugins\WfdExplorer\DataCheck\";
+                System.IO.Path.Combine(Application.GetUserSettingsDirectoryPath(), "Plugins", "WfdExplorer", "DataCheck") + System.IO.Path.DirectorySeparatorChar;
 
             // Runs after the folders are set, so it sees the final folder values.
             Services.Configuration.WFDExplorerConfigurationHelper.Initialize();

@@ -51,12 +51,12 @@ namespace DalreNix.Plugins.WFDExplorer
             base.Activate();
 
             // overwrite some default working directories:
-            WaterFlowModelApi.DefaultWorkingDirectory = Application.GetUserSettingsDirectoryPath() + @"\Plugins\WfdExplorer\WaterFlowModel0D\";
+            WaterFlowModelApi.DefaultWorkingDirectory = System.IO.Path.Combine(Application.GetUserSettingsDirectoryPath(), "Plugins", "WfdExplorer", "WaterFlowModel0D") + System.IO.Path.DirectorySeparatorChar;
             // This line and the one above give each model type its own subfolder. With a settings
             // path S, the ecology model uses S\Plugins\WfdExplorer\Ecology\.
-            WaterQualityModelApi.DefaultWorkingDirectory = Application.GetUserSettingsDirectoryPath() + @"\Plugins\WfdExplorer\WaterQualityModel0D\";
-            EcologyModel.DefaultWorkingDirectory = Application.GetUserSettingsDirectoryPath() + @"\Plugins\WfdExplorer\Ecology\";
-            EcotopeDataImporter.DefaultWorkingDirectory = Application.GetUserSettingsDirectoryPath() + @"\Plugins\WfdExplorer\DataCheck\";
+            WaterQualityModelApi.DefaultWorkingDirectory = System.IO.Path.Combine(Application.GetUserSettingsDirectoryPath(), "Plugins", "WfdExplorer", "WaterQualityModel0D") + System.IO.Path.DirectorySeparatorChar;
+            EcologyModel.DefaultWorkingDirectory = System.IO.Path.Combine(Application.GetUserSettingsDirectoryPath(), "Plugins", "WfdExplorer", "Ecology") + System.IO.Path.DirectorySeparatorChar;
+            EcotopeDataImporter.DefaultWorkingDirectory = System.IO.Path.Combine(Application.GetUserSettingsDirectoryPath(), "Plugins", "WfdExplorer", "DataCheck") + System.IO.Path.DirectorySeparatorChar;
 
             WFDExplorerConfigurationHelper.Initialize();
         }

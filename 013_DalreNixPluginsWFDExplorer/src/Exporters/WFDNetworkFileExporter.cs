@@ -153,9 +153,9 @@ namespace DalreNix.Plugins.WFDExplorer.Exporters
         /// </returns>
         private bool WriteExportFile<T>(IEnumerable<T> enumerable, string fileName, Func<IEnumerable<T>, string,int> export) 
         {
-            // The name is folder + "\" + name + ".csv". For example, folder C:\out and name
-            // "Basins" give C:\out\Basins.csv.
-            var fullPathExportFile = folderToExportTo + string.Format(@"\{0}.csv", fileName);
+            // The name is the folder with name + ".csv" in it. For example, folder C:\out and
+            // name "Basins" give C:\out\Basins.csv.
+            var fullPathExportFile = System.IO.Path.Combine(folderToExportTo, fileName + ".csv");
 
             // With replacing off, an existing file is left untouched but counts as a failure, so
             // Export returns false even though no error was thrown.

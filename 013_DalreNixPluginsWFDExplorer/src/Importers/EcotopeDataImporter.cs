@@ -21,7 +21,7 @@ namespace DalreNix.Plugins.WFDExplorer.Importers
     {
         private static readonly ILog Log = LogManager.GetLogger(typeof(EcotopeDataImporter));
 
-        public static string DefaultWorkingDirectory = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + @"\Deltares\Test\DataCheck\";
+        public static string DefaultWorkingDirectory = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Deltares", "Test", "DataCheck") + Path.DirectorySeparatorChar;
 
         private enum DataCheckRecordEcotopeDataConstants
         {
@@ -133,7 +133,7 @@ namespace DalreNix.Plugins.WFDExplorer.Importers
 
             // A non-empty working directory must end in a path separator, because "DataCheck\" is
             // appended directly.
-            string dataCheckDirectory = (!String.IsNullOrEmpty(workingDirectory)) ? workingDirectory + @"DataCheck\" : DefaultWorkingDirectory;
+            string dataCheckDirectory = (!String.IsNullOrEmpty(workingDirectory)) ? workingDirectory + "DataCheck" + Path.DirectorySeparatorChar : DefaultWorkingDirectory;
             // The bundled rules file is copied out before every import. File.Copy without
             // overwrite throws when the target already exists.
             CopyDataCheckFile(dataCheckDirectory);
@@ -1036,7 +1036,7 @@ namespace DalreNix.Plugins.WFDExplorer.Importers
         {
             FileUtils.CreateDirectoryIfNotExists(directory, true);
             // The source file is expected next to the plugin assembly, under Ecology\DataCheck.
-            File.Copy(Path.Combine(Path.GetDirectoryName(typeof(EcotopeDataImporter).Assembly.Location), @"Ecology\DataCheck\DataCheckEcotopeData.csv"),
+            File.Copy(Path.Combine(Path.GetDirectoryName(typeof(EcotopeDataImporter).Assembly.Location), "Ecology", "DataCheck", "DataCheckEcotopeData.csv"),
                         directory + "DataCheckEcotopeData.csv");
 
         }

@@ -48,7 +48,7 @@ namespace DalreNix.Plugins.WFDExplorer.Models
         private static readonly ILog Log = LogManager.GetLogger(typeof(EcologyModel));
 
         public static string DefaultWorkingDirectory =
-            Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + @"\Deltares\Test\Ecology\";
+            System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Deltares", "Test", "Ecology") + System.IO.Path.DirectorySeparatorChar;
 
         private string progressText;
         private IEventedList<IMeasureDefinition> measures;
@@ -251,7 +251,7 @@ namespace DalreNix.Plugins.WFDExplorer.Models
                 throw new NullReferenceException("WFDProject");
 
             WorkingDirectory = !String.IsNullOrEmpty(WFDProject.WorkingDirectory)
-                                   ? WFDProject.WorkingDirectory + "Ecology\\"
+                                   ? WFDProject.WorkingDirectory + "Ecology" + System.IO.Path.DirectorySeparatorChar
                                    : DefaultWorkingDirectory;
 
             // Clear output first before checking if valid needed to run, see bug WQSES-88
@@ -396,7 +396,7 @@ namespace DalreNix.Plugins.WFDExplorer.Models
                     // ProjectDataDirectory\<folder>\<case>. First throws if the project has no
                     // folder named "Cases"; the casts assume this model is owned by a WFDCase
                     // inside a Folder.
-                    projectCaseFolder = (parentFolder == ((Folder)WFDProject).Folders.First(f => f.Name == "Cases")) ? projectFolder + @"\" + thisWFDCase : projectFolder + @"\" + parentFolder.Name + @"\" + thisWFDCase;
+                    projectCaseFolder = (parentFolder == ((Folder)WFDProject).Folders.First(f => f.Name == "Cases")) ? System.IO.Path.Combine(projectFolder, thisWFDCase.ToString()) : System.IO.Path.Combine(projectFolder, parentFolder.Name, thisWFDCase.ToString());
 
                 }
 

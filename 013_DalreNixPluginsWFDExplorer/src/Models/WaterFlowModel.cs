@@ -122,7 +122,7 @@ namespace DalreNix.Plugins.WFDExplorer.Models
 
             //Configure the working directory
             WaterFlowModelApi.WorkingDirectory = !string.IsNullOrEmpty(WFDProject.WorkingDirectory)
-                                                     ? WFDProject.WorkingDirectory + @"WaterFlowModel0D\"
+                                                     ? WFDProject.WorkingDirectory + "WaterFlowModel0D" + System.IO.Path.DirectorySeparatorChar
                                                      : WaterFlowModelApi.DefaultWorkingDirectory;
 
             ShowProgressText("Updating run directory");

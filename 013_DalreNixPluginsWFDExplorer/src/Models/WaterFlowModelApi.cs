@@ -33,7 +33,7 @@ namespace DalreNix.Plugins.WFDExplorer.Models
         /// WorkingDirectory is used by plain string concatenation, so it must end with a path
         /// separator, as this default does.
         /// </summary>
-        public static string DefaultWorkingDirectory = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + @"\Deltares\Test\WaterFlowModel0D\";
+        public static string DefaultWorkingDirectory = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Deltares", "Test", "WaterFlowModel0D") + Path.DirectorySeparatorChar;
         public static string WorkingDirectory;
         #endregion
 
@@ -129,6 +129,7 @@ namespace DalreNix.Plugins.WFDExplorer.Models
                                                         var newFullname = origFullname + "." + timestep.Number;
                                                         if (File.Exists(origFullname))
                                                         {
+                                                            FileUtils.DeleteIfExists(newFullname);
                                                             File.Move(origFullname, newFullname);
                                                         }
 
@@ -185,12 +186,12 @@ namespace DalreNix.Plugins.WFDExplorer.Models
 
             // Copies are kept per year and period so that earlier runs' results survive later runs
             // in the same directory.
-            origFile = WorkingDirectory + "Temp\\";
+            origFile = WorkingDirectory + "Temp" + Path.DirectorySeparatorChar;
             Directory.CreateDirectory(origFile);
             origFile = origFile + @"wbout_" + period.StartTime.Year + "_" + period.Number + ".txt"; 
             File.Copy(outputFileName, origFile, true);
             
-            origFile = WorkingDirectory + "Temp\\" + @"seghyd_" + period.StartTime.Year + "_" + period.Number + ".his"; 
+            origFile = WorkingDirectory + "Temp" + Path.DirectorySeparatorChar + @"seghyd_" + period.StartTime.Year + "_" + period.Number + ".his"; 
             File.Copy(WorkingDirectory + @"seghyd.his", origFile, true);
             //Temp output
             return outputFileName;

@@ -238,8 +238,8 @@ namespace DalreNix.Plugins.WFDExplorer.Models
             }
 
             // The project path is joined without a separator, so WorkingDirectory is expected to
-            // end with a backslash.
-            WaterQualityModelApi.WorkingDirectory = !string.IsNullOrEmpty(WFDProject.WorkingDirectory) ? WFDProject.WorkingDirectory + "WaterQualityModel0D\\" : 
+            // end with a path separator.
+            WaterQualityModelApi.WorkingDirectory = !string.IsNullOrEmpty(WFDProject.WorkingDirectory) ? WFDProject.WorkingDirectory + "WaterQualityModel0D" + Path.DirectorySeparatorChar : 
                 WaterQualityModelApi.DefaultWorkingDirectory;
 
             ShowProgressText("Clearing output");
@@ -314,7 +314,7 @@ namespace DalreNix.Plugins.WFDExplorer.Models
             // period do not feed into this one.
             WaterQualityModelApi.PrepareWorkingDirectory(WaterQualityModelApi.WorkingDirectory, true, true);
 
-            var flowFileLocation = WaterQualityModelApi.WorkingDirectory + "includes_wabacore\\";
+            var flowFileLocation = WaterQualityModelApi.WorkingDirectory + "includes_wabacore" + Path.DirectorySeparatorChar;
 
             // Throws if the flow coverage has no input files for this period.
             IDictionary<string, string> waqInputFilesData = data.FlowCoverage.WaterQualityInputFileData[data.Period];
@@ -335,7 +335,7 @@ namespace DalreNix.Plugins.WFDExplorer.Models
             var stofbalFile = WaterQualityModelApi.WorkingDirectory + "stofbal.his";
             if (File.Exists(stofbalFile))
             {
-                var tempDirectoryLocation = WaterQualityModelApi.WorkingDirectory + "Temp\\";
+                var tempDirectoryLocation = WaterQualityModelApi.WorkingDirectory + "Temp" + Path.DirectorySeparatorChar;
                 Directory.CreateDirectory(tempDirectoryLocation);
                 var stofbalTempFile = tempDirectoryLocation + "stofbal_" + period.StartTime.Year + "_" + (period.Number) +
                                       ".his";
@@ -346,7 +346,7 @@ namespace DalreNix.Plugins.WFDExplorer.Models
             var stofbalBalFile = WaterQualityModelApi.WorkingDirectory + "stofbal-bal.prn";
             if (File.Exists(stofbalBalFile))
             {
-                var tempDirectoryLocation = WaterQualityModelApi.WorkingDirectory + "Temp\\";
+                var tempDirectoryLocation = WaterQualityModelApi.WorkingDirectory + "Temp" + Path.DirectorySeparatorChar;
                 Directory.CreateDirectory(tempDirectoryLocation);
                 var stofbalTempFile = tempDirectoryLocation + "stofbal-bal_" + period.StartTime.Year + "_" +
                                       (period.Number) +

@@ -22,9 +22,9 @@ namespace DalreNix.Plugins.WFDExplorer.Models
         private static readonly ILog Log = LogManager.GetLogger(typeof (WaterQualityModelApi));
         /// <summary>
         /// All folder paths are built by plain concatenation, so WorkingDirectory must end with a
-        /// backslash.
+        /// path separator.
         /// </summary>
-        public static string DefaultWorkingDirectory = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + "\\Quarovan\\Test\\WaterQualityModel0D\\";
+        public static string DefaultWorkingDirectory = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Quarovan", "Test", "WaterQualityModel0D") + Path.DirectorySeparatorChar;
         public static string WorkingDirectory;
 
         public static List<List<float>> RunModel1D()
@@ -35,8 +35,8 @@ namespace DalreNix.Plugins.WFDExplorer.Models
             var stopWatch = DateTime.Now;
 
             //step 1 of the simulation
-            if (!RunWaterQualityProcess("prog\\delwaq1.exe", "stofbal.inp -np -krwv", WorkingDirectory) ||
-                !RunWaterQualityProcess("prog\\delwaq2.exe", "stofbal.inp -np -krwv", WorkingDirectory))
+            if (!RunWaterQualityProcess(Path.Combine(WorkingDirectory, "prog", "delwaq1.exe"), "stofbal.inp -np -krwv", WorkingDirectory) ||
+                !RunWaterQualityProcess(Path.Combine(WorkingDirectory, "prog", "delwaq2.exe"), "stofbal.inp -np -krwv", WorkingDirectory))
                 return null;
 
             Log.DebugFormat("WQ calculation took : {0}", DateTime.Now - stopWatch);
@@ -162,9 +162,9 @@ namespace DalreNix.Plugins.WFDExplorer.Models
         public static void PrepareWorkingDirectory(string workingDirectory, bool clearRoot, bool includeProgFolder)
         {
             //Create the workingDir if necessary
-            var delwaqDirectory = workingDirectory + "prog\\";
-            var dalreNixDirectory = workingDirectory + "includes_dalrenix\\";
-            var wabacoreDirectory = workingDirectory + "includes_wabacore\\";
+            var delwaqDirectory = workingDirectory + "prog" + Path.DirectorySeparatorChar;
+            var dalreNixDirectory = workingDirectory + "includes_dalrenix" + Path.DirectorySeparatorChar;
+            var wabacoreDirectory = workingDirectory + "includes_wabacore" + Path.DirectorySeparatorChar;
             var directoriesToClean = new List<string> { workingDirectory, dalreNixDirectory, wabacoreDirectory };
 
             if (includeProgFolder)
@@ -191,11 +191,12 @@ namespace DalreNix.Plugins.WFDExplorer.Models
         public static void CopyDelwaq(string workingDirectory)
         {
             FileUtils.CopyAll(new DirectoryInfo(Path.Combine(Path.GetDirectoryName(typeof(WaterQualityModelApi).Assembly.Location), "WaterQualityModel0D")),
-            new DirectoryInfo(workingDirectory + "prog\\"), "");
+            new DirectoryInfo(Path.Combine(workingDirectory, "prog")), "");
 
-            // File.Move throws if stofbal.inp already exists in the root, so it must be cleared
-            // from there before copying again.
-            File.Move(workingDirectory + "prog\\stofbal.inp", workingDirectory + "stofbal.inp");
+            // File.Move throws if stofbal.inp already exists in the root (kept by the clearing of
+            // the working directory), so it is cleared from there first.
+            FileUtils.DeleteIfExists(workingDirectory + "stofbal.inp");
+            File.Move(Path.Combine(workingDirectory, "prog", "stofbal.inp"), workingDirectory + "stofbal.inp");
         }
 
         /// <summary>
@@ -245,7 +246,7 @@ namespace DalreNix.Plugins.WFDExplorer.Models
             try
             {
                 WriteIncludeFile("initials.inc", WaterQualityModelFileFactory.CreateInitialsFile(inputData.SubstancesToCalculate));
-                WaterQualityModelFileFactory.WriteLoadsFile(WorkingDirectory + "includes_dalrenix\\loads.inc", inputData.Network, inputData.Period.StartTime.Year, inputData.Period.Number, inputData.Measures, inputData.AreaDivisions, inputData.WaterSubstance, null);
+                WaterQualityModelFileFactory.WriteLoadsFile(Path.Combine(WorkingDirectory, "includes_dalrenix", "loads.inc"), inputData.Network, inputData.Period.StartTime.Year, inputData.Period.Number, inputData.Measures, inputData.AreaDivisions, inputData.WaterSubstance, null);
                 WriteIncludeFile("nr_seg.inc", WaterQualityModelFileFactory.CreateNrSegFile(inputData.Network));
                 WriteIncludeFile("outlocs.inc", WaterQualityModelFileFactory.CreateOutLocsFile(inputData.Network));
 
@@ -270,7 +271,7 @@ namespace DalreNix.Plugins.WFDExplorer.Models
             if (mustContainData && String.IsNullOrEmpty(fileContents))
                 throw new ArgumentException("Input for file is empty but is not allowed to");
 
-            File.WriteAllText(String.Format("{0}{1}{2}", WorkingDirectory, "includes_dalrenix\\", fileName), fileContents);
+            File.WriteAllText(Path.Combine(WorkingDirectory, "includes_dalrenix", fileName), fileContents);
         }
 
         private static float ParseProgressText(string progressString)

@@ -34,11 +34,14 @@ namespace DalreNix.Plugins.WFDExplorer.Services
         }
 
         /// <summary>
-        /// The writer may still be buffering output, so call Dispose before reading the file at
-        /// this path.
+        /// The lines written so far are flushed to the file at this path, so it can be read.
         /// </summary>
         public string GetInnerPath()
         {
+            if (writer != null)
+            {
+                writer.Flush();
+            }
             return tempPath;
         }
     }

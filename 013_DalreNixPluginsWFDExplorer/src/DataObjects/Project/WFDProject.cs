@@ -104,13 +104,13 @@ namespace DalreNix.Plugins.WFDExplorer.DataObjects.Project
             }
             set
             {
-                // A non-empty path always gets a trailing backslash, so "C:\data" becomes
+                // A non-empty path always gets a trailing path separator, so "C:\data" becomes
                 // "C:\data\", while "C:\data\" is left as it is. Null and empty values are stored
                 // unchanged.
                 workingDirectory = value;
-                if(!string.IsNullOrEmpty(workingDirectory) && !workingDirectory.EndsWith(@"\"))
+                if(!string.IsNullOrEmpty(workingDirectory) && !workingDirectory.EndsWith(System.IO.Path.DirectorySeparatorChar.ToString()))
                 {
-                    workingDirectory += @"\";
+                    workingDirectory += System.IO.Path.DirectorySeparatorChar;
                 }
             }
         }

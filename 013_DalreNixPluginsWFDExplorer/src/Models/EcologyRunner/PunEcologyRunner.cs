@@ -46,7 +46,7 @@ namespace DalreNix.Plugins.WFDExplorer.Models.EcologyRunner
         {
             // The runner files for the chosen version are copied into the work directory, where
             // Calculate starts the executable.
-            DirectoryInfo sourceFolder = new DirectoryInfo(Path.Combine(Path.GetDirectoryName(GetType().Assembly.Location), "Ecology\\PUNN" + version + "\\"));
+            DirectoryInfo sourceFolder = new DirectoryInfo(Path.Combine(Path.GetDirectoryName(GetType().Assembly.Location), "Ecology", "PUNN" + version));
             DirectoryInfo destinationFolder = new DirectoryInfo(WorkDirectory);
 
             FileUtils.CopyAll(sourceFolder, destinationFolder, @"");
