@@ -38,11 +38,11 @@ namespace ObraZo.Controls.Swf.Table
             set { Grid.AutoGenerateColumns = value; }
         }
 
-        public bool AllowAddNewRow
-        {
-            get { return Grid.AllowUserToAddRows; }
-            set { Grid.AllowUserToAddRows = value; }
-        }
+        /// <summary>
+        /// Rows may be added (by pasting rows with new keys); the table shows no new-row line, as
+        /// Mono fails on it when the rows are replaced.
+        /// </summary>
+        public bool AllowAddNewRow { get; set; }
 
         public bool AllowDeleteRow
         {

@@ -31,8 +31,9 @@ namespace DalreNix.Gui
         }
 
         /// <summary>
-        /// Imports into the selected folder (the folder of the selected data item, or the project's
-        /// top level); the importers offered at the top level are those that allow it.
+        /// Imports into the selected data item (with an importer of its kind of data) or folder (the
+        /// folder of the selected data item, or the project's top level); the importers offered at
+        /// the top level are those that allow it.
         /// </summary>
         public void ImportToSelection()
         {
@@ -46,7 +47,11 @@ namespace DalreNix.Gui
             folder = folder ?? project.RootFolder;
             var rootLevel = folder == project.RootFolder;
 
-            var importers = gui.Application.FileImporters.Where(i => i.CanImportOn(folder) && (!rootLevel || i.CanImportOnRootLevel)).Cast<object>().ToList();
+            // an importer of the selected item's kind of data imports into that item
+            var targetValue = dataItem != null ? dataItem.Value : null;
+            Func<IFileImporter, bool> importsIntoItem = i => targetValue != null && i.SupportedItemTypes.Any(t => t.IsInstanceOfType(targetValue)) && i.CanImportOn(targetValue);
+
+            var importers = gui.Application.FileImporters.Where(i => importsIntoItem(i) || i.CanImportOn(folder) && (!rootLevel || i.CanImportOnRootLevel)).Cast<object>().ToList();
             var importer = (IFileImporter) SelectItem("Import", importers, i => ((IFileImporter) i).Name);
             if (importer == null)
             {
@@ -72,10 +77,11 @@ namespace DalreNix.Gui
             }
 
             importer.TargetDataDirectory = gui.Application.ProjectDataDirectory;
+            var target = importsIntoItem(importer) ? targetValue : folder;
             object item;
             try
             {
-                item = importer.ImportItem(path, folder);
+                item = importer.ImportItem(path, target);
             }
             catch (Exception exception)
             {
@@ -85,6 +91,12 @@ namespace DalreNix.Gui
             if (item == null)
             {
                 log.ErrorFormat("Nothing was imported by {0}", importer.Name);
+                return;
+            }
+
+            if (ReferenceEquals(item, targetValue))
+            {
+                log.InfoFormat("Imported into {0}", dataItem.Name);
                 return;
             }
 

@@ -1,0 +1,80 @@
+using System.Collections.Generic;
+using System.Drawing;
+using System.Linq;
+using System.Windows.Forms;
+using DalreNix.Plugins.SharpMapGis.Gui.Forms.LayerPropertiesEditor;
+using DalreNix.Plugins.SharpMapGis.Gui.ObjectProperties;
+using GeoAPI.Extensions.Feature;
+using GeoAPI.Geometries;
+using NetTopologySuite.Extensions.Features;
+using NetTopologySuite.Geometries;
+using ObraZo.Shell.Gui;
+using ObraZo.Utils.Collections.Generic;
+using SharpMap.Data.Providers;
+using SharpMap.Layers;
+using SharpMap.Rendering.Thematics;
+using SharpMap.Styles;
+using Xunit;
+
+namespace DalreNix.Plugins.SharpMapGis.Gui.Tests
+{
+    public class LayerPropertiesTest
+    {
+        [Fact]
+        public void ThemeEditorOfTheLayerPropertiesGivesTheLayerAQuantityThemeOverTheRangeOfItsAttribute()
+        {
+            var layer = CreatePointLayerWithDepths(0, 3, 6, 9);
+            using (var dialog = new LayerPropertiesEditorDialog { Layer = layer })
+            {
+                dialog.Show();
+                Find<ComboBox>(dialog, c => c.Items.Contains(ThemeType.Quantity)).SelectedItem = ThemeType.Quantity;
+                Find<NumericUpDown>(dialog, n => n.Name == "classes").Value = 3;
+                Find<Button>(dialog, b => b.Text == "Generate").PerformClick();
+                Find<Button>(dialog, b => b.Text == "OK").PerformClick();
+            }
+
+            var theme = Assert.IsType<QuantityTheme>(layer.Theme);
+            Assert.Equal("depth", theme.AttributeName);
+            var items = theme.ThemeItems.Cast<QuantityThemeItem>().ToList();
+            Assert.Equal(3, items.Count);
+            Assert.Equal(0.0, items.First().Interval.Min);
+            Assert.Equal(9.0, items.Last().Interval.Max);
+        }
+
+        [Fact]
+        public void PropertyGridShowsAPolygonLayerWithItsPolygonPanelThatSetsItsStyle()
+        {
+            var layer = new VectorLayer("areas") { Style = new VectorStyle { GeometryType = typeof(IPolygon) } };
+
+            var properties = PropertyResolver.GetObjectProperties(new SharpMapGisGuiPlugin().GetPropertyInfos(), layer);
+
+            var polygonProperties = Assert.IsType<VectorLayerPolygonProperties>(properties);
+            polygonProperties.FillColor = Color.Orange;
+            Assert.Equal(Color.Orange.ToArgb(), ((SolidBrush) layer.Style.Fill).Color.ToArgb());
+        }
+
+        private static VectorLayer CreatePointLayerWithDepths(params double[] depths)
+        {
+            var features = new EventedList<IFeature>(depths.Select((d, i) => (IFeature) new Feature
+                                                                                   {
+                                                                                       Geometry = new NetTopologySuite.Geometries.Point(i, 0),
+                                                                                       Attributes = new DictionaryFeatureAttributeCollection { { "depth", d } }
+                                                                                   }));
+            return new VectorLayer("wells")
+                       {
+                           DataSource = new FeatureCollection(features, typeof(Feature)),
+                           Style = new VectorStyle { GeometryType = typeof(IPoint) }
+                       };
+        }
+
+        private static T Find<T>(Control control, System.Func<T, bool> check) where T : Control
+        {
+            var found = control as T;
+            if (found != null && check(found))
+            {
+                return found;
+            }
+            return control.Controls.Cast<Control>().Select(c => Find(c, check)).FirstOrDefault(c => c != null);
+        }
+    }
+}

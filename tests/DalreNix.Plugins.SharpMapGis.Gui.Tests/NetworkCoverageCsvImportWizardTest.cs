@@ -1,0 +1,87 @@
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using DalreNix.Plugins.SharpMapGis.Gui.Forms;
+using DalreNix.Plugins.SharpMapGis.ImportExport;
+using GeoAPI.Geometries;
+using NetTopologySuite.Extensions.Coverages;
+using NetTopologySuite.Extensions.Networks;
+using NetTopologySuite.Geometries;
+using Xunit;
+
+namespace DalreNix.Plugins.SharpMapGis.Gui.Tests
+{
+    public class NetworkCoverageCsvImportWizardTest
+    {
+        [Fact]
+        public void WizardSetsUpTheImporterForBranchAndChainageOrForSnappedCoordinates()
+        {
+            var coverage = new NetworkCoverage { Network = CreateNetworkOfOneBranch() };
+
+            Import(coverage, "Branch,Chainage,Value\nriver,25,1.5\nriver,75,2.5\n", false);
+            Assert.Equal(new[] { 25.0, 75.0 }, coverage.Locations.Values.Select(l => l.Chainage));
+            Assert.Equal(new[] { 1.5, 2.5 }, coverage.Components[0].Values.Cast<double>());
+
+            // points 3 m beside the river, within the snapping tolerance of 10
+            coverage.Clear();
+            Import(coverage, "X,Y,Value\n40,3,7\n90,-3,8\n", true);
+            Assert.Equal(new[] { 40.0, 90.0 }, coverage.Locations.Values.Select(l => l.Chainage));
+            Assert.Equal(new[] { 7.0, 8.0 }, coverage.Components[0].Values.Cast<double>());
+        }
+
+        private static void Import(NetworkCoverage coverage, string csv, bool xyCoordinates)
+        {
+            var path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".csv");
+            File.WriteAllText(path, csv);
+            try
+            {
+                var importer = new NetworkCoverageCsvFileImporter();
+                using (var wizard = new NetworkCoverageCsvImportWizardDialog { Data = importer, FilePath = path })
+                {
+                    wizard.Show();
+                    ClickButton(wizard, "Next >");
+                    ClickButton(wizard, "Next >");
+                    ClickButton(wizard, "Next >");
+                    if (xyCoordinates)
+                    {
+                        FindControl<RadioButton>(wizard, "rbSelectXYCoordinates").Checked = true;
+                    }
+                    ClickButton(wizard, "Finish");
+                    Assert.Equal(DialogResult.OK, wizard.DialogResult);
+                }
+                importer.ImportItem(null, coverage);
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
+
+        private static NetTopologySuite.Extensions.Networks.Network CreateNetworkOfOneBranch()
+        {
+            var network = new NetTopologySuite.Extensions.Networks.Network();
+            var from = new Node("from");
+            var to = new Node("to");
+            network.Nodes.Add(from);
+            network.Nodes.Add(to);
+            network.Branches.Add(new Branch("river", from, to, 100) { Geometry = new LineString(new[] { new Coordinate(0, 0), new Coordinate(100, 0) }) });
+            return network;
+        }
+
+        private static void ClickButton(Control control, string text)
+        {
+            FindControl<Button>(control, null, b => b.Text == text).PerformClick();
+            Application.DoEvents();
+        }
+
+        private static T FindControl<T>(Control control, string name, System.Func<T, bool> check = null) where T : Control
+        {
+            var found = control as T;
+            if (found != null && (name == null || found.Name == name) && (check == null || check(found)))
+            {
+                return found;
+            }
+            return control.Controls.Cast<Control>().Select(c => FindControl(c, name, check)).FirstOrDefault(c => c != null);
+        }
+    }
+}
