@@ -134,8 +134,8 @@ namespace DalreNix.Plugins.WFDExplorer.Importers
             // A non-empty working directory must end in a path separator, because "DataCheck\" is
             // appended directly.
             string dataCheckDirectory = (!String.IsNullOrEmpty(workingDirectory)) ? workingDirectory + "DataCheck" + Path.DirectorySeparatorChar : DefaultWorkingDirectory;
-            // The bundled rules file is copied out before every import. File.Copy without
-            // overwrite throws when the target already exists.
+            // The bundled rules file is copied out before every import, over the copy of an
+            // earlier import.
             CopyDataCheckFile(dataCheckDirectory);
             var dataCheckRules = ReadDataCheckFile(dataCheckDirectory + "DataCheckEcotopeData.csv");
 
@@ -1037,7 +1037,7 @@ namespace DalreNix.Plugins.WFDExplorer.Importers
             FileUtils.CreateDirectoryIfNotExists(directory, true);
             // The source file is expected next to the plugin assembly, under Ecology\DataCheck.
             File.Copy(Path.Combine(Path.GetDirectoryName(typeof(EcotopeDataImporter).Assembly.Location), "Ecology", "DataCheck", "DataCheckEcotopeData.csv"),
-                        directory + "DataCheckEcotopeData.csv");
+                        directory + "DataCheckEcotopeData.csv", true);
 
         }
     }
