@@ -545,7 +545,7 @@ namespace DalreNix.Plugins.WFDExplorer.Importers
 
             // This file is not read row by row through ParseFile; it is read whole first, and
             // event bubbling stays on.
-            var importedVariables = ImporterHelper.ReadCsvFile<ImportedEcologicalVariable>(fileName, AddImportedEcologicalVariables, Log);
+            var importedVariables = ImporterHelper.ReadCsvFile<ImportedEcologicalVariable>(fileName, AddImportedEcologicalVariables, Log, true);
 
             // An empty file, or one holding only a header, does nothing and reports no progress.
             if(importedVariables.Count == 0) return;

@@ -19,8 +19,9 @@ namespace DalreNix.Plugins.WFDExplorer.DataObjects.Network.Nodes
 
         protected WFDNode()
         {
-            // Every new node starts with the default tag from the resources.
+            // Every new node starts with the default tag from the resources, and with no attributes.
             Tag = Resources.Default_tag_for_nodes_and_links;
+            Attributes = new NetTopologySuite.Extensions.Features.DictionaryFeatureAttributeCollection();
         }
 
         public abstract string TypeName { get; }
