@@ -7,6 +7,7 @@ using ObraZo.Controls;
 using ObraZo.Utils.Aop;
 using ObraZo.Utils.Collections;
 using ObraZo.Utils.Validation;
+using ICommand = System.Windows.Input.ICommand;
 
 namespace ObraZo.Shell.Gui.Wpf.Validation
 {

@@ -151,5 +151,15 @@ namespace ObraZo.Utils.Reflection
         {
             return typeof(T).IsAssignableFrom(type);
         }
+
+        /// <summary>
+        /// The name of the type without the arity of a generic type: List`1 gives "List".
+        /// </summary>
+        public static string GetDisplayName(this Type type)
+        {
+            var name = type.Name;
+            var index = name.IndexOf('`');
+            return index < 0 ? name : name.Substring(0, index);
+        }
     }
 }

@@ -701,7 +701,7 @@ namespace DalreNix.Plugins.Scripting.Gui.Forms
             string xshd = Uri.UnescapeDataString(new UriBuilder(typeof(AvalonScriptControl).Assembly.CodeBase).Path);
             // The highlighting definition is read from Python.xshd next to the assembly. If that
             // file is missing, the editor shows no highlighting.
-            string code = Path.GetDirectoryName(xshd) + @"\Python.xshd";            
+            string code = Path.Combine(Path.GetDirectoryName(xshd), "Python.xshd");            
             
             if (File.Exists(code))
             {

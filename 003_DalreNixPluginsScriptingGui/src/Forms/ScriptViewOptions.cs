@@ -57,9 +57,8 @@ namespace DalreNix.Plugins.Scripting.Gui.Forms
 
         public void AcceptChanges()
         {
-            // Writes the edited rule sets back to the same file they were read from; styles and
-            // dependencies are passed as null.
-            AvalonSyntaxHighlightXmlParser.WriteConfig(PythonXshdPath, ruleSets, styles : null, dependencies : null);
+            // Writes the edited rule sets back to the same file they were read from.
+            AvalonSyntaxHighlightXmlParser.WriteConfig(PythonXshdPath, ruleSets);
         }
 
         public void DeclineChanges()

@@ -149,7 +149,7 @@ namespace DalreNix.Plugins.Scripting.Gui.Forms
                 // by their entity type. Anything else falls back to its runtime type, so
                 // reflection sees the members the script actually reaches.
                 var type = value is PythonType
-                               ? System.TypeExtensions.AsType(value)
+                               ? (Type) value
                                : value is Unique<long>
                                      ? ((IUnique<long>) value).GetEntityType()
                                      : value.GetType();
@@ -299,22 +299,24 @@ namespace DalreNix.Plugins.Scripting.Gui.Forms
                 var parameters = String.Join(", ", (string[])TypeUtils.GetPropertyValue(function, "ArgNames", true));
 
                 // docstring
-                var docString = function.func_doc == null || String.IsNullOrEmpty((string)function.func_doc)
+                var docString = function.__doc__ == null || String.IsNullOrEmpty((string)function.__doc__)
                     ? ""
-                    : String.Join("\r\n", ((string)(function.func_doc as String)).Split(new[] {"\r", "\n", "\r\n"}, StringSplitOptions.None)
+                    : String.Join("\r\n", ((string)(function.__doc__ as String)).Split(new[] {"\r", "\n", "\r\n"}, StringSplitOptions.None)
                                                                                   .Select(s => s.Trim()));
 
                 var tagsForFunction = new Dictionary<string, string>();
                 // The empty key marks the signature line, which GetFormattedDocumentation prints
                 // without a "Key : " prefix.
-                tagsForFunction.Add("", String.Format("{0}({1})", function.func_name, parameters));
+                tagsForFunction.Add("", String.Format("{0}({1})", function.__name__, parameters));
                 tagsForFunction.Add("Description", docString);
                 tagsForFunction.Add("Module", value.__module__);
                 return GetFormattedDocumentation(tagsForFunction);
             }
 
-            var oldClass = value as OldClass;
-            if (oldClass != null)
+            // Python 3 has no old-style classes: a class the script defines is a Python type whose
+            // CLR type is generated (in a dynamic assembly).
+            var oldClass = value as PythonType;
+            if (oldClass != null && oldClass.__clrtype__().Assembly.IsDynamic)
             {
                 var tagsForFunction = new Dictionary<string, string>();
                 tagsForFunction.Add("", memberName);

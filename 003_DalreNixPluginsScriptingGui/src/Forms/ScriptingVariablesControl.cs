@@ -109,11 +109,11 @@ namespace DalreNix.Plugins.Scripting.Gui.Forms
                 return;
             }
 
-            // Types, functions and old- and new-style classes are dropped, so only data values
-            // remain. Every key must be a string, or the cast throws InvalidCastException.
+            // Types, functions and classes (Python 3 classes are Python types too) are dropped, so
+            // only data values remain. Every key must be a string, or the cast throws
+            // InvalidCastException.
             scriptingVariableBindingSource.DataSource
-                = objectList.Where(o => !(o.Value is PythonType) && !(o.Value is PythonFunction) && !(o.Value is OldClass)      //no classes
-                                        && !(o.Value is PythonClass)                                                            //not a python class
+                = objectList.Where(o => !(o.Value is PythonType) && !(o.Value is PythonFunction)                               //no classes
                                         && ShowVariable((string)(o.Key)))                                                       //.Net class, is it a variable?
                 .Select(o => new ScriptingVariable((string)(o.Key), o.Value))
                 .ToList();
@@ -178,7 +178,7 @@ namespace DalreNix.Plugins.Scripting.Gui.Forms
             // Lists and dictionaries are shown through repr() evaluated in the script by the row's
             // name, so their full contents appear instead of ValueAsText. This needs a script host
             // and a name that is a valid expression.
-            if (oldRow.Value is List || oldRow.Value is PythonDictionary)
+            if (oldRow.Value is PythonList || oldRow.Value is PythonDictionary)
             {
                 // Note: this also shows 'repr()' for dicts, which differs from its own string representation..
                 var result = scriptHost.TryToExecuteStatement(string.Format("repr({0})", oldRow.Name));
@@ -237,7 +237,7 @@ namespace DalreNix.Plugins.Scripting.Gui.Forms
             }
 
             var oldRow = dataGridViewLocalVariables.Rows[e.RowIndex].DataBoundItem as ScriptingVariable;
-            if (oldRow == null || !(oldRow.Value is List || oldRow.Value is PythonDictionary))
+            if (oldRow == null || !(oldRow.Value is PythonList || oldRow.Value is PythonDictionary))
             {
                 return;
             }

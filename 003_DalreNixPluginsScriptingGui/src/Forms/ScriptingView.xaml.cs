@@ -16,6 +16,7 @@ using ICSharpCode.AvalonEdit.Folding;
 using IronPython.Runtime;
 using log4net;
 using Image = System.Drawing.Image;
+using MessageBox = System.Windows.MessageBox;
 
 namespace DalreNix.Plugins.Scripting.Gui.Forms
 {

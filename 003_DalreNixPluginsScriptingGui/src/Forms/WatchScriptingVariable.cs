@@ -1,5 +1,4 @@
 using DalreNix.Plugins.Scripting;
-using DalreNix.Plugins.Scripting.Gui.Editors;
 
 namespace DalreNix.Plugins.Scripting.Gui.Forms
 {
