@@ -34,6 +34,7 @@ namespace SharpMap.UI.Forms
         private bool mapRenderRequired = true;
         private bool imageRenderRequired = true;
         private bool rendering;
+        private readonly Timer refreshTimer;
 
         public event EventHandler<EventArgs<IMapTool>> ToolActivated;
 
@@ -51,6 +52,17 @@ namespace SharpMap.UI.Forms
 
             Map = new Map(ClientSize);
             ActivateTool(selectTool);
+
+            // layers drawn in the background (grids, point clouds) ask to be drawn again when done
+            refreshTimer = new Timer { Interval = 300 };
+            refreshTimer.Tick += (s, e) =>
+                                     {
+                                         if (map != null && !rendering && map.GetAllLayers(true).Any(l => l.Visible && l.RenderRequired))
+                                         {
+                                             MapChanged();
+                                         }
+                                     };
+            refreshTimer.Start();
         }
 
         public virtual IMap Map
@@ -502,6 +514,7 @@ namespace SharpMap.UI.Forms
         {
             if (disposing)
             {
+                refreshTimer.Dispose();
                 if (map != null)
                 {
                     UnsubscribeMapEvents(map);

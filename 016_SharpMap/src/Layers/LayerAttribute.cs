@@ -27,6 +27,19 @@ namespace SharpMap.Layers
         public string AttributeName { get; private set; }
 
         /// <summary>
+        /// The name shown for the attribute: the display name of the feature property, else its name.
+        /// </summary>
+        public string DisplayName
+        {
+            get
+            {
+                return layer.DataSource != null && layer.DataSource.FeatureType != null
+                           ? NetTopologySuite.Extensions.Features.FeatureAttributeAccessorHelper.GetAttributeDisplayName(layer.DataSource.FeatureType, AttributeName)
+                           : AttributeName;
+            }
+        }
+
+        /// <summary>
         /// The values (no-data values left out).
         /// </summary>
         public IEnumerable<IComparable> AttributeValues
