@@ -21,7 +21,7 @@ namespace DalreNix.Gui.Forms
         {
             this.gui = gui;
             this.propertyInfos = propertyInfos;
-            propertyGrid = new PropertyGrid { Dock = DockStyle.Fill, ToolbarVisible = false };
+            propertyGrid = new PropertyGrid { Dock = DockStyle.Fill, ToolbarVisible = false, PropertySort = PropertySort.Categorized };
             Controls.Add(propertyGrid);
             Text = "Properties";
             gui.SelectionChanged += GuiSelectionChanged;
@@ -33,7 +33,8 @@ namespace DalreNix.Gui.Forms
         }
 
         /// <summary>
-        /// The selected object; the grid shows its object properties.
+        /// The selected object; the grid shows its object properties (in their order, read-only where
+        /// they say so).
         /// </summary>
         public object Data
         {
@@ -41,7 +42,8 @@ namespace DalreNix.Gui.Forms
             set
             {
                 data = value;
-                propertyGrid.SelectedObject = PropertyResolver.GetObjectProperties(propertyInfos, data);
+                var objectProperties = PropertyResolver.GetObjectProperties(propertyInfos, data);
+                propertyGrid.SelectedObject = objectProperties != null ? new DynamicPropertyBag(objectProperties) : null;
             }
         }
 
