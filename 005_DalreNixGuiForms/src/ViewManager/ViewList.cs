@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using System.Windows.Forms;
 using ObraZo.Controls;
 using ObraZo.Shell.Core.Workflow.DataItems;
@@ -17,6 +18,7 @@ namespace DalreNix.Gui.Forms.ViewManager
     public class ViewList : IViewList
     {
         private readonly List<IView> views = new List<IView>();
+        private readonly Dictionary<IView, Control> hostsOfWpfViews = new Dictionary<IView, Control>();
         private readonly Func<ViewLocation, TabControl> getTabControl;
         private readonly ViewLocation defaultLocation;
         private IView activeView;
@@ -76,7 +78,7 @@ namespace DalreNix.Gui.Forms.ViewManager
                 return;
             }
 
-            var control = (Control) view;
+            var control = view as Control ?? HostWpfView(view);
             control.Dock = DockStyle.Fill;
             var tabPage = new TabPage(view.Text) { Tag = view };
             tabPage.Controls.Add(control);
@@ -104,6 +106,7 @@ namespace DalreNix.Gui.Forms.ViewManager
 
             var tabPage = GetTabPage(view);
             views.Remove(view);
+            hostsOfWpfViews.Remove(view);
             if (tabPage != null)
             {
                 tabPage.Controls.Clear();
@@ -190,9 +193,23 @@ namespace DalreNix.Gui.Forms.ViewManager
             return GetEnumerator();
         }
 
-        private static TabPage GetTabPage(IView view)
+        private TabPage GetTabPage(IView view)
         {
-            return ((Control) view).Parent as TabPage;
+            Control host;
+            var control = view as Control ?? (hostsOfWpfViews.TryGetValue(view, out host) ? host : null);
+            return control != null ? control.Parent as TabPage : null;
+        }
+
+        /// <summary>
+        /// A view that is a WPF element is shown in an element host. Kept out of the callers (no
+        /// inlining), so WPF is only loaded for such views (Mono has none).
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private Control HostWpfView(IView view)
+        {
+            var host = new System.Windows.Forms.Integration.ElementHost { Child = (System.Windows.UIElement) view };
+            hostsOfWpfViews[view] = host;
+            return host;
         }
 
         private void TabControlSelectedIndexChanged(object sender, EventArgs e)
