@@ -6,9 +6,11 @@
 // with one value per sample) and writes, for every group not excluded (/A other aquatic flora,
 // group 2; /D fish, group 4), a main score line and numbered sub-metric lines with one value per
 // sample. The scores are plain figures computed from the input, not the real assessment:
-//   x.1 species richness: species present in the sample / species in the input,
+//   x.1 species richness: species present in the sample / species in the input (other aquatic
+//       flora: "macrofyten soorten"),
 //   x.1.1 the number of species present,
-//   x.2 abundance: total abundance of the sample / the highest total of all samples,
+//   x.2 abundance: total abundance of the sample / the highest total of all samples (other aquatic
+//       flora: "abundantie groeivormen"),
 //   2.3 submerged cover: submers / 100 (other aquatic flora; "-" when not given),
 // and the main score is the mean of the sub-metric scores of the sample.
 using System;
@@ -74,9 +76,9 @@ namespace QBW
                 }).ToList();
 
             AppendLine(output, name, main);
-            AppendLine(output, number + ".1 eqr: Soortenrijkdom", richness);
+            AppendLine(output, number + (number == 2 ? ".1 eqr: macrofyten soorten" : ".1 eqr: Soortenrijkdom"), richness);
             AppendLine(output, number + ".1.1 Aantal soorten", counts.Select(c => (float?) c).ToList());
-            AppendLine(output, number + ".2 eqr: Abundantie", abundance);
+            AppendLine(output, number + (number == 2 ? ".2 eqr: abundantie groeivormen" : ".2 eqr: Abundantie"), abundance);
             if (submers != null)
             {
                 AppendLine(output, number + ".3 eqr: Bedekking submers", subScores[2]);

@@ -8,6 +8,10 @@ using log4net;
 using log4net.Appender;
 using log4net.Config;
 using log4net.Core;
+using Xunit;
+
+// The importers switch the event bubbling of all entities off while they read (a static setting).
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace DalreNix.Plugins.WFDExplorer.Tests
 {

@@ -468,9 +468,9 @@ namespace DalreNix.Plugins.WFDExplorer.Models.QbwatRunner
                     }
                 }
 
-                // The cast to float throws when the stored value is null or is not boxed as a
-                // float.
-                speciesAbundance.Abundance = (float)ecoDef[speciesCode];
+                // The abundance is the first component (species data hold the name and code in
+                // the others); the cast to float throws when the stored value is null.
+                speciesAbundance.Abundance = (float)ecoDef.Components[0][speciesCode];
 
                 speciesAbundances.Add(speciesAbundance);
             }
@@ -567,7 +567,7 @@ namespace DalreNix.Plugins.WFDExplorer.Models.QbwatRunner
                         }
                     }
 
-                    var totData = new Tuple<float, float>(area, (float)ecoDef[speciesCode]);
+                    var totData = new Tuple<float, float>(area, (float)ecoDef.Components[0][speciesCode]);
                     // Only the first data definition that holds a species code supplies its
                     // metadata. Later ones add only their (area, value) pairs.
                     if (totDictionary.ContainsKey(speciesCode))
