@@ -10,15 +10,16 @@ using System.Windows.Data;
 namespace ICSharpCode.AvalonEdit.CodeCompletion
 {
     /// <summary>
-    /// The entries of a completion window, filtered by the text typed so far: the entries holding
-    /// it (ignoring case), the first one starting with it selected.
+    /// The entries of a completion window (all of them until SelectItem filters them by the text
+    /// typed so far: the entries holding it, ignoring case, the first one starting with it
+    /// selected).
     /// </summary>
     public class CompletionList : ContentControl
     {
         public CompletionList()
         {
             CompletionData = new ObservableCollection<ICompletionData>();
-            ListBox = new ListBox { ItemTemplate = CreateItemTemplate(), ItemContainerStyle = CreateItemStyle() };
+            ListBox = new ListBox { ItemTemplate = CreateItemTemplate(), ItemContainerStyle = CreateItemStyle(), ItemsSource = CompletionData };
             ListBox.MouseDoubleClick += (s, e) => RequestInsertion(e);
             Content = ListBox;
         }

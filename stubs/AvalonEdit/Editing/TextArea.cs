@@ -182,6 +182,11 @@ namespace ICSharpCode.AvalonEdit.Editing
             }
             var control = Keyboard.Modifiers.HasFlag(ModifierKeys.Control);
             var shift = Keyboard.Modifiers.HasFlag(ModifierKeys.Shift);
+            if (control && e.Key != Key.Home && e.Key != Key.End && e.Key != Key.Left && e.Key != Key.Right && e.Key != Key.Z && e.Key != Key.A)
+            {
+                // left to the key gestures of the commands (Ctrl+Enter, ...)
+                return;
+            }
             e.Handled = true;
             switch (e.Key)
             {
