@@ -27,10 +27,10 @@ namespace DalreNix.Plugins.SharpMapGis.Gui.Tests
             using (var dialog = new LayerPropertiesEditorDialog { Layer = layer })
             {
                 dialog.Show();
-                Find<ComboBox>(dialog, c => c.Items.Contains(ThemeType.Quantity)).SelectedItem = ThemeType.Quantity;
-                Find<NumericUpDown>(dialog, n => n.Name == "classes").Value = 3;
-                Find<Button>(dialog, b => b.Text == "Generate").PerformClick();
-                Find<Button>(dialog, b => b.Text == "OK").PerformClick();
+                Controls.Find<ComboBox>(dialog, c => c.Items.Contains(ThemeType.Quantity)).SelectedItem = ThemeType.Quantity;
+                Controls.Find<NumericUpDown>(dialog, n => n.Name == "classes").Value = 3;
+                Controls.Click(dialog, "Generate");
+                Controls.Click(dialog, "OK");
             }
 
             var theme = Assert.IsType<QuantityTheme>(layer.Theme);
@@ -65,16 +65,6 @@ namespace DalreNix.Plugins.SharpMapGis.Gui.Tests
                            DataSource = new FeatureCollection(features, typeof(Feature)),
                            Style = new VectorStyle { GeometryType = typeof(IPoint) }
                        };
-        }
-
-        private static T Find<T>(Control control, System.Func<T, bool> check) where T : Control
-        {
-            var found = control as T;
-            if (found != null && check(found))
-            {
-                return found;
-            }
-            return control.Controls.Cast<Control>().Select(c => Find(c, check)).FirstOrDefault(c => c != null);
         }
     }
 }

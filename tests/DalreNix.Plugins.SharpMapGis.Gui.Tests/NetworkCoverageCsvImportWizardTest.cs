@@ -39,14 +39,14 @@ namespace DalreNix.Plugins.SharpMapGis.Gui.Tests
                 using (var wizard = new NetworkCoverageCsvImportWizardDialog { Data = importer, FilePath = path })
                 {
                     wizard.Show();
-                    ClickButton(wizard, "Next >");
-                    ClickButton(wizard, "Next >");
-                    ClickButton(wizard, "Next >");
+                    Controls.Click(wizard, "Next >");
+                    Controls.Click(wizard, "Next >");
+                    Controls.Click(wizard, "Next >");
                     if (xyCoordinates)
                     {
-                        FindControl<RadioButton>(wizard, "rbSelectXYCoordinates").Checked = true;
+                        Controls.Find<RadioButton>(wizard, r => r.Name == "rbSelectXYCoordinates").Checked = true;
                     }
-                    ClickButton(wizard, "Finish");
+                    Controls.Click(wizard, "Finish");
                     Assert.Equal(DialogResult.OK, wizard.DialogResult);
                 }
                 importer.ImportItem(null, coverage);
@@ -66,22 +66,6 @@ namespace DalreNix.Plugins.SharpMapGis.Gui.Tests
             network.Nodes.Add(to);
             network.Branches.Add(new Branch("river", from, to, 100) { Geometry = new LineString(new[] { new Coordinate(0, 0), new Coordinate(100, 0) }) });
             return network;
-        }
-
-        private static void ClickButton(Control control, string text)
-        {
-            FindControl<Button>(control, null, b => b.Text == text).PerformClick();
-            Application.DoEvents();
-        }
-
-        private static T FindControl<T>(Control control, string name, System.Func<T, bool> check = null) where T : Control
-        {
-            var found = control as T;
-            if (found != null && (name == null || found.Name == name) && (check == null || check(found)))
-            {
-                return found;
-            }
-            return control.Controls.Cast<Control>().Select(c => FindControl(c, name, check)).FirstOrDefault(c => c != null);
         }
     }
 }

@@ -26,8 +26,8 @@ namespace DalreNix.Plugins.SharpMapGis.Gui.Tests
                 using (var wizard = new ImportMultipleFilesIntoTimeDependentGridWizardDialog { Data = importer })
                 {
                     wizard.Show();
-                    AllControls(wizard).OfType<Button>().Single(b => b.Text == "Next >").PerformClick();
-                    var filesTree = AllControls(wizard).OfType<FileSystemTreeView>().Single();
+                    Controls.Click(wizard, "Next >");
+                    var filesTree = Controls.Find<FileSystemTreeView>(wizard, t => true);
                     filesTree.ExpandTo(folder);
                     foreach (var node in ((TreeView) filesTree).SelectedNode.Nodes.Cast<TreeNode>())
                     {
@@ -43,11 +43,6 @@ namespace DalreNix.Plugins.SharpMapGis.Gui.Tests
             {
                 Directory.Delete(folder, true);
             }
-        }
-
-        private static System.Collections.Generic.IEnumerable<Control> AllControls(Control control)
-        {
-            return new[] { control }.Concat(control.Controls.Cast<Control>().SelectMany(AllControls));
         }
     }
 }
