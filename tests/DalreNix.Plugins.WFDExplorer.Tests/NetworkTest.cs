@@ -3,6 +3,7 @@ using System.Linq;
 using DalreNix.Plugins.WFDExplorer.DataObjects.Ecology.DecisionTrees;
 using DalreNix.Plugins.WFDExplorer.DataObjects.Project;
 using DalreNix.Plugins.WFDExplorer.Exporters;
+using DalreNix.Plugins.WFDExplorer.Extensions;
 using Xunit;
 
 namespace DalreNix.Plugins.WFDExplorer.Tests
@@ -56,6 +57,23 @@ namespace DalreNix.Plugins.WFDExplorer.Tests
                 Assert.Equal(network.SourceNodes.SelectMany(n => n.Sources).SelectMany(s => s.Emissions).Select(e => e.Substance + e.Value),
                              copyNetwork.SourceNodes.SelectMany(n => n.Sources).SelectMany(s => s.Emissions).Select(e => e.Substance + e.Value));
                 Assert.Equal(1f, ((DecisionTreeData) copyNetwork.SurfaceWaterUnits.Last().EcologicalData).EcologicalFunction[2015, shore]);
+            }
+        }
+
+        [Fact]
+        public void ValidationOfTheNetworkFindsANodeWithoutVolume()
+        {
+            using (var files = new TestNetwork())
+            {
+                var project = new WFDProject();
+                files.ImportInto(project);
+                var network = project.WFDNetwork;
+                var water = project.KnowledgeBaseModel.WaterSubstance;
+                Assert.True(network.IsValid(true, true, true, water));
+
+                network.SurfaceWaterUnits.First().Volume = 0;
+                Assert.False(network.IsValid(true, true, false, water));
+                Assert.Contains("'S1'", files.Errors.Single());
             }
         }
     }

@@ -4,6 +4,8 @@ using System.ComponentModel;
 using System.Linq;
 using DalreNix.Plugins.WFDExplorer.DataObjects.Network;
 using DalreNix.Plugins.WFDExplorer.EditActions;
+using DalreNix.Plugins.WFDExplorer.Services;
+using WFDExplorer.EcologyKnowledgeBase;
 
 namespace DalreNix.Plugins.WFDExplorer.Extensions
 {
@@ -23,6 +25,15 @@ namespace DalreNix.Plugins.WFDExplorer.Extensions
         public static IEnumerable<string> GetLinkTags(this IWFDNetwork network)
         {
             return network.WFDLinks.Select(l => l.Tag).Where(t => !string.IsNullOrEmpty(t)).Distinct(StringComparer.InvariantCultureIgnoreCase);
+        }
+
+        /// <summary>
+        /// Checks the data of the network for the water flow, water quality and/or ecology models in
+        /// the periods its data are given for; the findings are logged.
+        /// </summary>
+        public static bool IsValid(this IWFDNetwork network, bool checkWaterFlowData, bool checkWaterQualityData, bool checkEcologyData, ISubstance waterSubstance)
+        {
+            return WFDNetworkChecker.ValidateWFDNetwork(network, checkWaterFlowData, checkWaterQualityData, checkEcologyData, waterSubstance);
         }
 
         /// <summary>

@@ -7,6 +7,7 @@ using ObraZo.Functions.Generic;
 using ObraZo.Shell.Core;
 using ObraZo.Shell.Core.Workflow.DataItems;
 using ObraZo.Utils;
+using ObraZo.Utils.Aop;
 using ObraZo.Utils.Collections;
 using ObraZo.Utils.Collections.Generic;
 using DalreNix.Plugins.SharpMapGis.Gui;
@@ -127,6 +128,7 @@ namespace DalreNix.Plugins.WFDExplorer.DataObjects.Project
             protected set;
         }
 
+        [Aggregation]
         public virtual IEventedList<Substance> UserDefinedSubstances
         {
             get
@@ -186,6 +188,7 @@ namespace DalreNix.Plugins.WFDExplorer.DataObjects.Project
         /// <summary>
         /// List of all generic ecotopes the user is able to create
         /// </summary>
+        [Aggregation]
         public virtual IEventedList<Ecotope> Ecotopes
         {
             get
@@ -231,6 +234,7 @@ namespace DalreNix.Plugins.WFDExplorer.DataObjects.Project
             }
         }
 
+        [Aggregation]
         public virtual IEventedList<AreaDivision> AreaDivisions
         {
             get
@@ -263,6 +267,7 @@ namespace DalreNix.Plugins.WFDExplorer.DataObjects.Project
             protected set;
         }
 
+        [Aggregation]
         public virtual IEventedList<IMeasureDefinition> MeasureDefinitions
         {
             get
