@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Windows.Forms;
 using DalreNix.Plugins.SharpMapGis.Gui.Forms.CoverageViews;
 using NetTopologySuite.Extensions.Coverages;
 using NetTopologySuite.Extensions.Networks;
@@ -24,7 +25,11 @@ namespace DalreNix.Plugins.SharpMapGis.Gui.Tests
             coverage[new NetworkLocation(branch, 60)] = 4.5;
 
             using (var view = new CoverageTableView { Data = coverage })
+            using (var form = new Form())
             {
+                // shown on a form, as in the coverage view of the gui
+                form.Controls.Add(view);
+                form.Show();
                 var table = (TableView) view.TableView;
                 Assert.Equal(new[] { "Branch", "Chainage", "value" }, table.Columns.Select(c => c.Caption));
                 Assert.Equal(2, table.RowCount);

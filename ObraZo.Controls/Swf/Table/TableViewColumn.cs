@@ -9,14 +9,14 @@ namespace ObraZo.Controls.Swf.Table
     /// <summary>
     /// A column of a table view: its caption, visibility, editor and how its values are shown.
     /// </summary>
-    public class TableViewColumn
+    public partial class TableViewColumn
     {
         internal TableViewColumn(DataGridViewColumn column)
         {
             GridColumn = column;
         }
 
-        internal DataGridViewColumn GridColumn { get; private set; }
+        internal DataGridViewColumn GridColumn { get; set; }
 
         /// <summary>
         /// The name of the member of the rows the column shows.

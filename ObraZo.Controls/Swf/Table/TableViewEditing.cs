@@ -32,10 +32,21 @@ namespace ObraZo.Controls.Swf.Table
 
         #region Settings
 
+        /// <summary>
+        /// Columns are made for the members of the data when it is set; switched off, the columns
+        /// made so far are kept (with their settings) when the table binds its data again.
+        /// </summary>
         public bool AutoGenerateColumns
         {
             get { return Grid.AutoGenerateColumns; }
-            set { Grid.AutoGenerateColumns = value; }
+            set
+            {
+                if (!value)
+                {
+                    KeepGeneratedColumns();
+                }
+                Grid.AutoGenerateColumns = value;
+            }
         }
 
         /// <summary>
@@ -235,7 +246,7 @@ namespace ObraZo.Controls.Swf.Table
             Grid.ClearSelection();
         }
 
-        public void SelectRows(int[] rowIndices, bool clearOldSelection)
+        public void SelectRows(int[] rowIndices, bool clearOldSelection = true)
         {
             if (clearOldSelection)
             {
@@ -303,6 +314,34 @@ namespace ObraZo.Controls.Swf.Table
                 cancelAddNew.EndNew(bindingList.Count - 1);
             }
             return bindingList.Count - 1;
+        }
+
+        /// <summary>
+        /// Replaces the columns bound to the data by columns of the table's own, which binding the
+        /// data again (when the table is put on a form) leaves in place.
+        /// </summary>
+        private void KeepGeneratedColumns()
+        {
+            foreach (var column in Grid.Columns.Cast<DataGridViewColumn>().Where(c => c.IsDataBound).ToList())
+            {
+                DataGridViewColumn kept = column is DataGridViewCheckBoxColumn ? (DataGridViewColumn) new DataGridViewCheckBoxColumn() : new DataGridViewTextBoxColumn();
+                kept.Name = column.Name;
+                kept.DataPropertyName = column.DataPropertyName;
+                kept.HeaderText = column.HeaderText;
+                kept.ValueType = column.ValueType;
+                kept.ReadOnly = column.ReadOnly;
+                kept.Visible = column.Visible;
+                kept.SortMode = column.SortMode;
+                kept.Tag = column.Tag;
+                var index = column.Index;
+                Grid.Columns.Remove(column);
+                Grid.Columns.Insert(index, kept);
+                var tableViewColumn = kept.Tag as TableViewColumn;
+                if (tableViewColumn != null)
+                {
+                    tableViewColumn.GridColumn = kept;
+                }
+            }
         }
 
         private DataGridView Grid
