@@ -210,6 +210,7 @@ namespace DalreNix.Plugins.SharpMapGis.Gui
                 var filteredItem = new DataItem(dialog.FilteredFunction, string.Format(Resources.FilterFunctionDialog_FillDialog_Filter___0__, function.Name));
                 folder.Add(filteredItem);
                 Gui.Selection = filteredItem;
+                log.InfoFormat("Added {0} to {1}", filteredItem.Name, folder.Name);
             }
         }
 
