@@ -75,6 +75,7 @@ namespace DalreNix.Plugins.ProjectExplorer
             yield return new ProjectNodePresenter(this);
             yield return new FolderNodePresenter(this);
             yield return new DataItemNodePresenter(this);
+            yield return new CompositeModelNodePresenter(this);
         }
 
         public override IEnumerable<PropertyInfo> GetPropertyInfos()

@@ -11,5 +11,15 @@ namespace ObraZo.Controls
         /// Sizes the columns to their contents (and headers).
         /// </summary>
         void BestFitColumns(bool useOnlyFirstWordOfHeader = true);
+
+        /// <summary>
+        /// The rows with a selected cell.
+        /// </summary>
+        int[] SelectedRowsIndices { get; }
+
+        /// <summary>
+        /// The index in the data of the item shown in the row.
+        /// </summary>
+        int GetDataSourceIndexByRowIndex(int rowIndex);
     }
 }

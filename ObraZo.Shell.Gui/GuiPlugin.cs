@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using ObraZo.Controls;
 using ObraZo.Shell.Core;
+using ObraZo.Shell.Gui.Forms;
 
 namespace ObraZo.Shell.Gui
 {
@@ -78,6 +79,14 @@ namespace ObraZo.Shell.Gui
 
         public virtual void OnViewRemoved(IView view)
         {
+        }
+
+        /// <summary>
+        /// The ribbon of the plugin, for a main window that has a ribbon; null for none.
+        /// </summary>
+        public virtual IRibbonCommandHandler RibbonCommandHandler
+        {
+            get { return null; }
         }
     }
 }

@@ -33,5 +33,15 @@ namespace ObraZo.Shell.Gui
         /// Opens (or activates) the default view of the data.
         /// </summary>
         bool OpenView(object data);
+
+        /// <summary>
+        /// Runs every model of the project (not those inside other models) in the background.
+        /// </summary>
+        void RunAllModels();
+
+        /// <summary>
+        /// Removes the selected project item from its folder; false when nothing was removed.
+        /// </summary>
+        bool DeleteCurrentProjectItem();
     }
 }

@@ -21,9 +21,9 @@ using ObraZo.Utils.IO;
 using ObraZo.Utils.Reflection;
 using DalreNix.Plugins.CommonTools.Gui;
 using DalreNix.Plugins.CommonTools.Gui.Forms.Functions;
-using DalreNix.Plugins.CommonTools.Gui.Forms.TableView;
 using DalreNix.Plugins.ProjectExplorer;
 using DalreNix.Plugins.SharpMapGis;
+using DalreNix.Plugins.SharpMapGis.Forms;
 using DalreNix.Plugins.SharpMapGis.Gui;
 using DalreNix.Plugins.SharpMapGis.Gui.Forms;
 using DalreNix.Plugins.SharpMapGis.Gui.Forms.CoverageViews;
@@ -77,6 +77,7 @@ using DalreNix.Plugins.WFDExplorer.PropertyObjects.Project;
 using DalreNix.Plugins.WFDExplorer.Services;
 using Mono.Addins;
 using WaterType = WFDExplorer.EcologyKnowledgeBase.DecisionTrees.DataObjects.WaterType;
+using FunctionView = DalreNix.Plugins.CommonTools.Gui.Forms.Functions.MultipleFunctionView;
 
 namespace DalreNix.Plugins.WFDExplorer
 {

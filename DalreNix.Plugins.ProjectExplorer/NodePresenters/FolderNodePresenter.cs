@@ -7,6 +7,7 @@ using ObraZo.Controls.Swf;
 using ObraZo.Shell.Core;
 using ObraZo.Shell.Gui;
 using ObraZo.Shell.Gui.Swf;
+using log4net;
 
 namespace DalreNix.Plugins.ProjectExplorer.NodePresenters
 {
@@ -16,6 +17,8 @@ namespace DalreNix.Plugins.ProjectExplorer.NodePresenters
     /// </summary>
     public class FolderNodePresenter : TreeViewNodePresenterBaseForPluginGui<Folder>
     {
+        protected static readonly ILog log = LogManager.GetLogger(typeof(FolderNodePresenter));
+
         public FolderNodePresenter(GuiPlugin guiPlugin) : base(guiPlugin)
         {
         }

@@ -39,6 +39,22 @@ namespace DalreNix.Plugins.ProjectExplorer.Properties {
             get { return ((global::System.Drawing.Bitmap)(ResourceManager.GetObject("DataItem", resourceCulture))); }
         }
         
+        public static global::System.Drawing.Bitmap CompositeModel {
+            get { return ((global::System.Drawing.Bitmap)(ResourceManager.GetObject("CompositeModel", resourceCulture))); }
+        }
+        
+        public static global::System.Drawing.Bitmap PlayAll {
+            get { return ((global::System.Drawing.Bitmap)(ResourceManager.GetObject("PlayAll", resourceCulture))); }
+        }
+        
+        public static global::System.Drawing.Bitmap DeleteHS {
+            get { return ((global::System.Drawing.Bitmap)(ResourceManager.GetObject("DeleteHS", resourceCulture))); }
+        }
+        
+        public static global::System.Drawing.Bitmap cog1 {
+            get { return ((global::System.Drawing.Bitmap)(ResourceManager.GetObject("cog1", resourceCulture))); }
+        }
+        
         /// <summary>
         ///   Looks up a localized string similar to Project.
         /// </summary>

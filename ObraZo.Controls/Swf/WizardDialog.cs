@@ -91,14 +91,22 @@ namespace ObraZo.Controls.Swf
             page.Dock = DockStyle.Fill;
         }
 
+        /// <summary>
+        /// The page to show after the page moving forward, counting the welcome page as 0 (the
+        /// added pages from 1, the last page after them); -1 for the next page in order.
+        /// </summary>
         protected virtual int FindNextPageIndexMovingForward(int previousPageIndex)
         {
-            return previousPageIndex + 1;
+            return -1;
         }
 
+        /// <summary>
+        /// The page to show before the page moving backward (counted as when moving forward); -1
+        /// for the previous page in order.
+        /// </summary>
         protected virtual int FindNextPageIndexMovingBackward(int previousPageIndex)
         {
-            return previousPageIndex - 1;
+            return -1;
         }
 
         /// <summary>
@@ -132,7 +140,8 @@ namespace ObraZo.Controls.Swf
             {
                 return;
             }
-            pageIndex = System.Math.Min(FindNextPageIndexMovingForward(pageIndex), pages.Count);
+            var next = FindNextPageIndexMovingForward(pageIndex + 1);
+            pageIndex = System.Math.Min(next < 0 ? pageIndex + 1 : next - 1, pages.Count);
             ShowPage();
         }
 
@@ -142,7 +151,8 @@ namespace ObraZo.Controls.Swf
             {
                 return;
             }
-            pageIndex = System.Math.Max(FindNextPageIndexMovingBackward(pageIndex), -1);
+            var previous = FindNextPageIndexMovingBackward(pageIndex + 1);
+            pageIndex = System.Math.Max(previous < 0 ? pageIndex - 1 : previous - 1, -1);
             ShowPage();
         }
 
@@ -174,6 +184,14 @@ namespace ObraZo.Controls.Swf
                 descriptionLabel.Text = pageDescriptions[pageIndex];
                 pagePanel.Controls.Add(pages[pageIndex]);
             }
+            UpdateNavigationButtons();
+        }
+
+        /// <summary>
+        /// Enables the buttons for the page shown (e.g. after a page changed what it allows).
+        /// </summary>
+        protected void UpdateNavigationButtons()
+        {
             previousButton.Enabled = pageIndex >= 0;
             nextButton.Enabled = pageIndex < pages.Count;
             finishButton.Enabled = pageIndex == pages.Count || (pageIndex == pages.Count - 1 && CurrentWizardPage != null);

@@ -7,6 +7,17 @@ namespace ObraZo.Utils.Globalization
     /// </summary>
     public static class RegionalSettingsManager
     {
+        private static string realNumberFormat = "G";
+
+        /// <summary>
+        /// Format (as for ToString) in which real numbers are shown; the general format unless set.
+        /// </summary>
+        public static string RealNumberFormat
+        {
+            get { return realNumberFormat; }
+            set { realNumberFormat = value; }
+        }
+
         public static string DateTimeFormat
         {
             get { return CultureInfo.CurrentCulture.DateTimeFormat.ShortDatePattern + " " + CultureInfo.CurrentCulture.DateTimeFormat.LongTimePattern; }

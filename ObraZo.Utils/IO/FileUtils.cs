@@ -58,5 +58,22 @@ namespace ObraZo.Utils.IO
                 }
             }
         }
+
+        /// <summary>
+        /// The path is an existing directory (not a file).
+        /// </summary>
+        public static bool IsDirectory(string path)
+        {
+            return !string.IsNullOrEmpty(path) && Directory.Exists(path);
+        }
+
+        /// <summary>
+        /// The name can be a file name: not empty, no characters that file names can not hold.
+        /// </summary>
+        public static bool IsValidFileName(string name)
+        {
+            return !string.IsNullOrEmpty(name) && name.Trim().Length > 0 && name.IndexOfAny(Path.GetInvalidFileNameChars()) < 0 &&
+                   name.IndexOfAny(new[] { '\\', '/', ':', '*', '?', '"', '<', '>', '|' }) < 0;
+        }
     }
 }

@@ -226,7 +226,7 @@ namespace DalreNix.Plugins.WFDExplorer.Forms
            
             // In collection mode costs are summed per measure collection of the case; otherwise
             // per individual measure definition across all its collections.
-            if (wfdProject.MeasureCostReport.MeasureCostReportType == MeasureCostReportType.Collection)
+            if (wfdProject.MeasureCostReport.MeasureCostReportType == MeasureCostReportType.MeasureCollections)
             {
                 var measureCollectionCostDefinitions = wfdProject.MeasureCostReport.MeasureCollectionCostDefinitions;
 

@@ -5,6 +5,7 @@ using ObraZo.Controls;
 using ObraZo.Utils.Collections.Generic;
 using ObraZo.Utils.Drawing;
 using DalreNix.Plugins.SharpMapGis.Gui.Forms;
+using DalreNix.Plugins.SharpMapGis.Forms;
 using DalreNix.Plugins.WFDExplorer.DataObjects.Models.Input;
 using SharpMap.UI.Tools.Decorations;
 using DalreNix.Plugins.WFDExplorer.Properties;

@@ -59,7 +59,7 @@ namespace DalreNix.Plugins.WFDExplorer.Forms
                     // Clearing first lets the setter run more than once, because WinForms rejects
                     // a second binding on the same Text property.
                     quantileComboBox.DataBindings.Clear();
-                    quantileComboBox.DataBindings.Add(new Binding("Text", ecotopeData, "PhytoPlanktonQuantileType", true));
+                    quantileComboBox.DataBindings.Add(new System.Windows.Forms.Binding("Text", ecotopeData, "PhytoPlanktonQuantileType", true));
 
                     phytoPlanktonDefinitions = ecotopeData.PhytoPlanktonDefinitions;
                     // Columns are rebuilt on every assignment because the row type can differ

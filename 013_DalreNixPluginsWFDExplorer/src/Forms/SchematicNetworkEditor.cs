@@ -11,6 +11,7 @@ using ObraZo.Utils.Data;
 using ObraZo.Utils.Reflection;
 using DalreNix.Plugins.SharpMapGis;
 using DalreNix.Plugins.SharpMapGis.Gui.Forms;
+using DalreNix.Plugins.SharpMapGis.Forms;
 using DalreNix.Plugins.WFDExplorer.DataObjects.Network;
 using DalreNix.Plugins.WFDExplorer.DataObjects.Project;
 using DalreNix.Plugins.WFDExplorer.Forms.Tools;
@@ -209,7 +210,7 @@ namespace DalreNix.Plugins.WFDExplorer.Forms
         {
             get
             {
-                return mapControl.Map;
+                return (SharpMap.Map) mapControl.Map;
             }
         }
 

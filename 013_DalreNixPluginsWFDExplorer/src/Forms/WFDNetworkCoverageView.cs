@@ -9,6 +9,7 @@ using ObraZo.Utils;
 using ObraZo.Utils.Collections;
 using ObraZo.Utils.Collections.Generic;
 using DalreNix.Plugins.SharpMapGis.Gui.Forms;
+using DalreNix.Plugins.SharpMapGis.Forms;
 using DalreNix.Plugins.SharpMapGis.Gui.Forms.CoverageViews;
 using DalreNix.Plugins.WFDExplorer.DataObjects.Models.Output;
 using DalreNix.Plugins.WFDExplorer.DataObjects.Network;

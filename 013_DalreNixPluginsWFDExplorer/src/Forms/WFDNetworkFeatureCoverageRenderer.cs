@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using ObraZo.Functions;
+using ObraZo.Functions.Generic;
 using ObraZo.Utils.Collections.Generic;
 using GeoAPI.Extensions.Coverages;
 using GeoAPI.Extensions.Feature;

@@ -21,7 +21,6 @@ using DalreNix.Plugins.WFDExplorer.DataObjects.Network.Branches;
 using DalreNix.Plugins.WFDExplorer.DataObjects.Network.Nodes;
 using DalreNix.Plugins.WFDExplorer.DataObjects.Project;
 using DalreNix.Plugins.WFDExplorer.DataObjects.SubstancesAndProcesses;
-using DalreNix.Plugins.WFDExplorer.Forms.Wrappers.Emissions;
 using DalreNix.Plugins.WFDExplorer.Forms.Wrappers.Substances;
 using DalreNix.Plugins.WFDExplorer.Properties;
 using DalreNix.Plugins.WFDExplorer.Services;
@@ -421,18 +420,18 @@ namespace DalreNix.Plugins.WFDExplorer.Forms
             // set up; it is reset at the end of this method.
             settingBindings = true;
             
-            textBoxTag.DataBindings.Add(new Binding("Text", sourceNode, "Tag", true));
-            textBoxName.DataBindings.Add(new Binding("Text", sourceNode, "LongName", true));
-            textBoxId.DataBindings.Add(new Binding("Text", sourceNode, "Name", true));
-            textBoxHorizonSurf.DataBindings.Add(new Binding("Text", sourceNode, "HorizontalSurface", true));
-            textBoxVol.DataBindings.Add(new Binding("Text", sourceNode, "Volume", true));
+            textBoxTag.DataBindings.Add(new System.Windows.Forms.Binding("Text", sourceNode, "Tag", true));
+            textBoxName.DataBindings.Add(new System.Windows.Forms.Binding("Text", sourceNode, "LongName", true));
+            textBoxId.DataBindings.Add(new System.Windows.Forms.Binding("Text", sourceNode, "Name", true));
+            textBoxHorizonSurf.DataBindings.Add(new System.Windows.Forms.Binding("Text", sourceNode, "HorizontalSurface", true));
+            textBoxVol.DataBindings.Add(new System.Windows.Forms.Binding("Text", sourceNode, "Volume", true));
 
             var surfaceWaterUnit = sourceNode as SurfaceWaterUnit;
 
             if (surfaceWaterUnit != null)
             {
-                comboBoxCalculationMethod.DataBindings.Add(new Binding("SelectedValue", sourceNode, "EcologyCalculationMethod", true));
-                labelWaterBodyNameResult.DataBindings.Add(new Binding("Text", sourceNode, "WaterBodyName", true));
+                comboBoxCalculationMethod.DataBindings.Add(new System.Windows.Forms.Binding("SelectedValue", sourceNode, "EcologyCalculationMethod", true));
+                labelWaterBodyNameResult.DataBindings.Add(new System.Windows.Forms.Binding("Text", sourceNode, "WaterBodyName", true));
                 
                 // Same object as surfaceWaterUnit, cast again.
                 var surfaceWaterUnitNode = (SurfaceWaterUnit)sourceNode;

@@ -447,6 +447,36 @@ namespace DalreNix.Plugins.WFDExplorer.Importers
         }
 
         /// <summary>
+        /// The first columns of the header of each network file (as the exporter writes them).
+        /// </summary>
+        private static readonly Dictionary<ImportType, string[]> HeaderStarts = new Dictionary<ImportType, string[]>
+            {
+                { ImportType.SurfaceWaterUnits, new[] { "nodeid", "name", "tag", "wfdtype" } },
+                { ImportType.Basins, new[] { "nodeid", "name", "tag", "watervol" } },
+                { ImportType.DimensionalDataDefinitions, new[] { "nodeid", "volume", "surf", "year", "period" } },
+                { ImportType.Links, new[] { "linkid", "tag", "nodefrom", "nodeto" } },
+                { ImportType.InternalFlows, new[] { "linkid", "flowtype", "value", "year", "period" } },
+                { ImportType.PointSources, new[] { "sourceid", "name", "nodeid", "defaultemissiontypeid" } },
+                { ImportType.EmissionsPointSources, new[] { "sourceid", "emissiontypeid", "variableid", "value" } },
+                { ImportType.EmissionsDiffuseSources, new[] { "nodeid", "emissiontypeid", "variableid", "value" } },
+                { ImportType.EcologicalData, new[] { "nodeid", "year" } },
+                { ImportType.EcotopeAreas, new[] { "nodeid", "ecotopeid", "ecotope", "area", "year" } },
+                { ImportType.EcotopeData, new[] { "nodeid", "ecotopeid", "metric", "submetric", "type", "species", "value" } },
+                { ImportType.Phytoplankton, new[] { "nodeid", "transp", "quantile", "n", "p", "year" } }
+            };
+
+        /// <summary>
+        /// The kinds of network file whose header starts with the columns of the header line
+        /// (split on ';'); none for an unknown header.
+        /// </summary>
+        public static IEnumerable<ImportType> DetectFileType(string[] headerArray)
+        {
+            var header = ToLowerTrimedArray(headerArray);
+            return HeaderStarts.Where(hs => header.Length >= hs.Value.Length && hs.Value.SequenceEqual(header.Take(hs.Value.Length)))
+                               .Select(hs => hs.Key).ToList();
+        }
+
+        /// <summary>
         /// Converts each string in the supplied array to a lower trimmed array.
         /// </summary>
         /// <param name="headerArray">The array of string values.</param>

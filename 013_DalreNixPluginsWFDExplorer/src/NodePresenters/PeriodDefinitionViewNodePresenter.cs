@@ -5,7 +5,6 @@ namespace DalreNix.Plugins.WFDExplorer.NodePresenters
     using System.Windows.Forms;
     using ObraZo.Controls;
     using ObraZo.Controls.Swf.TreeViewControls;
-    using ObraZo.Utils.Diagnostics;
     using DalreNix.Plugins.WFDExplorer.DataObjects.Periods;
     using log4net;
 

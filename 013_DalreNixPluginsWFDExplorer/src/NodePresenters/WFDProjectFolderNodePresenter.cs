@@ -11,6 +11,7 @@ using ObraZo.Utils;
 using ObraZo.Utils.Drawing;
 using DalreNix.Plugins.CommonTools.Gui;
 using DalreNix.Plugins.WFDExplorer.DataObjects.Project;
+using DalreNix.Plugins.WFDExplorer.DataObjects.Network;
 using DalreNix.Plugins.WFDExplorer.Forms.CaseWizard;
 using DalreNix.Plugins.WFDExplorer.Models;
 using DalreNix.Plugins.WFDExplorer.Properties;
@@ -272,7 +273,7 @@ namespace DalreNix.Plugins.WFDExplorer.NodePresenters
 
                                 // Each case is linked to the project's network data item before it
                                 // is added to the tree.
-                                newCase.LinkDataItems(project.GetNetworkDataItem());
+                                newCase.LinkDataItems<WFDNetwork>(project.GetNetworkDataItem());
 
                                 caseFolder.Items.Add(newCase);
                             }
@@ -282,7 +283,7 @@ namespace DalreNix.Plugins.WFDExplorer.NodePresenters
                         else if (casesFromWizard.Any())
                         {
                             var newCase = casesFromWizard.ElementAt(0);
-                            newCase.LinkDataItems(project.GetNetworkDataItem());
+                            newCase.LinkDataItems<WFDNetwork>(project.GetNetworkDataItem());
 
                             ((WFDProjectFolder)toolstripMenuItem.Tag).Items.Add(newCase);
                         }

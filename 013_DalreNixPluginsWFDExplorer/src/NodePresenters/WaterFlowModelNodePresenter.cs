@@ -4,7 +4,6 @@ using ObraZo.Utils.Collections;
 using DalreNix.Plugins.ProjectExplorer;
 using ObraZo.Shell.Gui;
 using ObraZo.Shell.Gui.Swf;
-using ObraZo.Shell.Gui.Swf.ActionResults;
 using DalreNix.Plugins.WFDExplorer.DataObjects.Models;
 using DalreNix.Plugins.WFDExplorer.DataObjects.Network;
 using DalreNix.Plugins.WFDExplorer.Models;

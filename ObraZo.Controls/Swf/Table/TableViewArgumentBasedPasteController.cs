@@ -13,7 +13,12 @@ namespace ObraZo.Controls.Swf.Table
         /// <summary>
         /// Pasted lines whose keys are in no row are added as new rows.
         /// </summary>
-        CreateRowsIfPasteDataContainsNewKeys
+        CreateRowsIfPasteDataContainsNewKeys,
+
+        /// <summary>
+        /// Pasted lines are repeated over the selected cells.
+        /// </summary>
+        ExpandSelection
     }
 
     /// <summary>

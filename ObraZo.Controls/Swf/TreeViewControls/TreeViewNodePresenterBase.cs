@@ -49,6 +49,22 @@ namespace ObraZo.Controls.Swf.TreeViewControls
         }
 
         /// <summary>
+        /// Whether the node may get the new name.
+        /// </summary>
+        public virtual bool CanRenameNodeTo(ITreeNode node, string newName)
+        {
+            return true;
+        }
+
+        /// <summary>
+        /// What may be done when the item (of the source node) is dropped on the target node.
+        /// </summary>
+        public virtual DragOperations CanDrop(object item, ITreeNode sourceNode, ITreeNode targetNode, DragOperations validOperations)
+        {
+            return DragOperations.None;
+        }
+
+        /// <summary>
         /// What dragging the node may do; nothing unless a presenter allows it.
         /// </summary>
         public virtual DragOperations CanDrag(T nodeData)

@@ -1,8 +1,10 @@
 using System;
+using System.Linq;
 using System.Windows.Forms;
 using ObraZo.Shell.Core;
 using ObraZo.Shell.Core.Workflow.DataItems;
 using ObraZo.Shell.Gui;
+using ObraZo.Utils;
 using log4net;
 
 namespace DalreNix.Gui
@@ -123,6 +125,42 @@ namespace DalreNix.Gui
         public bool OpenView(object data)
         {
             return data != null && gui.DocumentViewsResolver.OpenViewForData(data);
+        }
+
+        public void RunAllModels()
+        {
+            foreach (var model in gui.Application.GetRootModels())
+            {
+                gui.Application.RunActivityInBackground(model);
+            }
+        }
+
+        /// <summary>
+        /// The selected item (a folder, model or data item) is taken from the folder holding it
+        /// and its views are closed.
+        /// </summary>
+        public bool DeleteCurrentProjectItem()
+        {
+            var projectItem = gui.Selection as IProjectItem;
+            if (projectItem == null)
+            {
+                return false;
+            }
+            var folder = gui.Application.Project.RootFolder.GetAllItemsRecursive().OfType<Folder>()
+                            .Concat(new[] { gui.Application.Project.RootFolder })
+                            .FirstOrDefault(f => f.Items.Contains(projectItem));
+            if (folder == null)
+            {
+                return false;
+            }
+            foreach (var view in gui.DocumentViews.GetViewsForData(projectItem).ToList())
+            {
+                gui.DocumentViews.Remove(view);
+            }
+            folder.Items.Remove(projectItem);
+            gui.Selection = folder;
+            log.InfoFormat("Deleted {0}", projectItem.Name);
+            return true;
         }
     }
 }

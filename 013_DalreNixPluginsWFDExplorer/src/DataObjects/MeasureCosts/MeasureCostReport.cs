@@ -11,6 +11,16 @@ namespace DalreNix.Plugins.WFDExplorer.DataObjects.MeasureCosts
     [Entity]
     public class MeasureCostReport : Unique<long>
     {
+        // The change events of the report (raised by the entity aspect), declared so views can
+        // subscribe to it.
+        public virtual event System.ComponentModel.PropertyChangingEventHandler PropertyChanging;
+
+        public virtual event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
+
+        public virtual event NotifyCollectionChangingEventHandler CollectionChanging;
+
+        public virtual event NotifyCollectionChangedEventHandler CollectionChanged;
+
         public MeasureCostReport()
         {
             // Default discount rate of 4%, passed as a fraction to each definition's Calculate.

@@ -7,6 +7,7 @@ using System.Linq;
 using System.Windows.Forms;
 using ObraZo.Controls;
 using ObraZo.Controls.Swf.Table;
+using ObraZo.Utils.Collections;
 using ObraZo.Utils.Collections.Generic;
 using DalreNix.Plugins.WFDExplorer.DataObjects.Emissions;
 using DalreNix.Plugins.WFDExplorer.DataObjects.EmissionsOnPlots;

@@ -333,7 +333,7 @@ namespace DalreNix.Plugins.WFDExplorer.Forms.Measures
                                   Type =
                                       AddCollectionsOnly
                                           ? MeasureType.MeasureCollection
-                                          : MeasureType.SinglePressure
+                                          : MeasureType.EcologicalMeasure
                               };
         }
 

@@ -16,6 +16,7 @@ using DalreNix.Plugins.WFDExplorer.DataObjects.Network;
 using DalreNix.Plugins.WFDExplorer.DataObjects.Network.Nodes;
 using DalreNix.Plugins.WFDExplorer.Properties;
 using DalreNix.Plugins.SharpMapGis.Gui.Forms;
+using DalreNix.Plugins.SharpMapGis.Forms;
 using SharpMap.Api.Layers;
 using SharpMap.Data.Providers;
 using SharpMap.Layers;
@@ -87,8 +88,8 @@ namespace DalreNix.Plugins.WFDExplorer.Forms.Measures
                 if (schematicNetworkEditor1.Data != null)
                 {
                     schematicNetworkEditor1.SelectionChanged -= SchematicNetworkEditor1SelectionChanged;
-                    schematicNetworkEditor1.Data.CollectionChanged -= NetworkCollectionChanged;
-                    schematicNetworkEditor1.Data.PropertyChanged -= NetworkPropertyChanged;
+                    ((IWFDNetwork) schematicNetworkEditor1.Data).CollectionChanged -= NetworkCollectionChanged;
+                    ((IWFDNetwork) schematicNetworkEditor1.Data).PropertyChanged -= NetworkPropertyChanged;
                 }
 
                 schematicNetworkEditor1.Data = value;
@@ -101,8 +102,8 @@ namespace DalreNix.Plugins.WFDExplorer.Forms.Measures
                 if (schematicNetworkEditor1.Data != null)
                 {
                     schematicNetworkEditor1.SelectionChanged += SchematicNetworkEditor1SelectionChanged;
-                    schematicNetworkEditor1.Data.CollectionChanged += NetworkCollectionChanged;
-                    schematicNetworkEditor1.Data.PropertyChanged += NetworkPropertyChanged;
+                    ((IWFDNetwork) schematicNetworkEditor1.Data).CollectionChanged += NetworkCollectionChanged;
+                    ((IWFDNetwork) schematicNetworkEditor1.Data).PropertyChanged += NetworkPropertyChanged;
                 }
             }
         }

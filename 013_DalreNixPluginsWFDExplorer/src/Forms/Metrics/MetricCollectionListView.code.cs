@@ -192,7 +192,7 @@ namespace DalreNix.Plugins.WFDExplorer.Forms.Metrics
                 // The import delegate reads SelectedMetricCollection when it runs. Network and
                 // EcologicalVariables are null if no project was set.
                 MetricImporter.ImportData(
-                    openFileDialog.FileName, ImporterHelper.FileType.CSVFile, () => MetricImporter.ImportMetrics(openFileDialog.FileName, Network, EcologicalVariables, SelectedMetricCollection), Resources.MetricCollectionListView_ImportMetricsButtonClick_Imported_metrics);
+                    openFileDialog.FileName, ImporterHelper.FileType.CsvFile, () => MetricImporter.ImportMetrics(openFileDialog.FileName, Network, EcologicalVariables, SelectedMetricCollection), Resources.MetricCollectionListView_ImportMetricsButtonClick_Imported_metrics);
             }
             // Runs even when the dialog is cancelled.
             UpdateMetricsTableViewAndButtons();

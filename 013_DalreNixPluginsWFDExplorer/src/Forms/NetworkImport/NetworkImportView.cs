@@ -9,7 +9,6 @@ using ObraZo.Controls.Swf;
 using ObraZo.Controls.Swf.TreeViewControls;
 using ObraZo.Shell.Gui;
 using ObraZo.Utils.IO;
-using DalreNix.Plugins.WFDExplorer.Dao.Import;
 using DalreNix.Plugins.WFDExplorer.DataObjects;
 using DalreNix.Plugins.WFDExplorer.DataObjects.Emissions;
 using DalreNix.Plugins.WFDExplorer.DataObjects.Network.Nodes;

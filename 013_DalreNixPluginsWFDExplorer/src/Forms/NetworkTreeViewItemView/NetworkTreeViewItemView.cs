@@ -7,7 +7,6 @@ using ObraZo.Controls.Swf.Table;
 using ObraZo.Utils.Threading;
 using DalreNix.Plugins.WFDExplorer.DataObjects.Emissions;
 using DalreNix.Plugins.WFDExplorer.DataObjects.Network.Nodes;
-using DalreNix.Plugins.WFDExplorer.DataObjects.Network.WFDLinks;
 using DalreNix.Plugins.WFDExplorer.DataObjects.Project;
 using DalreNix.Plugins.WFDExplorer.Forms.NetworkTreeViewItemView.Formatters;
 using DalreNix.Plugins.WFDExplorer.Properties;

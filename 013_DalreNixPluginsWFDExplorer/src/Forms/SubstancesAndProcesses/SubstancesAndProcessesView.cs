@@ -243,44 +243,44 @@ namespace DalreNix.Plugins.WFDExplorer.Forms.SubstancesAndProcesses
         /// <summary>
         /// Input validator for a cell of the substances table view.
         /// </summary>
-        private Tuple<string, bool> SubstancesTableViewInputValidator(TableViewCell tableViewCell, object value)
+        private ObraZo.Utils.Tuple<string, bool> SubstancesTableViewInputValidator(TableViewCell tableViewCell, object value)
         {
             // An empty cell is accepted here; checks apply only to a value that was entered.
             if (value == null)
             {
-                return new Tuple<string, bool>("", true);
+                return new ObraZo.Utils.Tuple<string, bool>("", true);
             }
 
             if (tableViewCell.Column.Name == "Name")
             {
                 if (string.IsNullOrEmpty(value.ToString()))
                 {
-                    return new Tuple<string, bool>(Properties.Resources.SubstancesAndProcessesView_SubstancesTableViewInputValidator_Empty_not_allowed, false);
+                    return new ObraZo.Utils.Tuple<string, bool>(Properties.Resources.SubstancesAndProcessesView_SubstancesTableViewInputValidator_Empty_not_allowed, false);
                 }
 
                 // Any whitespace anywhere in the name is rejected, not only leading or trailing
                 // spaces.
                 if (new Regex(@"\s+").IsMatch(value.ToString()))
                 {
-                    return new Tuple<string, bool>(Properties.Resources.SubstancesAndProcessesView_SubstancesTableViewInputValidator_White_spaces_not_allowed, false);
+                    return new ObraZo.Utils.Tuple<string, bool>(Properties.Resources.SubstancesAndProcessesView_SubstancesTableViewInputValidator_White_spaces_not_allowed, false);
                 }
 
                 // Names up to 20 characters pass; a 21-character name is rejected.
                 if (value.ToString().Length > 20)
                 {
-                    return new Tuple<string, bool>(Properties.Resources.SubstancesAndProcessesView_SubstancesTableViewInputValidator_Length_bigger_than_20_not_allowed, false);
+                    return new ObraZo.Utils.Tuple<string, bool>(Properties.Resources.SubstancesAndProcessesView_SubstancesTableViewInputValidator_Length_bigger_than_20_not_allowed, false);
                 }
 
                 // The water substance name is reserved, compared without regard to case.
                 if (wfdProject.KnowledgeBaseModel.WaterSubstance.Name.Equals(value.ToString(), StringComparison.InvariantCultureIgnoreCase))
                 {
-                    return new Tuple<string, bool>(Properties.Resources.SubstancesAndProcessesView_SubstancesTableViewInputValidator_Name_preserved_for_discharge, false);
+                    return new ObraZo.Utils.Tuple<string, bool>(Properties.Resources.SubstancesAndProcessesView_SubstancesTableViewInputValidator_Name_preserved_for_discharge, false);
                 }
 
                 var ecoSubstances = wfdProject.KnowledgeBaseModel.GetAllSubstances(true);
                 if (ecoSubstances.Any(s => s.Name.Equals(value.ToString(), StringComparison.InvariantCultureIgnoreCase)))
                 {
-                    return new Tuple<string, bool>(Properties.Resources.SubstancesAndProcessesView_SubstancesTableViewInputValidator_Substance_already_in_default_substances, false);
+                    return new ObraZo.Utils.Tuple<string, bool>(Properties.Resources.SubstancesAndProcessesView_SubstancesTableViewInputValidator_Substance_already_in_default_substances, false);
                 }
 
                 int dataSourceIndex = userDefinedSubstancesTableView.GetDataSourceIndexByRowIndex(tableViewCell.RowIndex);
@@ -291,18 +291,18 @@ namespace DalreNix.Plugins.WFDExplorer.Forms.SubstancesAndProcesses
                 var temp = selectedUserDefinedSubstance != null ? wfdProject.UserDefinedSubstances.Where(uds => !uds.Equals(selectedUserDefinedSubstance)) : wfdProject.UserDefinedSubstances;
                 if (!temp.Any(s => s.Name.Equals(value.ToString(), StringComparison.InvariantCultureIgnoreCase)))
                 {
-                    return new Tuple<string, bool>("", true);
+                    return new ObraZo.Utils.Tuple<string, bool>("", true);
                 }
                 else
                 {
-                    return new Tuple<string, bool>(Properties.Resources.SubstancesAndProcessesView_SubstancesTableViewInputValidator_The_substance_name_must_be_unique, false);
+                    return new ObraZo.Utils.Tuple<string, bool>(Properties.Resources.SubstancesAndProcessesView_SubstancesTableViewInputValidator_The_substance_name_must_be_unique, false);
                 }
             }
 
             // These columns take free text or a flag and need no numeric check.
             if (tableViewCell.Column.Name == "Description" || tableViewCell.Column.Name == "Unit" || tableViewCell.Column.Name == "WasteLoadUnit" || tableViewCell.Column.Name == "UseDecay")
             {
-                return new Tuple<string, bool>("", true);
+                return new ObraZo.Utils.Tuple<string, bool>("", true);
             }
 
             float parsedValue;
@@ -310,7 +310,7 @@ namespace DalreNix.Plugins.WFDExplorer.Forms.SubstancesAndProcesses
 
             if (!isValid)
             {
-                return new Tuple<string, bool>(Properties.Resources.SubstancesAndProcessesView_InputValidator_Invalid_value, false);
+                return new ObraZo.Utils.Tuple<string, bool>(Properties.Resources.SubstancesAndProcessesView_InputValidator_Invalid_value, false);
             }
 
             // The temperature coefficient must lie in 0 to 2, e.g. 1.047 passes and 2.5 fails;
@@ -319,10 +319,10 @@ namespace DalreNix.Plugins.WFDExplorer.Forms.SubstancesAndProcesses
 
             if (!isValid)
             {
-                return tableViewCell.Column.Name == "TemperatureCoefficient" ? new Tuple<string, bool>(Properties.Resources.SubstancesAndProcessesView_InputValidator_Temperature_coefficient_not_in_valid_range, false) : new Tuple<string, bool>(Properties.Resources.SubstancesAndProcessesView_InputValidator_Negative_value, false);
+                return tableViewCell.Column.Name == "TemperatureCoefficient" ? new ObraZo.Utils.Tuple<string, bool>(Properties.Resources.SubstancesAndProcessesView_InputValidator_Temperature_coefficient_not_in_valid_range, false) : new ObraZo.Utils.Tuple<string, bool>(Properties.Resources.SubstancesAndProcessesView_InputValidator_Negative_value, false);
             }
 
-            return new Tuple<string, bool>("", true);
+            return new ObraZo.Utils.Tuple<string, bool>("", true);
         }
 
         /// <summary>
@@ -511,13 +511,13 @@ namespace DalreNix.Plugins.WFDExplorer.Forms.SubstancesAndProcesses
         /// <summary>
         /// Input validator for the decay overrides table view.
         /// </summary>
-        private static Tuple<string, bool> DecayOverridesTableViewInputValidator(TableViewCell tableViewCell, object value)
+        private static ObraZo.Utils.Tuple<string, bool> DecayOverridesTableViewInputValidator(TableViewCell tableViewCell, object value)
         {
             // The tag column is index 0 and is left to the combo box editor; column 2 is the
             // temperature coefficient, column 1 the decay.
             if (value == null || tableViewCell.Column.AbsoluteIndex == 0)
             {
-                return new Tuple<string, bool>("", true);
+                return new ObraZo.Utils.Tuple<string, bool>("", true);
             }
 
             float parsedValue;
@@ -529,15 +529,15 @@ namespace DalreNix.Plugins.WFDExplorer.Forms.SubstancesAndProcesses
             }
             else
             {
-                return new Tuple<string, bool>(Properties.Resources.SubstancesAndProcessesView_InputValidator_Invalid_value, false);
+                return new ObraZo.Utils.Tuple<string, bool>(Properties.Resources.SubstancesAndProcessesView_InputValidator_Invalid_value, false);
             }
 
             if (!isValid)
             {
-                return tableViewCell.Column.AbsoluteIndex == 2 ? new Tuple<string, bool>(Properties.Resources.SubstancesAndProcessesView_InputValidator_Temperature_coefficient_not_in_valid_range, false) : new Tuple<string, bool>(Properties.Resources.SubstancesAndProcessesView_InputValidator_Negative_value, false);
+                return tableViewCell.Column.AbsoluteIndex == 2 ? new ObraZo.Utils.Tuple<string, bool>(Properties.Resources.SubstancesAndProcessesView_InputValidator_Temperature_coefficient_not_in_valid_range, false) : new ObraZo.Utils.Tuple<string, bool>(Properties.Resources.SubstancesAndProcessesView_InputValidator_Negative_value, false);
             }
 
-            return new Tuple<string, bool>("", true);
+            return new ObraZo.Utils.Tuple<string, bool>("", true);
         }
 
         /// <summary>
@@ -687,12 +687,12 @@ namespace DalreNix.Plugins.WFDExplorer.Forms.SubstancesAndProcesses
         /// <summary>
         /// Input validator for the temperatures table view.
         /// </summary>
-        private static Tuple<string, bool> TemperaturesTableViewInputValidator(TableViewCell tableViewCell, object value)
+        private static ObraZo.Utils.Tuple<string, bool> TemperaturesTableViewInputValidator(TableViewCell tableViewCell, object value)
         {
             // Only column 0, the temperature value, is checked; year and period pass unchecked.
             if (value == null || tableViewCell.Column.AbsoluteIndex != 0)
             {
-                return new Tuple<string, bool>("", true);
+                return new ObraZo.Utils.Tuple<string, bool>("", true);
             }
 
             float parsedValue;
@@ -705,15 +705,15 @@ namespace DalreNix.Plugins.WFDExplorer.Forms.SubstancesAndProcesses
             }
             else
             {
-                return new Tuple<string, bool>(Properties.Resources.SubstancesAndProcessesView_InputValidator_Invalid_value, false);
+                return new ObraZo.Utils.Tuple<string, bool>(Properties.Resources.SubstancesAndProcessesView_InputValidator_Invalid_value, false);
             }
 
             if (!isValid)
             {
-                return new Tuple<string, bool>(Properties.Resources.SubstancesAndProcessesView_InputValidatorTemperaturesTableView_Temperature_not_in_valid_range, false);
+                return new ObraZo.Utils.Tuple<string, bool>(Properties.Resources.SubstancesAndProcessesView_InputValidatorTemperaturesTableView_Temperature_not_in_valid_range, false);
             }
 
-            return new Tuple<string, bool>("", true);
+            return new ObraZo.Utils.Tuple<string, bool>("", true);
         }
 
         #endregion

@@ -7,7 +7,6 @@ using ObraZo.Functions;
 using ObraZo.Utils;
 using ObraZo.Utils.Collections;
 using ObraZo.Utils.Editing;
-using ObraZo.Utils.Linq;
 using ObraZo.Utils.Reflection;
 using ObraZo.Utils.Threading;
 using GeoAPI.Extensions.Feature;

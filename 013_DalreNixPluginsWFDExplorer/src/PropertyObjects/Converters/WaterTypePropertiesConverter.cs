@@ -122,7 +122,7 @@ namespace DalreNix.Plugins.WFDExplorer.PropertyObjects.Converters
                         var waterType = results.First;
                         if (waterType is WaterType)
                         {
-                            return new WaterTypeProperties { Data = waterType };
+                            return new WaterTypeProperties { Data = (WaterType) waterType };
                         }
                         return GetEcotopeWaterTypeProperties((EcotopeWaterType)waterType);
                     }

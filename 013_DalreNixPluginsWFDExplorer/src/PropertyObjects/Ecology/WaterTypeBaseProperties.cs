@@ -4,7 +4,6 @@ using ObraZo.Shell.Core;
 using ObraZo.Shell.Gui;
 using ObraZo.Utils;
 using DalreNix.Plugins.CommonTools.Gui;
-using DalreNix.Plugins.WFDExplorer.Gui;
 using DalreNix.Plugins.WFDExplorer.Properties;
 using WFDExplorer.EcologyKnowledgeBase;
 using DialogResult = System.Windows.Forms.DialogResult;

@@ -43,7 +43,7 @@ namespace DalreNix.Plugins.WFDExplorer.PropertyObjects.Emissions
             {
                 // A new wrapper array is built on each read. Edits made through these wrappers
                 // reach the emissions only if the wrappers write through to them.
-                return source.Emissions.Select(v => new EmissionProperties(v)).ToArray();
+                return source.Emissions.Select(v => new EmissionProperties { Data = v }).ToArray();
             }
         }
         /// <summary>

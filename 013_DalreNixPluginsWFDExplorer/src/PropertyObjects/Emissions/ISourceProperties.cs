@@ -4,6 +4,7 @@ using ObraZo.Shell.Core;
 using ObraZo.Shell.Gui;
 using ObraZo.Utils;
 using DalreNix.Plugins.WFDExplorer.DataObjects.Emissions;
+using DalreNix.Plugins.WFDExplorer.PropertyObjects.Converters;
 
 namespace DalreNix.Plugins.WFDExplorer.PropertyObjects.Emissions
 {

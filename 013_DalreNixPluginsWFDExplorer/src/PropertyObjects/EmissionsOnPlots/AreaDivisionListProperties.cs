@@ -1,10 +1,10 @@
 using System.ComponentModel;
 using ObraZo.Shell.Core;
 using ObraZo.Shell.Gui;
+using ObraZo.Utils;
 using ObraZo.Utils.Collections.Generic;
 using DalreNix.Plugins.CommonTools.Gui;
 using DalreNix.Plugins.WFDExplorer.DataObjects.EmissionsOnPlots;
-using DalreNix.Plugins.WFDExplorer.Gui;
 using DalreNix.Plugins.WFDExplorer.Properties;
 using DialogResult = System.Windows.Forms.DialogResult;
 using Image = System.Drawing.Image;

@@ -3,6 +3,7 @@ using System.Linq;
 using ObraZo.Shell.Gui;
 using ObraZo.Utils;
 using DalreNix.Plugins.WFDExplorer.DataObjects.Measures;
+using DalreNix.Plugins.WFDExplorer.PropertyObjects.Converters;
 
 namespace DalreNix.Plugins.WFDExplorer.PropertyObjects.Measures
 {

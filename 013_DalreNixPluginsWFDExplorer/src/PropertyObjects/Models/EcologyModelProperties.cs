@@ -2,6 +2,8 @@ using System.ComponentModel;
 using DalreNix.Plugins.WFDExplorer.Models;
 using DalreNix.Plugins.WFDExplorer.Services.Configuration;
 using ObraZo.Utils;
+using EcologyRunner = DalreNix.Plugins.WFDExplorer.Models.EcologyRunner;
+using QbwatRunner = DalreNix.Plugins.WFDExplorer.Models.QbwatRunner;
 
 namespace DalreNix.Plugins.WFDExplorer.PropertyObjects.Models
 {

@@ -4,6 +4,7 @@ using ObraZo.Shell.Gui;
 using ObraZo.Utils;
 using DalreNix.Plugins.WFDExplorer.Models;
 using DalreNix.Plugins.WFDExplorer.PropertyObjects.Measures;
+using DalreNix.Plugins.WFDExplorer.PropertyObjects.Converters;
 
 namespace DalreNix.Plugins.WFDExplorer.PropertyObjects.Models
 {

@@ -3,6 +3,7 @@ using System.Linq;
 using DalreNix.Plugins.WFDExplorer.Models;
 using ObraZo.Shell.Gui;
 using ObraZo.Utils;
+using DalreNix.Plugins.WFDExplorer.PropertyObjects.Converters;
 
 namespace DalreNix.Plugins.WFDExplorer.PropertyObjects.Models
 {

@@ -9,6 +9,16 @@ namespace DalreNix.Plugins.WFDExplorer.DataObjects.Models.Output
     [Entity]
     public class EcologyModelReport : Unique<long>
     {
+        // The change events of the report (raised by the entity aspect), declared so views can
+        // subscribe to it.
+        public virtual event System.ComponentModel.PropertyChangingEventHandler PropertyChanging;
+
+        public virtual event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
+
+        public virtual event NotifyCollectionChangingEventHandler CollectionChanging;
+
+        public virtual event NotifyCollectionChangedEventHandler CollectionChanged;
+
         public EcologyModelReport() : this(Resources.Report_Report_Report) { }
 
         /// <summary>

@@ -10,6 +10,7 @@ using ObraZo.Utils.Collections.Generic;
 using DalreNix.Plugins.WFDExplorer.DataObjects.Network;
 using DalreNix.Plugins.WFDExplorer.DataObjects.Network.Nodes;
 using DalreNix.Plugins.WFDExplorer.Forms.NetworkTreeViewItemView.WrapperObjects;
+using DalreNix.Plugins.WFDExplorer.Forms.Measures;
 
 namespace DalreNix.Plugins.WFDExplorer.Forms.NetworkTreeViewItemView.Formatters
 {
@@ -100,7 +101,7 @@ namespace DalreNix.Plugins.WFDExplorer.Forms.NetworkTreeViewItemView.Formatters
 
                 if (sourceNode != null)
                 {
-                    if (sourceNode.DimensionalDataType == DimensionalDataType.None || !sourceNode.DimensionalDataDefinitions.Any())
+                    if (sourceNode.DimensionalDataType == DimensionalDataType.Constant || !sourceNode.DimensionalDataDefinitions.Any())
                     {
                         nodeWrappers.Add(new WFDNodeWrapper(node));
                     }
@@ -268,7 +269,7 @@ namespace DalreNix.Plugins.WFDExplorer.Forms.NetworkTreeViewItemView.Formatters
                         nodeWrappers.Remove(sourceNodeWrapper);
                     }
 
-                    if (sourceNode.DimensionalDataType == DimensionalDataType.None ||
+                    if (sourceNode.DimensionalDataType == DimensionalDataType.Constant ||
                         !sourceNode.DimensionalDataDefinitions.Any())
                     {
                         nodeWrappers.Insert(indexOfSourceNode, new WFDNodeWrapper(sourceNode));
@@ -354,7 +355,7 @@ namespace DalreNix.Plugins.WFDExplorer.Forms.NetworkTreeViewItemView.Formatters
             var sourceNodeCurrent = wfdNodeWrappers[index].Node as SourceNode;
             if (sourceNodeCurrent != null)
             {
-                if (sourceNodeCurrent.DimensionalDataType == DimensionalDataType.None || sourceNodeCurrent.DimensionalDataDefinitions.Any())
+                if (sourceNodeCurrent.DimensionalDataType == DimensionalDataType.Constant || sourceNodeCurrent.DimensionalDataDefinitions.Any())
                 {
                     return false;
                 }

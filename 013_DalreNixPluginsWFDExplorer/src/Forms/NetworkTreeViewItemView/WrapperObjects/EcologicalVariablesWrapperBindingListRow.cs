@@ -1,4 +1,5 @@
 using DalreNix.Plugins.WFDExplorer.DataObjects.Ecology.DecisionTrees;
+using DalreNix.Plugins.WFDExplorer.DataObjects.Ecology;
 using DalreNix.Plugins.WFDExplorer.DataObjects.Network.Nodes;
 using WFDExplorer.EcologyKnowledgeBase;
 
@@ -40,7 +41,7 @@ namespace DalreNix.Plugins.WFDExplorer.Forms.NetworkTreeViewItemView.WrapperObje
         {
             // Only units using the Reference calculation method hold decision-tree data; all other
             // units give NaN, which HideFloatFormatter can show as empty.
-            if (surfaceWaterUnit.EcologyCalculationMethod != EcologyCalculationMethod.Reference)
+            if (surfaceWaterUnit.EcologyCalculationMethod != EcologyCalculationMethod.RegionalKnowledgeRules)
             {
                 return float.NaN;
             }

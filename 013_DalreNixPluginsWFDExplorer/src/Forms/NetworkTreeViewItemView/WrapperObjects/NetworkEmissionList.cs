@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using ObraZo.Utils.Data;
 using DalreNix.Plugins.WFDExplorer.DataObjects.Emissions;
-using DalreNix.Plugins.WFDExplorer.DataObjects.Emissions.Dispersion;
 using DalreNix.Plugins.WFDExplorer.DataObjects.Network;
 using DalreNix.Plugins.WFDExplorer.DataObjects.Network.Nodes;
 using DalreNix.Plugins.WFDExplorer.DataObjects.Project;

@@ -4,9 +4,7 @@ using ObraZo.Shell.Gui;
 using ObraZo.Utils;
 using DalreNix.Plugins.CommonTools.Gui;
 using DalreNix.Plugins.WFDExplorer.DataObjects.Ecology.Ecotopes;
-using DalreNix.Plugins.WFDExplorer.Gui;
 using DalreNix.Plugins.WFDExplorer.Properties;
-using WFDExplorer.EcologyKnowledgeBase.Ecotopes;
 using DialogResult = System.Windows.Forms.DialogResult;
 using Image = System.Drawing.Image;
 

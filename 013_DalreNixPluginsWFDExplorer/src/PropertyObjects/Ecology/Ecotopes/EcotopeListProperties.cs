@@ -4,6 +4,7 @@ using DalreNix.Plugins.WFDExplorer.DataObjects.Ecology.Ecotopes;
 using ObraZo.Shell.Gui;
 using ObraZo.Utils;
 using ObraZo.Utils.Collections.Generic;
+using DalreNix.Plugins.WFDExplorer.PropertyObjects.Converters;
 
 namespace DalreNix.Plugins.WFDExplorer.PropertyObjects.Ecology.Ecotopes
 {

@@ -5,11 +5,9 @@ using ObraZo.Utils;
 using ObraZo.Utils.Aop;
 using DalreNix.Plugins.CommonTools.Gui;
 using DalreNix.Plugins.WFDExplorer.DataObjects.Ecology.Ecotopes;
-using DalreNix.Plugins.WFDExplorer.Gui;
 using DalreNix.Plugins.WFDExplorer.Properties;
 using DialogResult = System.Windows.Forms.DialogResult;
 using Image = System.Drawing.Image;
-using WFDExplorer.EcologyKnowledgeBase.Ecotopes;
 
 namespace DalreNix.Plugins.WFDExplorer.PropertyObjects.Ecology.Ecotopes
 {

@@ -33,7 +33,7 @@ namespace DalreNix.Plugins.WFDExplorer.PropertyObjects.Network.Nodes
             {
                 // Builds new wrapper objects on every read, so edits through them reach the
                 // sources but the array itself is a snapshot.
-                return sourceNode.PointSources.Select(pointSource => new PointSourceProperties(pointSource)).ToArray();
+                return sourceNode.PointSources.Select(pointSource => new PointSourceProperties { Data = pointSource }).ToArray();
             }
         }
 
@@ -46,7 +46,7 @@ namespace DalreNix.Plugins.WFDExplorer.PropertyObjects.Network.Nodes
         {
             get
             {
-                return sourceNode.DiffuseSources.Select(diffuseSource => new DiffuseSourceProperties(diffuseSource)).ToArray();
+                return sourceNode.DiffuseSources.Select(diffuseSource => new DiffuseSourceProperties { Data = diffuseSource }).ToArray();
             }
         }
 

@@ -4,6 +4,7 @@ using DalreNix.Plugins.WFDExplorer.DataObjects.Network.Nodes;
 using DalreNix.Plugins.WFDExplorer.PropertyObjects.Emissions;
 using ObraZo.Shell.Gui;
 using ObraZo.Utils;
+using DalreNix.Plugins.WFDExplorer.PropertyObjects.Converters;
 
 namespace DalreNix.Plugins.WFDExplorer.PropertyObjects.Network.Nodes
 {

@@ -44,8 +44,8 @@ namespace DalreNix.Plugins.WFDExplorer.PropertyObjects.Network.Nodes
             get {
                 // Outside the decision-tree method, WFDType must be an EcotopeWaterType or null.
                 // Any other type throws InvalidCastException here.
-                return data.EcologyCalculationMethod == EcologyCalculationMethod.DecisionTree
-                    ? new WaterTypeProperties {Data = data.WFDType}
+                return data.EcologyCalculationMethod == EcologyCalculationMethod.RegionalKnowledgeRules
+                    ? new WaterTypeProperties {Data = (global::WFDExplorer.EcologyKnowledgeBase.DecisionTrees.DataObjects.WaterType) data.WFDType}
                     : WaterTypePropertiesConverter.GetEcotopeWaterTypeProperties((EcotopeWaterType) data.WFDType);
             }
             set
