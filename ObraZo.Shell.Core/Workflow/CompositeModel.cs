@@ -11,7 +11,7 @@ namespace ObraZo.Shell.Core.Workflow
     /// right before it is executed; the run stops at the first that fails.
     /// </summary>
     [Entity]
-    public class CompositeModel : ModelBase
+    public class CompositeModel : ModelBase, ICompositeModel
     {
         private IEventedList<IActivity> activities;
 

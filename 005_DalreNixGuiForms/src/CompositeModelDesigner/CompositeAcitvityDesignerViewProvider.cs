@@ -77,7 +77,10 @@ namespace DalreNix.Gui.Forms.CompositeModelDesigner
 
         public IEnumerable<ViewInfo> GetViewInfoObjects()
         {
-            yield break;
+            yield return new ViewInfo<CompositeModel, CompositeModelDesigner>
+                             {
+                                 Description = GetViewName(typeof (CompositeModelDesigner), null)
+                             };
         }
     }
 }

@@ -62,6 +62,8 @@ namespace DalreNix.Gui.Forms.CompositeModelDesigner
             set { image = value; }
         }
 
+        public ViewInfo ViewInfo { get; set; }
+
         public void EnsureVisible(object item)
         {
             

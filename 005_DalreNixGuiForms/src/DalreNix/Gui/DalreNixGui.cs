@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using DalreNix.Core;
 using DalreNix.Gui.Forms;
+using DalreNix.Gui.Forms.CompositeModelDesigner;
 using DalreNix.Gui.Forms.MainWindow;
 using DalreNix.Gui.Forms.MessageWindow;
 using DalreNix.Gui.Forms.ViewManager;
@@ -120,6 +121,11 @@ namespace DalreNix.Gui
                     DocumentViewsResolver.ViewInfos.Add(viewInfo);
                 }
                 propertyInfos.AddRange(plugin.GetPropertyInfos());
+            }
+            // the model designer of composite models, after the plugins' views of their own composite models
+            foreach (var viewInfo in new CompositeAcitvityDesignerViewProvider { Gui = this }.GetViewInfoObjects())
+            {
+                DocumentViewsResolver.ViewInfos.Add(viewInfo);
             }
             foreach (var plugin in enabledPlugins)
             {
