@@ -57,6 +57,16 @@ namespace ObraZo.Shell.Core
         /// </summary>
         Workflow.IActivityRunner ActivityRunner { get; }
 
+        /// <summary>
+        /// Finds the models holding data and the models linked to a model.
+        /// </summary>
+        Services.IModelService ModelService { get; }
+
+        /// <summary>
+        /// Finds the data items of the open project and the links that can be made between them.
+        /// </summary>
+        Services.IDataItemService DataItemService { get; }
+
         void Run();
 
         void CreateNewProject();

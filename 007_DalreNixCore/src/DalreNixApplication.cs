@@ -6,6 +6,7 @@ using System.Configuration;
 using System.Diagnostics;
 using System.Linq;
 using DalreNix.Core.Properties;
+using DalreNix.Core.Services;
 using ObraZo.Shell.Core;
 using ObraZo.Shell.Core.Dao;
 using ObraZo.Shell.Core.Services;
@@ -42,6 +43,7 @@ namespace DalreNix.Core
             ProjectRepositoryFactory = new ProjectRepositoryFactory<InMemoryProjectRepository>();
             ScriptRunner = new NoScriptRunner();
             ActivityRunner = new ObraZo.Shell.Core.Workflow.ActivityRunner();
+            ModelService = new ModelService(this);
         }
 
         /// <summary>
@@ -80,6 +82,13 @@ namespace DalreNix.Core
         public IScriptRunner ScriptRunner { get; set; }
 
         public ObraZo.Shell.Core.Workflow.IActivityRunner ActivityRunner { get; private set; }
+
+        public IModelService ModelService { get; private set; }
+
+        /// <summary>
+        /// Made for each project opened or created, on the project's repository.
+        /// </summary>
+        public IDataItemService DataItemService { get; private set; }
 
         public Project Project
         {
@@ -278,11 +287,12 @@ namespace DalreNix.Core
 
         /// <summary>
         /// The project importer and exporter read and write other project files through a
-        /// repository of the same kind as the open project's.
+        /// repository of the same kind as the open project's; the data item service works on it.
         /// </summary>
         private void SetProjectRepositoryOfProjectImportersAndExporters()
         {
             var repository = projectService.ProjectRepository as IHybridProjectRepository;
+            DataItemService = new DataItemService(ModelService, repository);
             foreach (var importer in fileImporters.OfType<IProjectImporter>())
             {
                 importer.HybridProjectRepository = repository;

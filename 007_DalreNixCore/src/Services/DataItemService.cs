@@ -78,9 +78,9 @@ namespace DalreNix.Core.Services
                     if (Equals(sourceDataItem,targetDataItem))
                        continue;
 
-                    // Skip a target already linked to this source, so an existing link is not
+                    // Skip a source already linked to this target, so an existing link is not
                     // offered again.
-                    if (Equals(sourceDataItem, targetDataItem.LinkedTo))
+                    if (Equals(sourceDataItem.LinkedTo, targetDataItem))
                         continue;
 
                     result.Add(new ObraZo.Utils.Tuple<IDataItem, IDataItem>(sourceDataItem, targetDataItem));
