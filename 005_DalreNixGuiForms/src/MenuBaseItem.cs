@@ -3,12 +3,11 @@ using System.Collections.Generic;
 using ObraZo.Controls;
 using DevComponents.DotNetBar;
 using ICommand=ObraZo.Controls.ICommand;
-using ICommandHandler=ObraZo.Controls.ICommandHandler;
 using ITreeView=ObraZo.Controls.ITreeView;
 
 namespace DalreNix.Gui.Forms
 {
-    public class MenuBaseItem : IMenuItem
+    public class MenuBaseItem : IMenuItem, IMenuItemCollection<IMenuItem>, IDisposable
     {
         protected IToolBarManager toolBarManager;
 

@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using System.Windows.Forms;
 
 namespace ObraZo.Controls.Swf
@@ -13,5 +15,23 @@ namespace ObraZo.Controls.Swf
         }
 
         public ContextMenuStrip ContextMenuStrip { get; private set; }
+
+        public string Name
+        {
+            get { return ContextMenuStrip.Name; }
+            set { ContextMenuStrip.Name = value; }
+        }
+
+        /// <summary>
+        /// The items of the context menu run their own commands.
+        /// </summary>
+        public ICommand Command { get; set; }
+
+        public IControl Control { get; set; }
+
+        public IList<Type> ActiveForViews
+        {
+            get { return new List<Type>(); }
+        }
     }
 }
