@@ -81,13 +81,11 @@ namespace DalreNix.Plugins.Data.NHibernate.ObraZo.Shell.Core.Dao
         }
 
         /// <summary>
-        /// The value is cast to T before serializing, so it must be a T.
+        /// The value is cast to T before serializing, so it must be a T; null is stored as null.
         /// </summary>
         public void NullSafeSet(IDbCommand cmd, object value, int index)
         {
-            var bytes = ToByteArray((T)value);
-
-            ((IDataParameter) cmd.Parameters[index]).Value = bytes;
+            ((IDataParameter) cmd.Parameters[index]).Value = value == null ? (object) System.DBNull.Value : ToByteArray((T) value);
         }
 
         /// <summary>

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Linq.Expressions;
 using DalreNix.Plugins.Data.NHibernate.ObraZo.Shell.Core.Dao.Events;
 using DalreNix.Plugins.Data.NHibernate.Properties;
+using DalreNix.Plugins.Data.NHibernate.UserTypes;
 using NHibernate;
 using NHibernate.Engine;
 using ObraZo.Shell.Core;
@@ -76,6 +77,7 @@ namespace DalreNix.Plugins.Data.NHibernate.ObraZo.Shell.Core.Dao
                 {
                     throw new InvalidOperationException(string.Format("'{0}' holds no project", path));
                 }
+                ObjectState.Restore(session, project);
             }
             catch (Exception)
             {
@@ -105,6 +107,9 @@ namespace DalreNix.Plugins.Data.NHibernate.ObraZo.Shell.Core.Dao
                 using (var transaction = session.BeginTransaction())
                 {
                     session.SaveOrUpdate(project);
+                    // the entities kept whole are written with the project, once all are saved
+                    session.Flush();
+                    ObjectState.Store(session, project);
                     transaction.Commit();
                 }
             }

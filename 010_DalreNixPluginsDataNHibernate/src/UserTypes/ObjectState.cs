@@ -1,0 +1,122 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using NHibernate;
+using NHibernate.Engine;
+using ObraZo.Shell.Core;
+
+namespace DalreNix.Plugins.Data.NHibernate.UserTypes
+{
+    /// <summary>
+    /// The objects of the classes whose mapping carries &lt;meta attribute="objectState"&gt; (the WFD
+    /// project, maps, networks, coverages, point clouds, spatial operation sets) are kept whole:
+    /// their rows hold their ids only, and all their fields, with the objects these hold (layers,
+    /// nodes, cases, operations, stores of values ...), are kept as one graph in the row of the
+    /// project. Objects shared by several of them stay shared, and entities mapped otherwise
+    /// (folders, data items, functions) are kept as references to their rows.
+    /// The project's state is made when the project is saved (<see cref="Store"/>) and set on the
+    /// entities when it is opened (<see cref="Restore"/>); the project mapping's object state
+    /// property (<see cref="ObjectStateAccessor"/>) reads and writes it.
+    /// </summary>
+    [Serializable]
+    public class ObjectState
+    {
+        public const string MetaAttribute = "objectState";
+
+        private static readonly HashSet<string> entityNames = new HashSet<string>();
+        private static readonly ConditionalWeakTable<Project, Holder> states = new ConditionalWeakTable<Project, Holder>();
+
+        private readonly byte[] bytes;
+
+        public ObjectState(byte[] bytes)
+        {
+            this.bytes = bytes;
+        }
+
+        public byte[] Bytes
+        {
+            get { return bytes; }
+        }
+
+        /// <summary>
+        /// Names the entities kept whole (those of the mappings carrying the meta attribute).
+        /// </summary>
+        public static void AddEntityNames(IEnumerable<string> names)
+        {
+            lock (entityNames)
+            {
+                entityNames.UnionWith(names);
+            }
+        }
+
+        /// <summary>
+        /// Makes the state of the entities kept whole of the session (all saved by now) and keeps it
+        /// as the project's, written with the project.
+        /// </summary>
+        public static void Store(ISession session, Project project)
+        {
+            var persistenceContext = ((ISessionImplementor) session).PersistenceContext;
+            var roots = new List<KeyValuePair<EntityEntry, object>>();
+            lock (entityNames)
+            {
+                foreach (System.Collections.DictionaryEntry entry in persistenceContext.EntityEntries)
+                {
+                    var entityEntry = (EntityEntry) entry.Value;
+                    if (entityEntry.Status == Status.Loaded && entityNames.Contains(entityEntry.EntityName))
+                    {
+                        roots.Add(new KeyValuePair<EntityEntry, object>(entityEntry, entry.Key));
+                    }
+                }
+            }
+
+            var orderedRoots = roots.OrderBy(r => r.Key.EntityName).ThenBy(r => Convert.ToInt64(r.Key.Id)).Select(r => r.Value).ToList();
+            states.GetOrCreateValue(project).State = new ObjectState(new ObjectGraphWriter(persistenceContext).Write(orderedRoots));
+        }
+
+        /// <summary>
+        /// Sets the loaded state of the project on its entities kept whole.
+        /// </summary>
+        public static void Restore(ISession session, Project project)
+        {
+            var state = GetState(project);
+            if (state == null)
+            {
+                return;
+            }
+            var sessionImplementor = (ISessionImplementor) session;
+            new ObjectGraphReader((entityName, id) => sessionImplementor.InternalLoad(entityName, id, true, true)).Read(state.Bytes);
+        }
+
+        public static ObjectState GetState(Project project)
+        {
+            return states.GetOrCreateValue(project).State;
+        }
+
+        public static void SetState(Project project, ObjectState state)
+        {
+            states.GetOrCreateValue(project).State = state;
+        }
+
+        public override bool Equals(object obj)
+        {
+            var other = obj as ObjectState;
+            return other != null && other.bytes.SequenceEqual(bytes);
+        }
+
+        public override int GetHashCode()
+        {
+            var hash = 17;
+            foreach (var b in bytes)
+            {
+                hash = unchecked(hash * 31 + b);
+            }
+            return hash;
+        }
+
+        private class Holder
+        {
+            public ObjectState State;
+        }
+    }
+}
