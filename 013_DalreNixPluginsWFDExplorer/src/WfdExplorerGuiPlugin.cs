@@ -57,6 +57,7 @@ using DalreNix.Plugins.WFDExplorer.Forms.NetworkImport;
 using DalreNix.Plugins.WFDExplorer.Forms.SourceEmissionTypes;
 using DalreNix.Plugins.WFDExplorer.Forms.NetworkTreeViewItemView;
 using DalreNix.Plugins.WFDExplorer.Forms.SubstancesAndProcesses;
+using DalreNix.Plugins.WFDExplorer.Forms.Tools;
 using DalreNix.Plugins.WFDExplorer.Importers;
 using DalreNix.Plugins.WFDExplorer.Models;
 using DalreNix.Plugins.WFDExplorer.NodePresenters;

@@ -114,13 +114,31 @@ namespace DalreNix.Gui
             }
 
             var enabledPlugins = plugins.Where(p => !application.IsPluginDisabled(p)).ToList();
-            foreach (var plugin in enabledPlugins)
+            foreach (var plugin in enabledPlugins.ToList())
             {
-                foreach (var viewInfo in plugin.GetViewInfoObjects())
+                List<ViewInfo> viewInfos;
+                List<PropertyInfo> pluginPropertyInfos;
+                try
+                {
+                    viewInfos = plugin.GetViewInfoObjects().ToList();
+                    pluginPropertyInfos = plugin.GetPropertyInfos().ToList();
+                }
+                catch (Exception e)
+                {
+                    if (!(e is TypeLoadException) && !(e is System.IO.FileNotFoundException))
+                    {
+                        throw;
+                    }
+                    // e.g. a plugin with WPF views under Mono (no WPF assemblies): it is left out
+                    log.WarnFormat("Gui plugin '{0}' is not used here, its views can not be loaded: {1}", plugin.Name, e.Message);
+                    enabledPlugins.Remove(plugin);
+                    continue;
+                }
+                foreach (var viewInfo in viewInfos)
                 {
                     DocumentViewsResolver.ViewInfos.Add(viewInfo);
                 }
-                propertyInfos.AddRange(plugin.GetPropertyInfos());
+                propertyInfos.AddRange(pluginPropertyInfos);
             }
             // the model designer of composite models, after the plugins' views of their own composite models
             foreach (var viewInfo in new CompositeAcitvityDesignerViewProvider { Gui = this }.GetViewInfoObjects())
