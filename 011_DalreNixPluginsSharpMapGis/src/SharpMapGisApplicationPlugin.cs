@@ -214,6 +214,7 @@ namespace DalreNix.Plugins.SharpMapGis
             yield return typeof (INetwork).Assembly; //to persist network.Layer
             yield return typeof (NetworkCoverage).Assembly; //to persist network-coverages
             yield return typeof (GeometryUserType).Assembly;
+            yield return typeof (Map).Assembly; //to persist maps
             yield return GetType().Assembly;
         }
 

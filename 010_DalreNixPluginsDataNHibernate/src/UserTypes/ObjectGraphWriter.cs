@@ -135,7 +135,12 @@ namespace DalreNix.Plugins.Data.NHibernate.UserTypes
                 }
                 return;
             }
-            if (ObjectGraphTypes.GetKind(o.GetType()) == ObjectKind.Serializable)
+            var kind = ObjectGraphTypes.GetKind(o.GetType());
+            if (kind != ObjectKind.Fields && kind != ObjectKind.Serializable)
+            {
+                return;
+            }
+            if (kind == ObjectKind.Serializable)
             {
                 foreach (SerializationEntry entry in GetSerializationInfo(o))
                 {
@@ -267,7 +272,12 @@ namespace DalreNix.Plugins.Data.NHibernate.UserTypes
                 return;
             }
 
-            if (ObjectGraphTypes.GetKind(o.GetType()) == ObjectKind.Serializable)
+            var kind = ObjectGraphTypes.GetKind(o.GetType());
+            if (kind != ObjectKind.Fields && kind != ObjectKind.Serializable)
+            {
+                return;
+            }
+            if (kind == ObjectKind.Serializable)
             {
                 var info = GetSerializationInfo(o);
                 writer.Write(info.MemberCount);
