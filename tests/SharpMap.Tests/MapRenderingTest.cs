@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using GeoAPI.Extensions.Feature;
 using GeoAPI.Geometries;
+using NetTopologySuite.Extensions.Coverages;
 using NetTopologySuite.Extensions.Features;
 using SharpMap.Data.Providers;
 using SharpMap.Layers;
@@ -35,6 +36,22 @@ namespace SharpMap.Tests
             red.Visible = false;
             image = (Bitmap) map.Render();
             Assert.Equal(Color.Blue.ToArgb(), image.GetPixel(image.Width / 2, image.Height / 2).ToArgb());
+        }
+
+        [Fact]
+        public void MapDrawsARegularGridOfOneRow()
+        {
+            var grid = new RegularGridCoverage(3, 1, 10, 10);
+            grid.SetValues(new[] { 1.0, 2.0, 3.0 });
+            var layer = (GridBaseLayer) SharpMapLayerFactory.CreateMapLayerForCoverage(grid, null);
+            layer.RenderAsynchronous = false;
+            var map = new Map(new Size(150, 100)) { BackColor = Color.White };
+            map.Layers.Add(layer);
+            map.ZoomToExtents();
+
+            var image = (Bitmap) map.Render();
+
+            Assert.NotEqual(Color.White.ToArgb(), PixelAt(map, image, 10, 0).ToArgb());
         }
 
         private static Color PixelAt(Map map, Bitmap image, double x, double y)

@@ -57,6 +57,20 @@ namespace SharpMap.Tests
         }
 
         [Fact]
+        public void ValueOperationsChangeTheGridPointsOfARegularGridInsideTheirMask()
+        {
+            var grid = TestData.CreateRegularGrid();
+            grid.Components[0].NoDataValue = -999.0;
+            var set = TestData.CreateSet(new CoverageFeatureProvider { Coverage = grid });
+
+            var setValue = new SetValueOperation { Name = "add", Value = 100, OperationType = PointwiseOperationType.Add };
+            setValue.SetInputData("mask", TestData.CreateMask(5, 5, 25, 15));
+            set.AddOperation(setValue);
+
+            Assert.Equal(new[] { 0.0, 10, 20, 30, 10, 120, 130, 40, 20, 30, 40, 50 }, TestData.Values(set.Output.Provider));
+        }
+
+        [Fact]
         public void CropKeepsAndEraseRemovesThePointsInsideTheMask()
         {
             var cropSet = TestData.CreateSet(TestData.CreatePointCloud(0, 0, 1, 5, 5, 2, 20, 20, 3));

@@ -30,20 +30,20 @@ namespace SharpMap.Layers
 
         public double GetVertexX(int i, int j)
         {
-            return GetVertexByIndex(j, xvalues, regularGridCoverage.SizeX);
+            return GetVertexByIndex(j, xvalues, regularGridCoverage.SizeX, regularGridCoverage.DeltaX);
         }
 
         public double GetVertexY(int i, int j)
         {
-            return GetVertexByIndex(i, yvalues, regularGridCoverage.SizeY);
+            return GetVertexByIndex(i, yvalues, regularGridCoverage.SizeY, regularGridCoverage.DeltaY);
         }
 
         /// <summary>
         /// An empty axis yields 0. With NorthEast points the values are used directly as vertices,
         /// and the last index repeats the final value. Otherwise vertices are midpoints, with the
-        /// ends extrapolated half a spacing as in RegularRenderableGrid.
+        /// ends extrapolated half the grid's spacing (delta), so an axis of one value works too.
         /// </summary>
-        private double GetVertexByIndex(int index, double[] values, int maxSize)
+        private double GetVertexByIndex(int index, double[] values, int maxSize, double delta)
         {
             if (values.Length == 0) return 0;
             if (regularGridCoverage.PointPosition == RegularGridPointPosition.NorthEast)
@@ -58,11 +58,11 @@ namespace SharpMap.Layers
             {
                 if (index == 0)
                 {
-                    return values[0] - 0.5 * (values[1] - values[0]);
+                    return values[0] - 0.5 * delta;
                 }
                 else if (index == maxSize)
                 {
-                    return values[index - 1] + 0.5 * (values[index - 1] - values[index - 2]);
+                    return values[index - 1] + 0.5 * delta;
                 }
                 return values[index] - 0.5 * (values[index] - values[index - 1]);
             }

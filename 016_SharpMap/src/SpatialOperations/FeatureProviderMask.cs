@@ -480,6 +480,10 @@ namespace SharpMap.SpatialOperations
             {
                 return GetDiscreteGridPointCoverageLocation(coverage, i);
             }
+            else if (coverage is IRegularGridCoverage)
+            {
+                return GetRegularGridCoverageLocation(coverage, i);
+            }
             else
             {
                 throw new NotImplementedException(String.Format(Resources.FeatureProviderMask_SpatialDataTypeNotSupported, coverage.GetType()));
@@ -534,6 +538,11 @@ namespace SharpMap.SpatialOperations
                 setCoverageValue = SetCoverageValueTwoArguments;
                 return;
             }
+            else if (coverage is IRegularGridCoverage)
+            {
+                locationTransform = GetRegularGridCoverageLocation;
+                return;
+            }
             else
             {
                 throw new NotImplementedException(String.Format(Resources.FeatureProviderMask_SpatialDataTypeNotSupported, coverage.GetType()));
@@ -580,6 +589,17 @@ namespace SharpMap.SpatialOperations
             double y = coverageDiscreteGridPointCoverage.Y.Values[i];
 
             return new Coordinate(x, y);
+        }
+
+        /// <summary>
+        /// The values of a regular grid are stored row by row with x varying fastest (after time,
+        /// when time-dependent), so the flat index i lies at x column i % SizeX and y row
+        /// i / SizeX % SizeY.
+        /// </summary>
+        private static Coordinate GetRegularGridCoverageLocation(ICoverage coverage, int i)
+        {
+            var grid = (IRegularGridCoverage) coverage;
+            return new Coordinate(grid.X.Values[i % grid.SizeX], grid.Y.Values[i / grid.SizeX % grid.SizeY]);
         }
 
         private static Coordinate GetNetworkCoverageLocation(ICoverage coverage, int i)
