@@ -35,6 +35,14 @@ namespace DalreNix.Plugins.Data.NHibernate.UserTypes
         }
 
         /// <summary>
+        /// The objects read besides the roots.
+        /// </summary>
+        public IList<object> Objects
+        {
+            get { return objects; }
+        }
+
+        /// <summary>
         /// Sets the saved fields of the root entities, with the objects they held.
         /// </summary>
         public void Read(byte[] bytes)

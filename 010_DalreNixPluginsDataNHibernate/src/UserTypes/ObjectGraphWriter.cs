@@ -34,7 +34,18 @@ namespace DalreNix.Plugins.Data.NHibernate.UserTypes
             this.persistenceContext = persistenceContext;
         }
 
-        public byte[] Write(IList<object> roots)
+        /// <summary>
+        /// The objects written besides the roots (known once <see cref="Collect"/> ran).
+        /// </summary>
+        public IList<object> Objects
+        {
+            get { return objects; }
+        }
+
+        /// <summary>
+        /// Finds the objects the roots hold.
+        /// </summary>
+        public void Collect(IList<object> roots)
         {
             foreach (var root in roots)
             {
@@ -48,7 +59,13 @@ namespace DalreNix.Plugins.Data.NHibernate.UserTypes
                 CollectContent(queue.Dequeue());
             }
             AddClosuresOfHandlers();
+        }
 
+        /// <summary>
+        /// Writes the roots and the objects they hold (collected before).
+        /// </summary>
+        public byte[] Write(IList<object> roots)
+        {
             var body = new BinaryWriter(new MemoryStream());
             body.Write(objects.Count);
             foreach (var o in objects)

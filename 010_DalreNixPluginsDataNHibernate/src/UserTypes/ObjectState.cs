@@ -5,6 +5,9 @@ using System.Runtime.CompilerServices;
 using NHibernate;
 using NHibernate.Engine;
 using ObraZo.Shell.Core;
+using ObraZo.Shell.Core.Dao;
+using DalreNix.Plugins.Data.NHibernate.ObraZo.Shell.Core.Dao;
+using DalreNix.Plugins.Data.NHibernate.ObraZo.Shell.Core.Dao.Events;
 
 namespace DalreNix.Plugins.Data.NHibernate.UserTypes
 {
@@ -26,6 +29,9 @@ namespace DalreNix.Plugins.Data.NHibernate.UserTypes
 
         private static readonly HashSet<string> entityNames = new HashSet<string>();
         private static readonly ConditionalWeakTable<Project, Holder> states = new ConditionalWeakTable<Project, Holder>();
+
+        private static readonly object[] NoState = new object[0];
+        private static readonly string[] NoPropertyNames = new string[0];
 
         private readonly byte[] bytes;
 
@@ -71,7 +77,21 @@ namespace DalreNix.Plugins.Data.NHibernate.UserTypes
             }
 
             var orderedRoots = roots.OrderBy(r => r.Key.EntityName).ThenBy(r => Convert.ToInt64(r.Key.Id)).Select(r => r.Value).ToList();
-            states.GetOrCreateValue(project).State = new ObjectState(new ObjectGraphWriter(persistenceContext).Write(orderedRoots));
+            var writer = new ObjectGraphWriter(persistenceContext);
+            writer.Collect(orderedRoots);
+
+            // the data access listeners see the objects kept as they see entities written
+            var listeners = GetDataAccessListeners(session);
+            var keptObjects = orderedRoots.Concat(writer.Objects.Where(o => !(o is Array))).ToList();
+            keptObjects.ForEach(o => listeners.ForEach(l => l.OnPreUpdate(o, NoState, NoPropertyNames)));
+            try
+            {
+                states.GetOrCreateValue(project).State = new ObjectState(writer.Write(orderedRoots));
+            }
+            finally
+            {
+                keptObjects.ForEach(o => listeners.ForEach(l => l.OnPostUpdate(o, NoState, NoPropertyNames)));
+            }
         }
 
         /// <summary>
@@ -85,7 +105,22 @@ namespace DalreNix.Plugins.Data.NHibernate.UserTypes
                 return;
             }
             var sessionImplementor = (ISessionImplementor) session;
-            new ObjectGraphReader((entityName, id) => sessionImplementor.InternalLoad(entityName, id, true, true)).Read(state.Bytes);
+            var reader = new ObjectGraphReader((entityName, id) => sessionImplementor.InternalLoad(entityName, id, true, true));
+            reader.Read(state.Bytes);
+
+            // the data access listeners see the objects kept as they see entities loaded
+            var listeners = GetDataAccessListeners(session);
+            foreach (var o in reader.Objects.Where(o => !(o is Array)))
+            {
+                listeners.ForEach(l => l.OnPreLoad(o, NoState, NoPropertyNames));
+                listeners.ForEach(l => l.OnPostLoad(o, null, NoPropertyNames));
+            }
+        }
+
+        private static List<IDataAccessListener> GetDataAccessListeners(ISession session)
+        {
+            return ((ISessionImplementor) session).Listeners.GetListeners().OfType<PersistentEventListenerAdapter>()
+                                                  .SelectMany(a => a.DataAccessListeners).Distinct().ToList();
         }
 
         public static ObjectState GetState(Project project)
