@@ -59,8 +59,8 @@ namespace SharpMap.Tests
         [Fact]
         public void ValueOperationsChangeTheGridPointsOfARegularGridInsideTheirMask()
         {
+            // made as the program makes a new grid, without setting a no-data value
             var grid = TestData.CreateRegularGrid();
-            grid.Components[0].NoDataValue = -999.0;
             var set = TestData.CreateSet(new CoverageFeatureProvider { Coverage = grid });
 
             var setValue = new SetValueOperation { Name = "add", Value = 100, OperationType = PointwiseOperationType.Add };
@@ -68,6 +68,21 @@ namespace SharpMap.Tests
             set.AddOperation(setValue);
 
             Assert.Equal(new[] { 0.0, 10, 20, 30, 10, 120, 130, 40, 20, 30, 40, 50 }, TestData.Values(set.Output.Provider));
+        }
+
+        [Fact]
+        public void ValueOperationsChangeThePointsOfAGridPointCoverageInsideTheirMask()
+        {
+            // 2 rows of 3 points: x = 0, 10, 20 at y = 0 and y = 10
+            var grid = new DiscreteGridPointCoverage(2, 3, new double[] { 0, 10, 20, 0, 10, 20 }, new double[] { 0, 0, 0, 10, 10, 10 });
+            grid.SetValues(new double[] { 1, 2, 3, 4, 5, 6 });
+            var set = TestData.CreateSet(new CoverageFeatureProvider { Coverage = grid });
+
+            var setValue = new SetValueOperation { Name = "add", Value = 100, OperationType = PointwiseOperationType.Add };
+            setValue.SetInputData("mask", TestData.CreateMask(5, -5, 25, 15));
+            set.AddOperation(setValue);
+
+            Assert.Equal(new[] { 1.0, 102, 103, 4, 105, 106 }, TestData.Values(set.Output.Provider));
         }
 
         [Fact]

@@ -18,7 +18,7 @@ namespace NetTopologySuite.Extensions.Coverages
         {
             Arguments.Add(new Variable<int>("n"));
             Arguments.Add(new Variable<int>("m"));
-            Components.Add(new Variable<double>("value"));
+            Components.Add(new Variable<double>("value") { NoDataValue = -999.0 });
             // X and Y are functions of the indices; taking the indices as arguments puts them in
             // the coverage's store, so they share the index values and go along when the store is
             // cloned or saved.
@@ -115,6 +115,8 @@ namespace NetTopologySuite.Extensions.Coverages
         public virtual void Resize(int size1, int size2, double[] xValues, double[] yValues)
         {
             Clear();
+            Index1.FixedSize = size1;
+            Index2.FixedSize = size2;
             Index1.SetValues(Enumerable.Range(0, size1));
             Index2.SetValues(Enumerable.Range(0, size2));
             X.SetValues(xValues);

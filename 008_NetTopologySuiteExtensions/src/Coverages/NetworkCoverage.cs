@@ -27,7 +27,7 @@ namespace NetTopologySuite.Extensions.Coverages
         public NetworkCoverage(string name, bool isTimeDependent) : base(name)
         {
             Arguments.Add(new Variable<INetworkLocation>("network_location"));
-            Components.Add(new Variable<double>("value"));
+            Components.Add(new Variable<double>("value") { NoDataValue = -999.0 });
             IsTimeDependent = isTimeDependent;
         }
 

@@ -21,7 +21,7 @@ namespace NetTopologySuite.Extensions.Coverages
         {
             Arguments.Add(new Variable<double>("y"));
             Arguments.Add(new Variable<double>("x"));
-            Components.Add(new Variable<double>("value"));
+            Components.Add(new Variable<double>("value") { NoDataValue = -999.0 });
         }
 
         public RegularGridCoverage(int sizeX, int sizeY, double deltaX, double deltaY) : this()

@@ -26,7 +26,7 @@ namespace NetTopologySuite.Extensions.Coverages
         protected UnstructuredGridCoverage(UnstructuredGrid grid, string name, string indexName, bool isTimeDependent) : base(name)
         {
             Arguments.Add(new Variable<int>(indexName));
-            Components.Add(new Variable<double>("value"));
+            Components.Add(new Variable<double>("value") { NoDataValue = -999.0 });
             IsTimeDependent = isTimeDependent;
             Grid = grid;
             Arguments[Arguments.Count - 1].SetValues(Enumerable.Range(0, GetElementCount()));
