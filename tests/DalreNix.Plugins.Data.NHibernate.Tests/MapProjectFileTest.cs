@@ -68,7 +68,9 @@ namespace DalreNix.Plugins.Data.NHibernate.Tests
 
             var cloud = new PointCloud { Name = "soundings" };
             cloud.PointValues.Add(new PointValue { X = 1, Y = 2, Value = -3.5 });
-            var map = new Map { Name = "overview" };
+            var rijksdriehoek = Map.CoordinateSystemFactory.CreateFromEPSG(28992);
+            var levels = new RegularGridCoverage(2, 2, 10, 10) { Name = "levels", CoordinateSystem = rijksdriehoek };
+            var map = new Map { Name = "overview", CoordinateSystem = rijksdriehoek };
             map.Layers.Add(new VectorLayer("rivers") { DataSource = new FeatureCollection((System.Collections.IList) network.Branches, typeof(Branch)) });
             map.Layers.Add(SharpMapLayerFactory.CreateMapLayerForCoverage(depths, map));
 
@@ -78,6 +80,7 @@ namespace DalreNix.Plugins.Data.NHibernate.Tests
             root.Add(new DataItem(depths));
             root.Add(gridItem);
             root.Add(new DataItem(cloud));
+            root.Add(new DataItem(levels));
             var path = Path.Combine(directory, "map.dsproj");
             app.SaveProjectAs(path);
             app.OpenProject(path);
@@ -95,6 +98,8 @@ namespace DalreNix.Plugins.Data.NHibernate.Tests
             Assert.Same(openedNetwork.Branches[0], openedDepths.Locations.Values[1].Branch);
             Assert.Equal(new[] { 1.5, 2.5 }, openedDepths.Components[0].Values.Cast<double>());
             Assert.Equal(-3.5, ((PointCloud) values[4]).PointValues.Single().Value);
+            Assert.Equal(rijksdriehoek.WKT, openedMap.CoordinateSystem.WKT);
+            Assert.Equal(rijksdriehoek.WKT, ((RegularGridCoverage) values[5]).CoordinateSystem.WKT);
 
             // the spatial operations go on writing into the grid
             var openedOperations = (SpatialOperationSetValueConverter) app.Project.RootFolder.DataItems.ElementAt(3).ValueConverter;

@@ -75,14 +75,19 @@ namespace DalreNix.Plugins.Data.NHibernate.UserTypes
             for (var i = 0; i < rootCount; i++)
             {
                 var root = ReadValue(reader);
-                var fields = typeFields[reader.ReadInt32()];
+                var fieldsByKey = root != null ? ObjectGraphTypes.GetFields(root.GetType()).ToDictionary(ObjectGraphTypes.GetFieldKey) : new Dictionary<string, FieldInfo>();
+                var fieldCount = reader.ReadInt32();
+                for (var f = 0; f < fieldCount; f++)
+                {
+                    var key = reader.ReadString();
+                    FieldInfo field;
+                    fieldsByKey.TryGetValue(key, out field);
+                    SetField(root, field, ReadValue(reader));
+                }
                 if (root == null)
                 {
                     log.Warn("An entity of the object state is no longer in the project: its fields are skipped");
-                    fields.ToList().ForEach(f => ReadValue(reader));
-                    continue;
                 }
-                SetFields(reader, root, fields);
             }
 
             foreach (var callback in objects.OfType<IDeserializationCallback>())
@@ -227,18 +232,22 @@ namespace DalreNix.Plugins.Data.NHibernate.UserTypes
         {
             foreach (var field in fields)
             {
-                var value = ReadValue(reader);
-                if (field == null || (value == null && field.FieldType.IsValueType))
-                {
-                    continue;
-                }
-                if (value != null && !field.FieldType.IsInstanceOfType(value))
-                {
-                    log.WarnFormat("Saved value of {0}.{1} ({2}) no longer fits: skipped", field.DeclaringType.Name, field.Name, value.GetType().Name);
-                    continue;
-                }
-                field.SetValue(o, value);
+                SetField(o, field, ReadValue(reader));
             }
+        }
+
+        private static void SetField(object o, FieldInfo field, object value)
+        {
+            if (o == null || field == null || (value == null && field.FieldType.IsValueType))
+            {
+                return;
+            }
+            if (value != null && !field.FieldType.IsInstanceOfType(value))
+            {
+                log.WarnFormat("Saved value of {0}.{1} ({2}) no longer fits: skipped", field.DeclaringType.Name, field.Name, value.GetType().Name);
+                return;
+            }
+            field.SetValue(o, value);
         }
 
         private object ReadValue(BinaryReader reader)

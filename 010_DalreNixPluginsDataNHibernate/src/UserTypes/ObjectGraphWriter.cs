@@ -20,6 +20,7 @@ namespace DalreNix.Plugins.Data.NHibernate.UserTypes
     internal class ObjectGraphWriter
     {
         private readonly IPersistenceContext persistenceContext;
+        private readonly Func<object, IList<FieldInfo>> getRootFields;
         private readonly Dictionary<object, int> ids = new Dictionary<object, int>(ReferenceComparer.Instance);
         private readonly List<object> objects = new List<object>();
         private readonly Queue<object> queue = new Queue<object>();
@@ -29,9 +30,11 @@ namespace DalreNix.Plugins.Data.NHibernate.UserTypes
         private readonly BinaryWriter types = new BinaryWriter(new MemoryStream());
         private readonly StreamingContext streamingContext = new StreamingContext(StreamingContextStates.Persistence);
 
-        public ObjectGraphWriter(IPersistenceContext persistenceContext)
+        /// <param name="getRootFields">The fields kept of a root entity.</param>
+        public ObjectGraphWriter(IPersistenceContext persistenceContext, Func<object, IList<FieldInfo>> getRootFields)
         {
             this.persistenceContext = persistenceContext;
+            this.getRootFields = getRootFields;
         }
 
         /// <summary>
@@ -49,7 +52,7 @@ namespace DalreNix.Plugins.Data.NHibernate.UserTypes
         {
             foreach (var root in roots)
             {
-                foreach (var field in ObjectGraphTypes.GetFields(root.GetType()))
+                foreach (var field in getRootFields(root))
                 {
                     Collect(field.GetValue(root));
                 }
@@ -80,8 +83,13 @@ namespace DalreNix.Plugins.Data.NHibernate.UserTypes
             foreach (var root in roots)
             {
                 WriteValue(body, root);
-                WriteType(body, root.GetType());
-                WriteFields(body, root);
+                var rootFields = getRootFields(root);
+                body.Write(rootFields.Count);
+                foreach (var field in rootFields)
+                {
+                    body.Write(ObjectGraphTypes.GetFieldKey(field));
+                    WriteValue(body, field.GetValue(root));
+                }
             }
 
             var graph = new MemoryStream();

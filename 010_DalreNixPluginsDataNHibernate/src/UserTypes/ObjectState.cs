@@ -27,7 +27,7 @@ namespace DalreNix.Plugins.Data.NHibernate.UserTypes
     {
         public const string MetaAttribute = "objectState";
 
-        private static readonly HashSet<string> entityNames = new HashSet<string>();
+        private static readonly Dictionary<string, string[]> entityFields = new Dictionary<string, string[]>();
         private static readonly ConditionalWeakTable<Project, Holder> states = new ConditionalWeakTable<Project, Holder>();
 
         private static readonly object[] NoState = new object[0];
@@ -46,13 +46,18 @@ namespace DalreNix.Plugins.Data.NHibernate.UserTypes
         }
 
         /// <summary>
-        /// Names the entities kept whole (those of the mappings carrying the meta attribute).
+        /// Names the entities kept in the object state (those of the mappings carrying the meta
+        /// attribute) with the value of the attribute: "true" for all their fields, else the names
+        /// of the fields kept there (separated by commas) of an entity mapped otherwise.
         /// </summary>
-        public static void AddEntityNames(IEnumerable<string> names)
+        public static void AddEntities(IEnumerable<KeyValuePair<string, string>> entities)
         {
-            lock (entityNames)
+            lock (entityFields)
             {
-                entityNames.UnionWith(names);
+                foreach (var entity in entities)
+                {
+                    entityFields[entity.Key] = entity.Value == "true" ? null : entity.Value.Split(',').Select(f => f.Trim()).ToArray();
+                }
             }
         }
 
@@ -64,20 +69,24 @@ namespace DalreNix.Plugins.Data.NHibernate.UserTypes
         {
             var persistenceContext = ((ISessionImplementor) session).PersistenceContext;
             var roots = new List<KeyValuePair<EntityEntry, object>>();
-            lock (entityNames)
+            var rootFields = new Dictionary<object, IList<System.Reflection.FieldInfo>>(ObjectGraphWriter.ReferenceComparer.Instance);
+            lock (entityFields)
             {
                 foreach (System.Collections.DictionaryEntry entry in persistenceContext.EntityEntries)
                 {
                     var entityEntry = (EntityEntry) entry.Value;
-                    if (entityEntry.Status == Status.Loaded && entityNames.Contains(entityEntry.EntityName))
+                    string[] fieldNames;
+                    if (entityEntry.Status == Status.Loaded && entityFields.TryGetValue(entityEntry.EntityName, out fieldNames))
                     {
                         roots.Add(new KeyValuePair<EntityEntry, object>(entityEntry, entry.Key));
+                        var fields = ObjectGraphTypes.GetFields(entry.Key.GetType());
+                        rootFields[entry.Key] = fieldNames == null ? fields : fields.Where(f => fieldNames.Contains(f.Name)).ToList();
                     }
                 }
             }
 
             var orderedRoots = roots.OrderBy(r => r.Key.EntityName).ThenBy(r => Convert.ToInt64(r.Key.Id)).Select(r => r.Value).ToList();
-            var writer = new ObjectGraphWriter(persistenceContext);
+            var writer = new ObjectGraphWriter(persistenceContext, root => rootFields[root]);
             writer.Collect(orderedRoots);
 
             // the data access listeners see the objects kept as they see entities written

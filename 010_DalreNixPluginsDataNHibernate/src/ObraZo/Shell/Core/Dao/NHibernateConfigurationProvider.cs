@@ -178,8 +178,9 @@ namespace DalreNix.Plugins.Data.NHibernate.ObraZo.Shell.Core.Dao
             // instead of the oldest one.
             var hasLegacyMappings = AddMappingsTo(cfg, persistedPluginVersions, newFile);
             
-            // Entities whose mapping says so are kept whole in the project's object state.
-            ObjectState.AddEntityNames(cfg.ClassMappings.Where(m => m.MetaAttributes != null && m.MetaAttributes.ContainsKey(ObjectState.MetaAttribute)).Select(m => m.EntityName));
+            // Entities whose mapping says so are kept (whole or some of their fields) in the project's object state.
+            ObjectState.AddEntities(cfg.ClassMappings.Where(m => m.MetaAttributes != null && m.MetaAttributes.ContainsKey(ObjectState.MetaAttribute))
+                                       .Select(m => new KeyValuePair<string, string>(m.EntityName, m.MetaAttributes[ObjectState.MetaAttribute].Value)));
 
             // Map the type aliases found in the hbm files and collect
             // the types of the persistent classes.
