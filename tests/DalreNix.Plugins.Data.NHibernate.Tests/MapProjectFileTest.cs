@@ -92,6 +92,9 @@ namespace DalreNix.Plugins.Data.NHibernate.Tests
             var openedGrid = (UnstructuredGridCellCoverage) values[3];
             Assert.NotSame(map, openedMap);
             Assert.Equal(new[] { "rivers", "depths" }, openedMap.Layers.Select(l => l.Name));
+            openedMap.Size = new System.Drawing.Size(100, 50);
+            openedMap.ZoomToExtents();
+            Assert.NotNull(openedMap.Render());
             Assert.Same(openedNetwork.Branches[0], openedMap.Layers[0].DataSource.GetFeature(0));
             Assert.Same(openedDepths, ((ICoverageLayer) openedMap.Layers[1]).Coverage);
             Assert.Same(openedNetwork, openedDepths.Network);

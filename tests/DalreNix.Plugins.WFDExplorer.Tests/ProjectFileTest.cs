@@ -8,6 +8,7 @@ using DalreNix.Plugins.WFDExplorer.DataObjects.Project;
 using DalreNix.Plugins.WFDExplorer.Forms.CaseWizard;
 using DalreNix.Plugins.WFDExplorer.Models;
 using DalreNix.Plugins.WFDExplorer.Services;
+using ObraZo.Shell.Core.Workflow;
 using WFDExplorer.EcologyKnowledgeBase;
 using Xunit;
 
@@ -61,6 +62,12 @@ namespace DalreNix.Plugins.WFDExplorer.Tests
                 Assert.Equal("Reference", openedCase.Name);
                 var openedQuality = openedCase.Models.OfType<WaterQualityModel>().Single().OutputCoverages.Cast<WFDNetworkCoverage>().Single();
                 Assert.Equal(phosphorus, (double) openedQuality[openedQuality.Time.Values[0], lakes[0]]);
+
+                // the opened case runs again
+                openedCase.Initialize();
+                openedCase.Execute();
+                Assert.Equal(ActivityStatus.Done, openedCase.Status);
+                Assert.Equal(phosphorus, (double) openedQuality[openedQuality.Time.Values[0], lakes[0]], 10);
 
                 // the opened project follows its items again (a removed node leaves the measure), and is saved
                 network.Remove(lakes[0]);
