@@ -114,6 +114,29 @@ namespace DalreNix.Plugins.Data.NHibernate.Tests
             Assert.Equal(new[] { 1.0, 50.0, 3.0 }, openedGrid.Components[0].Values.Cast<double>());
         }
 
+        [Fact]
+        public void SampleFileOfAnImportSamplesOperationStaysWithTheProjectSavedAsAnotherFile()
+        {
+            var samples = Path.Combine(directory, "samples.xyz");
+            File.WriteAllLines(samples, new[] { "0 0 1", "1 1 2" });
+            var cloud = new PointCloud { Name = "soundings" };
+            var cloudItem = new DataItem(cloud);
+            var operations = SpatialOperationValueConverterFactory.GetOrCreateSpatialOperationValueConverter(cloudItem);
+            operations.SpatialOperationSet.AddOperation(new ImportSamplesOperation(false) { Name = "import", FilePath = samples });
+            app.Project.RootFolder.Add(cloudItem);
+
+            var path = Path.Combine(directory, "samples.dsproj");
+            app.SaveProjectAs(path);
+            File.Delete(samples);
+            app.OpenProject(path);
+
+            var converter = (SpatialOperationSetValueConverter) app.Project.RootFolder.DataItems.Single().ValueConverter;
+            var import = converter.SpatialOperationSet.GetOperationsRecursive().OfType<ImportSamplesOperation>().Single();
+            Assert.Equal(Path.Combine(app.ProjectDataDirectory, "samples.xyz"), import.FilePath);
+            import.SetDirty();
+            Assert.Equal(new[] { 1.0, 2.0 }, import.GetPoints().Select(p => p.Value));
+        }
+
         /// <summary>
         /// Three square cells of 10 m in a row (nodes numbered row by row from the lower left).
         /// </summary>

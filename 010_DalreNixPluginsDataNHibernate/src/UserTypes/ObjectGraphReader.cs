@@ -279,6 +279,7 @@ namespace DalreNix.Plugins.Data.NHibernate.UserTypes
                 case ValueTag.Guid: return new Guid(reader.ReadBytes(16));
                 case ValueTag.IntPtr: return IntPtr.Zero;
                 case ValueTag.Culture: return CultureInfo.GetCultureInfo(reader.ReadString());
+                case ValueTag.Logger: return LogManager.GetLogger(reader.ReadString(), reader.ReadString());
                 case ValueTag.Type: return types[reader.ReadInt32()];
                 case ValueTag.Enum:
                     var enumType = types[reader.ReadInt32()];

@@ -30,7 +30,7 @@ namespace DalreNix.Plugins.Data.NHibernate.UserTypes
     internal enum ValueTag : byte
     {
         Null, Reference, Entity, String, Boolean, Byte, SByte, Char, Int16, UInt16, Int32, UInt32, Int64, UInt64,
-        Single, Double, Decimal, DateTime, TimeSpan, Guid, Enum, Type, Struct, Delegate, IntPtr, Culture
+        Single, Double, Decimal, DateTime, TimeSpan, Guid, Enum, Type, Struct, Delegate, IntPtr, Culture, Logger
     }
 
     /// <summary>
@@ -74,13 +74,13 @@ namespace DalreNix.Plugins.Data.NHibernate.UserTypes
         }
 
         /// <summary>
-        /// Values written in place: primitives, strings, enums, types, cultures.
+        /// Values written in place: primitives, strings, enums, types, cultures, loggers (by name).
         /// </summary>
         public static bool IsInlineValue(Type type)
         {
             return type.IsPrimitive || type.IsEnum || type == typeof(string) || type == typeof(decimal) || type == typeof(DateTime) ||
                    type == typeof(TimeSpan) || type == typeof(Guid) || typeof(Type).IsAssignableFrom(type) ||
-                   type == typeof(System.Globalization.CultureInfo);
+                   type == typeof(System.Globalization.CultureInfo) || typeof(log4net.ILog).IsAssignableFrom(type);
         }
 
         /// <summary>

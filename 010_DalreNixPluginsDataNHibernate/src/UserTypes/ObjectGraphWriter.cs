@@ -392,6 +392,14 @@ namespace DalreNix.Plugins.Data.NHibernate.UserTypes
                 WriteDelegate(writer, (Delegate) value);
                 return;
             }
+            var logger = value as log4net.ILog;
+            if (logger != null)
+            {
+                writer.Write((byte) ValueTag.Logger);
+                writer.Write(logger.Logger.Repository.Name);
+                writer.Write(logger.Logger.Name);
+                return;
+            }
 
             var entry = GetEntityEntry(value);
             if (entry != null)

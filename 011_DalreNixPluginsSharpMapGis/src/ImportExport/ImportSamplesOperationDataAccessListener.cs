@@ -28,6 +28,27 @@ namespace DalreNix.Plugins.SharpMapGis.ImportExport
             return false;
         }
 
+        /// <summary>
+        /// The file of an operation saved in the data folder of the project's former file (saved as
+        /// another file since) is the one of that name in the data folder of the project.
+        /// </summary>
+        public override void OnPostLoad(object entity, object[] state, string[] propertyNames)
+        {
+            var operation = entity as ImportSamplesOperation;
+            var repository = ProjectRepository as IHybridProjectRepository;
+            if (operation == null || repository == null || string.IsNullOrEmpty(repository.ProjectDataDirectory) ||
+                string.IsNullOrEmpty(operation.FilePath) || File.Exists(operation.FilePath))
+            {
+                return;
+            }
+
+            var pathInProject = Path.Combine(repository.ProjectDataDirectory, Path.GetFileName(operation.FilePath));
+            if (File.Exists(pathInProject))
+            {
+                operation.FilePath = pathInProject;
+            }
+        }
+
         public override object Clone()
         {
             return new ImportSamplesOperationDataAccessListener { ProjectRepository = ProjectRepository };
