@@ -39,7 +39,7 @@ namespace WFDExplorer.EcologyKnowledgeBase.DecisionTrees.Tests
         [Fact]
         public void LoadsWaterTypesVariablesMetricsAndLegendsFromTheTables()
         {
-            Assert.Equal(new[] { "M14", "M20", "R04", "R05" }, model.SupportedWaterTypes.Select(w => w.Name));
+            Assert.Equal(new[] { "M14", "M20", "R04", "R05", "Unknown" }, model.SupportedWaterTypes.Select(w => w.Name));
             Assert.Equal("Streams", ((WaterType) WaterType("R04")).ClusterName);
             Assert.Equal(new[] { "P", "N", "Shore" }, model.SupportedControlVariables.Select(v => v.Name));
             Assert.Equal(0.15f, ((ISubstance) model.SupportedControlVariables.First()).ReferenceConcentration);

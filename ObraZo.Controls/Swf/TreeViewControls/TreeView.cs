@@ -53,6 +53,11 @@ namespace ObraZo.Controls.Swf.TreeViewControls
                 {
                     var rootNode = CreateNode(null, data);
                     base.Nodes.Add(rootNode);
+                    // loaded here: expanding a node of a tree without a handle does not load it
+                    if (!rootNode.IsLoaded)
+                    {
+                        LoadChildNodes(rootNode);
+                    }
                     rootNode.Expand();
                 }
             }

@@ -646,7 +646,8 @@ namespace DalreNix.Plugins.WFDExplorer.Forms.NetworkImport
             // 
             this.imageList1.ImageStream = ((System.Windows.Forms.ImageListStreamer)(resources.GetObject("imageList1.ImageStream")));
             this.imageList1.TransparentColor = System.Drawing.Color.Transparent;
-            this.imageList1.Images.SetKeyName(0, "document-excel-csv.png");
+            // the image stream of the list was not shipped: its one image is a blank one
+            this.imageList1.Images.Add("document-excel-csv.png", new System.Drawing.Bitmap(16, 16));
             // 
             // fileSystemTreeView1
             // 

@@ -1,0 +1,167 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using DalreNix.Core;
+using DalreNix.Gui;
+using DalreNix.Plugins.WFDExplorer.DataObjects.Network.Branches;
+using DalreNix.Plugins.WFDExplorer.DataObjects.Network.Nodes;
+using DalreNix.Plugins.WFDExplorer.DataObjects.Project;
+using DalreNix.Plugins.WFDExplorer.Forms;
+using DalreNix.Plugins.WFDExplorer.Forms.CaseWizard;
+using DalreNix.Plugins.WFDExplorer.Forms.Tools;
+using DalreNix.Plugins.WFDExplorer.Models;
+using DalreNix.Plugins.WFDExplorer.Services;
+using DalreNix.Plugins.WFDExplorer.Tests;
+using DalreNix.Plugins.WFDExplorer.NodePresenters;
+using DalreNix.Plugins.ProjectExplorer;
+using GeoAPI.Geometries;
+using ObraZo.Controls;
+using ObraZo.Controls.Swf;
+using ObraZo.Shell.Core.Workflow;
+using Xunit;
+
+namespace DalreNix.Plugins.WFDExplorer.Gui.Tests
+{
+    public class WfdExplorerGuiTest
+    {
+        [Fact]
+        public void CaseWizardMakesACaseOfTheYearAndSubstanceChosen()
+        {
+            var project = new WFDProject();
+            using (var wizard = new MainWizardDialog(project))
+            {
+                wizard.Show();
+                Click(wizard, "Next >");
+                var basicPage = (CaseCreationBasicPage) GetField(wizard, "basicPage");
+                ((TextBox) GetField(basicPage, "textBoxYears")).Text = "2015";
+                var substances = (CheckedListBox) GetField(basicPage, "checkedListBoxSubstances");
+                substances.SetItemChecked(0, true);
+
+                Assert.True(basicPage.CanDoNext());
+                var wfdCase = ((IList<WFDCase>) wizard.Data).Single();
+                Assert.Equal(2015, wfdCase.Year);
+                Assert.Contains(((global::WFDExplorer.EcologyKnowledgeBase.ISubstance) substances.Items[0]).Name, wfdCase.Substances);
+            }
+        }
+
+        [Fact]
+        public void NetworkOpensInTheSchematicEditorWhoseToolsAddUnitsAndLinkThem()
+        {
+            using (var application = new DalreNixApplication())
+            using (var gui = new DalreNixGui(application))
+            {
+                gui.Run();
+                var project = AddWfdProject(gui);
+
+                Assert.True(gui.CommandHandler.OpenView(project.WFDNetwork));
+                var editor = (SchematicNetworkEditor) gui.DocumentViews.ActiveView;
+                Assert.Same(project.WFDNetwork, editor.Data);
+                Assert.Single(editor.MapControl.Tools.OfType<GenerateNodesMapTool>());
+
+                var tool = editor.MapControl.Tools.OfType<SchematicNetworkEditorMapTool>().Single();
+                editor.MapControl.ActivateTool(tool.NewSurfaceWaterUnitTool);
+                tool.NewSurfaceWaterUnitTool.AddFeature(new Coordinate(0, 0));
+                tool.NewSurfaceWaterUnitTool.AddFeature(new Coordinate(100, 0));
+                Assert.Equal(new[] { "Node1", "Node2" }, project.WFDNetwork.SurfaceWaterUnits.Select(u => u.Name));
+
+                // a link drawn from the first unit to the second is connected to both
+                editor.MapControl.ActivateTool(tool.NewArrowLineTool);
+                tool.NewArrowLineTool.OnMouseDown(new Coordinate(0, 0), new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0));
+                tool.NewArrowLineTool.OnMouseDown(new Coordinate(100, 0), new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0));
+                tool.NewArrowLineTool.EndLine();
+                var link = project.WFDNetwork.WFDLinks.Single();
+                Assert.Equal("Link1", link.Name);
+                Assert.Equal(new[] { "Node1", "Node2" }, new[] { link.Source.Name, link.Target.Name });
+                gui.MainWindow.Close();
+            }
+        }
+
+        [Fact]
+        public void ValidationMenuOfTheNetworkReportsAUnitWithoutVolume()
+        {
+            using (var files = new TestNetwork())
+            using (var application = new DalreNixApplication())
+            using (var gui = new DalreNixGui(application))
+            {
+                gui.Run();
+                var project = AddWfdProject(gui);
+                files.ImportInto(project);
+                project.WFDNetwork.SurfaceWaterUnits.First().Volume = 0;
+
+                var plugin = gui.Plugins.OfType<WfdExplorerGuiPlugin>().Single();
+                var menu = (MenuItemContextMenuStripAdapter) plugin.GetContextMenu(null, project.WFDNetwork);
+                menu.ContextMenuStrip.Items.OfType<ToolStripMenuItem>().Single(i => i.Text == "Validate network for Substances").PerformClick();
+
+                Assert.Contains(files.Errors, e => e.Contains("'S1'"));
+                gui.MainWindow.Close();
+            }
+        }
+
+        [Fact]
+        public void RunAllModelsOfTheCasesFolderRunsTheCaseInTheBackground()
+        {
+            using (var files = new TestNetwork())
+            using (var application = new DalreNixApplication())
+            using (var gui = new DalreNixGui(application))
+            {
+                gui.Run();
+                var project = AddWfdProject(gui);
+                project.WorkingDirectory = files.Directory;
+                files.ImportInto(project);
+                var options = new CaseBuildOptions
+                                  {
+                                      Name = "Reference",
+                                      CaseType = CaseType.Substances,
+                                      Years = { [0] = 2015 },
+                                      CasePeriods = PeriodFactory.YearPeriodList(project.PeriodDefinitionSet.PeriodDefinitions)
+                                  };
+                options.Substances.Add(project.KnowledgeBaseModel.SupportedControlVariables.OfType<global::WFDExplorer.EcologyKnowledgeBase.ISubstance>().First(s => s.Name == "P"));
+                var wfdCase = new CaseFactory().CreateCase(options, project);
+                project.CaseFolder.Add(wfdCase);
+                var completed = new List<IActivity>();
+                application.ActivityRunner.ActivityCompleted += (s, e) => completed.Add(e.Activity);
+
+                var treeView = gui.Plugins.OfType<ProjectExplorerGuiPlugin>().Single().ProjectTreeView;
+                var casesNode = treeView.TreeView.GetNodeByTag(project.CaseFolder, false);
+                var menu = treeView.CreateContextMenu(casesNode);
+                menu.Items.OfType<ToolStripMenuItem>().Single(i => i.Text == "Run all models").PerformClick();
+
+                var started = DateTime.Now;
+                while (!completed.Contains(wfdCase) && DateTime.Now - started < TimeSpan.FromMinutes(2))
+                {
+                    Application.DoEvents();
+                    Thread.Sleep(20);
+                }
+                Assert.Equal(ActivityStatus.Done, wfdCase.Status);
+                Assert.Empty(files.Errors);
+                Assert.False(application.ActivityRunner.IsRunning);
+                gui.MainWindow.Close();
+            }
+        }
+
+        private static WFDProject AddWfdProject(DalreNixGui gui)
+        {
+            var folder = gui.Application.Project.RootFolder;
+            gui.CommandHandler.AddNewItem(folder, gui.Application.DataItemInfos.Single(i => i.ValueType == typeof(WFDProject)));
+            return folder.Items.OfType<WFDProject>().Single();
+        }
+
+        private static void Click(Control parent, string text)
+        {
+            AllControls(parent).OfType<Button>().Single(b => b.Text == text).PerformClick();
+        }
+
+        private static IEnumerable<Control> AllControls(Control parent)
+        {
+            return parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(AllControls(c)));
+        }
+
+        private static object GetField(object instance, string name)
+        {
+            return instance.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(instance);
+        }
+    }
+}
