@@ -81,6 +81,8 @@ namespace DalreNix.Plugins.Data.NHibernate.Tests
             root.Add(gridItem);
             root.Add(new DataItem(cloud));
             root.Add(new DataItem(levels));
+            var worldMap = (Map) app.DataItemInfos.Where(i => i.ValueType == typeof(Map)).ElementAt(1).CreateData(root);
+            root.Add(new DataItem(worldMap));
             var path = Path.Combine(directory, "map.dsproj");
             app.SaveProjectAs(path);
             app.OpenProject(path);
@@ -103,6 +105,7 @@ namespace DalreNix.Plugins.Data.NHibernate.Tests
             Assert.Equal(-3.5, ((PointCloud) values[4]).PointValues.Single().Value);
             Assert.Equal(rijksdriehoek.WKT, openedMap.CoordinateSystem.WKT);
             Assert.Equal(rijksdriehoek.WKT, ((RegularGridCoverage) values[5]).CoordinateSystem.WKT);
+            Assert.Equal(worldMap.Layers.Select(l => l.Name + l.Visible), ((Map) values[6]).Layers.Select(l => l.Name + l.Visible));
 
             // the spatial operations go on writing into the grid
             var openedOperations = (SpatialOperationSetValueConverter) app.Project.RootFolder.DataItems.ElementAt(3).ValueConverter;

@@ -221,7 +221,9 @@ namespace DalreNix.Plugins.Data.NHibernate.UserTypes
                 {
                     var name = reader.ReadString();
                     var entryType = types[reader.ReadInt32()];
-                    info.AddValue(name, ReadValue(reader), entryType);
+                    var value = ReadValue(reader);
+                    // as a formatter does, a value is given with its own type (read under any type it has)
+                    info.AddValue(name, value, value != null ? value.GetType() : entryType);
                 }
             }
             SetFields(reader, o, fields);
