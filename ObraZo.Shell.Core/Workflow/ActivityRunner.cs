@@ -54,6 +54,7 @@ namespace ObraZo.Shell.Core.Workflow
             {
                 Interlocked.Decrement(ref running);
             }
+            RaiseCompleted(null, activity);
         }
 
         public void Enqueue(IActivity activity)
@@ -93,6 +94,7 @@ namespace ObraZo.Shell.Core.Workflow
                 {
                     Interlocked.Decrement(ref running);
                 }
+                RaiseCompleted(next.Value, next.Key);
             }
         }
 
@@ -138,6 +140,13 @@ namespace ObraZo.Shell.Core.Workflow
                 log.InfoFormat("{0} finished in {1:0.0} s", activity.Name, stopwatch.Elapsed.TotalSeconds);
             }
             RaiseStatusChanged(context, activity, ActivityStatus.Executing, status);
+        }
+
+        /// <summary>
+        /// Raised once the activity no longer counts as running.
+        /// </summary>
+        private void RaiseCompleted(SynchronizationContext context, IActivity activity)
+        {
             Raise(context, () =>
                                {
                                    if (ActivityCompleted != null)

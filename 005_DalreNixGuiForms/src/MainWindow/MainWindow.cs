@@ -42,6 +42,7 @@ namespace DalreNix.Gui.Forms.MainWindow
             leftAndRest.Panel2.Controls.Add(middleAndBottom);
 
             Controls.Add(leftAndRest);
+            Controls.Add(new ActivityStatusStrip(gui.Application.ActivityRunner));
             MainMenuStrip = CreateMenu();
             Controls.Add(MainMenuStrip);
         }
