@@ -30,5 +30,30 @@ namespace ObraZo.Controls
         /// Removes the data of a node from its parent's data; false when it was not removed.
         /// </summary>
         bool RemoveNodeData(object parentNodeData, object nodeData);
+
+        /// <summary>
+        /// Whether the user may edit the node's text (rename its data).
+        /// </summary>
+        bool CanRenameNode(ITreeNode node);
+
+        bool CanRenameNodeTo(ITreeNode node, string newName);
+
+        void OnNodeRenamed(object nodeData, string newName);
+
+        /// <summary>
+        /// What dragging the node's data may do.
+        /// </summary>
+        DragOperations CanDrag(object nodeData);
+
+        /// <summary>
+        /// What may be done when the item (of the source node) is dropped on the target node,
+        /// of the operations the drag allows.
+        /// </summary>
+        DragOperations CanDrop(object item, ITreeNode sourceNode, ITreeNode targetNode, DragOperations validOperations);
+
+        /// <summary>
+        /// Moves or copies the item, taken from the data of its parent node, into the target.
+        /// </summary>
+        void OnDragDrop(object item, object sourceParentNodeData, object target, DragOperations operation);
     }
 }

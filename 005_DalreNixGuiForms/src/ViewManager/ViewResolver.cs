@@ -47,7 +47,9 @@ namespace DalreNix.Gui.Forms.ViewManager
             }
 
             var viewData = GetViewData(data);
-            var viewInfo = viewData == null ? null : viewInfos.FirstOrDefault(vi => IsViewInfoFor(vi, viewData));
+            // of the view infos that take the data, the first for the most specific data type
+            var candidates = viewData == null ? new List<ViewInfo>() : viewInfos.Where(vi => IsViewInfoFor(vi, viewData)).ToList();
+            var viewInfo = candidates.FirstOrDefault(vi => !candidates.Any(o => o.DataType != vi.DataType && vi.DataType.IsAssignableFrom(o.DataType)));
             if (viewInfo == null)
             {
                 return false;

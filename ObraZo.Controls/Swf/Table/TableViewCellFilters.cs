@@ -74,6 +74,15 @@ namespace ObraZo.Controls.Swf.Table
         }
 
         /// <summary>
+        /// The context menu of the rows (the table has one of its own, which views add items to).
+        /// </summary>
+        public override ContextMenuStrip ContextMenuStrip
+        {
+            get { return Grid.ContextMenuStrip ?? (Grid.ContextMenuStrip = new ContextMenuStrip()); }
+            set { Grid.ContextMenuStrip = value; }
+        }
+
+        /// <summary>
         /// A cell is being edited.
         /// </summary>
         public bool IsEditing

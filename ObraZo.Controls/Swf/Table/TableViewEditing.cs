@@ -20,6 +20,7 @@ namespace ObraZo.Controls.Swf.Table
         private int headerHeight = -1;
         private int rowHeight = -1;
         private readonly Dictionary<int, string> rowErrors = new Dictionary<int, string>();
+        private ITableViewPasteController pasteController;
 
         public event EventHandler<TableSelectionChangedEventArgs> SelectionChanged;
 
@@ -189,9 +190,13 @@ namespace ObraZo.Controls.Swf.Table
         public Func<int, object[], IRowValidationResult> RowValidator { get; set; }
 
         /// <summary>
-        /// Pastes the clipboard (Ctrl+V) into the table; not set: no pasting.
+        /// Pastes the clipboard (Ctrl+V) into the table; unless set, at the selected cells.
         /// </summary>
-        public ITableViewPasteController PasteController { get; set; }
+        public ITableViewPasteController PasteController
+        {
+            get { return pasteController ?? (pasteController = new TableViewPasteController(this)); }
+            set { pasteController = value; }
+        }
 
         #endregion
 
@@ -233,7 +238,8 @@ namespace ObraZo.Controls.Swf.Table
         /// </summary>
         public int GetDataSourceIndexByRowIndex(int rowIndex)
         {
-            return rowIndex;
+            // no row (e.g. no focused row): int.MinValue
+            return rowIndex < 0 || rowIndex >= Grid.RowCount ? int.MinValue : rowIndex;
         }
 
         public int GetRowIndexByDataSourceIndex(int dataSourceIndex)

@@ -51,8 +51,7 @@ namespace ObraZo.Controls.Swf.TreeViewControls
                 base.Nodes.Clear();
                 if (data != null)
                 {
-                    var rootNode = CreateNode(null, data);
-                    base.Nodes.Add(rootNode);
+                    var rootNode = CreateNode(null, data, n => base.Nodes.Add(n));
                     // loaded here: expanding a node of a tree without a handle does not load it
                     if (!rootNode.IsLoaded)
                     {
@@ -144,10 +143,15 @@ namespace ObraZo.Controls.Swf.TreeViewControls
             base.OnNodeMouseClick(e);
         }
 
-        private TreeNode CreateNode(TreeNode parentNode, object nodeData)
+        /// <summary>
+        /// Makes the node of the data and attaches it (to its parent) before its presenter fills it,
+        /// so the presenter finds the node's parent.
+        /// </summary>
+        private TreeNode CreateNode(TreeNode parentNode, object nodeData, Action<TreeNode> attach)
         {
             var presenter = GetTreeViewNodePresenter(nodeData);
             var node = new TreeNode(this, presenter, nodeData);
+            attach(node);
             UpdateNode(parentNode, node);
             if (GetChildNodeObjects(node).Any())
             {
@@ -187,7 +191,7 @@ namespace ObraZo.Controls.Swf.TreeViewControls
             node.ChildNodes.Clear();
             foreach (var child in GetChildNodeObjects(node))
             {
-                node.ChildNodes.Add(CreateNode(node, child));
+                CreateNode(node, child, n => node.ChildNodes.Add(n));
             }
             node.IsLoaded = true;
         }
@@ -221,8 +225,8 @@ namespace ObraZo.Controls.Swf.TreeViewControls
                 var childNode = node.ChildNodes.OfType<TreeNode>().FirstOrDefault(n => ReferenceEquals(n.Tag, children[i]));
                 if (childNode == null)
                 {
-                    childNode = CreateNode(node, children[i]);
-                    node.ChildNodes.Insert(i, childNode);
+                    var index = i;
+                    CreateNode(node, children[i], n => node.ChildNodes.Insert(index, n));
                     continue;
                 }
                 if (childNode.Index != i)

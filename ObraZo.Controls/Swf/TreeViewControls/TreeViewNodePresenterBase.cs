@@ -34,11 +34,11 @@ namespace ObraZo.Controls.Swf.TreeViewControls
         }
 
         /// <summary>
-        /// Whether the user may rename the node; not unless a presenter allows it.
+        /// Whether the user may rename the node; presenters of data that can't be renamed say so.
         /// </summary>
         public virtual bool CanRenameNode(ITreeNode node)
         {
-            return false;
+            return true;
         }
 
         /// <summary>
@@ -72,6 +72,13 @@ namespace ObraZo.Controls.Swf.TreeViewControls
             return DragOperations.None;
         }
 
+        /// <summary>
+        /// Moves or copies the dropped item into the target; nothing unless a presenter allows drops.
+        /// </summary>
+        public virtual void OnDragDrop(object item, object sourceParentNodeData, T target, DragOperations operation)
+        {
+        }
+
         public virtual void OnNodeChecked(ITreeNode node)
         {
         }
@@ -97,6 +104,21 @@ namespace ObraZo.Controls.Swf.TreeViewControls
         bool ITreeNodePresenter.RemoveNodeData(object parentNodeData, object nodeData)
         {
             return RemoveNodeData(parentNodeData, (T) nodeData);
+        }
+
+        void ITreeNodePresenter.OnNodeRenamed(object nodeData, string newName)
+        {
+            OnNodeRenamed((T) nodeData, newName);
+        }
+
+        DragOperations ITreeNodePresenter.CanDrag(object nodeData)
+        {
+            return nodeData is T ? CanDrag((T) nodeData) : DragOperations.None;
+        }
+
+        void ITreeNodePresenter.OnDragDrop(object item, object sourceParentNodeData, object target, DragOperations operation)
+        {
+            OnDragDrop(item, sourceParentNodeData, (T) target, operation);
         }
 
         void ITreeNodePresenter.UpdateNode(ITreeNode parentNode, ITreeNode node, object nodeData)
