@@ -12,6 +12,7 @@ using DalreNix.Plugins.WFDExplorer.DataObjects.Project;
 using DalreNix.Plugins.WFDExplorer.Forms;
 using DalreNix.Plugins.WFDExplorer.Forms.CaseWizard;
 using DalreNix.Plugins.WFDExplorer.Forms.Tools;
+using DalreNix.Plugins.WFDExplorer.Exporters;
 using DalreNix.Plugins.WFDExplorer.Models;
 using DalreNix.Plugins.WFDExplorer.Services;
 using DalreNix.Plugins.WFDExplorer.Tests;
@@ -44,6 +45,27 @@ namespace DalreNix.Plugins.WFDExplorer.Gui.Tests
                 var wfdCase = ((IList<WFDCase>) wizard.Data).Single();
                 Assert.Equal(2015, wfdCase.Year);
                 Assert.Contains(((global::WFDExplorer.EcologyKnowledgeBase.ISubstance) substances.Items[0]).Name, wfdCase.Substances);
+            }
+        }
+
+        [Fact]
+        public void ExportDialogSetsUpTheExporterToWriteTheFilesChosenIntoTheFolder()
+        {
+            using (var files = new TestNetwork())
+            using (var dialog = new ExportDialog())
+            {
+                var project = new WFDProject();
+                files.ImportInto(project);
+                var exporter = new WFDNetworkFileExporter();
+                dialog.Folder = System.IO.Path.Combine(files.Directory, "export");
+                dialog.ExportFlags = WFDExportFlag.Nothing;
+                Assert.False(dialog.ValidateChoice());
+
+                dialog.ExportFlags = WFDExportFlag.Swus | WFDExportFlag.Links;
+                Assert.True(dialog.ValidateChoice());
+                dialog.Configure(exporter);
+                Assert.True(exporter.Export(project.WFDNetwork, null));
+                Assert.Equal(new[] { "Links.csv", "Swu.csv" }, System.IO.Directory.GetFiles(dialog.Folder).Select(System.IO.Path.GetFileName).OrderBy(n => n));
             }
         }
 
