@@ -14,7 +14,8 @@ namespace DalreNix.Plugins.ProjectExplorer
     /// <summary>
     /// Tool window with the project tree. The selected node is the gui's selection; a double
     /// click or Open in the context menu opens the default view of the node's data. The context
-    /// menu holds the items of the node presenter and of each gui plugin.
+    /// menu holds Delete and the items of the node presenter and of each gui plugin. Nodes are
+    /// renamed by editing their text (F2) and moved or copied (Ctrl) by dragging them.
     /// </summary>
     public class ProjectTreeView : UserControl, IView
     {
@@ -26,7 +27,7 @@ namespace DalreNix.Plugins.ProjectExplorer
         {
             this.gui = gui;
 
-            treeView = new TreeView { Dock = DockStyle.Fill, SelectNodeOnRightMouseClick = true };
+            treeView = new TreeView { Dock = DockStyle.Fill, SelectNodeOnRightMouseClick = true, LabelEdit = true, AllowDrop = true };
             Controls.Add(treeView);
             Text = Resources.ProjectTreeView_Text;
 
@@ -121,7 +122,8 @@ namespace DalreNix.Plugins.ProjectExplorer
         }
 
         /// <summary>
-        /// Open, then the items of the node's presenter and of the gui plugins.
+        /// Open and Delete, then the items of the node's presenter and of the gui plugins (an item
+        /// of these named Delete takes the place of the tree's own).
         /// </summary>
         public ContextMenuStrip CreateContextMenu(ITreeNode node)
         {
@@ -134,7 +136,15 @@ namespace DalreNix.Plugins.ProjectExplorer
 
             var menus = new[] { node.Presenter != null ? node.Presenter.GetContextMenu(node, data) : null }
                 .Concat(gui.Plugins.Where(p => p.IsActive).Select(p => p.GetContextMenu(node, data)))
-                .OfType<MenuItemContextMenuStripAdapter>();
+                .OfType<MenuItemContextMenuStripAdapter>().ToList();
+
+            if (!menus.Any(m => m.ContextMenuStrip.Items.Cast<ToolStripItem>().Any(i => i.Text == Resources.ProjectTreeView_Delete)))
+            {
+                var deleteMenuItem = new ToolStripMenuItem(Resources.ProjectTreeView_Delete, Resources.DeleteHS, (s, e) => treeView.DeleteNodeData(node));
+                deleteMenuItem.Enabled = node.Presenter != null && node.Presenter.CanRemove(data);
+                contextMenu.Items.Add(deleteMenuItem);
+            }
+
             foreach (var menu in menus)
             {
                 contextMenu.Items.Add(new ToolStripSeparator());

@@ -8,7 +8,8 @@ using ObraZo.Shell.Gui.Swf;
 namespace DalreNix.Plugins.ProjectExplorer.NodePresenters
 {
     /// <summary>
-    /// Shows the project with the items of its root folder.
+    /// Shows the project with the items of its root folder; items dropped on it go into the root
+    /// folder. It is named after its file, not in the tree.
     /// </summary>
     public class ProjectNodePresenter : TreeViewNodePresenterBaseForPluginGui<Project>
     {
@@ -31,6 +32,22 @@ namespace DalreNix.Plugins.ProjectExplorer.NodePresenters
         {
             var project = nodeData as Project;
             return project == null ? null : FolderNodePresenter.CreateAddNewItemMenu(Gui, project.RootFolder);
+        }
+
+        public override bool CanRenameNode(ITreeNode node)
+        {
+            return false;
+        }
+
+        public override DragOperations CanDrop(object item, ITreeNode sourceNode, ITreeNode targetNode, DragOperations validOperations)
+        {
+            var project = targetNode.Tag as Project;
+            return project == null ? DragOperations.None : FolderNodePresenter.CanDropInto(project.RootFolder, item, validOperations);
+        }
+
+        public override void OnDragDrop(object item, object sourceParentNodeData, Project target, DragOperations operation)
+        {
+            FolderNodePresenter.DropInto(target.RootFolder, (IProjectItem) item, operation);
         }
     }
 }

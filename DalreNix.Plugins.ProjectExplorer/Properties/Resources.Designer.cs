@@ -70,6 +70,13 @@ namespace DalreNix.Plugins.ProjectExplorer.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Delete.
+        /// </summary>
+        public static string ProjectTreeView_Delete {
+            get { return ResourceManager.GetString("ProjectTreeView_Delete", resourceCulture); }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Add.
         /// </summary>
         public static string FolderNodePresenter_Add {

@@ -79,7 +79,11 @@ namespace ObraZo.Shell.Core.Extensions
             }
         }
 
-        private static IProjectItem CloneItem(IProjectItem item)
+        /// <summary>
+        /// A copy of a folder, data item (a linked one without value) or other project item.
+        /// </summary>
+        /// <exception cref="NotSupportedException">When an item or value can't be copied.</exception>
+        public static IProjectItem CloneItem(IProjectItem item)
         {
             var folder = item as Folder;
             if (folder != null)

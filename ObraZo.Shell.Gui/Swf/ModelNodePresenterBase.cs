@@ -57,6 +57,29 @@ namespace ObraZo.Shell.Gui.Swf
         }
 
         /// <summary>
+        /// A model held by a folder that is not read-only can be deleted and moved.
+        /// </summary>
+        protected override bool CanRemove(T model)
+        {
+            var folder = model.Owner as Folder;
+            return folder != null && !folder.ReadOnly;
+        }
+
+        /// <summary>
+        /// The gui deletes the model as its selected project item (closing its views).
+        /// </summary>
+        protected override bool RemoveNodeData(object parentNodeData, T model)
+        {
+            Gui.Selection = model;
+            return Gui.CommandHandler.DeleteCurrentProjectItem();
+        }
+
+        public override DragOperations CanDrag(T model)
+        {
+            return CanRemove(model) ? DragOperations.Move : DragOperations.None;
+        }
+
+        /// <summary>
         /// The image of the data type of the model (its data item info); none: a blank image.
         /// </summary>
         protected virtual Image GetImage(T model)

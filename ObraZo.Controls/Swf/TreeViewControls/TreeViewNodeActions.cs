@@ -136,6 +136,11 @@ namespace ObraZo.Controls.Swf.TreeViewControls
             var operations = node != null && node.Presenter != null ? node.Presenter.CanDrag(node.Tag) : DragOperations.None;
             if (operations != DragOperations.None)
             {
+                // the edit Mono starts when the mouse goes down on the selected node
+                if (node.IsEditing)
+                {
+                    node.EndEdit(true);
+                }
                 DoDragDrop(node, ToDragDropEffects(operations));
             }
             base.OnItemDrag(e);
@@ -176,7 +181,9 @@ namespace ObraZo.Controls.Swf.TreeViewControls
 
             var validOperations = sourceNode.Presenter.CanDrag(sourceNode.Tag);
             var operations = targetNode.Presenter.CanDrop(sourceNode.Tag, sourceNode, targetNode, validOperations) & validOperations;
-            var copy = (e.KeyState & 8) != 0 || (operations & DragOperations.Move) == 0;
+            // under Mono the drag carries no key state: the keys held now tell
+            var ctrl = (e.KeyState & 8) != 0 || (ModifierKeys & Keys.Control) == Keys.Control;
+            var copy = ctrl || (operations & DragOperations.Move) == 0;
             return operations & (copy ? DragOperations.Copy : DragOperations.Move);
         }
 
