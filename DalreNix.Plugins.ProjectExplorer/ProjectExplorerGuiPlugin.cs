@@ -30,11 +30,6 @@ namespace DalreNix.Plugins.ProjectExplorer
             get { return "Shows the project in a tree"; }
         }
 
-        public override string Version
-        {
-            get { return GetType().Assembly.GetName().Version.ToString(); }
-        }
-
         public override string FileFormatVersion
         {
             get { return "1.0.0.0"; }

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Drawing;
 using System.Reflection;
 
 namespace ObraZo.Shell.Core
@@ -8,26 +7,9 @@ namespace ObraZo.Shell.Core
     /// Plugin of the application: it offers data types, importers, exporters and the assemblies
     /// holding its persistent types.
     /// </summary>
-    public abstract class ApplicationPlugin : IPlugin
+    public abstract class ApplicationPlugin : Plugin
     {
         private IApplication application;
-
-        public abstract string Name { get; }
-
-        public abstract string DisplayName { get; }
-
-        public abstract string Description { get; }
-
-        public abstract string Version { get; }
-
-        public abstract string FileFormatVersion { get; }
-
-        public virtual Image Image
-        {
-            get { return null; }
-        }
-
-        public virtual bool IsActive { get; protected set; }
 
         /// <summary>
         /// Set by the application when the plugin is loaded.
@@ -36,16 +18,6 @@ namespace ObraZo.Shell.Core
         {
             get { return application; }
             set { application = value; }
-        }
-
-        public virtual void Activate()
-        {
-            IsActive = true;
-        }
-
-        public virtual void Deactivate()
-        {
-            IsActive = false;
         }
 
         public virtual IEnumerable<DataItemInfo> GetDataItemInfos()

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Drawing;
 using ObraZo.Controls;
 using ObraZo.Shell.Core;
 using ObraZo.Shell.Gui.Forms;
@@ -10,26 +9,9 @@ namespace ObraZo.Shell.Gui
     /// Plugin of the user interface: it offers views, property infos, project tree node
     /// presenters and context menus.
     /// </summary>
-    public abstract class GuiPlugin : IPlugin
+    public abstract class GuiPlugin : Plugin
     {
         private IGui gui;
-
-        public abstract string Name { get; }
-
-        public abstract string DisplayName { get; }
-
-        public abstract string Description { get; }
-
-        public abstract string Version { get; }
-
-        public abstract string FileFormatVersion { get; }
-
-        public virtual Image Image
-        {
-            get { return null; }
-        }
-
-        public virtual bool IsActive { get; protected set; }
 
         /// <summary>
         /// Set by the gui when the plugin is loaded.
@@ -38,16 +20,6 @@ namespace ObraZo.Shell.Gui
         {
             get { return gui; }
             set { gui = value; }
-        }
-
-        public virtual void Activate()
-        {
-            IsActive = true;
-        }
-
-        public virtual void Deactivate()
-        {
-            IsActive = false;
         }
 
         public virtual IEnumerable<PropertyInfo> GetPropertyInfos()

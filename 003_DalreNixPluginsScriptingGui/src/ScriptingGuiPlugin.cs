@@ -37,11 +37,6 @@ namespace DalreNix.Plugins.Scripting.Gui
             get { return Resources.General_Description; }
         }
 
-        public override string Version
-        {
-            get { return GetType().Assembly.GetName().Version.ToString(); }
-        }
-
         public override string FileFormatVersion
         {
             get { return "1.1.0.0"; }

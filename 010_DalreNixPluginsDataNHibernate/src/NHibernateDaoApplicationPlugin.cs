@@ -26,11 +26,6 @@ namespace DalreNix.Plugins.Data.NHibernate
             get { return Resources.NHibernateDaoApplicationPlugin_Description; }
         }
 
-        public override string Version
-        {
-            get { return GetType().Assembly.GetName().Version.ToString(); }
-        }
-
         public override string FileFormatVersion
         {
             get { return "1.0.0.0"; }

@@ -30,11 +30,6 @@ namespace DalreNix.Plugins.NetCDF
             get { return Resources.NetCdfApplicationPlugin_Description; }
         }
 
-        public override string Version
-        {
-            get { return GetType().Assembly.GetName().Version.ToString(); }
-        }
-
         public override string FileFormatVersion
         {
             get { return NetCdfFunctionStore.DalreNixNetCdfFileVersion.ToString(); }

@@ -83,11 +83,6 @@ namespace DalreNix.Plugins.SharpMapGis.Gui
             get { return Resources.SharpMapGisGuiPlugin_DisplayName_SharpMap_GIS_Plugin__UI_; }
         }
 
-        public override string Version
-        {
-            get { return GetType().Assembly.GetName().Version.ToString(); }
-        }
-
         public override string FileFormatVersion
         {
             get { return "1.2.0.0"; }

@@ -53,11 +53,6 @@ namespace DalreNix.Plugins.CommonTools.Gui
             get { return Resources.CommonToolsGuiPlugin_DisplayName_DalreNix_Common_Tools_Plugin__UI_; }
         }
 
-        public override string Version
-        {
-            get { return System.Reflection.Assembly.GetExecutingAssembly().GetName().Version.ToString(); }
-        }
-
         public override string FileFormatVersion
         {
             get { return "1.1.0.0"; }
