@@ -1,12 +1,7 @@
-using System;
-using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using log4net;
-using ObraZo.Shell.Core;
-using ObraZo.Shell.Core.Workflow.DataItems;
 using DalreNix.Plugins.SharpMapGis.Properties;
-using GeoAPI.Extensions.Coverages;
 using NetTopologySuite.Extensions.Coverages;
 using Point = NetTopologySuite.Geometries.Point;
 
@@ -18,61 +13,28 @@ namespace DalreNix.Plugins.SharpMapGis.ImportExport
     /// non-equidistant cells and for top and bottom levels, the cell sizes, then the rows from
     /// north to south) as a regular grid coverage. Only equidistant grids can be imported.
     /// </summary>
-    public class IdfImporter : IFileImporter
+    public class IdfImporter : RegularGridCoverageImporterBase
     {
         private static readonly ILog Log = LogManager.GetLogger(typeof(IdfImporter));
 
         private const int SinglePrecisionRecordLength = 1271;
 
-        public string Name
+        public override string Name
         {
             get { return Resources.IdfImporter_Name_IDF_importer; }
         }
 
-        public string Category
-        {
-            get { return Resources.Category_Data_Import; }
-        }
-
-        public Bitmap Image
+        public override Bitmap Image
         {
             get { return Resources.Grid2D; }
         }
 
-        public IEnumerable<Type> SupportedItemTypes
-        {
-            get { yield return typeof(IRegularGridCoverage); }
-        }
-
-        public bool CanImportOn(object targetObject)
-        {
-            var dataItem = targetObject as IDataItem;
-            var value = dataItem != null ? dataItem.Value : targetObject;
-            return value == null || value is Folder || value is RegularGridCoverage;
-        }
-
-        public bool CanImportOnRootLevel
-        {
-            get { return true; }
-        }
-
-        public string FileFilter
+        public override string FileFilter
         {
             get { return string.Format("{0} (*.idf)|*.idf", Resources.IdfImporter_FileFilter_IDF_file); }
         }
 
-        public string TargetDataDirectory { get; set; }
-
-        public bool ShouldCancel { get; set; }
-
-        public ImportProgressChangedDelegate ProgressChanged { get; set; }
-
-        public bool OpenViewAfterImport
-        {
-            get { return true; }
-        }
-
-        public object ImportItem(string path, object target = null)
+        public override object ImportItem(string path, object target = null)
         {
             using (var reader = new BinaryReader(File.OpenRead(path)))
             {
@@ -127,8 +89,7 @@ namespace DalreNix.Plugins.SharpMapGis.ImportExport
                 {
                     ProgressChanged(Resources.IdfImporter_ImportItem_Creating_grid, sizeY, sizeY);
                 }
-                var dataItem = target as IDataItem;
-                var grid = (dataItem != null ? dataItem.Value : target) as RegularGridCoverage
+                var grid = GetTargetGrid(target)
                            ?? new RegularGridCoverage { Name = Path.GetFileNameWithoutExtension(path) };
                 grid.Resize(sizeX, sizeY, deltaX, deltaY, new Point(xMin + deltaX / 2, yMin + deltaY / 2));
                 grid.Components[0].NoDataValue = (double) noData;

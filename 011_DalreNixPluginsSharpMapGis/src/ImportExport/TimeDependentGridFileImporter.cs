@@ -3,10 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Linq;
-using GeoAPI.Extensions.Coverages;
 using log4net;
-using ObraZo.Shell.Core;
-using ObraZo.Shell.Core.Workflow.DataItems;
 using DalreNix.Plugins.SharpMapGis.Properties;
 using NetTopologySuite.Extensions.Coverages;
 
@@ -17,7 +14,7 @@ namespace DalreNix.Plugins.SharpMapGis.ImportExport
     /// time-dependent regular grid coverage; all grids must have the size, cell size and origin of
     /// the first.
     /// </summary>
-    public class TimeDependentGridFileImporter : IFileImporter
+    public class TimeDependentGridFileImporter : RegularGridCoverageImporterBase
     {
         private static readonly ILog Log = LogManager.GetLogger(typeof(TimeDependentGridFileImporter));
 
@@ -28,66 +25,32 @@ namespace DalreNix.Plugins.SharpMapGis.ImportExport
 
         public IList<FileAndTimeEntry> InputFilesAndTimes { get; set; }
 
-        public string Name
+        public override string Name
         {
             get { return Resources.TimeDependentGridFileImporter_Name_Time_Dependent_Grid; }
         }
 
-        public string Category
-        {
-            get { return Resources.Category_Data_Import; }
-        }
-
-        public Bitmap Image
+        public override Bitmap Image
         {
             get { return Resources.TimeSeriesGrid2D; }
         }
 
-        public IEnumerable<Type> SupportedItemTypes
-        {
-            get { yield return typeof(IRegularGridCoverage); }
-        }
-
-        public bool CanImportOn(object targetObject)
-        {
-            var dataItem = targetObject as IDataItem;
-            var value = dataItem != null ? dataItem.Value : targetObject;
-            return value == null || value is Folder || value is RegularGridCoverage;
-        }
-
-        public bool CanImportOnRootLevel
-        {
-            get { return true; }
-        }
-
-        public string FileFilter
+        public override string FileFilter
         {
             get { return AsciiGridFile.FileFilter; }
-        }
-
-        public string TargetDataDirectory { get; set; }
-
-        public bool ShouldCancel { get; set; }
-
-        public ImportProgressChangedDelegate ProgressChanged { get; set; }
-
-        public bool OpenViewAfterImport
-        {
-            get { return true; }
         }
 
         /// <summary>
         /// Imports <see cref="InputFilesAndTimes"/> (or, when empty, the file at the path as the
         /// only time step, at the start of today) into the target grid or a new one.
         /// </summary>
-        public object ImportItem(string path, object target = null)
+        public override object ImportItem(string path, object target = null)
         {
             var entries = InputFilesAndTimes != null && InputFilesAndTimes.Count > 0
                               ? InputFilesAndTimes.OrderBy(e => e.Time).ToList()
                               : new List<FileAndTimeEntry> { new FileAndTimeEntry { FilePath = path, Time = DateTime.Today } };
 
-            var dataItem = target as IDataItem;
-            var grid = (dataItem != null ? dataItem.Value : target) as RegularGridCoverage
+            var grid = GetTargetGrid(target)
                        ?? new RegularGridCoverage { Name = Path.GetFileNameWithoutExtension(entries[0].FilePath) };
 
             var first = AsciiGridFile.Read(entries[0].FilePath);
