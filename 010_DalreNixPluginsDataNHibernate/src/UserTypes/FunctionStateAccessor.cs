@@ -1,8 +1,4 @@
 using System;
-using System.Collections;
-using System.Reflection;
-using NHibernate.Engine;
-using NHibernate.Properties;
 using ObraZo.Functions;
 
 namespace DalreNix.Plugins.Data.NHibernate.UserTypes
@@ -13,64 +9,23 @@ namespace DalreNix.Plugins.Data.NHibernate.UserTypes
     /// values. A mapping names it as the access of its function state property.
     /// </summary>
     [Serializable]
-    public class FunctionStateAccessor : IPropertyAccessor
+    public class FunctionStateAccessor : StateAccessorBase
     {
-        public IGetter GetGetter(Type theClass, string propertyName)
+        protected override Type StateType
         {
-            return new FunctionStateGetterSetter(propertyName);
+            get { return typeof(FunctionState); }
         }
 
-        public ISetter GetSetter(Type theClass, string propertyName)
+        protected override object GetState(object target)
         {
-            return new FunctionStateGetterSetter(propertyName);
+            return FunctionState.Create((IFunction) target);
         }
 
-        public bool CanAccessThroughReflectionOptimizer
+        protected override void SetState(object target, object state)
         {
-            get { return false; }
-        }
-
-        [Serializable]
-        private class FunctionStateGetterSetter : IGetter, ISetter
-        {
-            private readonly string propertyName;
-
-            public FunctionStateGetterSetter(string propertyName)
+            if (state != null)
             {
-                this.propertyName = propertyName;
-            }
-
-            public object Get(object target)
-            {
-                return FunctionState.Create((IFunction) target);
-            }
-
-            public object GetForInsert(object owner, IDictionary mergeMap, ISessionImplementor session)
-            {
-                return Get(owner);
-            }
-
-            public void Set(object target, object value)
-            {
-                if (value != null)
-                {
-                    ((FunctionState) value).ApplyTo((IFunction) target);
-                }
-            }
-
-            public Type ReturnType
-            {
-                get { return typeof(FunctionState); }
-            }
-
-            public string PropertyName
-            {
-                get { return propertyName; }
-            }
-
-            public MethodInfo Method
-            {
-                get { return null; }
+                ((FunctionState) state).ApplyTo((IFunction) target);
             }
         }
     }

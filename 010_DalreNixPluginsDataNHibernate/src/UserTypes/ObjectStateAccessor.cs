@@ -1,8 +1,4 @@
 using System;
-using System.Collections;
-using System.Reflection;
-using NHibernate.Engine;
-using NHibernate.Properties;
 using ObraZo.Shell.Core;
 
 namespace DalreNix.Plugins.Data.NHibernate.UserTypes
@@ -13,62 +9,21 @@ namespace DalreNix.Plugins.Data.NHibernate.UserTypes
     /// setting it keeps the loaded state for the repository to set on the entities.
     /// </summary>
     [Serializable]
-    public class ObjectStateAccessor : IPropertyAccessor
+    public class ObjectStateAccessor : StateAccessorBase
     {
-        public IGetter GetGetter(Type theClass, string propertyName)
+        protected override Type StateType
         {
-            return new ObjectStateGetterSetter(propertyName);
+            get { return typeof(ObjectState); }
         }
 
-        public ISetter GetSetter(Type theClass, string propertyName)
+        protected override object GetState(object target)
         {
-            return new ObjectStateGetterSetter(propertyName);
+            return ObjectState.GetState((Project) target);
         }
 
-        public bool CanAccessThroughReflectionOptimizer
+        protected override void SetState(object target, object state)
         {
-            get { return false; }
-        }
-
-        [Serializable]
-        private class ObjectStateGetterSetter : IGetter, ISetter
-        {
-            private readonly string propertyName;
-
-            public ObjectStateGetterSetter(string propertyName)
-            {
-                this.propertyName = propertyName;
-            }
-
-            public object Get(object target)
-            {
-                return ObjectState.GetState((Project) target);
-            }
-
-            public object GetForInsert(object owner, IDictionary mergeMap, ISessionImplementor session)
-            {
-                return Get(owner);
-            }
-
-            public void Set(object target, object value)
-            {
-                ObjectState.SetState((Project) target, (ObjectState) value);
-            }
-
-            public Type ReturnType
-            {
-                get { return typeof(ObjectState); }
-            }
-
-            public string PropertyName
-            {
-                get { return propertyName; }
-            }
-
-            public MethodInfo Method
-            {
-                get { return null; }
-            }
+            ObjectState.SetState((Project) target, (ObjectState) state);
         }
     }
 }
