@@ -1,9 +1,6 @@
-using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using DalreNix.Core;
-using DalreNix.Plugins.Data.NHibernate.ObraZo.Shell.Core.Dao;
 using DalreNix.Plugins.SharpMapGis.SpatialOperations;
 using GeoAPI.Extensions.Feature;
 using GeoAPI.Geometries;
@@ -22,26 +19,8 @@ using Xunit;
 
 namespace DalreNix.Plugins.Data.NHibernate.Tests
 {
-    public class MapProjectFileTest : IDisposable
+    public class MapProjectFileTest : ApplicationTestBase
     {
-        private readonly string directory = Path.Combine(Path.GetTempPath(), "MapProjectFileTest", Path.GetRandomFileName());
-        private readonly DalreNixApplication app;
-
-        public MapProjectFileTest()
-        {
-            Directory.CreateDirectory(directory);
-            app = new DalreNixApplication { ProjectRepositoryFactory = new NHibernateProjectRepositoryFactory() };
-            app.ScriptRunner.SkipDefaultLibraries = true;
-            app.ScriptRunner.SkipStartUpSpeedUpUsingSeparateThread = true;
-            app.Run();
-        }
-
-        public void Dispose()
-        {
-            app.Dispose();
-            Directory.Delete(directory, true);
-        }
-
         [Fact]
         public void MapWithLayersOfANetworkAndACoverageAGridEditedBySpatialOperationsAndAPointCloudAreOpenedUnchanged()
         {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using DalreNix.Core;
 using DalreNix.Plugins.Data.NHibernate.ObraZo.Shell.Core.Dao;
 using DalreNix.Plugins.CommonTools;
 using DalreNix.Plugins.NetCDF;
@@ -18,26 +17,8 @@ using Xunit;
 
 namespace DalreNix.Plugins.Data.NHibernate.Tests
 {
-    public class ProjectFileTest : IDisposable
+    public class ProjectFileTest : ApplicationTestBase
     {
-        private readonly string directory = Path.Combine(Path.GetTempPath(), "ProjectFileTest", Path.GetRandomFileName());
-        private readonly DalreNixApplication app;
-
-        public ProjectFileTest()
-        {
-            Directory.CreateDirectory(directory);
-            app = new DalreNixApplication { ProjectRepositoryFactory = new NHibernateProjectRepositoryFactory() };
-            app.ScriptRunner.SkipDefaultLibraries = true;
-            app.ScriptRunner.SkipStartUpSpeedUpUsingSeparateThread = true;
-            app.Run();
-        }
-
-        public void Dispose()
-        {
-            app.Dispose();
-            Directory.Delete(directory, true);
-        }
-
         [Fact]
         public void SavedProjectOpensUnchanged()
         {
