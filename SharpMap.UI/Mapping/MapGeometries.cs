@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Linq;
 using GeoAPI.Extensions.Feature;
 using GeoAPI.Geometries;
-using NetTopologySuite.Geometries;
 using SharpMap.Api;
 using SharpMap.Api.Layers;
 using SharpMap.CoordinateSystems.Transformations;
@@ -39,15 +38,6 @@ namespace SharpMap.UI.Mapping
                 return mapGeometry;
             }
             return GeometryTransform.TransformGeometry(mapGeometry, layer.CoordinateTransformation.MathTransform.Inverse());
-        }
-
-        public static IPolygon ToPolygon(Envelope box)
-        {
-            return new Polygon(new LinearRing(new[]
-                {
-                    new Coordinate(box.MinX, box.MinY), new Coordinate(box.MaxX, box.MinY), new Coordinate(box.MaxX, box.MaxY),
-                    new Coordinate(box.MinX, box.MaxY), new Coordinate(box.MinX, box.MinY)
-                }));
         }
 
         /// <summary>

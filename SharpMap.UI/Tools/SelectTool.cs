@@ -5,6 +5,7 @@ using System.Linq;
 using System.Windows.Forms;
 using GeoAPI.Extensions.Feature;
 using GeoAPI.Geometries;
+using NetTopologySuite.Extensions.Geometries;
 using SharpMap.Api;
 using SharpMap.Api.Editors;
 using SharpMap.Api.Layers;
@@ -144,7 +145,7 @@ namespace SharpMap.UI.Tools
             }
             var marge = ImageToWorld(Tolerance);
             var box = new Envelope(worldPosition.X - marge, worldPosition.X + marge, worldPosition.Y - marge, worldPosition.Y + marge);
-            var boxGeometry = MapGeometries.ToPolygon(box);
+            var boxGeometry = GeometryHelper.ToPolygon(box);
 
             return Map.GetAllLayers(false)
                       .Where(l => l.Visible && l.Selectable && IsShown(l))

@@ -4,6 +4,7 @@ using GeoAPI.Extensions.Coverages;
 using GeoAPI.Geometries;
 using ObraZo.Functions;
 using ObraZo.Functions.Generic;
+using NetTopologySuite.Extensions.Geometries;
 
 namespace NetTopologySuite.Extensions.Coverages
 {
@@ -102,12 +103,7 @@ namespace NetTopologySuite.Extensions.Coverages
                 {
                     return null;
                 }
-                return new NetTopologySuite.Geometries.Polygon(new NetTopologySuite.Geometries.LinearRing(new[]
-                    {
-                        new Coordinate(envelope.MinX, envelope.MinY), new Coordinate(envelope.MaxX, envelope.MinY),
-                        new Coordinate(envelope.MaxX, envelope.MaxY), new Coordinate(envelope.MinX, envelope.MaxY),
-                        new Coordinate(envelope.MinX, envelope.MinY)
-                    }), null);
+                return GeometryHelper.ToPolygon(envelope);
             }
             set { }
         }

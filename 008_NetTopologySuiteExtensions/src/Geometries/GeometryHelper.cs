@@ -1,4 +1,6 @@
 using System;
+using GeoAPI.Geometries;
+using NetTopologySuite.Geometries;
 
 namespace NetTopologySuite.Extensions.Geometries
 {
@@ -15,6 +17,19 @@ namespace NetTopologySuite.Extensions.Geometries
             var dx = x2 - x1;
             var dy = y2 - y1;
             return Math.Sqrt(dx * dx + dy * dy);
+        }
+
+        /// <summary>
+        /// The envelope as a polygon, counterclockwise from its lower left corner.
+        /// </summary>
+        public static IPolygon ToPolygon(Envelope envelope)
+        {
+            return new Polygon(new LinearRing(new[]
+                {
+                    new Coordinate(envelope.MinX, envelope.MinY), new Coordinate(envelope.MaxX, envelope.MinY),
+                    new Coordinate(envelope.MaxX, envelope.MaxY), new Coordinate(envelope.MinX, envelope.MaxY),
+                    new Coordinate(envelope.MinX, envelope.MinY)
+                }));
         }
     }
 }

@@ -7,6 +7,7 @@ using GeoAPI.Geometries;
 using ObraZo.Utils;
 using ObraZo.Utils.Aop;
 using ObraZo.Utils.Data;
+using NetTopologySuite.Extensions.Geometries;
 
 namespace NetTopologySuite.Extensions.Grids
 {
@@ -59,12 +60,7 @@ namespace NetTopologySuite.Extensions.Grids
                 {
                     envelope.ExpandToInclude(vertex);
                 }
-                return new NetTopologySuite.Geometries.Polygon(new NetTopologySuite.Geometries.LinearRing(new[]
-                    {
-                        new Coordinate(envelope.MinX, envelope.MinY), new Coordinate(envelope.MaxX, envelope.MinY),
-                        new Coordinate(envelope.MaxX, envelope.MaxY), new Coordinate(envelope.MinX, envelope.MaxY),
-                        new Coordinate(envelope.MinX, envelope.MinY)
-                    }), null);
+                return GeometryHelper.ToPolygon(envelope);
             }
             set { }
         }
