@@ -105,7 +105,8 @@ namespace DalreNix.Gui
             var messageWindow = new MessageWindow();
             ToolWindowViews.Add(messageWindow, ViewLocation.Bottom);
             MessageWindowLogAppender.MessageWindow = messageWindow;
-            ToolWindowViews.Add(new PropertyGridView(this, propertyInfos), ViewLocation.Right);
+            var propertyGridView = new PropertyGridView(this, propertyInfos);
+            ToolWindowViews.Add(propertyGridView, ViewLocation.Right);
 
             foreach (var plugin in application.LoadPlugins<GuiPlugin>())
             {
@@ -150,6 +151,10 @@ namespace DalreNix.Gui
                 log.DebugFormat("Activating gui plugin '{0}'...", plugin.Name);
                 plugin.Activate();
             }
+            // the start's tool windows in front: the messages, the properties and the project's tree
+            ToolWindowViews.ActiveView = messageWindow;
+            ToolWindowViews.ActiveView = propertyGridView;
+            ToolWindowViews.ActiveView = ToolWindowViews.AllViews.FirstOrDefault(v => Equals(v.Data, application.Project)) ?? propertyGridView;
 
             MainWindow.Show();
             Selection = application.Project;
