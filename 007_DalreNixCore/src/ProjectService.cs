@@ -109,14 +109,15 @@ namespace DalreNix.Core
             var oldDataDirectory = ProjectDataDirectory;
             var wasTemporary = IsTemporary;
 
-            project.Name = Path.GetFileNameWithoutExtension(path);
-            ProjectRepository.SaveProjectAs(project, path);
-
+            // the data folder is copied first: the project is written to the new file with it
             var dataDirectory = GetDataDirectory(path);
             if (oldDataDirectory != null && Directory.Exists(oldDataDirectory) && oldDataDirectory != dataDirectory)
             {
                 CopyDirectory(oldDataDirectory, dataDirectory);
             }
+
+            project.Name = Path.GetFileNameWithoutExtension(path);
+            ProjectRepository.SaveProjectAs(project, path);
             CreateWorkingDirectories(dataDirectory);
             IsTemporary = false;
 

@@ -37,6 +37,8 @@ namespace DalreNix.Plugins.Data.NHibernate.Tests
 
             var path = Path.Combine(directory, "saved.dsproj");
             app.SaveProjectAs(path);
+            var configurationProvider = ((NHibernateProjectRepositoryFactory) app.ProjectRepositoryFactory).SessionProvider.ConfigurationProvider;
+            Assert.False(configurationProvider.GetConfigurationFor(path, false).IsSchemaUpgradeRequired);
             app.OpenProject(path);
 
             var root = app.Project.RootFolder;
@@ -76,16 +78,21 @@ namespace DalreNix.Plugins.Data.NHibernate.Tests
             Assert.False(File.Exists(temporaryPath));
             Assert.False(app.IsProjectTemporary);
 
-            app.SaveProjectAs(second);
+            File.WriteAllText(Path.Combine(app.ProjectDataDirectory, "data.txt"), "kept");
+            var saved = File.ReadAllBytes(first);
+            // an unsaved edit goes into the new file only
             ((Folder) app.Project.RootFolder.Items[0]).Name = "b";
-            app.SaveProject();
+            app.SaveProjectAs(second);
+            Assert.Equal(saved, File.ReadAllBytes(first));
             Assert.Equal(second, app.ProjectFilePath);
-            Assert.True(Directory.Exists(second + "_data"));
+            Assert.Equal("kept", File.ReadAllText(Path.Combine(second + "_data", "data.txt")));
+            ((Folder) app.Project.RootFolder.Items[0]).Name = "c";
+            app.SaveProject();
 
             app.OpenProject(first);
-            Assert.Equal("a", app.Project.RootFolder.Items[0].Name);
+            Assert.Equal(new[] { "first", "a" }, new[] { app.Project.Name, app.Project.RootFolder.Items[0].Name });
             app.OpenProject(second);
-            Assert.Equal("b", app.Project.RootFolder.Items[0].Name);
+            Assert.Equal(new[] { "second", "c" }, new[] { app.Project.Name, app.Project.RootFolder.Items[0].Name });
         }
 
         [Fact]

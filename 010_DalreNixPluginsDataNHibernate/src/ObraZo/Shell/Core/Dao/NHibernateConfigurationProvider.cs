@@ -368,8 +368,9 @@ namespace DalreNix.Plugins.Data.NHibernate.ObraZo.Shell.Core.Dao
             log.DebugFormat("Database schema creation script:\n{0}", query);
 
             // string.GetHashCode is used as the schema hash, so the stored value only matches
-            // while the same runtime hash algorithm is in use.
-            return query.GetHashCode();
+            // while the same runtime hash algorithm is in use; it is kept non-negative, the form
+            // in which the project file stores it (as the major part of a version).
+            return query.GetHashCode() & int.MaxValue;
         }
 
         private static Version RetrieveVersion(IDictionary<string, string> persistedVersions, bool newFile, IPlugin plugin)

@@ -126,18 +126,19 @@ namespace DalreNix.Plugins.Data.NHibernate.ObraZo.Shell.Core.Dao
         }
 
         /// <summary>
-        /// Writes the project, then goes on with a copy of the project file at path.
+        /// Goes on with a copy of the project file at path and writes the project there; the
+        /// project's former file stays as it was last saved.
         /// </summary>
         public void SaveProjectAs(Project project, string path)
         {
-            SaveOrUpdate(project);
-
             var connection = session.Disconnect();
             connection.Dispose();
 
             File.Copy(Path, path, true);
             Path = path;
             session.Reconnect(NHibernateSessionProvider.OpenConnection(session.SessionFactory, path));
+
+            SaveOrUpdate(project);
         }
 
         public void Close()
