@@ -13,7 +13,8 @@ namespace DalreNix.Plugins.ProjectExplorer
 {
     /// <summary>
     /// Tool window with the project tree. The selected node is the gui's selection; a double
-    /// click or Open in the context menu opens the default view of the node's data. The context
+    /// click or Open in the context menu opens the default view of the node's data (where several
+    /// views can show it, Open lists them by name). The context
     /// menu holds Delete and the items of the node presenter and of each gui plugin. Nodes are
     /// renamed by editing their text (F2) and moved or copied (Ctrl) by dragging them.
     /// </summary>
@@ -130,8 +131,21 @@ namespace DalreNix.Plugins.ProjectExplorer
             var data = node.Tag;
             var contextMenu = new ContextMenuStrip();
 
-            var openMenuItem = new ToolStripMenuItem(Resources.ProjectTreeView_Open, null, (s, e) => gui.CommandHandler.OpenView(data));
-            openMenuItem.Enabled = gui.DocumentViewsResolver.GetViewInfosFor(data).Any();
+            var openMenuItem = new ToolStripMenuItem(Resources.ProjectTreeView_Open);
+            var viewInfos = gui.DocumentViewsResolver.GetViewInfosFor(data).ToList();
+            openMenuItem.Enabled = viewInfos.Any();
+            if (viewInfos.Count > 1)
+            {
+                // several views: the user chooses one by name, the default first
+                foreach (var viewInfo in viewInfos)
+                {
+                    openMenuItem.DropDownItems.Add(viewInfo.Description ?? viewInfo.ViewType.Name, viewInfo.Image, (s, e) => gui.DocumentViewsResolver.OpenViewForData(data, viewInfo));
+                }
+            }
+            else
+            {
+                openMenuItem.Click += (s, e) => gui.CommandHandler.OpenView(data);
+            }
             contextMenu.Items.Add(openMenuItem);
 
             var menus = new[] { node.Presenter != null ? node.Presenter.GetContextMenu(node, data) : null }

@@ -11,15 +11,15 @@ namespace ObraZo.Shell.Gui
         IList<ViewInfo> ViewInfos { get; }
 
         /// <summary>
-        /// The view infos that can show the data (or the value of a data item).
+        /// The view infos that can show the data (or the value of a data item), the default first.
         /// </summary>
         IEnumerable<ViewInfo> GetViewInfosFor(object data);
 
         /// <summary>
-        /// Activates a view open for the data, else opens the first view that can show it; false
-        /// when none can.
+        /// Activates a view open for the data, else opens the default view (or the view of the view
+        /// info given) for it; false when none can.
         /// </summary>
-        bool OpenViewForData(object data);
+        bool OpenViewForData(object data, ViewInfo viewInfo = null);
 
         /// <summary>
         /// The open views showing the data, with (when asked) the views inside composite views.

@@ -6,6 +6,7 @@ using System.Threading;
 using System.Windows.Forms;
 using DalreNix.Core;
 using DalreNix.Gui;
+using DalreNix.Gui.Forms.CompositeModelDesigner;
 using DalreNix.Plugins.WFDExplorer.DataObjects.Network.Branches;
 using DalreNix.Plugins.WFDExplorer.DataObjects.Network.Nodes;
 using DalreNix.Plugins.WFDExplorer.DataObjects.Project;
@@ -133,16 +134,7 @@ namespace DalreNix.Plugins.WFDExplorer.Gui.Tests
                 var project = AddWfdProject(gui);
                 project.WorkingDirectory = files.Directory;
                 files.ImportInto(project);
-                var options = new CaseBuildOptions
-                                  {
-                                      Name = "Reference",
-                                      CaseType = CaseType.Substances,
-                                      Years = { [0] = 2015 },
-                                      CasePeriods = PeriodFactory.YearPeriodList(project.PeriodDefinitionSet.PeriodDefinitions)
-                                  };
-                options.Substances.Add(project.KnowledgeBaseModel.SupportedControlVariables.OfType<global::WFDExplorer.EcologyKnowledgeBase.ISubstance>().First(s => s.Name == "P"));
-                var wfdCase = new CaseFactory().CreateCase(options, project);
-                project.CaseFolder.Add(wfdCase);
+                var wfdCase = AddCase(project);
                 var completed = new List<IActivity>();
                 application.ActivityRunner.ActivityCompleted += (s, e) => completed.Add(e.Activity);
 
@@ -162,6 +154,42 @@ namespace DalreNix.Plugins.WFDExplorer.Gui.Tests
                 Assert.False(application.ActivityRunner.IsRunning);
                 gui.MainWindow.Close();
             }
+        }
+
+        [Fact]
+        public void OpenOfACaseInTheProjectTreeOffersItsCaseViewAndTheModelDesigner()
+        {
+            using (var application = new DalreNixApplication())
+            using (var gui = new DalreNixGui(application))
+            {
+                gui.Run();
+                var wfdCase = AddCase(AddWfdProject(gui));
+                var treeView = gui.Plugins.OfType<ProjectExplorerGuiPlugin>().Single().ProjectTreeView;
+                var open = treeView.CreateContextMenu(treeView.TreeView.GetNodeByTag(wfdCase, false)).Items.OfType<ToolStripMenuItem>().Single(i => i.Text == "Open");
+                Assert.Equal(new[] { "Case view", "Model Designer" }, open.DropDownItems.Cast<ToolStripItem>().Select(i => i.Text));
+
+                open.DropDownItems[1].PerformClick();
+                Assert.Same(wfdCase, ((CompositeModelDesigner) gui.DocumentViews.ActiveView).Data);
+                // the default (a double click) stays the case view
+                Assert.True(gui.CommandHandler.OpenView(wfdCase));
+                Assert.IsType<CaseView>(gui.DocumentViews.ActiveView);
+                gui.MainWindow.Close();
+            }
+        }
+
+        private static WFDCase AddCase(WFDProject project)
+        {
+            var options = new CaseBuildOptions
+                              {
+                                  Name = "Reference",
+                                  CaseType = CaseType.Substances,
+                                  Years = { [0] = 2015 },
+                                  CasePeriods = PeriodFactory.YearPeriodList(project.PeriodDefinitionSet.PeriodDefinitions)
+                              };
+            options.Substances.Add(project.KnowledgeBaseModel.SupportedControlVariables.OfType<global::WFDExplorer.EcologyKnowledgeBase.ISubstance>().First(s => s.Name == "P"));
+            var wfdCase = new CaseFactory().CreateCase(options, project);
+            project.CaseFolder.Add(wfdCase);
+            return wfdCase;
         }
 
         private static WFDProject AddWfdProject(DalreNixGui gui)

@@ -29,32 +29,35 @@ namespace DalreNix.Gui.Forms.ViewManager
             get { return viewInfos; }
         }
 
+        /// <summary>
+        /// The view infos that take the data, the default first.
+        /// </summary>
         public IEnumerable<ViewInfo> GetViewInfosFor(object data)
         {
             var viewData = GetViewData(data);
-            return viewData == null
-                       ? Enumerable.Empty<ViewInfo>()
-                       : viewInfos.Where(vi => IsViewInfoFor(vi, viewData)).ToList();
+            var candidates = viewData == null ? new List<ViewInfo>() : viewInfos.Where(vi => IsViewInfoFor(vi, viewData)).ToList();
+            // the default: the first for the most specific data type
+            var defaultViewInfo = candidates.FirstOrDefault(vi => !candidates.Any(o => o.DataType != vi.DataType && vi.DataType.IsAssignableFrom(o.DataType)));
+            return candidates.OrderBy(vi => vi == defaultViewInfo ? 0 : 1).ToList();
         }
 
-        public bool OpenViewForData(object data)
+        public bool OpenViewForData(object data, ViewInfo viewInfo = null)
         {
-            var openView = viewList.GetViewsForData(data).FirstOrDefault();
+            viewInfo = viewInfo ?? GetViewInfosFor(data).FirstOrDefault();
+            // a view open for the data through that view info (or made without one)
+            var openView = viewList.GetViewsForData(data).FirstOrDefault(v => v.ViewInfo == null || v.ViewInfo == viewInfo);
             if (openView != null)
             {
                 viewList.ActiveView = openView;
                 return true;
             }
 
-            var viewData = GetViewData(data);
-            // of the view infos that take the data, the first for the most specific data type
-            var candidates = viewData == null ? new List<ViewInfo>() : viewInfos.Where(vi => IsViewInfoFor(vi, viewData)).ToList();
-            var viewInfo = candidates.FirstOrDefault(vi => !candidates.Any(o => o.DataType != vi.DataType && vi.DataType.IsAssignableFrom(o.DataType)));
             if (viewInfo == null)
             {
                 return false;
             }
 
+            var viewData = GetViewData(data);
             var view = (IView) Activator.CreateInstance(viewInfo.ViewType);
             view.Data = viewData;
             view.ViewInfo = viewInfo;
