@@ -54,7 +54,7 @@ namespace ObraZo.Shell.Gui
         }
 
         /// <summary>
-        /// The ribbon of the plugin, for a main window that has a ribbon; null for none.
+        /// The ribbon of the plugin, shown by the main window while the plugin is active; null for none.
         /// </summary>
         public virtual IRibbonCommandHandler RibbonCommandHandler
         {

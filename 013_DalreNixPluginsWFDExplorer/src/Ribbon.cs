@@ -1,6 +1,7 @@
 namespace DalreNix.Plugins.WFDExplorer
 {
     using System.Collections.Generic;
+    using System.Linq;
     using System.Windows;
     using System.Windows.Controls;
     using ObraZo.Controls;
@@ -58,9 +59,9 @@ namespace DalreNix.Plugins.WFDExplorer
 
         public bool IsContextualTabVisible(string tabGroupName, string tabName)
         {
-            // The plugin never asks for any contextual tab to be shown, including the Geospatial
-            // group its own Map tab belongs to.
-            return false;
+            // The Map tab of the Geospatial group, the ribbon's one contextual tab, is shown while
+            // its tools can be used: in the active schematic network editor.
+            return Commands.Any(command => command.Enabled);
         }
 
         public object GetRibbonControl()

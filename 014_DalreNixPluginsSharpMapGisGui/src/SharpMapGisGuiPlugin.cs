@@ -132,6 +132,10 @@ namespace DalreNix.Plugins.SharpMapGis.Gui
         {
             Gui.DocumentViews.ActiveViewChanged -= DocumentViewsActiveViewChanged;
             Gui.SelectionChanged -= GuiSelectionChanged;
+            // the tool windows and commands go; Activate makes them anew
+            Gui.ToolWindowViews.Remove(spatialOperationSetLayerView);
+            Gui.ToolWindowViews.Remove(mapLegendView);
+            spatialOperationCommands.Clear();
             base.Deactivate();
         }
 

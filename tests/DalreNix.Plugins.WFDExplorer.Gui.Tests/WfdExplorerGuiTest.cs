@@ -7,6 +7,10 @@ using System.Windows.Forms;
 using DalreNix.Core;
 using DalreNix.Gui;
 using DalreNix.Gui.Forms.CompositeModelDesigner;
+using DalreNix.Gui.Forms.PluginDialog;
+using DalreNix.Plugins.CommonTools.Gui;
+using DalreNix.Plugins.SharpMapGis.Gui;
+using DalreNix.Plugins.SharpMapGis.Forms;
 using DalreNix.Plugins.WFDExplorer.DataObjects.Network.Branches;
 using DalreNix.Plugins.WFDExplorer.DataObjects.Network.Nodes;
 using DalreNix.Plugins.WFDExplorer.DataObjects.Project;
@@ -23,6 +27,7 @@ using GeoAPI.Geometries;
 using ObraZo.Controls;
 using ObraZo.Controls.Swf;
 using ObraZo.Shell.Core.Workflow;
+using SharpMap;
 using Xunit;
 
 namespace DalreNix.Plugins.WFDExplorer.Gui.Tests
@@ -173,6 +178,38 @@ namespace DalreNix.Plugins.WFDExplorer.Gui.Tests
                 // the default (a double click) stays the case view
                 Assert.True(gui.CommandHandler.OpenView(wfdCase));
                 Assert.IsType<CaseView>(gui.DocumentViews.ActiveView);
+                gui.MainWindow.Close();
+            }
+        }
+
+        [Fact]
+        public void GuiPluginsDisabledAndEnabledAgainInThePluginsDialogShowEachToolWindowOnceAndOpenTheirViews()
+        {
+            using (var application = new DalreNixApplication())
+            using (var gui = new DalreNixGui(application))
+            {
+                gui.Run();
+                Assert.True(gui.CommandHandler.OpenView(new Map()));
+                using (var dialog = new PluginDialog(gui))
+                {
+                    dialog.Show();
+                    foreach (var control in AllControls(dialog).OfType<PluginStatusControl>().Where(c => c.GuiPlugin is SharpMapGisGuiPlugin || c.GuiPlugin is CommonToolsGuiPlugin))
+                    {
+                        var button = control.Controls.OfType<Button>().Single();
+                        var toolWindowCount = gui.ToolWindowViews.Count;
+                        button.PerformClick();
+                        Assert.False(control.Plugin.IsActive);
+                        Assert.Equal(toolWindowCount - 2, gui.ToolWindowViews.Count);
+                        button.PerformClick();
+                        button.PerformClick();
+                        button.PerformClick();
+                    }
+                }
+                // the map view closed with its plugin, which opens it again
+                Assert.Empty(gui.DocumentViews);
+                Assert.All(new[] { "Map Contents", "Operations", "Chart", "Time Navigator" }, name => Assert.Single(gui.ToolWindowViews, v => v.Text == name));
+                Assert.True(gui.CommandHandler.OpenView(new Map()));
+                Assert.IsType<MapView>(gui.DocumentViews.ActiveView);
                 gui.MainWindow.Close();
             }
         }

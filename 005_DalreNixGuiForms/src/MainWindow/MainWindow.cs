@@ -1,13 +1,17 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
+using System.Linq;
+using System.Runtime.CompilerServices;
 using System.Windows.Forms;
 using ObraZo.Shell.Gui;
+using ObraZo.Shell.Gui.Forms;
 
 namespace DalreNix.Gui.Forms.MainWindow
 {
     /// <summary>
-    /// Main window: the menu, the tool windows on the left, right and bottom, and the document
-    /// views in the middle.
+    /// Main window: the menu, the ribbons of the gui plugins, the tool windows on the left, right
+    /// and bottom, and the document views in the middle.
     /// </summary>
     public class MainWindow : Form, IMainWindow
     {
@@ -15,6 +19,7 @@ namespace DalreNix.Gui.Forms.MainWindow
         private readonly SplitContainer leftAndRest;
         private readonly SplitContainer documentsAndRight;
         private readonly SplitContainer middleAndBottom;
+        private readonly Dictionary<IRibbonCommandHandler, Control> ribbonHosts = new Dictionary<IRibbonCommandHandler, Control>();
 
         public MainWindow(IGui gui)
         {
@@ -96,6 +101,71 @@ namespace DalreNix.Gui.Forms.MainWindow
                     return BottomTabs;
                 default:
                     return DocumentTabs;
+            }
+        }
+
+        /// <summary>
+        /// Shows the ribbon control of a gui plugin below the menu, in an element host (it is a WPF
+        /// element, as WPF views are). Kept out of the callers (no inlining): WPF is only loaded for
+        /// a ribbon.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void AddRibbon(IRibbonCommandHandler ribbon)
+        {
+            var ribbonControl = (System.Windows.FrameworkElement) ribbon.GetRibbonControl();
+            // the ribbon control stands in the plugin's own control (its XAML root); an element has
+            // one parent, so it leaves that one to be hosted
+            var parent = ribbonControl.Parent as System.Windows.Controls.ContentControl;
+            if (parent != null)
+            {
+                parent.Content = null;
+            }
+            var host = new System.Windows.Forms.Integration.ElementHost { Child = ribbonControl, Dock = DockStyle.Top, AutoSize = true };
+            Controls.Add(host);
+            // docked after the menu above it, before the views filling the rest
+            Controls.SetChildIndex(host, 1);
+            ribbonHosts[ribbon] = host;
+            ValidateRibbon(ribbon);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void RemoveRibbon(IRibbonCommandHandler ribbon)
+        {
+            var host = (System.Windows.Forms.Integration.ElementHost) ribbonHosts[ribbon];
+            ribbonHosts.Remove(ribbon);
+            Controls.Remove(host);
+            host.Child = null;
+            host.Dispose();
+        }
+
+        /// <summary>
+        /// Sets the ribbons' buttons from the state of their commands and shows the contextual tabs
+        /// their plugins ask for (when the active view or the selection changed).
+        /// </summary>
+        public void ValidateRibbons()
+        {
+            foreach (var ribbon in ribbonHosts.Keys)
+            {
+                ValidateRibbon(ribbon);
+            }
+        }
+
+        /// <summary>
+        /// A contextual tab group is shown while its plugin asks for one of its tabs.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private static void ValidateRibbon(IRibbonCommandHandler ribbon)
+        {
+            ribbon.ValidateItems();
+            var ribbonControl = ribbon.GetRibbonControl() as Fluent.Ribbon;
+            if (ribbonControl == null)
+            {
+                return;
+            }
+            foreach (var group in ribbonControl.ContextualGroups)
+            {
+                var visible = ribbonControl.Tabs.Any(t => t.Group == group && ribbon.IsContextualTabVisible(group.Name, t.Name));
+                group.Visibility = visible ? System.Windows.Visibility.Visible : System.Windows.Visibility.Collapsed;
             }
         }
 

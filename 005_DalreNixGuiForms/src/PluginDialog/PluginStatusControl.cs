@@ -134,14 +134,30 @@ namespace DalreNix.Gui.Forms.PluginDialog
                 return;
             }
 
+            // a gui plugin comes and goes with its views, property infos and ribbon in the gui
+            var gui = guiPlugin != null ? guiPlugin.Gui as DalreNixGui : null;
             if (plugin.IsActive)
             {
-                plugin.Deactivate();
+                if (gui != null)
+                {
+                    gui.DeactivatePlugin(guiPlugin);
+                }
+                else
+                {
+                    plugin.Deactivate();
+                }
                 UpdateInfo();
             }
             else
             {
-                plugin.Activate();
+                if (gui != null)
+                {
+                    gui.ActivatePlugin(guiPlugin);
+                }
+                else
+                {
+                    plugin.Activate();
+                }
                 UpdateInfo();
             }
         }

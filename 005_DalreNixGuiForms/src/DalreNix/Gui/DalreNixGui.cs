@@ -10,6 +10,7 @@ using DalreNix.Gui.Forms.ViewManager;
 using ObraZo.Controls;
 using ObraZo.Shell.Core;
 using ObraZo.Shell.Gui;
+using ObraZo.Shell.Gui.Forms;
 using ObraZo.Utils.Collections;
 using log4net;
 
@@ -17,8 +18,8 @@ namespace DalreNix.Gui
 {
     /// <summary>
     /// The gui of the application: runs the application, loads the gui plugins, registers their
-    /// views and property infos, activates them and shows the main window with the messages and
-    /// the properties of the selection.
+    /// views and property infos, activates them and shows the main window with the messages, the
+    /// properties of the selection and the plugins' ribbons.
     /// </summary>
     public class DalreNixGui : IGui
     {
@@ -27,6 +28,9 @@ namespace DalreNix.Gui
         private readonly DalreNixApplication application;
         private readonly List<GuiPlugin> plugins = new List<GuiPlugin>();
         private readonly List<PropertyInfo> propertyInfos = new List<PropertyInfo>();
+        private readonly Dictionary<GuiPlugin, List<ViewInfo>> viewInfosOfPlugins = new Dictionary<GuiPlugin, List<ViewInfo>>();
+        private readonly Dictionary<GuiPlugin, List<PropertyInfo>> propertyInfosOfPlugins = new Dictionary<GuiPlugin, List<PropertyInfo>>();
+        private readonly Dictionary<GuiPlugin, IRibbonCommandHandler> ribbonsOfPlugins = new Dictionary<GuiPlugin, IRibbonCommandHandler>();
         private object selection;
 
         public event EventHandler<SelectedItemChangedEventArgs> SelectionChanged;
@@ -101,6 +105,8 @@ namespace DalreNix.Gui
             DocumentViewsResolver = new ViewResolver(DocumentViews);
             CommandHandler = new GuiCommandHandler(this);
             DocumentViews.CollectionChanged += DocumentViewsCollectionChanged;
+            DocumentViews.ActiveViewChanged += (s, e) => MainWindow.ValidateRibbons();
+            SelectionChanged += (s, e) => MainWindow.ValidateRibbons();
 
             var messageWindow = new MessageWindow();
             ToolWindowViews.Add(messageWindow, ViewLocation.Bottom);
@@ -114,33 +120,7 @@ namespace DalreNix.Gui
                 plugins.Add(plugin);
             }
 
-            var enabledPlugins = plugins.Where(p => !application.IsPluginDisabled(p)).ToList();
-            foreach (var plugin in enabledPlugins.ToList())
-            {
-                List<ViewInfo> viewInfos;
-                List<PropertyInfo> pluginPropertyInfos;
-                try
-                {
-                    viewInfos = plugin.GetViewInfoObjects().ToList();
-                    pluginPropertyInfos = plugin.GetPropertyInfos().ToList();
-                }
-                catch (Exception e)
-                {
-                    if (!(e is TypeLoadException) && !(e is System.IO.FileNotFoundException))
-                    {
-                        throw;
-                    }
-                    // e.g. a plugin with WPF views under Mono (no WPF assemblies): it is left out
-                    log.WarnFormat("Gui plugin '{0}' is not used here, its views can not be loaded: {1}", plugin.Name, e.Message);
-                    enabledPlugins.Remove(plugin);
-                    continue;
-                }
-                foreach (var viewInfo in viewInfos)
-                {
-                    DocumentViewsResolver.ViewInfos.Add(viewInfo);
-                }
-                propertyInfos.AddRange(pluginPropertyInfos);
-            }
+            var enabledPlugins = plugins.Where(p => !application.IsPluginDisabled(p) && AddViewAndPropertyInfos(p)).ToList();
             // the model designer of composite models, after the plugins' views of their own composite models
             foreach (var viewInfo in new CompositeAcitvityDesignerViewProvider { Gui = this }.GetViewInfoObjects())
             {
@@ -150,6 +130,7 @@ namespace DalreNix.Gui
             {
                 log.DebugFormat("Activating gui plugin '{0}'...", plugin.Name);
                 plugin.Activate();
+                AddRibbon(plugin);
             }
             // the start's tool windows in front: the messages, the properties and the project's tree
             ToolWindowViews.ActiveView = messageWindow;
@@ -177,6 +158,108 @@ namespace DalreNix.Gui
             if (MainWindow != null && !MainWindow.IsDisposed)
             {
                 MainWindow.Dispose();
+            }
+        }
+
+        /// <summary>
+        /// Activates a gui plugin (Tools > Plugins): its views and property infos are registered and
+        /// its ribbon is shown. A plugin whose views can not be loaded here stays inactive.
+        /// </summary>
+        public void ActivatePlugin(GuiPlugin plugin)
+        {
+            if (!AddViewAndPropertyInfos(plugin))
+            {
+                return;
+            }
+            plugin.Activate();
+            AddRibbon(plugin);
+        }
+
+        /// <summary>
+        /// Deactivates a gui plugin: its document views close, its views, property infos and ribbon
+        /// go with it.
+        /// </summary>
+        public void DeactivatePlugin(GuiPlugin plugin)
+        {
+            plugin.Deactivate();
+            var viewInfos = viewInfosOfPlugins[plugin];
+            foreach (var view in DocumentViews.Where(v => viewInfos.Contains(v.ViewInfo)).ToList())
+            {
+                DocumentViews.Remove(view);
+            }
+            foreach (var viewInfo in viewInfos)
+            {
+                DocumentViewsResolver.ViewInfos.Remove(viewInfo);
+            }
+            foreach (var propertyInfo in propertyInfosOfPlugins[plugin])
+            {
+                propertyInfos.Remove(propertyInfo);
+            }
+            if (ribbonsOfPlugins[plugin] != null)
+            {
+                MainWindow.RemoveRibbon(ribbonsOfPlugins[plugin]);
+            }
+        }
+
+        /// <summary>
+        /// Registers the view and property infos of the plugin (asked once); false, with a warning,
+        /// for a plugin whose views can not be loaded, e.g. one with WPF views under Mono (no WPF
+        /// assemblies).
+        /// </summary>
+        private bool AddViewAndPropertyInfos(GuiPlugin plugin)
+        {
+            if (!viewInfosOfPlugins.ContainsKey(plugin))
+            {
+                try
+                {
+                    var viewInfos = plugin.GetViewInfoObjects().ToList();
+                    propertyInfosOfPlugins[plugin] = plugin.GetPropertyInfos().ToList();
+                    viewInfosOfPlugins[plugin] = viewInfos;
+                }
+                catch (Exception e)
+                {
+                    if (!(e is TypeLoadException) && !(e is System.IO.FileNotFoundException))
+                    {
+                        throw;
+                    }
+                    log.WarnFormat("Gui plugin '{0}' is not used here, its views can not be loaded: {1}", plugin.Name, e.Message);
+                    return false;
+                }
+            }
+            foreach (var viewInfo in viewInfosOfPlugins[plugin])
+            {
+                DocumentViewsResolver.ViewInfos.Add(viewInfo);
+            }
+            propertyInfos.AddRange(propertyInfosOfPlugins[plugin]);
+            return true;
+        }
+
+        /// <summary>
+        /// Shows the ribbon of the plugin, if it has one, in the main window (asked once). A WPF
+        /// ribbon can not be loaded under Mono: it is left out with a warning.
+        /// </summary>
+        private void AddRibbon(GuiPlugin plugin)
+        {
+            IRibbonCommandHandler ribbon;
+            if (!ribbonsOfPlugins.TryGetValue(plugin, out ribbon))
+            {
+                try
+                {
+                    ribbon = plugin.RibbonCommandHandler;
+                }
+                catch (Exception e)
+                {
+                    if (!(e is TypeLoadException) && !(e is System.IO.FileNotFoundException))
+                    {
+                        throw;
+                    }
+                    log.WarnFormat("The ribbon of gui plugin '{0}' is not shown here, it can not be loaded: {1}", plugin.Name, e.Message);
+                }
+                ribbonsOfPlugins[plugin] = ribbon;
+            }
+            if (ribbon != null)
+            {
+                MainWindow.AddRibbon(ribbon);
             }
         }
 

@@ -69,6 +69,9 @@ namespace DalreNix.Plugins.CommonTools.Gui
         public override void Deactivate()
         {
             Gui.DocumentViews.ActiveViewChanged -= DocumentViewsActiveViewChanged;
+            // the tool windows go; Activate adds them again
+            Gui.ToolWindowViews.Remove(timeSeriesNavigator);
+            Gui.ToolWindowViews.Remove(chartLegendView);
             base.Deactivate();
         }
 
