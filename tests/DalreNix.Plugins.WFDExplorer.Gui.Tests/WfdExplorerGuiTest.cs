@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Collections.Specialized;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
@@ -183,33 +184,39 @@ namespace DalreNix.Plugins.WFDExplorer.Gui.Tests
         }
 
         [Fact]
-        public void GuiPluginsDisabledAndEnabledAgainInThePluginsDialogShowEachToolWindowOnceAndOpenTheirViews()
+        public void GuiPluginsDisabledInTheSettingsEnabledDisabledAndEnabledInThePluginsDialogShowEachToolWindowOnceAndOpenTheirViews()
         {
             using (var application = new DalreNixApplication())
             using (var gui = new DalreNixGui(application))
             {
-                gui.Run();
-                Assert.True(gui.CommandHandler.OpenView(new Map()));
-                using (var dialog = new PluginDialog(gui))
+                var disabled = application.UserSettings["disabledPlugins"];
+                application.UserSettings["disabledPlugins"] = new StringCollection { "GIS (UI)", "CommonToolsGuiPlugin" };
+                try
                 {
-                    dialog.Show();
-                    foreach (var control in AllControls(dialog).OfType<PluginStatusControl>().Where(c => c.GuiPlugin is SharpMapGisGuiPlugin || c.GuiPlugin is CommonToolsGuiPlugin))
+                    gui.Run();
+                    Assert.False(gui.CommandHandler.OpenView(new Map()));
+                    using (var dialog = new PluginDialog(gui))
                     {
-                        var button = control.Controls.OfType<Button>().Single();
-                        var toolWindowCount = gui.ToolWindowViews.Count;
-                        button.PerformClick();
-                        Assert.False(control.Plugin.IsActive);
-                        Assert.Equal(toolWindowCount - 2, gui.ToolWindowViews.Count);
-                        button.PerformClick();
-                        button.PerformClick();
-                        button.PerformClick();
+                        dialog.Show();
+                        foreach (var control in AllControls(dialog).OfType<PluginStatusControl>().Where(c => c.GuiPlugin is SharpMapGisGuiPlugin || c.GuiPlugin is CommonToolsGuiPlugin))
+                        {
+                            var button = control.Controls.OfType<Button>().Single();
+                            button.PerformClick();
+                            var toolWindowCount = gui.ToolWindowViews.Count;
+                            button.PerformClick();
+                            Assert.False(control.Plugin.IsActive);
+                            Assert.Equal(toolWindowCount - 2, gui.ToolWindowViews.Count);
+                            button.PerformClick();
+                        }
                     }
+                    Assert.All(new[] { "Map Contents", "Operations", "Chart", "Time Navigator" }, name => Assert.Single(gui.ToolWindowViews, v => v.Text == name));
+                    Assert.True(gui.CommandHandler.OpenView(new Map()));
+                    Assert.IsType<MapView>(gui.DocumentViews.ActiveView);
                 }
-                // the map view closed with its plugin, which opens it again
-                Assert.Empty(gui.DocumentViews);
-                Assert.All(new[] { "Map Contents", "Operations", "Chart", "Time Navigator" }, name => Assert.Single(gui.ToolWindowViews, v => v.Text == name));
-                Assert.True(gui.CommandHandler.OpenView(new Map()));
-                Assert.IsType<MapView>(gui.DocumentViews.ActiveView);
+                finally
+                {
+                    application.UserSettings["disabledPlugins"] = disabled;
+                }
                 gui.MainWindow.Close();
             }
         }
