@@ -6,6 +6,7 @@ using DalreNix.Plugins.ProjectExplorer.Properties;
 using ObraZo.Controls;
 using ObraZo.Controls.Swf;
 using ObraZo.Shell.Core;
+using ObraZo.Shell.Core.Workflow.DataItems;
 using ObraZo.Shell.Gui;
 using TreeView = ObraZo.Controls.Swf.TreeViewControls.TreeView;
 
@@ -123,7 +124,8 @@ namespace DalreNix.Plugins.ProjectExplorer
 
         /// <summary>
         /// Open and Delete, then the items of the node's presenter and of the gui plugins (an item
-        /// of these named Delete takes the place of the tree's own).
+        /// of these named Delete takes the place of the tree's own). The plugins get the node and
+        /// the value of a data item (the node's Tag keeps the data item).
         /// </summary>
         public ContextMenuStrip CreateContextMenu(ITreeNode node)
         {
@@ -135,7 +137,7 @@ namespace DalreNix.Plugins.ProjectExplorer
             contextMenu.Items.Add(openMenuItem);
 
             var menus = new[] { node.Presenter != null ? node.Presenter.GetContextMenu(node, data) : null }
-                .Concat(gui.Plugins.Where(p => p.IsActive).Select(p => p.GetContextMenu(node, data)))
+                .Concat(gui.Plugins.Where(p => p.IsActive).Select(p => p.GetContextMenu(node, data is IDataItem ? ((IDataItem) data).Value : data)))
                 .OfType<MenuItemContextMenuStripAdapter>().ToList();
 
             if (!menus.Any(m => m.ContextMenuStrip.Items.Cast<ToolStripItem>().Any(i => i.Text == Resources.ProjectTreeView_Delete)))

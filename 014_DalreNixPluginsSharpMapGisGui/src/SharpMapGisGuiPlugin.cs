@@ -174,12 +174,13 @@ namespace DalreNix.Plugins.SharpMapGis.Gui
 
         /// <summary>
         /// A function or coverage of one or two arguments (in a folder) can be filtered on its
-        /// argument values and components into a new data item beside it.
+        /// argument values and components into a new data item beside it (the data item is the
+        /// tag of the tree node that sends the function).
         /// </summary>
         public override IMenuItem GetContextMenu(object sender, object data)
         {
-            var dataItem = data as IDataItem;
-            var function = dataItem != null ? dataItem.Value as IFunction : null;
+            var dataItem = sender is ITreeNode ? ((ITreeNode) sender).Tag as IDataItem : null;
+            var function = data as IFunction;
             var folder = dataItem != null ? dataItem.Owner as Folder : null;
             if (function == null || folder == null || function.Arguments.Count < 1 || function.Arguments.Count > 2 || function.Components.Count == 0)
             {

@@ -22,6 +22,8 @@ using GeoAPI.Geometries;
 using ObraZo.Controls;
 using ObraZo.Controls.Swf;
 using ObraZo.Shell.Core.Workflow;
+using ObraZo.Shell.Core.Workflow.DataItems;
+using ObraZo.Utils;
 using Xunit;
 
 namespace DalreNix.Plugins.WFDExplorer.Gui.Tests
@@ -113,9 +115,11 @@ namespace DalreNix.Plugins.WFDExplorer.Gui.Tests
                 files.ImportInto(project);
                 project.WFDNetwork.SurfaceWaterUnits.First().Volume = 0;
 
-                var plugin = gui.Plugins.OfType<WfdExplorerGuiPlugin>().Single();
-                var menu = (MenuItemContextMenuStripAdapter) plugin.GetContextMenu(null, project.WFDNetwork);
-                menu.ContextMenuStrip.Items.OfType<ToolStripMenuItem>().Single(i => i.Text == "Validate network for Substances").PerformClick();
+                // the network's node in the project tree holds its data item
+                var treeView = gui.Plugins.OfType<ProjectExplorerGuiPlugin>().Single().ProjectTreeView;
+                var networkNode = treeView.TreeView.GetNodeByTag(project.GetAllItemsRecursive().OfType<IDataItem>().Single(d => d.Value == project.WFDNetwork), false);
+                var menu = treeView.CreateContextMenu(networkNode);
+                menu.Items.OfType<ToolStripMenuItem>().Single(i => i.Text == "Validate network for Substances").PerformClick();
 
                 Assert.Contains(files.Errors, e => e.Contains("'S1'"));
                 gui.MainWindow.Close();

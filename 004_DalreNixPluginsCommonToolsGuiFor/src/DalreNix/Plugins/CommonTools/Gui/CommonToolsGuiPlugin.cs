@@ -127,8 +127,8 @@ namespace DalreNix.Plugins.CommonTools.Gui
         /// </summary>
         public override IMenuItem GetContextMenu(object sender, object data)
         {
-            var dataItem = data as IDataItem;
-            var function = (dataItem != null ? dataItem.Value : data) as IFunction;
+            var dataItem = sender is ITreeNode ? ((ITreeNode) sender).Tag as IDataItem : null;
+            var function = data as IFunction;
             if (function == null || function is IVariable || (dataItem != null && dataItem.IsLinked))
             {
                 return null;
