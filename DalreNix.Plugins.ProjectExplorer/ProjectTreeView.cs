@@ -85,24 +85,25 @@ namespace DalreNix.Plugins.ProjectExplorer
             {
                 return;
             }
-            var node = treeView.GetNodeByTag(e.Item) as System.Windows.Forms.TreeNode;
-            if (node == null)
+            selecting = true;
+            try
             {
-                // a new item: its node is there once the tree followed the change
-                treeView.Refresh();
-                node = treeView.GetNodeByTag(e.Item) as System.Windows.Forms.TreeNode;
-            }
-            if (node != null)
-            {
-                selecting = true;
-                try
+                var node = treeView.GetNodeByTag(e.Item) as System.Windows.Forms.TreeNode;
+                if (node == null)
+                {
+                    // a new item: its node is there once the tree followed the change (a selected
+                    // node it replaces meanwhile does not change the gui's selection)
+                    treeView.Refresh();
+                    node = treeView.GetNodeByTag(e.Item) as System.Windows.Forms.TreeNode;
+                }
+                if (node != null)
                 {
                     treeView.SelectedNode = (ITreeNode) node;
                 }
-                finally
-                {
-                    selecting = false;
-                }
+            }
+            finally
+            {
+                selecting = false;
             }
         }
 

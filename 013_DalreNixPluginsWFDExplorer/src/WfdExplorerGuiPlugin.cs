@@ -77,6 +77,7 @@ using DalreNix.Plugins.WFDExplorer.PropertyObjects.Network.Nodes;
 using DalreNix.Plugins.WFDExplorer.PropertyObjects.Project;
 using DalreNix.Plugins.WFDExplorer.Services;
 using Mono.Addins;
+using SharpMap.UI.Forms;
 using WaterType = WFDExplorer.EcologyKnowledgeBase.DecisionTrees.DataObjects.WaterType;
 using FunctionView = DalreNix.Plugins.CommonTools.Gui.Forms.Functions.MultipleFunctionView;
 
@@ -719,6 +720,19 @@ namespace DalreNix.Plugins.WFDExplorer
             {
                 wfdProjectView.WFDProject = null;
             }
+
+            var networkEditor = view as SchematicNetworkEditor;
+            if(networkEditor != null)
+            {
+                networkEditor.SelectionChanged -= NetworkEditorSelectionChanged;
+                ((Control) networkEditor.MapControl).MouseDoubleClick -= NetworkEditorMapDoubleClick;
+            }
+
+            var networkOverview = view as NetworkTreeViewItemView;
+            if(networkOverview != null)
+            {
+                networkOverview.SelectionChanged -= NetworkEditorSelectionChanged;
+            }
         }
 
         public override void OnViewAdded(IView view)
@@ -742,6 +756,44 @@ namespace DalreNix.Plugins.WFDExplorer
             if(coverageView != null)
             {
                 coverageView.TableView.BestFitColumns(false);
+            }
+
+            // A unit, basin or link selected in the schematic network editor (or the node or link
+            // of a row of the network's overviews) is the gui's selection; a double click on it in
+            // the editor opens its editor.
+            var networkEditor = view as SchematicNetworkEditor;
+            if(networkEditor != null)
+            {
+                networkEditor.SelectionChanged += NetworkEditorSelectionChanged;
+                ((Control) networkEditor.MapControl).MouseDoubleClick += NetworkEditorMapDoubleClick;
+            }
+
+            var networkOverview = view as NetworkTreeViewItemView;
+            if(networkOverview != null)
+            {
+                networkOverview.SelectionChanged += NetworkEditorSelectionChanged;
+            }
+        }
+
+        /// <summary>
+        /// The editor and the overviews send the list of the selected objects; the first one is
+        /// selected in the gui (the property panel and an open node or link editor follow it).
+        /// </summary>
+        private void NetworkEditorSelectionChanged(object sender, EventArgs e)
+        {
+            gui.Selection = ((IList) sender)[0];
+        }
+
+        /// <summary>
+        /// A double click with the select tool opens the view of the selected feature, as the
+        /// project tree opens the view of an item.
+        /// </summary>
+        private void NetworkEditorMapDoubleClick(object sender, MouseEventArgs e)
+        {
+            var selectTool = ((IMapControl) sender).SelectTool;
+            if(e.Button == MouseButtons.Left && selectTool.IsActive && selectTool.Selection.Any())
+            {
+                gui.CommandHandler.OpenView(selectTool.Selection.First());
             }
         }
 

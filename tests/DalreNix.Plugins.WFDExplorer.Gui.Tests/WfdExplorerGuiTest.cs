@@ -104,6 +104,34 @@ namespace DalreNix.Plugins.WFDExplorer.Gui.Tests
         }
 
         [Fact]
+        public void UnitSelectedInTheSchematicEditorIsTheGuiSelectionAndOpensInItsEditor()
+        {
+            using (var application = new DalreNixApplication())
+            using (var gui = new DalreNixGui(application))
+            {
+                gui.Run();
+                var project = AddWfdProject(gui);
+                gui.CommandHandler.OpenView(project.WFDNetwork);
+                var editor = (SchematicNetworkEditor) gui.DocumentViews.ActiveView;
+                var tool = editor.MapControl.Tools.OfType<SchematicNetworkEditorMapTool>().Single();
+                editor.MapControl.ActivateTool(tool.NewSurfaceWaterUnitTool);
+                tool.NewSurfaceWaterUnitTool.AddFeature(new Coordinate(0, 0));
+                tool.NewSurfaceWaterUnitTool.AddFeature(new Coordinate(100, 0));
+                var unit = project.WFDNetwork.SurfaceWaterUnits.Last();
+
+                var selectTool = editor.MapControl.SelectTool;
+                editor.MapControl.ActivateTool(selectTool);
+                selectTool.OnMouseDown(new Coordinate(100, 0), new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0));
+                Assert.Same(unit, gui.Selection);
+
+                var doubleClick = typeof(Control).GetMethod("OnMouseDoubleClick", BindingFlags.Instance | BindingFlags.NonPublic);
+                doubleClick.Invoke(editor.MapControl, new object[] { new MouseEventArgs(MouseButtons.Left, 2, 0, 0, 0) });
+                Assert.Same(unit, ((WFDNodeEditorView) gui.DocumentViews.ActiveView).Data);
+                gui.MainWindow.Close();
+            }
+        }
+
+        [Fact]
         public void ValidationMenuOfTheNetworkReportsAUnitWithoutVolume()
         {
             using (var files = new TestNetwork())

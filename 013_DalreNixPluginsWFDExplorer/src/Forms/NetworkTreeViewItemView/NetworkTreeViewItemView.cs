@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
@@ -9,6 +10,7 @@ using DalreNix.Plugins.WFDExplorer.DataObjects.Emissions;
 using DalreNix.Plugins.WFDExplorer.DataObjects.Network.Nodes;
 using DalreNix.Plugins.WFDExplorer.DataObjects.Project;
 using DalreNix.Plugins.WFDExplorer.Forms.NetworkTreeViewItemView.Formatters;
+using DalreNix.Plugins.WFDExplorer.Forms.NetworkTreeViewItemView.WrapperObjects;
 using DalreNix.Plugins.WFDExplorer.Properties;
 
 namespace DalreNix.Plugins.WFDExplorer.Forms.NetworkTreeViewItemView
@@ -31,7 +33,14 @@ namespace DalreNix.Plugins.WFDExplorer.Forms.NetworkTreeViewItemView
             refreshTableView = 
                 new DelayedEventHandler<EventArgs>((sender, args) => { tableView.RefreshData(); tableView.BestFitColumns(); })
                 { FireLastEventOnly = true, Delay = 500, SynchronizingObject = this };
+            tableView.FocusedRowChanged += TableViewFocusedRowChanged;
         }
+
+        /// <summary>
+        /// Raised, as by the schematic network editor, with the list of the node or link of the
+        /// row the user moved to.
+        /// </summary>
+        public event EventHandler SelectionChanged;
         
         public object Data
         {
@@ -177,6 +186,18 @@ namespace DalreNix.Plugins.WFDExplorer.Forms.NetworkTreeViewItemView
                     return new EmissionsNetworkDataTableFormatter<DiffuseSource>();
                 default:
                     throw new ArgumentOutOfRangeException();
+            }
+        }
+
+        private void TableViewFocusedRowChanged(object sender, EventArgs e)
+        {
+            var row = tableView.CurrentFocusedRowObject;
+            var item = row is WFDNodeWrapper ? ((WFDNodeWrapper) row).Node
+                           : row is LinkAndFlowWrapper ? (object) ((LinkAndFlowWrapper) row).WFDLink : null;
+            // rows the table itself moves to (when it is filled) are not the user's choice
+            if (item != null && tableView.ContainsFocus && SelectionChanged != null)
+            {
+                SelectionChanged(new List<object> { item }, EventArgs.Empty);
             }
         }
 
