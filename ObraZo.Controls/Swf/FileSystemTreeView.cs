@@ -11,7 +11,7 @@ namespace ObraZo.Controls.Swf
 {
     /// <summary>
     /// The drives, folders and files of the computer (the files matching SearchPattern); the files
-    /// checked are SelectedFiles.
+    /// checked are SelectedFiles. The files and folders are shown, not renamed.
     /// </summary>
     public class FileSystemTreeView : TreeView
     {
@@ -114,6 +114,11 @@ namespace ObraZo.Controls.Swf
             {
                 return DriveInfo.GetDrives().Where(d => d.IsReady).Select(d => d.RootDirectory).GroupBy(d => d.FullName).Select(g => g.First()).ToList();
             }
+
+            public override bool CanRenameNode(ITreeNode node)
+            {
+                return false;
+            }
         }
 
         private class DirectoryNodePresenter : TreeViewNodePresenterBase<DirectoryInfo>
@@ -143,6 +148,11 @@ namespace ObraZo.Controls.Swf
                     return new FileSystemInfo[0];
                 }
             }
+
+            public override bool CanRenameNode(ITreeNode node)
+            {
+                return false;
+            }
         }
 
         private class FileNodePresenter : TreeViewNodePresenterBase<FileInfo>
@@ -150,6 +160,11 @@ namespace ObraZo.Controls.Swf
             public override void UpdateNode(ITreeNode parentNode, ITreeNode node, FileInfo nodeData)
             {
                 node.Text = nodeData.Name;
+            }
+
+            public override bool CanRenameNode(ITreeNode node)
+            {
+                return false;
             }
         }
     }

@@ -209,14 +209,5 @@ namespace ObraZo.Controls.Swf.TreeViewControls
             }
             return effects;
         }
-
-        /// <summary>
-        /// Owner drawn trees draw their nodes as usual.
-        /// </summary>
-        protected override void OnDrawNode(DrawTreeNodeEventArgs e)
-        {
-            e.DrawDefault = true;
-            base.OnDrawNode(e);
-        }
     }
 }

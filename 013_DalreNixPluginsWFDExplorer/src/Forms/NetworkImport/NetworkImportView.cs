@@ -59,6 +59,8 @@ namespace DalreNix.Plugins.WFDExplorer.Forms.NetworkImport
 
             // prevent user from checking or unchecking the checkbox (manipulation is done based on selected nodes)
             fileSystemTreeView1.CheckBoxes = false;
+            // turning the check boxes off collapses the tree: the computer is shown with its drives
+            ((System.Windows.Forms.TreeView) fileSystemTreeView1).Nodes[0].Expand();
 
             // The first row starts selected so that a click in the tree always has a row to fill.
             listView1.Items[0].Selected = true;
