@@ -6,6 +6,7 @@ using DalreNix.Plugins.ProjectExplorer.Properties;
 using ObraZo.Controls;
 using ObraZo.Controls.Swf;
 using ObraZo.Shell.Core;
+using ObraZo.Shell.Core.Workflow.DataItems;
 using ObraZo.Shell.Gui;
 using TreeView = ObraZo.Controls.Swf.TreeViewControls.TreeView;
 
@@ -85,24 +86,25 @@ namespace DalreNix.Plugins.ProjectExplorer
             {
                 return;
             }
-            var node = treeView.GetNodeByTag(e.Item) as System.Windows.Forms.TreeNode;
-            if (node == null)
+            selecting = true;
+            try
             {
-                // a new item: its node is there once the tree followed the change
-                treeView.Refresh();
-                node = treeView.GetNodeByTag(e.Item) as System.Windows.Forms.TreeNode;
-            }
-            if (node != null)
-            {
-                selecting = true;
-                try
+                var node = treeView.GetNodeByTag(e.Item) as System.Windows.Forms.TreeNode;
+                if (node == null)
+                {
+                    // a new item: its node is there once the tree followed the change (a selected
+                    // node it replaces meanwhile does not change the gui's selection)
+                    treeView.Refresh();
+                    node = treeView.GetNodeByTag(e.Item) as System.Windows.Forms.TreeNode;
+                }
+                if (node != null)
                 {
                     treeView.SelectedNode = (ITreeNode) node;
                 }
-                finally
-                {
-                    selecting = false;
-                }
+            }
+            finally
+            {
+                selecting = false;
             }
         }
 
@@ -124,7 +126,8 @@ namespace DalreNix.Plugins.ProjectExplorer
 
         /// <summary>
         /// Open and Delete, then the items of the node's presenter and of the gui plugins (an item
-        /// of these named Delete takes the place of the tree's own).
+        /// of these named Delete takes the place of the tree's own). The plugins get the node and
+        /// the value of a data item (the node's Tag keeps the data item).
         /// </summary>
         public ContextMenuStrip CreateContextMenu(ITreeNode node)
         {
@@ -149,7 +152,7 @@ namespace DalreNix.Plugins.ProjectExplorer
             contextMenu.Items.Add(openMenuItem);
 
             var menus = new[] { node.Presenter != null ? node.Presenter.GetContextMenu(node, data) : null }
-                .Concat(gui.Plugins.Where(p => p.IsActive).Select(p => p.GetContextMenu(node, data)))
+                .Concat(gui.Plugins.Where(p => p.IsActive).Select(p => p.GetContextMenu(node, data is IDataItem ? ((IDataItem) data).Value : data)))
                 .OfType<MenuItemContextMenuStripAdapter>().ToList();
 
             if (!menus.Any(m => m.ContextMenuStrip.Items.Cast<ToolStripItem>().Any(i => i.Text == Resources.ProjectTreeView_Delete)))

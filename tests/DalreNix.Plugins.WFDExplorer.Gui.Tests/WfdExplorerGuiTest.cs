@@ -28,6 +28,8 @@ using GeoAPI.Geometries;
 using ObraZo.Controls;
 using ObraZo.Controls.Swf;
 using ObraZo.Shell.Core.Workflow;
+using ObraZo.Shell.Core.Workflow.DataItems;
+using ObraZo.Utils;
 using SharpMap;
 using Xunit;
 
@@ -109,6 +111,34 @@ namespace DalreNix.Plugins.WFDExplorer.Gui.Tests
         }
 
         [Fact]
+        public void UnitSelectedInTheSchematicEditorIsTheGuiSelectionAndOpensInItsEditor()
+        {
+            using (var application = new DalreNixApplication())
+            using (var gui = new DalreNixGui(application))
+            {
+                gui.Run();
+                var project = AddWfdProject(gui);
+                gui.CommandHandler.OpenView(project.WFDNetwork);
+                var editor = (SchematicNetworkEditor) gui.DocumentViews.ActiveView;
+                var tool = editor.MapControl.Tools.OfType<SchematicNetworkEditorMapTool>().Single();
+                editor.MapControl.ActivateTool(tool.NewSurfaceWaterUnitTool);
+                tool.NewSurfaceWaterUnitTool.AddFeature(new Coordinate(0, 0));
+                tool.NewSurfaceWaterUnitTool.AddFeature(new Coordinate(100, 0));
+                var unit = project.WFDNetwork.SurfaceWaterUnits.Last();
+
+                var selectTool = editor.MapControl.SelectTool;
+                editor.MapControl.ActivateTool(selectTool);
+                selectTool.OnMouseDown(new Coordinate(100, 0), new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0));
+                Assert.Same(unit, gui.Selection);
+
+                var doubleClick = typeof(Control).GetMethod("OnMouseDoubleClick", BindingFlags.Instance | BindingFlags.NonPublic);
+                doubleClick.Invoke(editor.MapControl, new object[] { new MouseEventArgs(MouseButtons.Left, 2, 0, 0, 0) });
+                Assert.Same(unit, ((WFDNodeEditorView) gui.DocumentViews.ActiveView).Data);
+                gui.MainWindow.Close();
+            }
+        }
+
+        [Fact]
         public void ValidationMenuOfTheNetworkReportsAUnitWithoutVolume()
         {
             using (var files = new TestNetwork())
@@ -120,9 +150,11 @@ namespace DalreNix.Plugins.WFDExplorer.Gui.Tests
                 files.ImportInto(project);
                 project.WFDNetwork.SurfaceWaterUnits.First().Volume = 0;
 
-                var plugin = gui.Plugins.OfType<WfdExplorerGuiPlugin>().Single();
-                var menu = (MenuItemContextMenuStripAdapter) plugin.GetContextMenu(null, project.WFDNetwork);
-                menu.ContextMenuStrip.Items.OfType<ToolStripMenuItem>().Single(i => i.Text == "Validate network for Substances").PerformClick();
+                // the network's node in the project tree holds its data item
+                var treeView = gui.Plugins.OfType<ProjectExplorerGuiPlugin>().Single().ProjectTreeView;
+                var networkNode = treeView.TreeView.GetNodeByTag(project.GetAllItemsRecursive().OfType<IDataItem>().Single(d => d.Value == project.WFDNetwork), false);
+                var menu = treeView.CreateContextMenu(networkNode);
+                menu.Items.OfType<ToolStripMenuItem>().Single(i => i.Text == "Validate network for Substances").PerformClick();
 
                 Assert.Contains(files.Errors, e => e.Contains("'S1'"));
                 gui.MainWindow.Close();
