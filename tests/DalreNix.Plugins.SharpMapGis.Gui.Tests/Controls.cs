@@ -15,6 +15,11 @@ namespace DalreNix.Plugins.SharpMapGis.Gui.Tests
             return All(control).OfType<T>().First(check);
         }
 
+        public static IEnumerable<T> FindAll<T>(Control control) where T : Control
+        {
+            return All(control).OfType<T>();
+        }
+
         public static void Click(Control control, string buttonText)
         {
             Find<Button>(control, b => b.Text == buttonText).PerformClick();

@@ -42,6 +42,24 @@ namespace DalreNix.Plugins.SharpMapGis.Gui.Tests
         }
 
         [Fact]
+        public void HistogramModeOfTheThemeEditorPutsTheSortedValuesIntoItsClasses()
+        {
+            var layer = CreatePointLayerWithDepths(5, 1, 9, 3, 7);
+            using (var dialog = new LayerPropertiesEditorDialog { Layer = layer })
+            {
+                dialog.Show();
+                Controls.Find<ComboBox>(dialog, c => c.Items.Contains(ThemeType.Quantity)).SelectedItem = ThemeType.Quantity;
+                Controls.Find<NumericUpDown>(dialog, n => n.Name == "classes").Value = 2;
+                Controls.Find<ComboBox>(dialog, c => c.Items.Contains("Histogram")).SelectedItem = "Histogram";
+                Controls.Click(dialog, "Generate");
+                Controls.Click(dialog, "OK");
+            }
+
+            var intervals = ((QuantityTheme) layer.Theme).ThemeItems.Cast<QuantityThemeItem>().Select(i => new[] { i.Interval.Min, i.Interval.Max });
+            Assert.Equal(new[] { new[] { 1.0, 5.0 }, new[] { 5.0, 9.0 } }, intervals);
+        }
+
+        [Fact]
         public void PropertyGridShowsAPolygonLayerWithItsPolygonPanelThatSetsItsStyle()
         {
             var layer = new VectorLayer("areas") { Style = new VectorStyle { GeometryType = typeof(IPolygon) } };

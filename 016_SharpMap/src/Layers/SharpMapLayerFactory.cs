@@ -140,6 +140,12 @@ namespace SharpMap.Layers
                 }
 
                 var layer = CreateMapLayerForCoverage(coverage);
+                // A layer that draws its coverage without a data source of its own (a regular
+                // grid's) takes the provider, so the layer is found by the data it shows.
+                if (layer.DataSource == null)
+                {
+                    layer.DataSource = featureProvider;
+                }
                 // Only routes start visible; every other coverage layer made here starts hidden.
                 layer.Visible = coverage is Route;
 

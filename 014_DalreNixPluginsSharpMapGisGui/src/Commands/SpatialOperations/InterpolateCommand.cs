@@ -87,7 +87,7 @@ namespace DalreNix.Plugins.SharpMapGis.Gui.Commands.SpatialOperations
 
         protected override ISpatialOperation CreateSpatialOperation(ILayer targetLayer)
         {
-            var inputForm = new SpatialOperationInputForm{Text = Resources.SetValueOperationProperties_DisplayName};
+            var inputForm = new SpatialOperationInputForm{Text = Resources.InterpolateOperationProperties_DisplayName};
 
             var operationControl = new SpatialOperationPropertyCombobox {LabelText = Resources.ValueOperation_Operation_DisplayName};
             operationControl.SetDataSource(EnumBindingHelper.ToList<PointwiseOperationType>(), "Key", "Value");
@@ -141,6 +141,7 @@ namespace DalreNix.Plugins.SharpMapGis.Gui.Commands.SpatialOperations
             var op = new InterpolateOperation {
                           OperationType = selectedItem,
                           InterpolationMethod = selectedInterpolationMethod,
+                          GridCellAveragingMethod = (GridCellAveragingMethod) gridCellAverageControl.SelectedItem,
                           MinNumSamples = minSamples,
                           RelativeSearchCellSize = searchCellSize
                       };

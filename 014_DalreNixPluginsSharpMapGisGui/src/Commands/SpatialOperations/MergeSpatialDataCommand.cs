@@ -128,7 +128,7 @@ namespace DalreNix.Plugins.SharpMapGis.Gui.Commands.SpatialOperations
         protected override ISpatialOperation CreateSpatialOperation(ILayer targetLayer)
         {
 
-            var inputForm = new SpatialOperationInputForm{Text = Resources.SetValueOperationProperties_DisplayName};
+            var inputForm = new SpatialOperationInputForm{Text = Resources.MergeSpatialDataOperationProperties_DisplayName};
 
             var operationControl = new SpatialOperationPropertyCombobox {LabelText = Resources.ValueOperation_Operation_DisplayName};
             operationControl.SetDataSource(EnumBindingHelper.ToList<PointwiseOperationType>(), "Key", "Value");

@@ -25,7 +25,7 @@ namespace DalreNix.Plugins.SharpMapGis.Gui.Forms.GridProperties
         /// independently.
         /// </summary>
         [ResourcesDisplayName(typeof(Resources), "DisplayName_Use_anchor_position")]
-        [ResourcesDescription(typeof(Resources), "Description_Align_using_the_anchor_property")]
+        [ResourcesDescription(typeof(Resources), "Align_using_the_anchor_property")]
         [ResourcesCategoryAttribute(typeof(Resources), "Categories_General")]
         public bool UseAnchor
         {

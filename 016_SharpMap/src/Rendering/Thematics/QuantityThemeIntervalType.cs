@@ -15,7 +15,7 @@ namespace SharpMap.Rendering.Thematics
         /// </summary>
         EqualCount,
 
-        NaturalBreaks,
+        NaturalBreaks = EqualCount,
 
         /// <summary>
         /// The name the theme editor lists <see cref="EqualInterval"/> under.
