@@ -249,10 +249,8 @@ namespace SharpMap.UI.Forms
                     }
                 }
 
-                if (image != null)
-                {
-                    image.Dispose();
-                }
+                // the previous image is left to the collector: Image may have handed it out (an
+                // export of the map shows its save dialog while the control draws anew)
                 image = newImage;
                 imageRenderRequired = false;
             }

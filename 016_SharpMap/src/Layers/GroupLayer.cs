@@ -25,6 +25,11 @@ namespace SharpMap.Layers
 
         private IEventedList<ILayer> layers;
 
+        /// <summary>
+        /// The sub-layers shown when the group was drawn last (<see cref="GetShownLayersKey"/>).
+        /// </summary>
+        private int drawnLayers;
+
         public GroupLayer() : this("group layer")
         {
         }
@@ -112,13 +117,19 @@ namespace SharpMap.Layers
         }
 
         /// <summary>
-        /// Required when a visible sub-layer must be drawn anew.
+        /// Required when a visible sub-layer must be drawn anew, or other sub-layers are shown than
+        /// when the group was drawn.
         /// </summary>
         [NoNotifyPropertyChange]
         public override bool RenderRequired
         {
-            get { return base.RenderRequired || (layers != null && layers.Any(l => l.Visible && l.RenderRequired)); }
+            get { return base.RenderRequired || (layers != null && (layers.Any(l => l.Visible && l.RenderRequired) || drawnLayers != GetShownLayersKey())); }
             set { base.RenderRequired = value; }
+        }
+
+        private int GetShownLayersKey()
+        {
+            return layers.Where(l => l.Visible).Aggregate(17, (key, l) => key * 31 + System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(l));
         }
 
         public override Envelope Envelope
@@ -162,6 +173,7 @@ namespace SharpMap.Layers
         /// </summary>
         public override void OnRender(Graphics g, IMap map)
         {
+            drawnLayers = GetShownLayersKey();
             var ordered = layers.Select((l, i) => new { Layer = l, Index = i })
                                 .OrderByDescending(x => x.Layer.RenderOrder)
                                 .ThenByDescending(x => x.Index)

@@ -233,12 +233,14 @@ namespace SharpMap.Layers
                 image = new Bitmap(size.Width, size.Height, PixelFormat.Format32bppArgb);
             }
 
+            // Cleared before drawing: a layer drawn in the background asks for the rendering
+            // that shows its image when it is done, which may be before OnRender returns.
+            RenderRequired = false;
             using (var g = Graphics.FromImage(image))
             {
                 g.Clear(Color.Transparent);
                 OnRender(g, Map);
             }
-            RenderRequired = false;
         }
 
         public abstract void OnRender(Graphics g, IMap map);

@@ -585,12 +585,11 @@ namespace SharpMap.Layers
         {
             if (((ISpatialOperation) SpatialOperationSet).Parent == null) //operation set not added to another ops set
             {
-                SetAllOperationsInvisible();
-
-                if (InputLayer != null)
-                {
-                    InputLayer.Visible = true;
-                }
+                // The set's input is shown by the input layer of the operation that reads it: the
+                // layer of a coverage of the project shows the results written into it.
+                var setInput = SpatialOperationSet.GetInput("input");
+                var readingLayer = operationLayers.OfType<SpatialOperationLayer>().FirstOrDefault(l => setInput != null && Equals(l.Operation.GetInput("input")?.Source, setInput));
+                ShowLayer(readingLayer, false, true, "input");
             }
         }
 

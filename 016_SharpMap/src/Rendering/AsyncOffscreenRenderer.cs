@@ -101,8 +101,9 @@ namespace SharpMap.Rendering
 
             lock (syncRoot)
             {
-                // a newer drawing was asked for, or the view changed meanwhile
-                if (renderGeneration != generation || GetViewKey(map) != view)
+                // a newer drawing was asked for, the view changed meanwhile, or the layer asks to
+                // be drawn anew (its data changed while this one was drawn): the next one shows it
+                if (renderGeneration != generation || GetViewKey(map) != view || layer.RenderRequired)
                 {
                     image.Dispose();
                     return;

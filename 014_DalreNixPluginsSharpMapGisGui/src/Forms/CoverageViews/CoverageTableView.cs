@@ -561,6 +561,23 @@ namespace DalreNix.Plugins.SharpMapGis.Gui.Forms.CoverageViews
                 return ((NetworkCoverageBindingListRow)row).GetNetworkLocation();
             }
 
+            var grid = coverage as IRegularGridCoverage;
+            if (grid != null)
+            {
+                // The cell of the row's grid point (x the last argument, y the one before), which
+                // is the cell's centre or its upper right corner.
+                var x = Convert.ToDouble(row[grid.Arguments.Count - 1]);
+                var y = Convert.ToDouble(row[grid.Arguments.Count - 2]);
+                var offset = grid.PointPosition == RegularGridPointPosition.CellCenter ? 0.5 : 1.0;
+                var cell = new GeoAPI.Geometries.Envelope(x - offset * grid.DeltaX, x + (1 - offset) * grid.DeltaX,
+                                                         y - offset * grid.DeltaY, y + (1 - offset) * grid.DeltaY);
+                return new RegularGridCoverageCell
+                           {
+                               X = x, Y = y, RegularGridCoverage = grid,
+                               Geometry = NetTopologySuite.Extensions.Geometries.GeometryHelper.ToPolygon(cell)
+                           };
+            }
+
             // Fallback for other coverages: the first cell holding an IFeature is taken as the
             // row's feature. If no cell holds one, the result is null.
             var index = 0;

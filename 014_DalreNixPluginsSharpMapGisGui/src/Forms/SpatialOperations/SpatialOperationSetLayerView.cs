@@ -158,7 +158,7 @@ namespace DalreNix.Plugins.SharpMapGis.Gui.Forms.SpatialOperations
             var featureProvider = o as IFeatureProvider;
             // Export is offered only for point-value features, because ExportData writes nothing
             // else.
-            if (featureProvider != null && typeof(PointValue).IsAssignableFrom(featureProvider.FeatureType))
+            if (featureProvider != null && typeof(IPointValue).IsAssignableFrom(featureProvider.FeatureType))
                 return true;
             return false;
         }
@@ -258,7 +258,7 @@ namespace DalreNix.Plugins.SharpMapGis.Gui.Forms.SpatialOperations
         {
             // Feature types that are not point values are ignored without a message, and no dialog
             // opens.
-            if (typeof(PointValue).IsAssignableFrom(featureProvider.FeatureType))
+            if (typeof(IPointValue).IsAssignableFrom(featureProvider.FeatureType))
             {
                 //for now only xyz extension for point value supported.
                 var saveFileDialog = new SaveFileDialog { Filter = string.Format("{0}(*.xyz)|*.xyz", Resources.SpatialOperationSetLayerView_ExportData_Xyz_file) };
@@ -329,7 +329,7 @@ namespace DalreNix.Plugins.SharpMapGis.Gui.Forms.SpatialOperations
             if (sel != null)
             {
                 SendSelectionChanged(sel);
-                spatialOperationSetLayerToolBar.UpdateButtonsEnabled(sel);
+                spatialOperationSetLayerToolBar.UpdateButtonsEnabled(sel is ILayer ? ((ILayer) sel).DataSource : sel);
             }
         }
 
@@ -388,6 +388,8 @@ namespace DalreNix.Plugins.SharpMapGis.Gui.Forms.SpatialOperations
                 // Anything that is not a SpatialOperationSetLayer is treated as null and clears
                 // the tree.
                 layer = value as SpatialOperationSetLayer;
+                // A node of the previous set no longer names the set the commands work on.
+                treeView.SelectedNode = null;
               
                 if (layer == null)
                 {
