@@ -2,20 +2,26 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using ObraZo.Shell.Core;
+using ObraZo.Utils;
 
 namespace DalreNix.Plugins.WFDExplorer
 {
     /// <summary>
     /// Wraps an importer so it can never be used at the project's top level; everything else is
-    /// forwarded.
+    /// forwarded. The wrapped importer is its Source (set up by the importer's own dialog).
     /// </summary>
-    public class NonRootLevelFileImporterWrapper:IFileImporter
+    public class NonRootLevelFileImporterWrapper:IFileImporter, IWrapper<IFileImporter>
     {
         private readonly IFileImporter originalFileImporter;
 
         public NonRootLevelFileImporterWrapper(IFileImporter originalFileImporter)
         {
             this.originalFileImporter = originalFileImporter;
+        }
+
+        public IFileImporter Source
+        {
+            get { return originalFileImporter; }
         }
 
         public bool CanImportOn(object targetObject)

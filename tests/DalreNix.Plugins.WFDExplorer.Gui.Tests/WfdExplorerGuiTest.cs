@@ -18,6 +18,9 @@ using DalreNix.Plugins.WFDExplorer.Services;
 using DalreNix.Plugins.WFDExplorer.Tests;
 using DalreNix.Plugins.WFDExplorer.NodePresenters;
 using DalreNix.Plugins.ProjectExplorer;
+using DalreNix.Plugins.CommonTools.Gui.Forms.Functions;
+using ObraZo.Functions;
+using ObraZo.Shell.Core;
 using GeoAPI.Geometries;
 using ObraZo.Controls;
 using ObraZo.Controls.Swf;
@@ -162,6 +165,53 @@ namespace DalreNix.Plugins.WFDExplorer.Gui.Tests
                 Assert.False(application.ActivityRunner.IsRunning);
                 gui.MainWindow.Close();
             }
+        }
+
+        [Fact]
+        public void TimeSeriesCsvWizardOfTheWrappedImporterImportsIntoAFolderOfTheWfdProject()
+        {
+            var csv = System.IO.Path.GetTempFileName();
+            System.IO.File.WriteAllLines(csv, new[] { "time,flow", "2020-01-01 00:00,1.5", "2020-01-02 00:00,2.5" });
+            using (var application = new DalreNixApplication())
+            using (var gui = new DalreNixGui(application))
+            using (var user = new System.Windows.Forms.Timer { Interval = 50 })
+            {
+                gui.Run();
+                var project = AddWfdProject(gui);
+                gui.Selection = project.CaseFolder;
+
+                // the user picks the time series importer, then goes through its wizard
+                user.Tick += (s, e) =>
+                    {
+                        var dialog = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal);
+                        var list = dialog != null ? AllControls(dialog).OfType<ListBox>().FirstOrDefault() : null;
+                        var wizard = dialog as TimeSeriesCsvImportWizard;
+                        if (list != null)
+                        {
+                            list.SelectedIndex = list.Items.IndexOf("Time Series (*.csv)");
+                            Click(dialog, "OK");
+                        }
+                        else if (wizard != null)
+                        {
+                            wizard.FilePath = csv;
+                            var finish = AllControls(wizard).OfType<Button>().Single(b => b.Text == "Finish");
+                            Click(wizard, finish.Enabled ? "Finish" : "Next >");
+                        }
+                        else if (dialog != null)
+                        {
+                            dialog.Close();
+                        }
+                    };
+                user.Start();
+                new GuiImportExportHandler(gui).ImportToSelection();
+                user.Stop();
+
+                var series = (ITimeSeries) project.CaseFolder.Items.OfType<Folder>().Single().DataItems.Single().Value;
+                Assert.Equal(new[] { new DateTime(2020, 1, 1), new DateTime(2020, 1, 2) }, series.Time.Values);
+                Assert.Equal(new[] { 1.5, 2.5 }, series.Components[0].Values.Cast<double>());
+                gui.MainWindow.Close();
+            }
+            System.IO.File.Delete(csv);
         }
 
         private static WFDProject AddWfdProject(DalreNixGui gui)

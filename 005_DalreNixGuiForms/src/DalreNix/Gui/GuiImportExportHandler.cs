@@ -58,8 +58,10 @@ namespace DalreNix.Gui
                 return;
             }
 
+            // the dialog of a wrapped importer sets up the importer that does the work
+            var wrapper = importer as IWrapper<IFileImporter>;
             string path = null;
-            bool? configured = ShowDialogFor(importer);
+            bool? configured = ShowDialogFor(wrapper != null ? wrapper.Source : importer);
             if (configured == false)
             {
                 return;

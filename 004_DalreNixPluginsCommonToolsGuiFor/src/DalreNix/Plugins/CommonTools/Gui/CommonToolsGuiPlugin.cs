@@ -97,7 +97,8 @@ namespace DalreNix.Plugins.CommonTools.Gui
                              };
             yield return new ViewInfo<ProjectImporter, ImportProjectFolderWizardDialog>
                              {
-                                 Description = Resources.ImportProjectFolderWizardDialog_ImportProjectFolderWizardDialog_Import_project
+                                 Description = Resources.ImportProjectFolderWizardDialog_ImportProjectFolderWizardDialog_Import_project,
+                                 AfterCreate = (v, o) => v.FileFilter = o.FileFilter
                              };
             yield return new ViewInfo<ProjectItemExporter, ExportProjectFolderWizardDialog>
                              {

@@ -1,4 +1,4 @@
-namespace DalreNix.Plugins.WFDExplorer
+namespace ObraZo.Utils
 {
     /// <summary>
     /// As documented at: http://en.wikipedia.org/wiki/Wrapper_pattern
