@@ -14,8 +14,14 @@ namespace ObraZo.Shell.Core.Extensions
     public static class FolderCloneExtensions
     {
         /// <summary>
+        /// Copies a value that can't copy itself (set by the plugin that keeps projects in files: a
+        /// copy as the file keeps it).
+        /// </summary>
+        public static Func<object, object> CopyValue { get; set; }
+
+        /// <summary>
         /// A copy of the folder with copies of its sub folders and data items; the values are
-        /// copied through IDeepCloneable or ICloneable.
+        /// copied through IDeepCloneable or ICloneable, else by <see cref="CopyValue"/>.
         /// </summary>
         /// <exception cref="NotSupportedException">When an item or value can't be copied.</exception>
         public static Folder DeepClone(this Folder folder)
@@ -85,8 +91,9 @@ namespace ObraZo.Shell.Core.Extensions
         /// <exception cref="NotSupportedException">When an item or value can't be copied.</exception>
         public static IProjectItem CloneItem(IProjectItem item)
         {
+            // a kind of folder of its own (a WFD project) is a value copied as a whole
             var folder = item as Folder;
-            if (folder != null)
+            if (folder != null && folder.GetType() == typeof(Folder))
             {
                 return folder.DeepClone();
             }
@@ -116,6 +123,10 @@ namespace ObraZo.Shell.Core.Extensions
             if (cloneable != null)
             {
                 return cloneable.Clone();
+            }
+            if (CopyValue != null)
+            {
+                return CopyValue(value);
             }
             throw new NotSupportedException(string.Format("Can't copy {0} of type {1}", value, value.GetType()));
         }

@@ -1,6 +1,8 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using DalreNix.Core;
+using DalreNix.Plugins.CommonTools;
 using DalreNix.Plugins.Data.NHibernate.ObraZo.Shell.Core.Dao;
 using DalreNix.Plugins.WFDExplorer.DataObjects.Measures.SourceMeasures;
 using DalreNix.Plugins.WFDExplorer.DataObjects.Models.Output;
@@ -8,7 +10,10 @@ using DalreNix.Plugins.WFDExplorer.DataObjects.Project;
 using DalreNix.Plugins.WFDExplorer.Forms.CaseWizard;
 using DalreNix.Plugins.WFDExplorer.Models;
 using DalreNix.Plugins.WFDExplorer.Services;
+using ObraZo.Shell.Core;
 using ObraZo.Shell.Core.Workflow;
+using ObraZo.Shell.Core.Workflow.DataItems;
+using ObraZo.Utils;
 using WFDExplorer.EcologyKnowledgeBase;
 using Xunit;
 
@@ -76,6 +81,45 @@ namespace DalreNix.Plugins.WFDExplorer.Tests
                 app.OpenProject(path);
                 Assert.Equal(2, app.Project.RootFolder.Items.OfType<WFDProject>().Single().WFDNetwork.WFDNodes.Count());
                 Assert.True(files.Errors.Length == 0, string.Join("\n", files.Errors));
+            }
+        }
+    
+        [Fact]
+        public void WfdProjectAndTextDocumentExportedToProjectFilesAreImportedBack()
+        {
+            using (var files = new TestNetwork())
+            using (var app = new DalreNixApplication { ProjectRepositoryFactory = new NHibernateProjectRepositoryFactory() })
+            {
+                app.Run();
+                var project = (WFDProject) app.DataItemInfos.Single(i => i.ValueType == typeof(WFDProject)).CreateData(app.Project.RootFolder);
+                app.Project.RootFolder.Add(project);
+                files.ImportInto(project);
+                var notes = new DataItem(new TextDocument { Name = "notes", Content = "dry summer" });
+                app.Project.RootFolder.Add(notes);
+                var exporter = app.FileExporters.OfType<ProjectItemExporter>().Single();
+                var importer = app.FileImporters.OfType<ProjectImporter>().Single();
+                importer.TargetDataDirectory = app.ProjectDataDirectory;
+
+                Assert.True(exporter.Export(project, Path.Combine(files.Directory, "wfd.dsproj")));
+                Assert.True(exporter.Export(notes, Path.Combine(files.Directory, "notes.dsproj")));
+                Assert.Same(app.Project.RootFolder, project.Parent);
+                var imported = (WFDProject) ((IEnumerable<IProjectItem>) importer.ImportItem(Path.Combine(files.Directory, "wfd.dsproj"))).Single();
+                var importedNotes = (IDataItem) ((IEnumerable<IProjectItem>) importer.ImportItem(Path.Combine(files.Directory, "notes.dsproj"))).Single();
+
+                Assert.NotSame(project, imported);
+                Assert.Equal(project.Items.Select(i => i.Name), imported.Items.Select(i => i.Name));
+                Assert.Equal(project.WFDNetwork.WFDNodes.Select(n => n.Name), imported.WFDNetwork.WFDNodes.Select(n => n.Name));
+                Assert.Equal("dry summer", ((TextDocument) importedNotes.Value).Content);
+
+                // the imported items are kept with the project
+                project.CaseFolder.Add(importedNotes);
+                app.Project.RootFolder.Add(imported);
+                var path = Path.Combine(files.Directory, "all.dsproj");
+                app.SaveProjectAs(path);
+                app.OpenProject(path);
+                var opened = app.Project.RootFolder.Items.OfType<WFDProject>().ToList();
+                Assert.Equal(opened[0].WFDNetwork.WFDNodes.Select(n => n.Name), opened[1].WFDNetwork.WFDNodes.Select(n => n.Name));
+                Assert.Equal("dry summer", ((TextDocument) opened[0].CaseFolder.DataItems.Single().Value).Content);
             }
         }
     }

@@ -30,6 +30,7 @@ namespace DalreNix.Plugins.Data.NHibernate.UserTypes
         private readonly BinaryWriter types = new BinaryWriter(new MemoryStream());
         private readonly StreamingContext streamingContext = new StreamingContext(StreamingContextStates.Persistence);
 
+        /// <param name="persistenceContext">The entities of the session; null for none.</param>
         /// <param name="getRootFields">The fields kept of a root entity.</param>
         public ObjectGraphWriter(IPersistenceContext persistenceContext, Func<object, IList<FieldInfo>> getRootFields)
         {
@@ -52,6 +53,11 @@ namespace DalreNix.Plugins.Data.NHibernate.UserTypes
         {
             foreach (var root in roots)
             {
+                // a root that is no entity (one copied) is written as the first object
+                if (!IsEntity(root))
+                {
+                    Add(root);
+                }
                 foreach (var field in getRootFields(root))
                 {
                     Collect(field.GetValue(root));
@@ -229,7 +235,7 @@ namespace DalreNix.Plugins.Data.NHibernate.UserTypes
 
         private EntityEntry GetEntityEntry(object o)
         {
-            var entry = persistenceContext.GetEntry(o);
+            var entry = persistenceContext != null ? persistenceContext.GetEntry(o) : null;
             return entry != null && (entry.Status == Status.Loaded || entry.Status == Status.ReadOnly || entry.Status == Status.Saving) ? entry : null;
         }
 

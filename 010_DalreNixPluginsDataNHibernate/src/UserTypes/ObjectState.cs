@@ -6,6 +6,7 @@ using NHibernate;
 using NHibernate.Engine;
 using ObraZo.Shell.Core;
 using ObraZo.Shell.Core.Dao;
+using ObraZo.Utils.Data;
 using DalreNix.Plugins.Data.NHibernate.ObraZo.Shell.Core.Dao;
 using DalreNix.Plugins.Data.NHibernate.ObraZo.Shell.Core.Dao.Events;
 
@@ -124,6 +125,32 @@ namespace DalreNix.Plugins.Data.NHibernate.UserTypes
                 listeners.ForEach(l => l.OnPreLoad(o, NoState, NoPropertyNames));
                 listeners.ForEach(l => l.OnPostLoad(o, null, NoPropertyNames));
             }
+        }
+
+        /// <summary>
+        /// A copy of an object as the project file keeps it, with copies of all it holds but not the
+        /// folder holding it (a project item's place is given where the copy is added); the copy has
+        /// no id yet.
+        /// </summary>
+        public static object Copy(object value)
+        {
+            var writer = new ObjectGraphWriter(null, root => ObjectGraphTypes.GetFields(root.GetType()).Where(f => !IsFolderOf(f.GetValue(root), root)).ToList());
+            writer.Collect(new[] { value });
+            var reader = new ObjectGraphReader((entityName, id) => null);
+            reader.Read(writer.Write(new object[0]));
+
+            var copy = reader.Objects[0];
+            var unique = copy as IUnique<long>;
+            if (unique != null)
+            {
+                unique.Id = 0;
+            }
+            return copy;
+        }
+
+        private static bool IsFolderOf(object folder, object item)
+        {
+            return folder is Folder && ((Folder) folder).Items.Contains(item as IProjectItem);
         }
 
         private static List<IDataAccessListener> GetDataAccessListeners(ISession session)

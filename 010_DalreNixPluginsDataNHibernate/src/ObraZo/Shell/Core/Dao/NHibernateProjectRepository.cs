@@ -28,6 +28,12 @@ namespace DalreNix.Plugins.Data.NHibernate.ObraZo.Shell.Core.Dao
         private ISession session;
         private Project project;
 
+        static NHibernateProjectRepository()
+        {
+            // the items exported to and imported from project files are copied as the files keep them
+            FolderCloneExtensions.CopyValue = ObjectState.Copy;
+        }
+
         public NHibernateProjectRepository(NHibernateSessionProvider sessionProvider)
         {
             this.sessionProvider = sessionProvider;
@@ -196,7 +202,8 @@ namespace DalreNix.Plugins.Data.NHibernate.ObraZo.Shell.Core.Dao
                 throw new InvalidOperationException(string.Format("Unable to export to file '{0}': You cannot export to the current project.", path));
             }
 
-            var folder = projectItem as Folder;
+            // a folder's items are exported; a kind of folder of its own (a WFD project) is an item
+            var folder = projectItem != null && projectItem.GetType() == typeof(Folder) ? (Folder) projectItem : null;
             Folder exportedFolder;
             try
             {
