@@ -221,6 +221,11 @@ namespace DalreNix.Plugins.Series.Forms
             {
                 CalculateRowsFromStartAndEnd();
             }
+            // nothing to add (start after end): the data stays as it is
+            if (nValuesToAdd < 1)
+            {
+                return;
+            }
 
             // Now generate the table. First capture the component values
             var componentValues = new object[Function.Components.Count];
