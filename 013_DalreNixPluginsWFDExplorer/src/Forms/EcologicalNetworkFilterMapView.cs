@@ -22,8 +22,6 @@ namespace DalreNix.Plugins.WFDExplorer.Forms
         public EcologicalNetworkFilterMapView()
         {
             InitializeComponent();
-
-            childViews.Add(mapView);
         }
 
         public IEventedList<IView> ChildViews { get { return childViews; } }
@@ -81,6 +79,7 @@ namespace DalreNix.Plugins.WFDExplorer.Forms
         private void InitializeMap()
         {
             mapView = new MapView { Dock = DockStyle.Fill };
+            childViews.Add(mapView);
             mapView.Map.Layers.Add(ecologicalNetworkFilter.MapLayer);
             // The legend tool is switched on so the filter layer's legend shows with the map.
             mapView.MapControl.GetToolByType<LegendTool>().Visible = true;

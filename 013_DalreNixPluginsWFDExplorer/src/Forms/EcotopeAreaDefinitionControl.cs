@@ -29,8 +29,7 @@ namespace DalreNix.Plugins.WFDExplorer.Forms
 
                 ecotopeAreaDefinitions = value;
                 // The definitions are projected into wrappers so the table shows only these five
-                // fields. The Select is evaluated lazily by the binding source. A null value shows
-                // an empty table.
+                // fields. A null value shows an empty table.
                 ecotopeAreaDefinitionsBindingSource.DataSource = ecotopeAreaDefinitions!=null?ecotopeAreaDefinitions.Select(ad => new EcotopeAreaDefinitionWrapper
                                                                                   {
                                                                                       Year = ad.Year,
@@ -38,7 +37,7 @@ namespace DalreNix.Plugins.WFDExplorer.Forms
                                                                                       MetricType = ad.MetricType,
                                                                                       AType = ad.AType,
                                                                                       Zone = ad.Zone
-                                                                                  }):new List<EcotopeAreaDefinitionWrapper>();
+                                                                                  }).ToList():new List<EcotopeAreaDefinitionWrapper>();
             }
         }
 

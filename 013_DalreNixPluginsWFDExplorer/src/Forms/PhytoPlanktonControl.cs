@@ -82,14 +82,14 @@ namespace DalreNix.Plugins.WFDExplorer.Forms
                                         P = ppd.P,
                                         Transparency = ppd.TransparencyType,
                                         Year = ppd.Year
-                                    });
+                                    }).ToList();
                             InitializeTableViewForPhytoPlanktonDefinitionTransparency();
                         }
                         else
                         {
                             phytoplanktonBindingSource.DataSource =
                                 phytoPlanktonDefinitions.Select(
-                                    ppd => new phytoplanktonDefinitionWrapper() { N = ppd.N, P = ppd.P, Year = ppd.Year });
+                                    ppd => new phytoplanktonDefinitionWrapper() { N = ppd.N, P = ppd.P, Year = ppd.Year }).ToList();
                             InitializeTableViewForPhytoPlanktonDefinition();
                         }
                     }

@@ -57,7 +57,7 @@ namespace DalreNix.Plugins.WFDExplorer.Importers
                 // that were in the collection before the import.
                 if (temperatures.Any(t => t.Year == importedTemperature.Year && t.Period == importedTemperature.Period))
                 {
-                    Log.ErrorFormat(Resources.TemperatureImporter_ImportTemperatures_Duplicate_temperature, importedTemperature.Value, importedTemperature.Year, importedTemperature.Period);
+                    Log.ErrorFormat(Resources.TemperatureImporter_ImportTemperatures_Duplicate_temperature, importedTemperature.Year, importedTemperature.Period);
                     continue;
                 }
 

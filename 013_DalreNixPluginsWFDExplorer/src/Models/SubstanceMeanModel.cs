@@ -257,7 +257,7 @@ namespace DalreNix.Plugins.WFDExplorer.Models
             // has no values, because averaging would otherwise divide empty series.
             if(!waterQualityCoverages.Any() || !waterQualityCoverages.All(ic => ic.Components.All(c => c.Values.Count > 0)))
             {
-                Log.ErrorFormat("The water quality spatial data are defined. Please run the water quality model first.");
+                Log.ErrorFormat("The water quality spatial data are not defined. Please run the water quality model first.");
                 Status = ActivityStatus.Failed;
                 return;
             }

@@ -97,12 +97,12 @@ namespace DalreNix.Plugins.WFDExplorer.Models
         {
             get
             {
-                if (Status == ActivityStatus.Executing)
+                if (Status == ActivityStatus.Initializing)
                 {
                     return progressText;
                 }
 
-                // Outside execution this shows the share of calculated periods, such as "75.00 %".
+                // Outside initialization this shows the share of calculated periods, such as "75.00 %".
                 // With no periods it shows 100 % to avoid dividing by zero.
                 return ((CalculationPeriods.Count == 0 ? 1d : (calculatedPeriods / CalculationPeriods.Count)).ToString("P", System.Globalization.CultureInfo.InvariantCulture));
             }

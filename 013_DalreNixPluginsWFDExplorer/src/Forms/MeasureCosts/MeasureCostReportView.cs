@@ -254,17 +254,16 @@ namespace DalreNix.Plugins.WFDExplorer.Forms.MeasureCosts
             
             if (measureCostReport.MeasureCostReportType == MeasureCostReportType.MeasureCollections)
             {
-                // Items are wrapped for display; the wrappers are created lazily each time the
-                // sequence is enumerated.
+                // Items are wrapped for display.
                 measureCollectionCostDefinitionBindingSource.DataSource =
                     measureCostReport.MeasureCollectionCostDefinitions.Select(
-                        mccd => new MeasureCollectionCostDefinitionWrapper(mccd));
+                        mccd => new MeasureCollectionCostDefinitionWrapper(mccd)).ToList();
             }
             else
             {
                 measureDefinitionCostDefinitionBindingSource.DataSource =
                     measureCostReport.MeasureDefinitionCostDefinitions.Select(
-                        mdcd => new MeasureDefinitionCostDefinitionWrapper(mdcd));
+                        mdcd => new MeasureDefinitionCostDefinitionWrapper(mdcd)).ToList();
             }
             
             measureCollectionCostDefinitionTableView.BestFitColumns(false);

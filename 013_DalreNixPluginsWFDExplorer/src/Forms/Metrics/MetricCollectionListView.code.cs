@@ -157,7 +157,7 @@ namespace DalreNix.Plugins.WFDExplorer.Forms.Metrics
             // Each metric expands into one row per class, so a collection with two metrics of five
             // classes gives ten rows.
             var metricClassWrappers =
-                selectedMetricCollection.Metrics.SelectMany(m => m.MetricClassWrappers());
+                selectedMetricCollection.Metrics.SelectMany(m => m.MetricClassWrappers()).ToList();
 
             metricsTableViewBindingSource.DataSource = metricClassWrappers;
 

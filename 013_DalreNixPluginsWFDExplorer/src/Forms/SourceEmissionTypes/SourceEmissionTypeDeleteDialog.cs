@@ -48,7 +48,7 @@ namespace DalreNix.Plugins.WFDExplorer.Forms.SourceEmissionTypes
             // ToList fixes the choices at construction, so later changes to the source list are
             // not shown.
             sourceEmissionTypesComboBox.DataSource = sourceEmissionTypes.Where(@set => @set != sourceEmissionTypeToDelete).ToList();
-            sourceEmissionTypesComboBox.DisplayMember = "UniqueName";
+            sourceEmissionTypesComboBox.DisplayMember = "UniqueDescription";
         }
 
         /// <summary>
