@@ -69,7 +69,12 @@ namespace DalreNix.Plugins.WFDExplorer.Tests
                 Assert.Equal(ActivityStatus.Done, openedCase.Status);
                 Assert.Equal(phosphorus, (double) openedQuality[openedQuality.Time.Values[0], lakes[0]], 10);
 
-                // the opened project follows its items again (a removed node leaves the measure), and is saved
+                // the opened project follows its items again (a removed node leaves the measure; the project
+                // tree hears of a new case), and is saved
+                var changes = 0;
+                ((ObraZo.Utils.Collections.INotifyCollectionChanged) app.Project).CollectionChanged += (s, e) => changes++;
+                opened.CaseFolder.Add(new CaseFactory().CreateCase(options, opened));
+                Assert.Equal(1, changes);
                 network.Remove(lakes[0]);
                 Assert.Empty(openedMeasure.SelectedObjects);
                 app.SaveProject();

@@ -82,7 +82,18 @@ namespace DalreNix.Plugins.Data.NHibernate.UserTypes
                     var key = reader.ReadString();
                     FieldInfo field;
                     fieldsByKey.TryGetValue(key, out field);
-                    SetField(root, field, ReadValue(reader));
+                    var value = ReadValue(reader);
+                    if (root != null && field != null && typeof(Delegate).IsAssignableFrom(field.FieldType))
+                    {
+                        // the handlers added while the entity was loaded (e.g. by the folder holding it) stay
+                        var handlers = (Delegate) field.GetValue(root);
+                        foreach (var handler in value != null ? ((Delegate) value).GetInvocationList() : new Delegate[0])
+                        {
+                            handlers = Delegate.Remove(handlers, handler);
+                        }
+                        value = Delegate.Combine(handlers, (Delegate) value);
+                    }
+                    SetField(root, field, value);
                 }
                 if (root == null)
                 {

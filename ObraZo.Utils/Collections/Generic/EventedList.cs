@@ -79,9 +79,9 @@ namespace ObraZo.Utils.Collections.Generic
                 {
                     return;
                 }
+                Subscribe(value);
                 list[index] = value;
                 Unsubscribe(oldItem);
-                Subscribe(value);
                 OnCollectionChanged(args);
             }
         }
