@@ -31,8 +31,18 @@ namespace ObraZo.Controls.Swf.Table
             get { return data; }
             set
             {
+                var bindingSource = data as BindingSource;
+                if (bindingSource != null)
+                {
+                    bindingSource.DataSourceChanged -= BindingSourceDataSourceChanged;
+                }
                 data = value;
                 dataGridView.DataSource = value;
+                bindingSource = data as BindingSource;
+                if (bindingSource != null)
+                {
+                    bindingSource.DataSourceChanged += BindingSourceDataSourceChanged;
+                }
             }
         }
 
@@ -43,6 +53,19 @@ namespace ObraZo.Controls.Swf.Table
         public int RowCount
         {
             get { return dataGridView.RowCount; }
+        }
+
+        /// <summary>
+        /// The grid finds the members its columns show when it binds (under Mono): bound while
+        /// the binding source held no list, it is bound again once the source gets one.
+        /// </summary>
+        private void BindingSourceDataSourceChanged(object sender, System.EventArgs e)
+        {
+            if (((BindingSource) sender).DataSource != null)
+            {
+                dataGridView.DataSource = null;
+                dataGridView.DataSource = data;
+            }
         }
 
         public void EnsureVisible(object item)

@@ -19,6 +19,7 @@ namespace ObraZo.Controls.Swf.Table
         private Func<TableViewCellStyle, bool> displayCellFilter;
         private Func<TableViewCell, object, Tuple> inputValidator;
         private bool cellFiltersHooked;
+        private bool refreshingData;
 
         /// <summary>
         /// Cells for which the filter is true can not be edited.
@@ -166,7 +167,8 @@ namespace ObraZo.Controls.Swf.Table
         }
 
         /// <summary>
-        /// Shows the current values of the data (after it changed without telling the table).
+        /// Shows the current values of the data (after it changed without telling the table). The
+        /// rows are made again meanwhile: the focused row changes only if it shows another object.
         /// </summary>
         public void RefreshData()
         {
@@ -174,18 +176,31 @@ namespace ObraZo.Controls.Swf.Table
             {
                 return;
             }
-            var bindingSource = Data as BindingSource;
-            if (bindingSource != null)
+            var focusedRowObject = CurrentFocusedRowObject;
+            refreshingData = true;
+            try
             {
-                bindingSource.ResetBindings(false);
-            }
-            else if (Data != null && BindingContext != null)
-            {
-                var currencyManager = BindingContext[Data] as CurrencyManager;
-                if (currencyManager != null)
+                var bindingSource = Data as BindingSource;
+                if (bindingSource != null)
                 {
-                    currencyManager.Refresh();
+                    bindingSource.ResetBindings(false);
                 }
+                else if (Data != null && BindingContext != null)
+                {
+                    var currencyManager = BindingContext[Data] as CurrencyManager;
+                    if (currencyManager != null)
+                    {
+                        currencyManager.Refresh();
+                    }
+                }
+            }
+            finally
+            {
+                refreshingData = false;
+            }
+            if (!ReferenceEquals(focusedRowObject, CurrentFocusedRowObject) && FocusedRowChanged != null)
+            {
+                FocusedRowChanged(this, EventArgs.Empty);
             }
             Grid.Refresh();
         }

@@ -15,6 +15,8 @@ namespace ObraZo.Controls.Swf.Table
     /// </summary>
     public partial class TableView : ITableView, ISupportInitialize
     {
+        private const string NewRowText = "Click here to add a new row";
+
         private bool showRowNumbers;
         private bool allowColumnSorting = true;
         private int headerHeight = -1;
@@ -51,8 +53,9 @@ namespace ObraZo.Controls.Swf.Table
         }
 
         /// <summary>
-        /// Rows may be added (by pasting rows with new keys); the table shows no new-row line, as
-        /// Mono fails on it when the rows are replaced.
+        /// Rows may be added: a click on the new-row line below the rows adds one (where the data
+        /// can add rows), as does pasting rows with new keys. The line is the table's own: the
+        /// grid's new row fails under Mono on bound data.
         /// </summary>
         public bool AllowAddNewRow { get; set; }
 
@@ -322,6 +325,59 @@ namespace ObraZo.Controls.Swf.Table
             return bindingList.Count - 1;
         }
 
+        private bool CanAddNewRow
+        {
+            get
+            {
+                var bindingList = Data as IBindingList;
+                return AllowAddNewRow && !ReadOnly && bindingList != null && bindingList.AllowNew;
+            }
+        }
+
+        /// <summary>
+        /// The new-row line, below the last row; empty while the last row is scrolled out of view.
+        /// </summary>
+        private Rectangle GetNewRowLineBounds()
+        {
+            var top = Grid.ColumnHeadersVisible ? Grid.ColumnHeadersHeight : 0;
+            if (Grid.RowCount > 0)
+            {
+                var lastRow = Grid.GetRowDisplayRectangle(Grid.RowCount - 1, false);
+                if (lastRow.Height == 0)
+                {
+                    return Rectangle.Empty;
+                }
+                top = lastRow.Bottom;
+            }
+            return new Rectangle(0, top, Grid.ClientSize.Width, Grid.RowTemplate.Height);
+        }
+
+        private void GridPaintNewRowLine(object sender, PaintEventArgs e)
+        {
+            if (CanAddNewRow)
+            {
+                TextRenderer.DrawText(e.Graphics, NewRowText, Font, GetNewRowLineBounds(), SystemColors.GrayText, TextFormatFlags.VerticalCenter | TextFormatFlags.Left);
+            }
+        }
+
+        /// <summary>
+        /// A click on the new-row line adds a row and edits its first editable cell.
+        /// </summary>
+        private void GridMouseClickNewRowLine(object sender, MouseEventArgs e)
+        {
+            if (e.Button != MouseButtons.Left || !CanAddNewRow || !GetNewRowLineBounds().Contains(e.Location) || !Grid.EndEdit())
+            {
+                return;
+            }
+            var rowIndex = GetRowIndexByDataSourceIndex(AddNewRow());
+            var column = Grid.Columns.Cast<DataGridViewColumn>().Where(c => c.Visible && !c.ReadOnly).OrderBy(c => c.DisplayIndex).FirstOrDefault();
+            if (column != null && rowIndex < Grid.RowCount)
+            {
+                Grid.CurrentCell = Grid[column.Index, rowIndex];
+                Grid.BeginEdit(true);
+            }
+        }
+
         /// <summary>
         /// Replaces the columns bound to the data by columns of the table's own, which binding the
         /// data again (when the table is put on a form) leaves in place.
@@ -330,23 +386,7 @@ namespace ObraZo.Controls.Swf.Table
         {
             foreach (var column in Grid.Columns.Cast<DataGridViewColumn>().Where(c => c.IsDataBound).ToList())
             {
-                DataGridViewColumn kept = column is DataGridViewCheckBoxColumn ? (DataGridViewColumn) new DataGridViewCheckBoxColumn() : new DataGridViewTextBoxColumn();
-                kept.Name = column.Name;
-                kept.DataPropertyName = column.DataPropertyName;
-                kept.HeaderText = column.HeaderText;
-                kept.ValueType = column.ValueType;
-                kept.ReadOnly = column.ReadOnly;
-                kept.Visible = column.Visible;
-                kept.SortMode = column.SortMode;
-                kept.Tag = column.Tag;
-                var index = column.Index;
-                Grid.Columns.Remove(column);
-                Grid.Columns.Insert(index, kept);
-                var tableViewColumn = kept.Tag as TableViewColumn;
-                if (tableViewColumn != null)
-                {
-                    tableViewColumn.GridColumn = kept;
-                }
+                TableViewColumn.Replace(column, column is DataGridViewCheckBoxColumn ? (DataGridViewColumn) new DataGridViewCheckBoxColumn() : new DataGridViewTextBoxColumn());
             }
         }
 
@@ -366,7 +406,7 @@ namespace ObraZo.Controls.Swf.Table
                                                  };
             dataGridView.CurrentCellChanged += (s, e) =>
                                                    {
-                                                       if (FocusedRowChanged != null)
+                                                       if (FocusedRowChanged != null && !refreshingData)
                                                        {
                                                            FocusedRowChanged(this, EventArgs.Empty);
                                                        }
@@ -380,9 +420,13 @@ namespace ObraZo.Controls.Swf.Table
                                                  };
             dataGridView.DataBindingComplete += (s, e) =>
                                                     {
-                                                        foreach (DataGridViewColumn column in dataGridView.Columns)
+                                                        foreach (var column in dataGridView.Columns.Cast<DataGridViewColumn>().ToList())
                                                         {
                                                             column.SortMode = AllowColumnSorting ? DataGridViewColumnSortMode.Automatic : DataGridViewColumnSortMode.NotSortable;
+                                                            if (column.ValueType == null && !string.IsNullOrEmpty(column.DataPropertyName))
+                                                            {
+                                                                SetMemberType(column);
+                                                            }
                                                         }
                                                     };
             dataGridView.CellFormatting += GridCellFormatting;
@@ -390,7 +434,22 @@ namespace ObraZo.Controls.Swf.Table
             dataGridView.RowValidating += GridRowValidating;
             dataGridView.RowPostPaint += GridRowPostPaint;
             dataGridView.KeyDown += GridKeyDown;
+            dataGridView.Paint += GridPaintNewRowLine;
+            dataGridView.MouseClick += GridMouseClickNewRowLine;
             dataGridView.DataError += (s, e) => e.ThrowException = false;
+        }
+
+        /// <summary>
+        /// A column added before its data gets the type of the member it shows, so typed values
+        /// are converted to it; a yes/no member is shown by check boxes.
+        /// </summary>
+        private void SetMemberType(DataGridViewColumn column)
+        {
+            column.ValueType = GetMemberType(column.DataPropertyName);
+            if (column.ValueType == typeof(bool) && column is DataGridViewTextBoxColumn)
+            {
+                TableViewColumn.Replace(column, new DataGridViewCheckBoxColumn { ValueType = typeof(bool) });
+            }
         }
 
         private void GridCellFormatting(object sender, DataGridViewCellFormattingEventArgs e)
