@@ -8,11 +8,15 @@ using DalreNix.Core;
 using DalreNix.Gui;
 using DalreNix.Plugins.WFDExplorer.DataObjects.Network.Branches;
 using DalreNix.Plugins.WFDExplorer.DataObjects.Network.Nodes;
+using DalreNix.Plugins.WFDExplorer.DataObjects.Measures;
+using DalreNix.Plugins.WFDExplorer.DataObjects.Measures.SourceMeasures;
+using DalreNix.Plugins.WFDExplorer.DataObjects.Metrics;
 using DalreNix.Plugins.WFDExplorer.DataObjects.Project;
 using DalreNix.Plugins.WFDExplorer.Forms;
 using DalreNix.Plugins.WFDExplorer.Forms.CaseWizard;
 using DalreNix.Plugins.WFDExplorer.Forms.Tools;
 using DalreNix.Plugins.WFDExplorer.Exporters;
+using DalreNix.Plugins.WFDExplorer.Importers;
 using DalreNix.Plugins.WFDExplorer.Models;
 using DalreNix.Plugins.WFDExplorer.Services;
 using DalreNix.Plugins.WFDExplorer.Tests;
@@ -21,6 +25,7 @@ using DalreNix.Plugins.ProjectExplorer;
 using GeoAPI.Geometries;
 using ObraZo.Controls;
 using ObraZo.Controls.Swf;
+using ObraZo.Controls.Swf.Table;
 using ObraZo.Shell.Core.Workflow;
 using Xunit;
 
@@ -164,11 +169,97 @@ namespace DalreNix.Plugins.WFDExplorer.Gui.Tests
             }
         }
 
+        [Fact]
+        public void MetricCollectionAndMeasureAddedInTheNewRowsOfTheirViewsAreUsedByACaseRun()
+        {
+            using (var files = new TestNetwork())
+            using (var application = new DalreNixApplication())
+            using (var gui = new DalreNixGui(application))
+            {
+                gui.Run();
+                var project = AddWfdProject(gui);
+                project.WorkingDirectory = files.Directory;
+                files.ImportInto(project);
+
+                Assert.True(gui.CommandHandler.OpenView(project.MetricCollections));
+                var collections = (TableView) GetField(gui.DocumentViews.ActiveView, "metricCollectionsTableView");
+                ClickNewRowLine(collections);
+                collections.SetCellText(0, 0, "Targets");
+                var metrics = project.MetricCollections.Single();
+                Assert.Equal("Targets", metrics.Name);
+                MetricImporter.ImportMetrics(files.Write("metrics.csv", "NodeId;Variable;Class;Lower;Upper", "S1;P;1;0;0.05", "S1;P;2;0.05;"),
+                                             project.WFDNetwork, project.KnowledgeBaseModel.SupportedControlVariables, metrics);
+
+                Assert.True(gui.CommandHandler.OpenView(project.MeasureDefinitionsTreeViewItem));
+                var view = gui.DocumentViews.ActiveView;
+                var measures = (TableView) GetField(GetField(view, "measureTableControl"), "tableView1");
+                ClickNewRowLine(measures);
+                measures.SetCellText(0, 2, "Point source measure");
+                var measure = (PointSourceMeasureDefinition) project.MeasureDefinitions.Single();
+                var plant = project.WFDNetwork.SurfaceWaterUnits.First().PointSources.Single();
+                measure.SourceEmissionType = plant.SourceEmissionType;
+                measure.SelectedObjects.Add(plant);
+                // a rule in the new-row line of the measure's rule table, on the first substance (P)
+                var rules = (TableView) GetField(GetField(view, "sourceMeasureDefinitionControl"), "tableView1");
+                ClickNewRowLine(rules);
+                rules.SetCellText(0, 1, "80");
+                Assert.Equal(1, rules.RowCount);
+                Assert.Equal(80f, measure.Rules.Single().Value);
+
+                var plan = new MeasureCollection(new IMeasureDefinition[] { measure }) { Name = "Plan" };
+                project.MeasureDefinitions.Add(plan);
+                var options = new CaseBuildOptions { CaseType = CaseType.Substances, Years = { [0] = 2015 }, MetricCollectionList = { metrics },
+                                                     CasePeriods = PeriodFactory.YearPeriodList(project.PeriodDefinitionSet.PeriodDefinitions) };
+                options.Substances.Add(project.KnowledgeBaseModel.SupportedControlVariables.OfType<global::WFDExplorer.EcologyKnowledgeBase.ISubstance>().First(s => s.Name == "P"));
+                var wfdCase = new CaseFactory().CreateCase(options, project);
+                wfdCase.AddMeasureCollection(plan);
+                wfdCase.Initialize();
+                wfdCase.Execute();
+
+                Assert.Equal(ActivityStatus.Done, wfdCase.Status);
+                var phosphorusClass = wfdCase.Models.OfType<MetricModel>().Single().OutputCoverages.Cast<DataObjects.Models.Output.WFDNetworkCoverage>().Single(c => c.WFDVariable.Name == "P");
+                Assert.InRange((double) phosphorusClass[project.WFDNetwork.SurfaceWaterUnits.First()], 1, 2);
+                Assert.True(files.Errors.Length == 0, string.Join("\n", files.Errors));
+                gui.MainWindow.Close();
+            }
+        }
+
+        [Fact]
+        public void MetricsViewShowsTheClassesOfTheImportedMetrics()
+        {
+            using (var files = new TestNetwork())
+            using (var application = new DalreNixApplication())
+            using (var gui = new DalreNixGui(application))
+            {
+                gui.Run();
+                var project = AddWfdProject(gui);
+                files.ImportInto(project);
+                var metrics = new MetricCollection { Name = "Targets" };
+                project.MetricCollections.Add(metrics);
+                MetricImporter.ImportMetrics(files.Write("metrics.csv", "NodeId;Variable;Class;Lower;Upper", "S1;P;1;0;0.05", "S1;P;2;0.05;"),
+                                             project.WFDNetwork, project.KnowledgeBaseModel.SupportedControlVariables, metrics);
+
+                Assert.True(gui.CommandHandler.OpenView(project.MetricCollections));
+                Assert.Equal(2, ((TableView) GetField(gui.DocumentViews.ActiveView, "metricsTableView")).RowCount);
+                gui.MainWindow.Close();
+            }
+        }
+
         private static WFDProject AddWfdProject(DalreNixGui gui)
         {
             var folder = gui.Application.Project.RootFolder;
             gui.CommandHandler.AddNewItem(folder, gui.Application.DataItemInfos.Single(i => i.ValueType == typeof(WFDProject)));
             return folder.Items.OfType<WFDProject>().Single();
+        }
+
+        /// <summary>
+        /// Clicks the new-row line below the rows of the table.
+        /// </summary>
+        private static void ClickNewRowLine(TableView table)
+        {
+            var grid = (DataGridView) GetField(table, "dataGridView");
+            var top = grid.RowCount > 0 ? grid.GetRowDisplayRectangle(grid.RowCount - 1, false).Bottom : grid.ColumnHeadersHeight;
+            typeof(Control).GetMethod("OnMouseClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(grid, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 5, top + 5, 0) });
         }
 
         private static void Click(Control parent, string text)

@@ -298,10 +298,11 @@ namespace ObraZo.Controls.Swf.Table
 
         /// <summary>
         /// Sets the value of a cell from its text: an item of the column's combo box editor, else
-        /// the text converted to the type of the column.
+        /// the text converted to the type of the column. An edit going on is ended first.
         /// </summary>
         public void SetCellText(int rowIndex, int columnIndex, string text)
         {
+            Grid.EndEdit();
             Grid[columnIndex, rowIndex].Value = Parse(Grid.Columns[columnIndex], text);
             Grid.EndEdit();
         }
