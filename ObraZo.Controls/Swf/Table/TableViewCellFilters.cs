@@ -168,7 +168,8 @@ namespace ObraZo.Controls.Swf.Table
 
         /// <summary>
         /// Shows the current values of the data (after it changed without telling the table). The
-        /// rows are made again meanwhile: the focused row changes only if it shows another object.
+        /// rows are made again meanwhile: the focused row changes only if it shows another object,
+        /// and the current cell stays.
         /// </summary>
         public void RefreshData()
         {
@@ -177,6 +178,7 @@ namespace ObraZo.Controls.Swf.Table
                 return;
             }
             var focusedRowObject = CurrentFocusedRowObject;
+            var currentCell = Grid.CurrentCell != null ? Grid.CurrentCell.ColumnIndex : -1;
             refreshingData = true;
             try
             {
@@ -192,6 +194,10 @@ namespace ObraZo.Controls.Swf.Table
                     {
                         currencyManager.Refresh();
                     }
+                }
+                if (currentCell >= 0 && Grid.CurrentCell != null && Grid.CurrentCell.ColumnIndex != currentCell && currentCell < Grid.ColumnCount)
+                {
+                    Grid.CurrentCell = Grid[currentCell, Grid.CurrentCell.RowIndex];
                 }
             }
             finally
