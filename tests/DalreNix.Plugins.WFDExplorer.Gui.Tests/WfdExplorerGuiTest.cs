@@ -399,6 +399,25 @@ namespace DalreNix.Plugins.WFDExplorer.Gui.Tests
             }
         }
 
+        [Fact]
+        public void DeleteKeyOnACellOfTheSourceEmissionTypesTableDeletesItsType()
+        {
+            using (var application = new DalreNixApplication())
+            using (var gui = new DalreNixGui(application))
+            {
+                gui.Run();
+                var project = AddWfdProject(gui);
+                Assert.True(gui.CommandHandler.OpenView(project.SourceEmissionTypes));
+                var grid = (DataGridView) GetField(GetField(gui.DocumentViews.ActiveView, "sourceEmissionTypesTableView"), "dataGridView");
+                grid.CurrentCell = grid[1, grid.RowCount - 1];
+                typeof(Control).GetMethod("OnKeyDown", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(grid, new object[] { new KeyEventArgs(Keys.Delete) });
+
+                Assert.Equal(6, project.SourceEmissionTypes.Count);
+                Assert.DoesNotContain(project.SourceEmissionTypes, t => t.Name == "Other");
+                gui.MainWindow.Close();
+            }
+        }
+
         private static WFDProject AddWfdProject(DalreNixGui gui)
         {
             var folder = gui.Application.Project.RootFolder;

@@ -524,6 +524,16 @@ namespace ObraZo.Controls.Swf.Table
                 PasteController.PasteLines(Clipboard.GetText().Split('\n'));
                 e.Handled = true;
             }
+            // Selected cells select no rows of the grid, so Delete removes the rows of the selected cells.
+            var bindingList = Data as IBindingList;
+            if (e.KeyCode == Keys.Delete && AllowDeleteRow && !ReadOnly && !RowSelect && bindingList != null && bindingList.AllowRemove)
+            {
+                foreach (var item in SelectedRowsIndices.Select(i => Grid.Rows[i].DataBoundItem).ToList())
+                {
+                    bindingList.Remove(item);
+                }
+                e.Handled = true;
+            }
         }
 
         private static string Format(TableViewColumn column, object value)
