@@ -399,6 +399,29 @@ namespace DalreNix.Plugins.WFDExplorer.Gui.Tests
             }
         }
 
+        [Fact]
+        public void AMeasureAddedKeepsTheSelectionOfTheProjectTree()
+        {
+            using (var application = new DalreNixApplication())
+            using (var gui = new DalreNixGui(application))
+            {
+                gui.Run();
+                var project = AddWfdProject(gui);
+                var treeView = gui.Plugins.OfType<ProjectExplorerGuiPlugin>().Single().ProjectTreeView.TreeView;
+                var folderNode = (TreeNode) treeView.GetNodeByTag(project.GetAllItemsRecursive().OfType<Folder>().Single(f => f.Name == "Measures"), false);
+                folderNode.Expand();
+                treeView.SelectedNode = (ITreeNode) folderNode.Nodes[0];
+                var selection = gui.Selection;
+
+                // the tree follows the change, its nodes of the measures made anew
+                project.MeasureDefinitions.Add(new PointSourceMeasureDefinition { Name = "Dephosphatation" });
+                treeView.Refresh();
+
+                Assert.Same(selection, gui.Selection);
+                gui.MainWindow.Close();
+            }
+        }
+
         private static WFDProject AddWfdProject(DalreNixGui gui)
         {
             var folder = gui.Application.Project.RootFolder;

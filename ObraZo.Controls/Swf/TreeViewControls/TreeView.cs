@@ -21,6 +21,7 @@ namespace ObraZo.Controls.Swf.TreeViewControls
         private readonly Dictionary<Image, string> imageKeys = new Dictionary<Image, string>();
         private object data;
         private bool refreshPending;
+        private bool refreshing;
 
         public TreeView()
         {
@@ -93,18 +94,37 @@ namespace ObraZo.Controls.Swf.TreeViewControls
         {
             refreshPending = false;
             BeginUpdate();
+            refreshing = true;
+            var selected = base.SelectedNode;
             try
             {
                 foreach (var node in base.Nodes.OfType<TreeNode>().ToList())
                 {
                     RefreshNode(node);
                 }
+                if (selected != null && selected.TreeView == null)
+                {
+                    base.SelectedNode = null;
+                }
             }
             finally
             {
+                refreshing = false;
                 EndUpdate();
             }
             base.Refresh();
+        }
+
+        /// <summary>
+        /// A selected node the tree replaces while it follows a change of the data leaves no node
+        /// selected, and no other node is announced as selected: the selection stays what it was.
+        /// </summary>
+        protected override void OnAfterSelect(TreeViewEventArgs e)
+        {
+            if (!refreshing)
+            {
+                base.OnAfterSelect(e);
+            }
         }
 
         internal string GetImageKey(Image image)
