@@ -18,6 +18,7 @@ namespace ObraZo.Controls.Swf
         public FileSystemTreeView()
         {
             SearchPattern = "*.*";
+            CheckBoxes = true;
             NodePresenters.Add(new ComputerNodePresenter());
             NodePresenters.Add(new DirectoryNodePresenter(this));
             NodePresenters.Add(new FileNodePresenter());

@@ -28,6 +28,7 @@ namespace DalreNix.Plugins.SharpMapGis.Gui.Tests
                     wizard.Show();
                     Controls.Click(wizard, "Next >");
                     var filesTree = Controls.Find<FileSystemTreeView>(wizard, t => true);
+                    Assert.True(((TreeView) filesTree).CheckBoxes);
                     filesTree.ExpandTo(folder);
                     foreach (var node in ((TreeView) filesTree).SelectedNode.Nodes.Cast<TreeNode>())
                     {
