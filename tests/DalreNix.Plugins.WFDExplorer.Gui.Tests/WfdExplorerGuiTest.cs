@@ -12,6 +12,7 @@ using DalreNix.Gui.Forms.PluginDialog;
 using DalreNix.Plugins.CommonTools.Gui;
 using DalreNix.Plugins.SharpMapGis.Gui;
 using DalreNix.Plugins.SharpMapGis.Forms;
+using DalreNix.Plugins.WFDExplorer.DataObjects.Ecology;
 using DalreNix.Plugins.WFDExplorer.DataObjects.Network.Branches;
 using DalreNix.Plugins.WFDExplorer.DataObjects.Network.Nodes;
 using DalreNix.Plugins.WFDExplorer.DataObjects.Project;
@@ -437,6 +438,27 @@ namespace DalreNix.Plugins.WFDExplorer.Gui.Tests
                 treeView.Refresh();
 
                 Assert.Same(selection, gui.Selection);
+                gui.MainWindow.Close();
+            }
+        }
+
+        [Fact]
+        public void CalculationMethodChosenInTheNodeEditorIsStoredInTheUnit()
+        {
+            using (var files = new TestNetwork())
+            using (var application = new DalreNixApplication())
+            using (var gui = new DalreNixGui(application))
+            {
+                gui.Run();
+                var project = AddWfdProject(gui);
+                files.ImportInto(project);
+                var unit = project.WFDNetwork.SurfaceWaterUnits.First();
+                Assert.True(gui.CommandHandler.OpenView(unit));
+
+                var editor = (WFDNodeEditorView) gui.DocumentViews.ActiveView;
+                // the method chosen is pushed to the unit, not lost to a rebuild of the editor
+                ((ComboBox) GetField(editor, "comboBoxCalculationMethod")).SelectedIndex = 1;
+                Assert.Equal(EcologyCalculationMethod.Ecotopes, unit.EcologyCalculationMethod);
                 gui.MainWindow.Close();
             }
         }

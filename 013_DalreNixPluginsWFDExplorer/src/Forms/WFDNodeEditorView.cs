@@ -895,12 +895,13 @@ namespace DalreNix.Plugins.WFDExplorer.Forms
         }
 
         /// <summary>
-        /// Forces validation of the child controls when the method changes, so the bound value is
-        /// pushed to the node.
+        /// Pushes the chosen method to the node at once. Only this binding is written: validating all
+        /// children writes every bound value (under Mono even unchanged ones), and each write rebuilds
+        /// the editor from the node, which loses the choice and sets the combo box again.
         /// </summary>
         private void ComboBoxCalculationMethodSelectedValueChanged(object sender, EventArgs e)
         {
-            ValidateChildren();
+            comboBoxCalculationMethod.DataBindings["SelectedValue"]?.WriteValue();
         }
 
         /// <summary>
