@@ -394,6 +394,15 @@ namespace DalreNix.Plugins.WFDExplorer.Forms
 
         private void ClearBindings()
         {
+            // Mono leaves a removed binding on its control's Validating event, from where it would go
+            // on writing to the node (each write rebuilding the editor); a binding that never updates
+            // its source writes nothing.
+            foreach (var binding in new Control[] { textBoxTag, textBoxName, textBoxId, textBoxHorizonSurf, textBoxVol, comboBoxCalculationMethod, labelWaterBodyNameResult }
+                .SelectMany(c => c.DataBindings.Cast<System.Windows.Forms.Binding>()))
+            {
+                binding.DataSourceUpdateMode = DataSourceUpdateMode.Never;
+            }
+
             textBoxTag.DataBindings.Clear();
             textBoxName.DataBindings.Clear();
             textBoxId.DataBindings.Clear();
