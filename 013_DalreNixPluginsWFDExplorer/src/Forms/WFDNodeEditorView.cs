@@ -394,6 +394,15 @@ namespace DalreNix.Plugins.WFDExplorer.Forms
 
         private void ClearBindings()
         {
+            // Mono leaves a removed binding on its control's Validating event, from where it would go
+            // on writing to the node (each write rebuilding the editor); a binding that never updates
+            // its source writes nothing.
+            foreach (var binding in new Control[] { textBoxTag, textBoxName, textBoxId, textBoxHorizonSurf, textBoxVol, comboBoxCalculationMethod, labelWaterBodyNameResult }
+                .SelectMany(c => c.DataBindings.Cast<System.Windows.Forms.Binding>()))
+            {
+                binding.DataSourceUpdateMode = DataSourceUpdateMode.Never;
+            }
+
             textBoxTag.DataBindings.Clear();
             textBoxName.DataBindings.Clear();
             textBoxId.DataBindings.Clear();
@@ -895,12 +904,13 @@ namespace DalreNix.Plugins.WFDExplorer.Forms
         }
 
         /// <summary>
-        /// Forces validation of the child controls when the method changes, so the bound value is
-        /// pushed to the node.
+        /// Pushes the chosen method to the node at once. Only this binding is written: validating all
+        /// children writes every bound value (under Mono even unchanged ones), and each write rebuilds
+        /// the editor from the node, which loses the choice and sets the combo box again.
         /// </summary>
         private void ComboBoxCalculationMethodSelectedValueChanged(object sender, EventArgs e)
         {
-            ValidateChildren();
+            comboBoxCalculationMethod.DataBindings["SelectedValue"]?.WriteValue();
         }
 
         /// <summary>
