@@ -5,6 +5,7 @@ using System.Linq;
 using System.Threading;
 using ObraZo.Functions.Filters;
 using ObraZo.Functions.Generic;
+using ObraZo.Utils.Collections;
 
 namespace ObraZo.Functions.Binding
 {
@@ -13,7 +14,8 @@ namespace ObraZo.Functions.Binding
     /// (row-major), one column per argument and per component, named by their DisplayName. Edits of
     /// cells are written into the function; new rows get the next value of the (only) argument,
     /// removed rows take their argument value out of the function. When the values of the function
-    /// change the rows are read again, on the thread of SynchronizeInvoke when it is set.
+    /// change, or the values of its value filters move (e.g. the time of a time-filtered function),
+    /// the rows are read again, on the thread of SynchronizeInvoke when it is set.
     /// </summary>
     public class FunctionBindingList : BindingList<FunctionBindingListRow>, ITypedList
     {
@@ -33,6 +35,10 @@ namespace ObraZo.Functions.Binding
             AllowNew = function.IsEditable && function.Arguments.Count == 1;
             AllowRemove = function.IsEditable && function.Arguments.Count == 1;
             function.ValuesChanged += FunctionValuesChanged;
+            foreach (var filterValues in function.Filters.OfType<IVariableValueFilter>().Select(f => f.Values).OfType<INotifyCollectionChanged>())
+            {
+                filterValues.CollectionChanged += (sender, e) => FunctionValuesChanged(sender, null);
+            }
             Fill();
         }
 

@@ -60,6 +60,30 @@ namespace DalreNix.Plugins.SharpMapGis.Gui.Tests
         }
 
         [Fact]
+        public void AMaxEditedInTheThemeEditorsTableChangesTheBoundOfTheClass()
+        {
+            var layer = CreatePointLayerWithDepths(1, 2, 3, 4, 5, 6, 7, 8, 9);
+            using (var dialog = new LayerPropertiesEditorDialog { Layer = layer })
+            {
+                dialog.Show();
+                Controls.Find<ComboBox>(dialog, c => c.Items.Contains(ThemeType.Quantity)).SelectedItem = ThemeType.Quantity;
+                Controls.Find<NumericUpDown>(dialog, n => n.Name == "classes").Value = 2;
+                Controls.Find<ComboBox>(dialog, c => c.Items.Contains("Histogram")).SelectedItem = "Histogram";
+                Controls.Click(dialog, "Generate");
+                var grid = Controls.Find<DataGridView>(dialog, g => true);
+                grid.CurrentCell = grid.Rows[0].Cells["MaxColumn"];
+                grid.BeginEdit(true);
+                grid.EditingControl.Text = "4";
+                grid.EndEdit();
+                Application.DoEvents();
+                Controls.Click(dialog, "OK");
+            }
+
+            var intervals = ((QuantityTheme) layer.Theme).ThemeItems.Cast<QuantityThemeItem>().Select(i => new[] { i.Interval.Min, i.Interval.Max });
+            Assert.Equal(new[] { new[] { 1.0, 4.0 }, new[] { 5.0, 9.0 } }, intervals);
+        }
+
+        [Fact]
         public void PropertyGridShowsAPolygonLayerWithItsPolygonPanelThatSetsItsStyle()
         {
             var layer = new VectorLayer("areas") { Style = new VectorStyle { GeometryType = typeof(IPolygon) } };

@@ -171,7 +171,14 @@ namespace DalreNix.Plugins.SharpMapGis.Gui.Forms.LayerPropertiesEditor
             // still enabled.
             if (dataMember == null) return;
 
-            themeItemsBindingSource.DataMember = dataMember;
+            if (themeItemsBindingSource.DataMember != dataMember)
+            {
+                themeItemsBindingSource.DataMember = dataMember;
+                // Under Mono the grid keeps the column mapping of the list it was bound to first;
+                // bound anew, its columns read the members of the new theme items.
+                dataGridViewSymbology.DataSource = null;
+                dataGridViewSymbology.DataSource = themeItemsBindingSource;
+            }
 
             bindingSource.ResetBindings(true);
 

@@ -23,6 +23,24 @@ namespace SharpMap.Rendering.Thematics
 
         public virtual Interval Interval { get; set; }
 
+        /// <summary>
+        /// Lower bound of the interval; set, it makes a new interval with the same upper bound.
+        /// </summary>
+        public virtual double Min
+        {
+            get { return Interval.Min; }
+            set { Interval = new Interval(value, Interval.Max); }
+        }
+
+        /// <summary>
+        /// Upper bound of the interval; set, it makes a new interval with the same lower bound.
+        /// </summary>
+        public virtual double Max
+        {
+            get { return Interval.Max; }
+            set { Interval = new Interval(Interval.Min, value); }
+        }
+
         public override string Range
         {
             get
