@@ -27,6 +27,7 @@ namespace DalreNix.Plugins.SharpMapGis.Gui.Tests
             using (var dialog = new LayerPropertiesEditorDialog { Layer = layer })
             {
                 dialog.Show();
+                Assert.Equal("depth", Controls.Find<ComboBox>(dialog, c => c.Name == "comboBoxAttributes").Text);
                 Controls.Find<ComboBox>(dialog, c => c.Items.Contains(ThemeType.Quantity)).SelectedItem = ThemeType.Quantity;
                 Controls.Find<NumericUpDown>(dialog, n => n.Name == "classes").Value = 3;
                 Controls.Click(dialog, "Generate");

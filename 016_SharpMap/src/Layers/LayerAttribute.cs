@@ -100,6 +100,20 @@ namespace SharpMap.Layers
             return IsNumerical ? AttributeValues.Select(Convert.ToDouble).Where(v => !double.IsNaN(v)) : Enumerable.Empty<double>();
         }
 
+        /// <summary>
+        /// The same attribute of the same layer, also when the list of attributes is made anew.
+        /// </summary>
+        public override bool Equals(object obj)
+        {
+            var other = obj as LayerAttribute;
+            return other != null && ReferenceEquals(other.layer, layer) && other.AttributeName == AttributeName;
+        }
+
+        public override int GetHashCode()
+        {
+            return AttributeName != null ? AttributeName.GetHashCode() : 0;
+        }
+
         private ObraZo.Functions.IVariable GetComponent()
         {
             var coverageLayer = layer as ICoverageLayer;

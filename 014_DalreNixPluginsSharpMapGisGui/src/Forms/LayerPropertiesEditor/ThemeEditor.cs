@@ -93,6 +93,8 @@ namespace DalreNix.Plugins.SharpMapGis.Gui.Forms.LayerPropertiesEditor
         private void InitializeControls()
         {
             bindingSource.DataSource = themeEditorController;
+            // Under Mono the member is lost while the designer code binds the combo box first.
+            layerAttributesBindingSource.DataMember = "LayerAttributes";
             comboBoxMode.Items.AddRange(intervalDictionary.Keys.ToArray());
             comboBoxColorBlend.Items.AddRange(ThemeEditorController.StandardColorBlends.ToArray());
             comboBoxColorBlend.SelectedIndex = 0;
