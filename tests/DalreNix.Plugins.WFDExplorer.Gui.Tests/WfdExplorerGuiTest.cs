@@ -463,6 +463,28 @@ namespace DalreNix.Plugins.WFDExplorer.Gui.Tests
             }
         }
 
+        [Fact]
+        public void LinkEditorShowsTheSourceAndTargetNodesOfItsLink()
+        {
+            using (var files = new TestNetwork())
+            using (var application = new DalreNixApplication())
+            using (var gui = new DalreNixGui(application))
+            {
+                gui.Run();
+                var project = AddWfdProject(gui);
+                files.ImportInto(project);
+                Assert.True(gui.CommandHandler.OpenView(project.WFDNetwork.WFDLinks.Last()));
+
+                var editor = (WFDLinkView) gui.DocumentViews.ActiveView;
+                Func<string[]> nodes = () => new[] { ((Label) GetField(editor, "sourceLabel")).Text, ((Label) GetField(editor, "targetLabel")).Text };
+                Assert.Equal(new[] { "S1", "S2" }, nodes());
+                // the editor follows another link selected
+                gui.Selection = project.WFDNetwork.WFDLinks.First();
+                Assert.Equal(new[] { "B1", "S1" }, nodes());
+                gui.MainWindow.Close();
+            }
+        }
+
         private static WFDProject AddWfdProject(DalreNixGui gui)
         {
             var folder = gui.Application.Project.RootFolder;

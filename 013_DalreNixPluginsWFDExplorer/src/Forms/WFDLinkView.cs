@@ -59,6 +59,14 @@ namespace DalreNix.Plugins.WFDExplorer.Forms
                     linkBindingSource.DataSource = data;
                     flowBindingSource.DataSource = data.Flows;
 
+                    // Under Mono a binding to a member's member of the binding source ("Source.Name")
+                    // keeps reading what the source held when the binding was made (no link), so the
+                    // node labels are bound to the link itself.
+                    sourceLabel.DataBindings.Clear();
+                    sourceLabel.DataBindings.Add("Text", data, "Source.Name", true);
+                    targetLabel.DataBindings.Clear();
+                    targetLabel.DataBindings.Add("Text", data, "Target.Name", true);
+
                     // Columns are fitted after the flow source is set so the widths follow the new
                     // link's values.
                     tableView1.BestFitColumns(false);
