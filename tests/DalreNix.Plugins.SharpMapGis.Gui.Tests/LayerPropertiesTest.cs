@@ -85,6 +85,36 @@ namespace DalreNix.Plugins.SharpMapGis.Gui.Tests
         }
 
         [Fact]
+        public void ThemeEditorAppliedUnchangedKeepsTheEditedClassesOfAnAutoUpdatedLayer()
+        {
+            var layer = CreatePointLayerWithDepths(1, 2, 3, 4, 5, 6, 7, 8, 9, 10, 11, 12);
+            layer.AutoUpdateThemeOnDataSourceChanged = true;
+            using (var dialog = new LayerPropertiesEditorDialog { Layer = layer })
+            {
+                dialog.Show();
+                Controls.Find<ComboBox>(dialog, c => c.Items.Contains(ThemeType.Quantity)).SelectedItem = ThemeType.Quantity;
+                Controls.Find<NumericUpDown>(dialog, n => n.Name == "classes").Value = 2;
+                Controls.Click(dialog, "Generate");
+                var grid = Controls.Find<DataGridView>(dialog, g => true);
+                grid.CurrentCell = grid.Rows[0].Cells["MaxColumn"];
+                grid.BeginEdit(true);
+                grid.EditingControl.Text = "4";
+                grid.EndEdit();
+                Application.DoEvents();
+                Controls.Click(dialog, "OK");
+            }
+
+            using (var dialog = new LayerPropertiesEditorDialog { Layer = layer })
+            {
+                dialog.Show();
+                Controls.Click(dialog, "OK");
+            }
+
+            var intervals = ((QuantityTheme) layer.Theme).ThemeItems.Cast<QuantityThemeItem>().Select(i => new[] { i.Interval.Min, i.Interval.Max });
+            Assert.Equal(new[] { new[] { 1.0, 4.0 }, new[] { 6.5, 12.0 } }, intervals);
+        }
+
+        [Fact]
         public void PropertyGridShowsAPolygonLayerWithItsPolygonPanelThatSetsItsStyle()
         {
             var layer = new VectorLayer("areas") { Style = new VectorStyle { GeometryType = typeof(IPolygon) } };

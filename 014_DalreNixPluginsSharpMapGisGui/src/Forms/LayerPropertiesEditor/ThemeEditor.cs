@@ -239,6 +239,11 @@ namespace DalreNix.Plugins.SharpMapGis.Gui.Forms.LayerPropertiesEditor
             rangeColumn.Visible = !isQuantityTheme;
             MinColumn.Visible = isQuantityTheme;
             MaxColumn.Visible = isQuantityTheme;
+            // Mono counts the width of hidden columns when it scrolls to the current cell.
+            foreach (var column in new[] { rangeColumn, MinColumn, MaxColumn }.Where(c => !c.Visible))
+            {
+                column.Width = column.MinimumWidth;
+            }
         }
 
         private string GetThemeItemsDataMember()

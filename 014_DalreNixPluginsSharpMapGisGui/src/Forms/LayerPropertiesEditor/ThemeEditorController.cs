@@ -188,6 +188,7 @@ namespace DalreNix.Plugins.SharpMapGis.Gui.Forms.LayerPropertiesEditor
             get { return sizeEnabled; }
             set
             {
+                if (sizeEnabled == value) return;
                 sizeEnabled = value;
                 if (AutoScaleTheme)
                 {
