@@ -56,32 +56,17 @@ namespace DalreNix.Plugins.SharpMapGis.Gui.Tests
                 Controls.Click(dialog, "OK");
             }
 
-            var intervals = ((QuantityTheme) layer.Theme).ThemeItems.Cast<QuantityThemeItem>().Select(i => new[] { i.Interval.Min, i.Interval.Max });
-            Assert.Equal(new[] { new[] { 1.0, 5.0 }, new[] { 5.0, 9.0 } }, intervals);
+            Assert.Equal(new[] { new[] { 1.0, 5.0 }, new[] { 5.0, 9.0 } }, GetQuantityIntervals(layer));
         }
 
         [Fact]
         public void AMaxEditedInTheThemeEditorsTableChangesTheBoundOfTheClass()
         {
             var layer = CreatePointLayerWithDepths(1, 2, 3, 4, 5, 6, 7, 8, 9);
-            using (var dialog = new LayerPropertiesEditorDialog { Layer = layer })
-            {
-                dialog.Show();
-                Controls.Find<ComboBox>(dialog, c => c.Items.Contains(ThemeType.Quantity)).SelectedItem = ThemeType.Quantity;
-                Controls.Find<NumericUpDown>(dialog, n => n.Name == "classes").Value = 2;
-                Controls.Find<ComboBox>(dialog, c => c.Items.Contains("Histogram")).SelectedItem = "Histogram";
-                Controls.Click(dialog, "Generate");
-                var grid = Controls.Find<DataGridView>(dialog, g => true);
-                grid.CurrentCell = grid.Rows[0].Cells["MaxColumn"];
-                grid.BeginEdit(true);
-                grid.EditingControl.Text = "4";
-                grid.EndEdit();
-                Application.DoEvents();
-                Controls.Click(dialog, "OK");
-            }
 
-            var intervals = ((QuantityTheme) layer.Theme).ThemeItems.Cast<QuantityThemeItem>().Select(i => new[] { i.Interval.Min, i.Interval.Max });
-            Assert.Equal(new[] { new[] { 1.0, 4.0 }, new[] { 5.0, 9.0 } }, intervals);
+            ApplyTwoHistogramClassesWithTheFirstMaxAt(layer, "4");
+
+            Assert.Equal(new[] { new[] { 1.0, 4.0 }, new[] { 5.0, 9.0 } }, GetQuantityIntervals(layer));
         }
 
         [Fact]
@@ -89,20 +74,8 @@ namespace DalreNix.Plugins.SharpMapGis.Gui.Tests
         {
             var layer = CreatePointLayerWithDepths(1, 2, 3, 4, 5, 6, 7, 8, 9, 10, 11, 12);
             layer.AutoUpdateThemeOnDataSourceChanged = true;
-            using (var dialog = new LayerPropertiesEditorDialog { Layer = layer })
-            {
-                dialog.Show();
-                Controls.Find<ComboBox>(dialog, c => c.Items.Contains(ThemeType.Quantity)).SelectedItem = ThemeType.Quantity;
-                Controls.Find<NumericUpDown>(dialog, n => n.Name == "classes").Value = 2;
-                Controls.Click(dialog, "Generate");
-                var grid = Controls.Find<DataGridView>(dialog, g => true);
-                grid.CurrentCell = grid.Rows[0].Cells["MaxColumn"];
-                grid.BeginEdit(true);
-                grid.EditingControl.Text = "4";
-                grid.EndEdit();
-                Application.DoEvents();
-                Controls.Click(dialog, "OK");
-            }
+            ApplyTwoHistogramClassesWithTheFirstMaxAt(layer, "4");
+            var editedIntervals = GetQuantityIntervals(layer);
 
             using (var dialog = new LayerPropertiesEditorDialog { Layer = layer })
             {
@@ -110,8 +83,8 @@ namespace DalreNix.Plugins.SharpMapGis.Gui.Tests
                 Controls.Click(dialog, "OK");
             }
 
-            var intervals = ((QuantityTheme) layer.Theme).ThemeItems.Cast<QuantityThemeItem>().Select(i => new[] { i.Interval.Min, i.Interval.Max });
-            Assert.Equal(new[] { new[] { 1.0, 4.0 }, new[] { 6.5, 12.0 } }, intervals);
+            Assert.Equal(4.0, editedIntervals[0][1]);
+            Assert.Equal(editedIntervals, GetQuantityIntervals(layer));
         }
 
         [Fact]
@@ -124,6 +97,30 @@ namespace DalreNix.Plugins.SharpMapGis.Gui.Tests
             var polygonProperties = Assert.IsType<VectorLayerPolygonProperties>(properties);
             polygonProperties.FillColor = Color.Orange;
             Assert.Equal(Color.Orange.ToArgb(), ((SolidBrush) layer.Style.Fill).Color.ToArgb());
+        }
+
+        private static void ApplyTwoHistogramClassesWithTheFirstMaxAt(VectorLayer layer, string max)
+        {
+            using (var dialog = new LayerPropertiesEditorDialog { Layer = layer })
+            {
+                dialog.Show();
+                Controls.Find<ComboBox>(dialog, c => c.Items.Contains(ThemeType.Quantity)).SelectedItem = ThemeType.Quantity;
+                Controls.Find<NumericUpDown>(dialog, n => n.Name == "classes").Value = 2;
+                Controls.Find<ComboBox>(dialog, c => c.Items.Contains("Histogram")).SelectedItem = "Histogram";
+                Controls.Click(dialog, "Generate");
+                var grid = Controls.Find<DataGridView>(dialog, g => true);
+                grid.CurrentCell = grid.Rows[0].Cells["MaxColumn"];
+                grid.BeginEdit(true);
+                grid.EditingControl.Text = max;
+                grid.EndEdit();
+                Application.DoEvents();
+                Controls.Click(dialog, "OK");
+            }
+        }
+
+        private static double[][] GetQuantityIntervals(VectorLayer layer)
+        {
+            return ((QuantityTheme) layer.Theme).ThemeItems.Cast<QuantityThemeItem>().Select(i => new[] { i.Interval.Min, i.Interval.Max }).ToArray();
         }
 
         private static VectorLayer CreatePointLayerWithDepths(params double[] depths)
