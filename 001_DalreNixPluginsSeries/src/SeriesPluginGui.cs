@@ -440,8 +440,8 @@ namespace DalreNix.Plugins.Series
             object value = draggedDataItem.Value;
             if (value is Chart)
             {
-                // The view gets the dragged data item itself, not the Chart inside it.
-                activeView.Data = draggedDataItem;
+                // The view gets the Chart held by the dragged data item.
+                activeView.Data = value;
             }
             else if (value is ObraZo.Functions.Function)
             {
