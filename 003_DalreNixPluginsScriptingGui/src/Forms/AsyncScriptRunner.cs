@@ -184,10 +184,10 @@ namespace DalreNix.Plugins.Scripting.Gui.Forms
         /// <returns></returns>
         private TracebackDelegate OnTracebackReceived(TraceBackFrame frame, string result, object payload)
         {
-            // Returning null for these events stops tracing of the current frame.
+            // Exception events never stop, and tracing of the current frame continues.
             if(result == "exception")
             {
-                return null;
+                return OnTracebackReceived;
             }
 
             // Frames from other source files (imported modules) are never traced or stopped in.
