@@ -564,8 +564,8 @@ namespace DalreNix.Plugins.Scripting.Gui.Forms
                 // keeps code aligned up to line 9999.
                 AddTextToParagraph(paragraph, (line.LineNumber + " ").PadLeft(5), Colors.DarkGray);
 
-                var highlightedLine = highlighter.HighlightLine(line.LineNumber);
-                foreach (HighlightedSection section in highlightedLine.Sections)
+                var highlightedLine = highlighter != null ? highlighter.HighlightLine(line.LineNumber) : null;
+                foreach (HighlightedSection section in highlightedLine != null ? highlightedLine.Sections : Enumerable.Empty<HighlightedSection>())
                 {
                     // Highlighter sections use document offsets, and the rich text model uses
                     // offsets within the line, so the line's start offset is subtracted.
@@ -691,7 +691,7 @@ namespace DalreNix.Plugins.Scripting.Gui.Forms
             updates.ForEach(kvp => BreakPoints.Remove(kvp.Key));
             updates.ForEach(kvp =>
                                  {
-                                     if (kvp.Value != -1) BreakPoints.Add(kvp.Value);                                     
+                                     if (kvp.Value != -1 && !BreakPoints.Contains(kvp.Value)) BreakPoints.Add(kvp.Value);                                     
                                  });
         }
 
@@ -928,14 +928,29 @@ namespace DalreNix.Plugins.Scripting.Gui.Forms
                                                     });
         }
 
+        [System.Runtime.InteropServices.DllImport("gdi32.dll")]
+        private static extern bool DeleteObject(IntPtr hObject);
+
         private static BitmapSource GetImage(MemberTypes memberType)
         {
             var bitmap = memberType.GetAsBitmap();
-            return bitmap != null
-                       ? Imaging.CreateBitmapSourceFromHBitmap(
-                           bitmap.GetHbitmap(), IntPtr.Zero, Int32Rect.Empty,
-                           BitmapSizeOptions.FromEmptyOptions())
-                       : null;
+            if (bitmap == null)
+            {
+                return null;
+            }
+
+            var hBitmap = bitmap.GetHbitmap();
+            try
+            {
+                return Imaging.CreateBitmapSourceFromHBitmap(
+                           hBitmap, IntPtr.Zero, Int32Rect.Empty,
+                           BitmapSizeOptions.FromEmptyOptions());
+            }
+            finally
+            {
+                DeleteObject(hBitmap);
+                bitmap.Dispose();
+            }
         }
     }
 }
