@@ -211,6 +211,7 @@ namespace DalreNix.Plugins.Scripting.Gui.Forms
             var editedRuleSet = bindingSourceRuleSets.Current as RuleSet;
             if (editedRuleSet == null|| listBoxKeywords.SelectedItem==null) return;
             editedRuleSet.KeyWords.Remove(listBoxKeywords.SelectedItem as string);
+            bindingSourceRuleSets.ResetBindings(false);
         }
 
         private void buttonAddKeyword_Click(object sender, EventArgs e)
