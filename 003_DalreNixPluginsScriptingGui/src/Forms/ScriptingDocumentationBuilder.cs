@@ -387,7 +387,7 @@ namespace DalreNix.Plugins.Scripting.Gui.Forms
                         break;
                     case MemberTypes.Method:
                     case MemberTypes.Constructor:
-                        typeString = "F";
+                        typeString = "M";
                         break;
                     case MemberTypes.TypeInfo:
                         typeString = "T";
@@ -437,7 +437,7 @@ namespace DalreNix.Plugins.Scripting.Gui.Forms
                 var fullName = typeString + ":" + declaringType.FullName + "." + memberName;
                 var element =
                     xml["doc"]["members"].OfType<XmlElement>().FirstOrDefault(
-                        e => e.Attributes["name"].Value.Equals(fullName));
+                        e => e.Attributes["name"].Value.Equals(fullName) || e.Attributes["name"].Value.StartsWith(fullName + "("));
 
                 // A matching member without a summary element gives null, the same as when no
                 // member matches.
