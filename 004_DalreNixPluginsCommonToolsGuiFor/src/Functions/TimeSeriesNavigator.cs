@@ -314,6 +314,11 @@ namespace DalreNix.Plugins.CommonTools.Gui.Forms.Functions
 
         protected override void Dispose(bool disposing)
         {
+            if (disposing && timeNavigatable != null)
+            {
+                timeNavigatable.TimesChanged -= TimeNavigatableTimesChanged;
+            }
+
             //updateTimer can be null if Dispose is called in base constructor
             if (disposing && (updateTimer != null))
             {
