@@ -96,10 +96,23 @@ namespace ObraZo.Shell.Gui.Wpf.Validation
                                               cancellationToken);
                 RunningTask = validationTask;
 
-                // If the task ends cancelled or faulted, the await throws out of this async void
-                // method, and IsValidating and the timing fields are not reset.
-                viewModel.RootValidationReport = await validationTask;
-                viewModel.IsValidating = false;
+                // If the task ends cancelled or faulted, the exception is caught here so it does not
+                // leave this async void method, and no report is shown for that run.
+                try
+                {
+                    viewModel.RootValidationReport = await validationTask;
+                }
+                catch (OperationCanceledException)
+                {
+                }
+                catch (Exception exception)
+                {
+                    Trace.TraceError(exception.ToString());
+                }
+                finally
+                {
+                    viewModel.IsValidating = false;
+                }
             }
 
             timer.Stop();
