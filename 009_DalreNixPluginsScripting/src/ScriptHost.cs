@@ -39,6 +39,8 @@ namespace DalreNix.Plugins.Scripting
         private ScriptRuntime runtime;
         private ScriptEngine engine;
         private ScriptScope scope;
+        private ScriptScope builtInScope;
+        private IApplication subscribedApplication;
 
         private readonly MemoryStream outputStream;
         private readonly MemoryStream errorStream;
@@ -538,6 +540,7 @@ namespace DalreNix.Plugins.Scripting
             }
 
             builtInScriptScope.SetVariable("Application", Application);
+            builtInScope = builtInScriptScope;
 
             if (Application.Project != null)
             {
@@ -545,14 +548,17 @@ namespace DalreNix.Plugins.Scripting
                 builtInScriptScope.SetVariable("RootFolder", Application.Project.RootFolder);
             }
 
-            // This handler is attached for every runtime created and is never removed, so each
-            // call to CreateRunTime adds another subscription that keeps the older builtin scope
-            // alive.
-            Application.ProjectOpened += project =>
-                {
-                    builtInScriptScope.SetVariable("CurrentProject", Application.Project);
-                    builtInScriptScope.SetVariable("RootFolder", Application.Project.RootFolder);
-                };
+            // The handler is attached once per application and always updates the builtin scope
+            // of the most recently created runtime.
+            if (subscribedApplication != Application)
+            {
+                subscribedApplication = Application;
+                Application.ProjectOpened += project =>
+                    {
+                        builtInScope.SetVariable("CurrentProject", Application.Project);
+                        builtInScope.SetVariable("RootFolder", Application.Project.RootFolder);
+                    };
+            }
         }
 
         private void AddStandardSearchPaths(string dir)
