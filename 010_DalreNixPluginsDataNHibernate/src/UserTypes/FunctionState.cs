@@ -73,8 +73,7 @@ namespace DalreNix.Plugins.Data.NHibernate.UserTypes
         }
 
         /// <summary>
-        /// Equal states have equal hash codes: it is computed from the stored bytes (NHibernate
-        /// compares the states of a function by their hash codes to see whether it changed).
+        /// Equal states have equal hash codes: it is computed from the stored bytes.
         /// </summary>
         public override int GetHashCode()
         {

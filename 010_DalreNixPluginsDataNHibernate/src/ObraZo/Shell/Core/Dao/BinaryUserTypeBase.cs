@@ -35,7 +35,7 @@ namespace DalreNix.Plugins.Data.NHibernate.ObraZo.Shell.Core.Dao
 
         /// <summary>
         /// Two nulls count as equal, and a null against a non-null never does; two non-null values
-        /// go to their hash codes.
+        /// are compared by the bytes that ToByteArray produces for them.
         /// </summary>
         public new bool Equals(object x, object y)
         {
@@ -47,7 +47,7 @@ namespace DalreNix.Plugins.Data.NHibernate.ObraZo.Shell.Core.Dao
             {
                 return false;
             }
-            return x.GetHashCode() == y.GetHashCode();
+            return System.Linq.Enumerable.SequenceEqual(ToByteArray((T)x), ToByteArray((T)y));
         }
 
         public int GetHashCode(object x)
