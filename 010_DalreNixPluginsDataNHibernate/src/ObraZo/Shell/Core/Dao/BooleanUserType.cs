@@ -9,11 +9,15 @@ namespace DalreNix.Plugins.Data.NHibernate.ObraZo.Shell.Core.Dao
     {
         /// <summary>
         /// Accepts either a native bool or a value whose text is an integer; any integer above zero
-        /// means true, so "2" reads as true and "0" or "-1" as false.
+        /// means true, so "2" reads as true and "0" or "-1" as false; a database null reads as false.
         /// </summary>
         public override object NullSafeGet(IDataReader rs, string[] names, object owner)
         {
             var o = rs.GetValue(rs.GetOrdinal(names[0]));
+            if (o == null || o is DBNull)
+            {
+                return false;
+            }
             if (o is bool)
             {
                 return o;
