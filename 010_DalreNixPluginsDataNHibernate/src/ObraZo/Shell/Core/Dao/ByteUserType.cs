@@ -16,8 +16,8 @@ namespace DalreNix.Plugins.Data.NHibernate.ObraZo.Shell.Core.Dao
             var o = rs.GetValue(rs.GetOrdinal(names[0]));
             if (o == DBNull.Value)
             {
-                // A database null yields float.NaN, not a byte.
-                return float.NaN;
+                // A database null yields the default byte value.
+                return default(byte);
             }
             // Invariant culture keeps the text the same under every locale; a value outside 0 to
             // 255 or a non-numeric one throws here.
