@@ -21,7 +21,7 @@ namespace DalreNix.Plugins.Data.NHibernate.ObraZo.Shell.Core.Dao
             {
                 return '\0';
             }
-            return o.ToString();
+            return o.ToString()[0];
         }
 
         public override void NullSafeSet(IDbCommand cmd, object value, int index)
