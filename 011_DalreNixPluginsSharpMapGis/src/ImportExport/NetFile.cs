@@ -156,6 +156,11 @@ namespace DalreNix.Plugins.SharpMapGis.ImportExport
             }
             catch (Exception)
             {
+                if (ncFile != null)
+                {
+                    ncFile.Close();
+                    ncFile = null;
+                }
                 // failed probably because grid is different: write new file
                 Write(path, grid);
             }
@@ -199,6 +204,11 @@ namespace DalreNix.Plugins.SharpMapGis.ImportExport
             }
             catch (Exception)
             {
+                if (ncFile != null)
+                {
+                    ncFile.Close();
+                    ncFile = null;
+                }
                 // failed probably because grid is different: write new file
                 Write(path, grid);
             }
