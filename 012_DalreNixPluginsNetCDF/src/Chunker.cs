@@ -33,9 +33,9 @@ namespace DalreNix.Plugins.NetCDF
  
             var chunkElementCount = chunkExtent*sliceSize;
             
-            // Continuing the example, 200 values give 4 full chunks (160 values) and then a
-            // remainder chunk of extent 2.
-            var fullChunkCount = totalLength / maxChunkSize;
+            // Continuing the example, 200 values give 5 full chunks of 40 values and no
+            // remainder chunk.
+            var fullChunkCount = totalLength / chunkElementCount;
 
             int[] chunkShape = (int[])shape.Clone();
             
