@@ -39,6 +39,7 @@ namespace DalreNix.Plugins.NetCDF
 
             IEventedList<IFunction> functions;
             IFunction function;
+            var restoreOriginal = false;
 
             try
             {
@@ -57,12 +58,14 @@ namespace DalreNix.Plugins.NetCDF
                 FixFixedSizeForEmptyVariables(namesOfEmptyVariables, functions);
 
                 File.Delete(path);
+                restoreOriginal = true;
                 upgradedFileStore.CreateNew(path);
                 // Set before the function is added, so features are written with the given
                 // specific type.
                 FixSpecificTypeForFeatureTypeConverter(upgradedFileStore.TypeConverters, featureSpecificType);
                 upgradedFileStore.Functions.Add(function);
                 upgradedFileStore.Flush();
+                restoreOriginal = false;
             }
             finally
             {
@@ -73,6 +76,8 @@ namespace DalreNix.Plugins.NetCDF
                 if (upgradedFileStore.IsOpen)
                     upgradedFileStore.Close();
 
+                if (restoreOriginal)
+                    File.Copy(upgradeStorePath, path, true);
                 File.Delete(upgradeStorePath);
             }
         }
