@@ -174,8 +174,8 @@ namespace DalreNix.Plugins.WFDExplorer.Binding
         {
             Clear();
 
-            // Without a knowledge base the grid stays empty even if the function has years.
-            if (ecologicalFunction == null || knowledgeBaseModel == null) return;
+            // Without a function the grid stays empty.
+            if (ecologicalFunction == null) return;
 
             foreach (var year in ecologicalFunction.Years)
             {
