@@ -352,12 +352,12 @@ namespace DalreNix.Plugins.WFDExplorer.Containers
                 case NotifyCollectionChangeAction.Add:
                     // Items that fail the filter never enter the view, and no collection event is
                     // raised for them.
-                    if (item == null || !filterFunction(item)) return;
+                    if (item == null || (filterFunction != null && !filterFunction(item))) return;
                     list.Add(item);
                     DoAddAction(item, true);
                     break;
                 case NotifyCollectionChangeAction.Remove:
-                    if (item == null || !filterFunction(item)) return;
+                    if (item == null || (filterFunction != null && !filterFunction(item))) return;
                     list.Remove(item);
                     DoRemoveAction(item, true);
                     break;
@@ -375,7 +375,7 @@ namespace DalreNix.Plugins.WFDExplorer.Containers
             // position.
             int oldItemIndex = list.IndexOf(replacedItem);
             bool oldItemExists = oldItemIndex != -1;
-            bool newItemPassesFilter = item != null && filterFunction(item);
+            bool newItemPassesFilter = item != null && (filterFunction == null || filterFunction(item));
 
             if(oldItemExists)
             {
