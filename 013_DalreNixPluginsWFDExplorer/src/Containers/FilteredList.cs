@@ -312,8 +312,7 @@ namespace DalreNix.Plugins.WFDExplorer.Containers
             if(CollectionChanged != null)
             {
                 // The index is recomputed against the view, because the index in the shared list
-                // does not carry over. For a Remove, the item is already gone, so the index comes
-                // out as -1.
+                // does not carry over.
                 int newIndex = IndexOf(notifyCollectionChangingEventArgs.Item);
                 NotifyCollectionChangingEventArgs eventArgs = new NotifyCollectionChangingEventArgs(notifyCollectionChangingEventArgs.Action, notifyCollectionChangingEventArgs.Item, newIndex, 0);
                 CollectionChanged( this, eventArgs );
@@ -358,9 +357,14 @@ namespace DalreNix.Plugins.WFDExplorer.Containers
                     break;
                 case NotifyCollectionChangeAction.Remove:
                     if (item == null || (filterFunction != null && !filterFunction(item))) return;
+                    var removedIndex = list.IndexOf(item);
                     list.Remove(item);
                     DoRemoveAction(item, true);
-                    break;
+                    if (CollectionChanged != null)
+                    {
+                        CollectionChanged(this, new NotifyCollectionChangingEventArgs(e.Action, e.Item, removedIndex, 0));
+                    }
+                    return;
                 case NotifyCollectionChangeAction.Replace:
                     ReplaceSourceItem(item);
                     break;

@@ -307,9 +307,14 @@ namespace DalreNix.Plugins.WFDExplorer.Containers
                     DoAddAction(addedElement, true);
                     break;
                 case NotifyCollectionChangeAction.Remove:
+                    var removedIndex = list.IndexOf(addedElement);
                     list.Remove(addedElement);
                     DoRemoveAction(addedElement, true);
-                    break;
+                    if (CollectionChanged != null)
+                    {
+                        CollectionChanged(this, new NotifyCollectionChangingEventArgs(e.Action, e.Item, removedIndex, 0));
+                    }
+                    return;
                 default:
                     throw new ArgumentOutOfRangeException();
             }
