@@ -55,6 +55,10 @@ namespace DalreNix.Plugins.WFDExplorer.DataObjects.MeasureCosts
             {
                 return depreciationPeriod;
             }
+            if (rate == 0)
+            {
+                return costs / depreciationPeriod;
+            }
             return costs/ (float)((1 - Math.Pow( (1+rate), (-1 * depreciationPeriod))) / rate);
         }
     }
