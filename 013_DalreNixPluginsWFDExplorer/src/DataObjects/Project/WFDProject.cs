@@ -350,11 +350,10 @@ namespace DalreNix.Plugins.WFDExplorer.DataObjects.Project
             list.Add(AreaDivisions);
             list.Add(MetricCollections);
             list.Add(measureDefinitions);
-            // These two fields are filled lazily by their getters, so they are null here until
-            // MeasureDefinitionsTreeViewItem or MeasureDefinitionsAsCollectionList has been read
-            // at least once.
-            list.Add(measureDefinitionsTreeViewItem);
-            list.Add(measureDefinitionsAsCollectionList);
+            // These two are created lazily by their getters, so they are read through the
+            // properties here to be sure they exist.
+            list.Add(MeasureDefinitionsTreeViewItem);
+            list.Add(MeasureDefinitionsAsCollectionList);
             return list;
         }
 
