@@ -21,8 +21,8 @@ namespace DalreNix.Plugins.WFDExplorer.DataObjects.SubstancesAndProcesses
         {
             if (ReferenceEquals(null, other)) return false;
             if (ReferenceEquals(this, other)) return true;
-            // Tag comparison ignores case, so a null Tag on the passed pair throws here.
-            return Equals(other.Substance, Substance) && other.Tag.Equals(Tag, StringComparison.CurrentCultureIgnoreCase);
+            // Tag comparison ignores case; a null Tag on either pair is allowed.
+            return Equals(other.Substance, Substance) && string.Equals(other.Tag, Tag, StringComparison.CurrentCultureIgnoreCase);
         }
 
         public override bool Equals(object obj)
@@ -38,9 +38,9 @@ namespace DalreNix.Plugins.WFDExplorer.DataObjects.SubstancesAndProcesses
         {
             unchecked
             {
-                // The hash uses the case-sensitive Tag hash while Equals ignores case, so pairs
-                // whose tags differ only in case can be equal yet hash differently.
-                return ((Substance != null ? Substance.GetHashCode() : 0)*397) ^ (Tag != null ? Tag.GetHashCode() : 0);
+                // The hash uses a case-insensitive Tag hash, matching Equals, so pairs
+                // whose tags differ only in case hash the same.
+                return ((Substance != null ? Substance.GetHashCode() : 0)*397) ^ (Tag != null ? StringComparer.CurrentCultureIgnoreCase.GetHashCode(Tag) : 0);
             }
         }
 
