@@ -171,9 +171,13 @@ namespace DalreNix.Plugins.WFDExplorer
         public void CopyTo(Array array, int index)
         {
             var typedArray = array as TWrapperType[];
-            // If the array is not a TWrapperType[], the call silently does nothing.
+            // If the array is not a TWrapperType[], the items are copied one by one.
             if (typedArray == null)
             {
+                for (int i = 0; i < wrapperList.Count; i++)
+                {
+                    array.SetValue(wrapperList[i], index + i);
+                }
                 return;
             }
             CopyTo(typedArray, index);

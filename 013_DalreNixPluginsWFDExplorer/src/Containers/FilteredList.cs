@@ -119,6 +119,10 @@ namespace DalreNix.Plugins.WFDExplorer.Containers
             var typedArray = array as TSourceType[];
             if (typedArray == null)
             {
+                for (int i = 0; i < list.Count; i++)
+                {
+                    array.SetValue(list[i], index + i);
+                }
                 return;
             }
             CopyTo(typedArray, index);

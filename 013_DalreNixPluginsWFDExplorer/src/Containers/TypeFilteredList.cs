@@ -116,6 +116,10 @@ namespace DalreNix.Plugins.WFDExplorer.Containers
         {
             if (!(array is TFilteredType[]))
             {
+                for (int i = 0; i < list.Count; i++)
+                {
+                    array.SetValue(list[i], index + i);
+                }
                 return;
             }
             CopyTo((array as TFilteredType[]), index);
