@@ -552,7 +552,7 @@ namespace DalreNix.Plugins.WFDExplorer.Exporters
         /// <returns>Semi colon separated string.</returns>
         private static string CreateEcotopeDataLine(SurfaceWaterUnit surfaceWaterUnit, Ecotope ecotope, EcotopeDataDefinitionData ecotopeDataDefinitionData, Function speciesData, string species)
         {
-            var gradeInformation = "";
+            var gradeInformation = ";;;";
             // The four fields after TYPE (SPECIES;VALUE;CODE;CODEVALUE) are filled here. The
             // prefix already ends in ';', so each case supplies exactly four fields. For EQR with
             // value 0.8 this gives ";0.8;;", meaning an empty species, 0.8, and two empty codes.
