@@ -134,6 +134,10 @@ namespace DalreNix.Plugins.WFDExplorer.Forms
         }
         protected override void Dispose(bool disposing)
         {
+            if (disposing && report != null)
+            {
+                report.PropertyChanged -= ReportViewPropertyChanged;
+            }
             if (disposing && (components != null))
             {
                 components.Dispose();
