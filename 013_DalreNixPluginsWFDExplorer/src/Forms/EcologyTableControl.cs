@@ -138,7 +138,10 @@ namespace DalreNix.Plugins.WFDExplorer.Forms
             }
 
             int year;
-            int.TryParse(val.ToString(), out year);
+            if (!int.TryParse(val.ToString(), out year))
+            {
+                return failedValidation;
+            }
 
             // The focused row is mapped to its data-source index because the display order can
             // differ from the list order. That row is then left out, so keeping a row's own year
@@ -182,7 +185,7 @@ namespace DalreNix.Plugins.WFDExplorer.Forms
         private static string GetErrorMessage(object value, IEcologicalVariable ecologicalVariable)
         {
             float number;
-            var isNumber = float.TryParse(value.ToString(), out number);
+            var isNumber = float.TryParse(value == null ? null : value.ToString(), out number);
             if (!isNumber)
             {
                 return string.Format("The value '{0}' isn't a valid value", value);
@@ -220,7 +223,7 @@ namespace DalreNix.Plugins.WFDExplorer.Forms
         private static bool IsCellValueValid(object value, IEcologicalVariable ecologicalVariable)
         {
             float number;
-            var isNumber = float.TryParse(value.ToString(), out number);
+            var isNumber = float.TryParse(value == null ? null : value.ToString(), out number);
 
             return isNumber && ecologicalVariable.IsValid(number);
         }
