@@ -104,10 +104,15 @@ namespace DalreNix.Plugins.WFDExplorer.Forms
         }
 
         /// <summary>
-        /// Assumes ecotopeData is not null; the handler is only attached while data is set.
+        /// Does nothing when ecotopeData is null, as a queued event may still run after the data is cleared.
         /// </summary>
         private void EcotopeDataChanged()
         {
+            if (ecotopeData == null)
+            {
+                return;
+            }
+
             ((INotifyPropertyChanged)ecotopeDataDefinitions).PropertyChanged -= ecotopeDataPropertyChangedDelayedEventHandler;
             // The list is a fresh copy of the definitions, so it must be rebuilt on every change;
             // the handler moves from the old copy to the new one so only one list is watched.
