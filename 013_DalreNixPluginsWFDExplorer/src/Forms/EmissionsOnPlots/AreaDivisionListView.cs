@@ -506,6 +506,11 @@ namespace DalreNix.Plugins.WFDExplorer.Forms.EmissionsOnPlots
         /// </summary>
         private void RefreshDataEmissionsPerSubAreaTableView(object sender, EventArgs e)
         {
+            if (SelectedSubSet == null)
+            {
+                return;
+            }
+
             if (emissionsPerSubAreaBindingSource.DataSource != null)
             {
                 ((INotifyPropertyChanged) emissionsPerSubAreaBindingSource.DataSource).PropertyChanged
