@@ -109,7 +109,7 @@ namespace DalreNix.Plugins.WFDExplorer.Forms.MeasureCosts
                 // The report stores the rate as a fraction and the box shows a percentage, e.g.
                 // Rate 0.04 shows "4".
                 textBoxRate.Text = measureCostReport != null
-                                       ? (measureCostReport.Rate*100).ToString(CultureInfo.InvariantCulture)
+                                       ? (measureCostReport.Rate*100).ToString(CultureInfo.CurrentCulture)
                                        : "0";
                 // The shown rate is kept so Escape can restore it after an invalid edit.
                 bufferedRateValue = textBoxRate.Text;
@@ -352,8 +352,8 @@ namespace DalreNix.Plugins.WFDExplorer.Forms.MeasureCosts
             if (tableViewCell.Column.AbsoluteIndex > 2)
             {
                 float convertedValue;
-                // Parsing uses the current culture here, while the rate box and summary fields
-                // format with the invariant culture.
+                // Parsing uses the current culture here, as the rate box does, while the summary
+                // fields format with the invariant culture.
                 if (!float.TryParse(value.ToString(), out convertedValue))
                 {
                     return new ObraZo.Utils.Tuple<string, bool>(
@@ -473,14 +473,14 @@ namespace DalreNix.Plugins.WFDExplorer.Forms.MeasureCosts
             var rate = 0f;
             try
             {
-                rate = Convert.ToSingle(textBoxRate.Text, CultureInfo.InvariantCulture);
+                rate = Convert.ToSingle(textBoxRate.Text, CultureInfo.CurrentCulture);
             }
             catch (Exception) {}
             finally
             {
                 // The entered percentage is stored as a fraction, e.g. 4.5 becomes 0.045.
                 measureCostReport.Rate = rate / 100;
-                textBoxRate.Text = rate.ToString(CultureInfo.InvariantCulture);
+                textBoxRate.Text = rate.ToString(CultureInfo.CurrentCulture);
                 PerformReportCalculation();
             }
         }
