@@ -383,6 +383,10 @@ namespace DalreNix.Plugins.WFDExplorer.Forms.Measures
         /// <param name="disposing">true if managed resources should be disposed; otherwise, false.</param>
         protected override void Dispose(bool disposing)
         {
+            if (disposing && definitions != null)
+            {
+                definitions.PropertyChanged -= RefreshData;
+            }
             if (disposing && (components != null))
             {
                 components.Dispose();
