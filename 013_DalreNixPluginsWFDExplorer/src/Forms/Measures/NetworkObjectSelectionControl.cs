@@ -279,6 +279,7 @@ namespace DalreNix.Plugins.WFDExplorer.Forms.Measures
             emissionTypeFilter = (selection == SelectionType.DiffuseSources ||
                                   selection == SelectionType.PointSources) ? emissionType : null;
             RemoveNonMatchingSelectedObjects();
+            CreateNodeDictionary();
             RefreshNetworkInformation();
         }
 
@@ -913,7 +914,7 @@ namespace DalreNix.Plugins.WFDExplorer.Forms.Measures
                 // sources appears more than once.
                 foreach (var sel in selectedObjects)
                 {
-                    var node = Network.SourceNodes.OfType<SourceNode>().First(n => n.Sources.Contains((ISource) sel));
+                    var node = Network.SourceNodes.OfType<SourceNode>().FirstOrDefault(n => n.Sources.Contains((ISource) sel));
                     if (node != null)
                     {
                         nodes.Add(node);
