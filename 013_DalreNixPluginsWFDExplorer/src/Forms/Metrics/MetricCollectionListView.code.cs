@@ -229,7 +229,8 @@ namespace DalreNix.Plugins.WFDExplorer.Forms.Metrics
         {
             float value;
             // Text that does not parse as a float is shown as an empty cell.
-            if (!float.TryParse(arg.ToString(), out value)) return "";
+            if (arg is float) value = (float)arg;
+            else if (!float.TryParse(arg.ToString(), out value)) return "";
 
             // float.MaxValue is shown as an empty cell. Any other value uses the regional
             // real-number format.
