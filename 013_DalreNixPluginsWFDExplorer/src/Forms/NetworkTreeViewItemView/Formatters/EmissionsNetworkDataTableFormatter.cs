@@ -93,6 +93,14 @@ namespace DalreNix.Plugins.WFDExplorer.Forms.NetworkTreeViewItemView.Formatters
 
             wfdNetwork.CollectionChanged += EmissionsNetworkDataTableFormatterCollectionChanged;
             wfdNetwork.PropertyChanged += EmissionsNetworkDataTableFormatterPropertyChanged;
+
+            if (wfdProject != null)
+            {
+                wfdProject.UserDefinedSubstances.CollectionChanged -= UserDefinedSubstancesCollectionChanged;
+                wfdProject.UserDefinedSubstances.PropertyChanged -= UserDefinedSubstancesPropertyChanged;
+                wfdProject.UserDefinedSubstances.CollectionChanged += UserDefinedSubstancesCollectionChanged;
+                wfdProject.UserDefinedSubstances.PropertyChanged += UserDefinedSubstancesPropertyChanged;
+            }
         }
 
         public void CleanUpTable(TableView tableView, WFDNetwork wfdNetwork)
@@ -101,6 +109,11 @@ namespace DalreNix.Plugins.WFDExplorer.Forms.NetworkTreeViewItemView.Formatters
             tableView.AutoGenerateColumns = false;
             wfdNetwork.CollectionChanged -= EmissionsNetworkDataTableFormatterCollectionChanged;
             wfdNetwork.PropertyChanged -= EmissionsNetworkDataTableFormatterPropertyChanged;
+            if (wfdProject != null)
+            {
+                wfdProject.UserDefinedSubstances.CollectionChanged -= UserDefinedSubstancesCollectionChanged;
+                wfdProject.UserDefinedSubstances.PropertyChanged -= UserDefinedSubstancesPropertyChanged;
+            }
             network = null;
         }
 
