@@ -139,8 +139,11 @@ namespace DalreNix.Plugins.WFDExplorer.Forms.NetworkTreeViewItemView.Formatters
             tableView.InputValidator -= TableViewInputValidator;
             tableView.ReadOnlyCellFilter -= TableViewReadOnlyCellFilter;
 
-            wfdNetwork.Nodes.CollectionChanged -= NodesCollectionChanged;
-            wfdNetwork.Nodes.PropertyChanged -= NodesPropertyChanged;
+            if (wfdNetwork != null)
+            {
+                wfdNetwork.Nodes.CollectionChanged -= NodesCollectionChanged;
+                wfdNetwork.Nodes.PropertyChanged -= NodesPropertyChanged;
+            }
 
             this.tableView = null;
         }
