@@ -72,6 +72,11 @@ namespace DalreNix.Plugins.WFDExplorer.Forms.NetworkTreeViewItemView
                     // the table to a different layout.
                     tableFormatter = GetTableDefinition(wfdNetworkTreeViewItem);
                     tableFormatter.PrepareTable(tableView, wfdNetworkTreeViewItem.Network);
+                    // The new formatter gets the project the view already has, once it has its table.
+                    if (wfdProject != null)
+                    {
+                        WFDProject = wfdProject;
+                    }
                 }
 
                 tableView.BestFitColumns();
