@@ -183,9 +183,9 @@ namespace DalreNix.Plugins.WFDExplorer.Forms
         {
             get
             {
-                // Reports true when the tool holds the current network, which is the resumed state
-                // set below.
-                return schematicNetworkEditorMapTool.Network == network;
+                // Reports true when the tool no longer holds the current network, which is the
+                // suspended state set below.
+                return schematicNetworkEditorMapTool.Network != network;
             }
             set
             {
