@@ -303,6 +303,13 @@ namespace DalreNix.Plugins.WFDExplorer.Forms.Tools
                 AllowReUseNodes = false
             };
             
+            if (drainageBasins != null)
+                drainageBasins.Dispose();
+            if (surfaceWaterUnits != null)
+                surfaceWaterUnits.Dispose();
+            if (links != null)
+                links.Dispose();
+
             drainageBasins = new TypeFilteredList<INode, DrainageBasin>(network.Nodes)
             {
                 AddAction = OnAddingNode,
