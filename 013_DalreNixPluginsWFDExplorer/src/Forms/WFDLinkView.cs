@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
@@ -20,6 +21,7 @@ namespace DalreNix.Plugins.WFDExplorer.Forms
         /// or switching links can put it back.
         /// </summary>
         private string bufferedLinkTag;
+        private readonly List<KeyValuePair<Control, System.Windows.Forms.Binding>> clearedBindings = new List<KeyValuePair<Control, System.Windows.Forms.Binding>>();
 
         public WFDLinkView()
         {
@@ -49,6 +51,10 @@ namespace DalreNix.Plugins.WFDExplorer.Forms
                 // link's properties.
                 if (data == null)
                 {
+                    StoreBindings(nameTextBox);
+                    StoreBindings(tagTextBox);
+                    StoreBindings(sourceLabel);
+                    StoreBindings(targetLabel);
                     nameTextBox.DataBindings.Clear();
                     tagTextBox.DataBindings.Clear();
                     sourceLabel.DataBindings.Clear();
@@ -58,6 +64,11 @@ namespace DalreNix.Plugins.WFDExplorer.Forms
                 {
                     linkBindingSource.DataSource = data;
                     flowBindingSource.DataSource = data.Flows;
+                    foreach (var pair in clearedBindings)
+                    {
+                        pair.Key.DataBindings.Add(pair.Value);
+                    }
+                    clearedBindings.Clear();
 
                     // Under Mono a binding to a member's member of the binding source ("Source.Name")
                     // keeps reading what the source held when the binding was made (no link), so the
@@ -102,6 +113,14 @@ namespace DalreNix.Plugins.WFDExplorer.Forms
                 {
                     gui.SelectionChanged += GuiSelectionChanged;
                 }
+            }
+        }
+
+        private void StoreBindings(Control control)
+        {
+            foreach (System.Windows.Forms.Binding binding in control.DataBindings)
+            {
+                clearedBindings.Add(new KeyValuePair<Control, System.Windows.Forms.Binding>(control, binding));
             }
         }
 
