@@ -66,10 +66,11 @@ namespace DalreNix.Plugins.WFDExplorer.Forms
             {
                 var featureToDraw = features[fi];
                 if (!IsCorrectType(featureToDraw, WFDNetworkFeatureCoverageType)) continue;
-                if (GetGeometry(featureToDraw) == null) continue;
-                // This culling test uses the feature's own geometry, while drawing uses
-                // GetGeometry, which for polygon coverages is the unit's polygon.
-                if (!featureToDraw.Geometry.EnvelopeInternal.Intersects(map.Envelope)) continue;
+                var geometryToDraw = GetGeometry(featureToDraw);
+                if (geometryToDraw == null) continue;
+                // This culling test uses the same geometry as drawing: GetGeometry, which for
+                // polygon coverages is the unit's polygon.
+                if (!geometryToDraw.EnvelopeInternal.Intersects(map.Envelope)) continue;
 
                 if (!IsInFilter(featureToDraw)) continue;
                 
