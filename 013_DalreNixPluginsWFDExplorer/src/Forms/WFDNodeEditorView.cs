@@ -266,6 +266,18 @@ namespace DalreNix.Plugins.WFDExplorer.Forms
             }
             sourceEmissionTypes = null;
 
+            if (userDefinedSubstances != null)
+            {
+                userDefinedSubstances.CollectionChanged -= updateSubstancesDelayedEventHandler;
+                userDefinedSubstances.PropertyChanged -= updateSubstancesDelayedEventHandler;
+            }
+            userDefinedSubstances = null;
+
+            if (sourceNode != null)
+            {
+                sourceNode.PropertyChanged -= NodePropertyChanged;
+            }
+
             // Disabled before disposal so a pending delayed call does not run on a disposed
             // control.
             updateComboBoxEmissionTypeDelayedEventHandler.Enabled = false;
@@ -350,6 +362,10 @@ namespace DalreNix.Plugins.WFDExplorer.Forms
             if (sourceNode == null)
             {
                 Enabled = false;
+            }
+            else if (!suspended)
+            {
+                Enabled = true;
             }
 
             // Rebuilding the bindings replaces the emission grids' data sources, so this is
