@@ -90,6 +90,8 @@ namespace DalreNix.Plugins.WFDExplorer.Forms
 
                 if (viewModel != null)
                     ((INotifyPropertyChanged)viewModel).PropertyChanged += ViewModelPropertyChanged;
+
+                functionView1.Data = viewModel;
             }
         }
 
@@ -139,6 +141,11 @@ namespace DalreNix.Plugins.WFDExplorer.Forms
 
         protected override void Dispose(bool disposing)
         {
+            if (disposing)
+            {
+                Gui = null;
+                Data = null;
+            }
             if (disposing && components != null)
             {
                 components.Dispose();
