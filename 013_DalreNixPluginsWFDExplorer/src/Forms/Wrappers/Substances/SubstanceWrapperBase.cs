@@ -32,7 +32,7 @@ namespace DalreNix.Plugins.WFDExplorer.Forms.Wrappers.Substances
             //By doing this, if the object is null, then this function handles it safely by returning false.
             if (!(obj is SubstanceWrapperBase)) return false;
 
-            return Substance.Equals(((SubstanceWrapperBase) obj).Substance);
+            return Equals(Substance, ((SubstanceWrapperBase) obj).Substance);
         }
 
         /// <summary>
@@ -40,7 +40,7 @@ namespace DalreNix.Plugins.WFDExplorer.Forms.Wrappers.Substances
         /// </summary>
         public override int GetHashCode()
         {
-            return Substance.GetHashCode();
+            return Substance == null ? 0 : Substance.GetHashCode();
         }
     }
 }
