@@ -181,6 +181,10 @@ namespace DalreNix.Plugins.WFDExplorer.Importers
             AddWFDNodeProperties(sourceFeature, surfaceWaterUnitMap, surfaceWaterUnit, typeof(SurfaceWaterUnit), transform);
             AddSourceNodeProperties(surfaceWaterUnitMap, surfaceWaterUnit);
             AddSurfaceWaterUnitProperties(sourceFeature, surfaceWaterUnitMap, surfaceWaterUnit, waterBodyList);
+            if (transform != null && surfaceWaterUnit.PolygonGeometry != null)
+            {
+                surfaceWaterUnit.PolygonGeometry = GeometryTransform.TransformGeometry(surfaceWaterUnit.PolygonGeometry, transform.MathTransform);
+            }
 
             wfdproject.WFDNetwork.Add(surfaceWaterUnit);
             return "";
@@ -246,8 +250,7 @@ namespace DalreNix.Plugins.WFDExplorer.Importers
             }
             
             // The geometry is cloned so the node does not share the feature's geometry instance,
-            // and it is stored as given, without the coordinate transformation applied to the
-            // point.
+            // and the caller then applies the same coordinate transformation used for the point.
             surfaceWaterUnit.PolygonGeometry = feature.Geometry.Clone() as IGeometry;
         }
     }
