@@ -150,8 +150,8 @@ namespace DalreNix.Plugins.WFDExplorer.Models
                 // only change a value and never add one.
                 if (!controlVariableValues.Keys.Any(k => k.Name == ecologicalVariable.Name))
                     continue;
-                // Indexing by the rule's own variable object, not the matched key, means a rule
-                // whose variable has the same name but is a different key adds a new entry.
+                // Variables compare by name (WFDVariable.Equals), so indexing by the rule's own
+                // variable updates the entry of the same name.
                 controlVariableValues[ecologicalVariable] = modelRule.ApplyRule(controlVariableValues[ecologicalVariable]);
             }
         }
@@ -181,11 +181,11 @@ namespace DalreNix.Plugins.WFDExplorer.Models
                 var value = ((IFunction) coverage)[surfaceWaterUnit];
                 var valueForEvent = value != null ? Convert.ToSingle(value) : -999.9F; // -999.9 means no data.
                 var substanceVariable = coverage.WFDVariable as EcologicalSubstanceVariable;
-                // The first coverage that is not a substance variable ends the whole loop, so
-                // later coverages are not added, even substance ones.
+                // Coverages that are not substance variables are skipped; later substance
+                // coverages are still added.
                 if (substanceVariable == null)
                 {
-                    return;
+                    continue;
                 }
                 controlVariableValues.Add(substanceVariable, valueForEvent);
             }
