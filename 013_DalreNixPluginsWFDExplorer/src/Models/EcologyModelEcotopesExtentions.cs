@@ -253,11 +253,12 @@ namespace DalreNix.Plugins.WFDExplorer.Models
             var messages = new List<string>();
             foreach (var feature in features)
             {
-                // For a water body, the first unit's data types choose between EQR and species
-                // scores. First throws if the water body has no units.
-                var surfaceWaterUnit = (feature as SurfaceWaterUnit) ??
-                                       ((WaterBody)feature).SurfaceWaterUnits.First();
-                var ecoData = (EcotopeData)surfaceWaterUnit.EcologicalData;
+                // For a water body, the data types derived from its units choose between EQR and
+                // species scores.
+                var surfaceWaterUnit = feature as SurfaceWaterUnit;
+                var ecoData = surfaceWaterUnit != null
+                                  ? (EcotopeData)surfaceWaterUnit.EcologicalData
+                                  : GetEcotopeDataTypesOfWaterbody((WaterBody)feature);
 
                 // EQR data uses the weighted ecotope mean. Any other type uses the species-run
                 // score.
