@@ -60,8 +60,8 @@ namespace DalreNix.Plugins.WFDExplorer.Models.EcologyRunner
                 File.Delete(outputFileName);
             }
 
-            // Output and error are redirected but never read; if the program writes a lot it can
-            // block on a full pipe until the timeout.
+            // Output and error are redirected and read asynchronously, so the program cannot
+            // block on a full pipe.
             Process process = new Process
                 {
                     StartInfo =
@@ -76,6 +76,8 @@ namespace DalreNix.Plugins.WFDExplorer.Models.EcologyRunner
                         },
                 };
             process.Start();
+            process.BeginOutputReadLine();
+            process.BeginErrorReadLine();
 
             if (TimeOut == 0)
             {
