@@ -64,8 +64,8 @@ namespace DalreNix.Plugins.WFDExplorer.Models.EcologyRunner
 
             string executable = "EKRpunn" + version + ".exe";
             
-            // Output and error are redirected but never read; if the program writes a lot it can
-            // block on a full pipe until the timeout.
+            // Output and error are redirected and read asynchronously, so the program cannot
+            // block on a full pipe.
             Process process = new Process
                 {
                     StartInfo =
@@ -80,6 +80,8 @@ namespace DalreNix.Plugins.WFDExplorer.Models.EcologyRunner
                         },
                 };
             process.Start();
+            process.BeginOutputReadLine();
+            process.BeginErrorReadLine();
 
             // TimeOut is in milliseconds; 0 means wait without limit.
             if (TimeOut == 0)
