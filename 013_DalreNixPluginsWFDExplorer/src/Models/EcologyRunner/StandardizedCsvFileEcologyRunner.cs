@@ -155,9 +155,10 @@ namespace DalreNix.Plugins.WFDExplorer.Models.EcologyRunner
             }
             catch (Exception e)
             {
-                // A failure here is only logged, so Calculate still runs, possibly on a missing or
+                // A failure here is logged and passed on, so Calculate does not run on a missing or
                 // stale input file.
                 Log.ErrorFormat("Unable to create ecology runner input file at {0}.\nError message: {1}", WorkDirectory, e.Message);
+                throw;
             }
         }
 
@@ -239,11 +240,16 @@ namespace DalreNix.Plugins.WFDExplorer.Models.EcologyRunner
                 }
             }
 
-            // Throws on a key lookup when no record was accepted, because the map entries are only
+            // A coverage without an accepted record is left unchanged; the map entries are only
             // created inside the record loop.
             foreach (var coverage in coverages)
             {
-                WFDCalculationHelper.SetCoverageValues(coverage, coverageToValueMap[coverage].Values, coverageToValueMap[coverage].Keys.OfType<IFeature>());
+                IDictionary<SurfaceWaterUnit, double> coverageValues;
+                if (!coverageToValueMap.TryGetValue(coverage, out coverageValues))
+                {
+                    coverageValues = new Dictionary<SurfaceWaterUnit, double>();
+                }
+                WFDCalculationHelper.SetCoverageValues(coverage, coverageValues.Values, coverageValues.Keys.OfType<IFeature>());
             }
         }
 
