@@ -281,11 +281,13 @@ namespace DalreNix.Plugins.WFDExplorer.Models.QbwatRunner
                             var relevantEcotopeDataDefinitions = ecotopeData.EcotopeDataDefinitions.
                                 Where(edd => edd.Ecotope == ecotope);
                             var sampleZone = "";
+                            speciesAbundances = new List<ISpeciesAbundance>();
+                            valuesAbundances = new List<ISpeciesAbundance>();
 
                             // Each pass overwrites speciesAbundances, valuesAbundances and
                             // sampleZone, so when several data definitions share an ecotope, only
                             // the last one reaches the sample. With no matching definition, the
-                            // lists left over from the previous ecotope or feature are reused.
+                            // sample gets empty species lists.
                             foreach (var ecotopeDataDefinition in relevantEcotopeDataDefinitions)
                             {
                                 switch (qbwatType)
