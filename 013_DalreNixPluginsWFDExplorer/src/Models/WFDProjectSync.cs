@@ -312,7 +312,7 @@ namespace DalreNix.Plugins.WFDExplorer.Models
             if (changeAction == NotifyCollectionChangeAction.Remove)
             {
                 // Any link that still carries this tag keeps it in the filter.
-                if (wfdProject.WFDNetwork.WFDLinks.Any(l => l.Tag.Equals(itemTag, StringComparison.InvariantCultureIgnoreCase)))
+                if (wfdProject.WFDNetwork.WFDLinks.Any(l => string.Equals(l.Tag, itemTag, StringComparison.InvariantCultureIgnoreCase)))
                 {
                     return;
                 }
@@ -339,7 +339,7 @@ namespace DalreNix.Plugins.WFDExplorer.Models
         {
             if (changeAction == NotifyCollectionChangeAction.Remove)
             {
-                if (wfdProject.WFDNetwork.WFDNodes.Any(n => n.Tag.Equals(itemTag, StringComparison.InvariantCultureIgnoreCase)))
+                if (wfdProject.WFDNetwork.WFDNodes.Any(n => string.Equals(n.Tag, itemTag, StringComparison.InvariantCultureIgnoreCase)))
                 {
                     return;
                 }
@@ -473,10 +473,11 @@ namespace DalreNix.Plugins.WFDExplorer.Models
                     break;
 
                 case EcologyCalculationMethod.Ecotopes:
-                    // This new ecotope data starts with no definitions. They are filled in only if
-                    // the water type changes further down.
+                    // This new ecotope data is filled with definitions for the current water type.
+                    // They are synced again if the water type changes further down.
                     var ecotopeData = new EcotopeData {SurfaceWaterUnit = surfaceWaterUnit};
                     surfaceWaterUnit.EcologicalData = ecotopeData;
+                    UpdateEcotopeDataDefinitions(surfaceWaterUnit, wfdProject);
                     break;
             }
 
@@ -514,6 +515,11 @@ namespace DalreNix.Plugins.WFDExplorer.Models
             {
                 UpdateWaterBodySurfaceWaterUnitsWfdType(surfaceWaterUnit, targetWaterType);
                 UpdateEcotopeDataDefinitions(surfaceWaterUnit, wfdProject);
+                if (surfaceWaterUnit.WaterBody != null)
+                {
+                    surfaceWaterUnit.WaterBody.SurfaceWaterUnits.Where(swu => swu != surfaceWaterUnit)
+                        .ForEach(swu => UpdateEcotopeDataDefinitions(swu, wfdProject));
+                }
             }
         }
         
@@ -555,6 +561,11 @@ namespace DalreNix.Plugins.WFDExplorer.Models
             oldWFDType = null;
 
             UpdateEcotopeDataDefinitions(surfaceWaterUnit, wfdProject);
+            if (surfaceWaterUnit.WaterBody != null)
+            {
+                surfaceWaterUnit.WaterBody.SurfaceWaterUnits.Where(swu => swu != surfaceWaterUnit)
+                    .ForEach(swu => UpdateEcotopeDataDefinitions(swu, wfdProject));
+            }
         }
 
         /// <summary>
@@ -923,7 +934,7 @@ namespace DalreNix.Plugins.WFDExplorer.Models
                 // The changed node is left out, so the tag is added only when no other node
                 // already uses it. Case is ignored under the current culture.
                 nodes.Remove(wfdNode);
-                if (!nodes.Any(n => n.Tag.Equals(newTagValue, StringComparison.CurrentCultureIgnoreCase)))
+                if (!nodes.Any(n => string.Equals(n.Tag, newTagValue, StringComparison.CurrentCultureIgnoreCase)))
                 {
                     UpdateNodeTagFilter(wfdProject, NotifyCollectionChangeAction.Add, newTagValue);
                     
@@ -937,7 +948,7 @@ namespace DalreNix.Plugins.WFDExplorer.Models
                 var newTagValue = wfdLink.Tag;
                 var links = wfdProject.WFDNetwork.WFDLinks.ToList();
                 links.Remove(wfdLink);
-                if (!links.Any(l => l.Tag.Equals(newTagValue, StringComparison.CurrentCultureIgnoreCase)))
+                if (!links.Any(l => string.Equals(l.Tag, newTagValue, StringComparison.CurrentCultureIgnoreCase)))
                 {
                     UpdateLinkTagFilter(wfdProject, NotifyCollectionChangeAction.Add, newTagValue);
                 }
