@@ -180,15 +180,15 @@ namespace DalreNix.Plugins.WFDExplorer.Models
                 else
                 {
                     // A failed period throws away all results, including those of earlier periods.
-                    // The loop still goes on with the remaining periods.
+                    // The remaining periods are skipped and the status stays failed.
                     Status = ActivityStatus.Failed;
                     var waterFlowCoverage = GetWaterFlowCoverage();
                     waterFlowCoverage.Clear();
-                    Status = ActivityStatus.Cleaned;
+                    return;
                 }
             }
 
-            // Reached after every period, whether or not any of them failed.
+            // Reached only when every period succeeded.
             Status = ActivityStatus.Cleaned;
         }
 
