@@ -56,8 +56,10 @@ namespace DalreNix.Plugins.WFDExplorer.Services.Configuration
             set
             {
                 activeConfiguration = value;
-                // Cached values belong to the previous configuration, so they are dropped; the
-                // cached section objects are kept.
+                // Cached values and section objects belong to the previous configuration, so
+                // they are dropped.
+                ecologySection = null;
+                periodSection = null;
                 ClearLoadedData();
             }
         }
