@@ -117,6 +117,7 @@ namespace DalreNix.Plugins.WFDExplorer.Services
             foreach (var key in keys)
             {
                 float limit = key;
+                style = (VectorStyle)style.Clone();
                 style.Fill = new SolidBrush(typedThemeDictionary[limit]);
                 // The lowest class starts at the data minimum when that is lower, so smaller
                 // values still get the empty colour instead of no colour.
@@ -146,6 +147,7 @@ namespace DalreNix.Plugins.WFDExplorer.Services
                     AddItemToQuantityTheme(limit, maxThemeItemValue, style, quantityTheme, "");
                 }
             }
+            style = (VectorStyle)style.Clone();
             style.Fill = new SolidBrush(Color.Transparent);
             // This item catches the -999.9 missing-value marker and draws it transparent, labelled
             // "n/a".
@@ -303,6 +305,10 @@ namespace DalreNix.Plugins.WFDExplorer.Services
                 return null;
             }
             var legend = ecologicalVariable.EcoLegend;
+            if (legend == null)
+            {
+                return null;
+            }
 
             var style = defaultStyle ?? new VectorStyle
                     {
