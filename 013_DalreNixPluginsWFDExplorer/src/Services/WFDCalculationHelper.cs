@@ -281,7 +281,7 @@ namespace DalreNix.Plugins.WFDExplorer.Services
                 {
                     return -998.0;
                 }
-                if (value == -999.9)
+                if (value == -999.9 || value == -999.9f)
                 {
                     return -999.9;
                 }
