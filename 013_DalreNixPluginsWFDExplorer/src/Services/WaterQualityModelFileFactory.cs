@@ -98,7 +98,7 @@ namespace DalreNix.Plugins.WFDExplorer.Services
 
                 // Area division loads come after the point and diffuse sources. Their returned
                 // count is added so the header covers them too.
-                loadItemId += AddAreaDivisionLoads(period, year, waterSubstance, measures, loadDefinitions, concentrations, areaDivisions);
+                loadItemId += AddAreaDivisionLoads(loadItemId, period, year, waterSubstance, measures, loadDefinitions, concentrations, areaDivisions);
 
                 // The optional function appends its own loads and returns how many it added, which
                 // keeps the header count correct.
@@ -445,7 +445,7 @@ namespace DalreNix.Plugins.WFDExplorer.Services
             return milkshake.ToString();
         }
 
-        private static int AddAreaDivisionLoads(int period, int year,
+        private static int AddAreaDivisionLoads(int loadItemOffset, int period, int year,
                                                 ISubstance waterSubstance,
                                                 IEnumerable<IMeasureDefinition> measures,
                                                 FileStringBuilder loadDefinitions, FileStringBuilder concentrations,
@@ -491,9 +491,9 @@ namespace DalreNix.Plugins.WFDExplorer.Services
                     var emission = source.GetEmissionTotal(year, period, fraction, waterSubstance);
 
                     loadItemId = loadItemId + 1;
-                    loadDefinitions.AppendLine(CreateLoadDefinitionString(node.CalculationId, loadItemId,
+                    loadDefinitions.AppendLine(CreateLoadDefinitionString(node.CalculationId, loadItemOffset + loadItemId,
                                                                           node.Name, source));
-                    concentrations.AppendLine(CreateConcentrationString(node.Name, loadItemId, source,
+                    concentrations.AppendLine(CreateConcentrationString(node.Name, loadItemOffset + loadItemId, source,
                                                                         emission));
                 }
             }
