@@ -37,16 +37,16 @@ namespace DalreNix.Plugins.WFDExplorer
             // Throws KeyNotFoundException for a name not registered in modelTypes.
             var type = modelTypes[modelName];
 
-            // The project found here is not passed on; each model gets a fresh WFDProject.
+            // The project found here is passed on; a fresh WFDProject is used only when none is open.
             var wfdProject = Gui.Application.Project.RootFolder.GetAllItemsRecursive().OfType<WFDProject>().FirstOrDefault();
 
             if (type == typeof(WaterFlowModel))
             {
-                return new WaterFlowModel(new WFDProject());
+                return new WaterFlowModel(wfdProject ?? new WFDProject());
             }
             else if (type == typeof(WaterQualityModel))
             {
-                return new WaterQualityModel(new WFDProject());
+                return new WaterQualityModel(wfdProject ?? new WFDProject());
             }
 
             // Returns null for a registered type that is neither flow nor water quality.
