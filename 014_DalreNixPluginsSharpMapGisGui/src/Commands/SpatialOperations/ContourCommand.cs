@@ -73,14 +73,16 @@ namespace DalreNix.Plugins.SharpMapGis.Gui.Commands.SpatialOperations
             var geometries = Contours.ToList();
 
             double defaultValue;
-            // The parse results are not checked again here; the Validating handlers are what
-            // reject bad input while the form is open.
+            // The value parse result is not checked again here; the Validating handler is what
+            // rejects bad input while the form is open.
             TryParseDefaultValue(valueControl.ValueString, out defaultValue);
 
             double spacingValue;
-            // Spacing is checked against all contours, while the validator checks only the lines,
-            // or the polygons when there are no lines.
-            TryParseSampleSpacing(spacingControl.ValueString, geometries, out spacingValue);
+            // Spacing is checked against all contours, as the validator does.
+            if (!TryParseSampleSpacing(spacingControl.ValueString, geometries, out spacingValue))
+            {
+                return null;
+            }
 
             var hasMainInput = DetermineOutputType(targetLayer, typeof (IPointValue));
 
@@ -103,10 +105,9 @@ namespace DalreNix.Plugins.SharpMapGis.Gui.Commands.SpatialOperations
 
         private void SpacingControl_OnValidating(object sender, CancelEventArgs e)
         {
-            // When lines exist they alone set the spacing limit; polygons count only when no lines
-            // are drawn.
+            // All contours, lines and polygons together, set the spacing limit.
             var sampleFeatures =
-                PolyLines.Any() ? PolyLines.ToList() : Polygons.ToList();
+                Contours.ToList();
 
             var propertyTextBox = (SpatialOperationPropertyTextBox) sender;
             var valueString = propertyTextBox.ValueString;
