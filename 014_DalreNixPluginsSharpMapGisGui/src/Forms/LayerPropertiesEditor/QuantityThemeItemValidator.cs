@@ -27,7 +27,7 @@ namespace DalreNix.Plugins.SharpMapGis.Gui.Forms.LayerPropertiesEditor
                 var validThemeItem = false;
 
                 //If there are overlapping themeItems then the theme item is invalid
-                if (quantityThemeItems.Any(other => IntervalsOverlap(other.Interval, themeItem.Interval)))
+                if (quantityThemeItems.Any(other => !ReferenceEquals(other, themeItem) && IntervalsOverlap(other.Interval, themeItem.Interval)))
                 {
                     validThemeItem = true;
                 }
@@ -64,8 +64,13 @@ namespace DalreNix.Plugins.SharpMapGis.Gui.Forms.LayerPropertiesEditor
                 return true;
             }
 
-            // Each entry is also tested against itself, which never counts as an overlap: for
-            // [0,10] against [0,10] none of the four checks holds.
+            // Identical ranges, such as [0,10] against [0,10], overlap although none of the four
+            // strict checks holds for them.
+            if (interval1.Min == interval2.Min && interval1.Max == interval2.Max)
+            {
+                return true;
+            }
+
             if (interval2.Min < interval1.Max && interval1.Max < interval2.Max)
             {
                 return true;
