@@ -15,7 +15,7 @@ namespace DalreNix.Plugins.SharpMapGis.Gui.Forms
             InitializeComponent();
 
             SnapTolerance = 10.0;
-            tbToleranceValue.Text = "10.0";
+            tbToleranceValue.Text = SnapTolerance.ToString("G4");
         }
 
         public bool CanFinish()
