@@ -8,7 +8,7 @@ namespace DalreNix.Plugins.SharpMapGis.Gui.ObjectProperties
 {
     /// <summary>
     /// Property-grid view of an InterpolateOperation; the averaging, minimum-points and search-size
-    /// settings are only editable while the interpolation method is Triangulation.
+    /// settings are only editable while the interpolation method is Averaging.
     /// </summary>
     [ResourcesDisplayName(typeof(Resources), "InterpolateOperationProperties_DisplayName")]
     public class InterpolateOperationProperties : SpatialOperationProperties<InterpolateOperation>
@@ -105,24 +105,24 @@ namespace DalreNix.Plugins.SharpMapGis.Gui.ObjectProperties
         [DynamicReadOnlyValidationMethod]
         public override bool DynamicReadOnlyValidationMethod(string propertyName)
         {
-            if (!base.DynamicReadOnlyValidationMethod(propertyName))
+            if (base.DynamicReadOnlyValidationMethod(propertyName))
             {
-                return false;
+                return true;
             }
 
             // Names come from lambdas so a renamed property still matches here instead of silently
-            // falling through to read-only.
+            // falling through to editable.
             if (propertyName == TypeUtils.GetMemberName<InterpolateOperationProperties>(p => p.GridCellAveragingMethod) ||
                 propertyName == TypeUtils.GetMemberName<InterpolateOperationProperties>(p => p.MinimumSamplePoints) ||
                 propertyName == TypeUtils.GetMemberName<InterpolateOperationProperties>(p => p.RelativeSearchCellSize))
             {
-                // These three are read-only unless Triangulation is chosen, so changing the method
-                // changes which rows are editable.
+                // These three are used only by Averaging, so they are read-only while Triangulation
+                // is chosen; changing the method changes which rows are editable.
                 return data.InterpolationMethod == SpatialInterpolationMethod.Triangulation;
             }
 
-            // Any other property not unlocked by the base is read-only.
-            return true;
+            // Any other property that the base leaves editable stays editable.
+            return false;
         }
     }
 }
