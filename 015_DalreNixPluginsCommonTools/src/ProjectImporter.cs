@@ -95,6 +95,8 @@ namespace DalreNix.Plugins.CommonTools
                 // function deep clone goes to max stack depth for larger models. 
                 // as a workaround we don't save and load the full model 
                 ModelBase.SaveLoadCounter++;
+                try
+                {
 
                 var sourceFolder = tempProject.RootFolder;
 
@@ -133,8 +135,12 @@ namespace DalreNix.Plugins.CommonTools
                 // Copies file-based items from the temporary project's data directory into
                 // TargetDataDirectory, so it must run before the temporary repository is disposed.
                 importedFolder.CopyFileBasedItems(tempHybridProjectRepository.ProjectDataDirectory, TargetDataDirectory, importTargetDataDirectory, CopyLinkedDataIntoProject);
+                }
+                finally
+                {
                 // Pairs with the increment before cloning.
                 ModelBase.SaveLoadCounter--;
+                }
             }
 
             return itemList;
