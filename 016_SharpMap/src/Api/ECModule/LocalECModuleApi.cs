@@ -60,7 +60,7 @@ namespace SharpMap.Api.ECModule
                             var sampleYPointer = pinnedSamplesY.IntPtr;
                             var sampleValuesPointer = pinnedSamplesValue.IntPtr;
                             var resultValuesPointer = pinnedResults.IntPtr;
-                            ECModuleDll.triangulation(
+                            var ierr = ECModuleDll.triangulation(
                                 ref meshGeometryDimensions,
                                 ref meshGeometry,
                                 ref startIndex,
@@ -72,6 +72,11 @@ namespace SharpMap.Api.ECModule
                                 ref handlingType,
                                 ref is3D,
                                 ref spherTriFlag);
+                            if (ierr != 0)
+                            {
+                                throw new InvalidOperationException(
+                                    string.Format("Native triangulation returned error code {0}.", ierr));
+                            }
                         }
                     }
                 }
@@ -123,7 +128,7 @@ namespace SharpMap.Api.ECModule
                             var sampleYPointer = pinnedSamplesY.IntPtr;
                             var sampleValuesPointer = pinnedSamplesValue.IntPtr;
                             var resultValuesPointer = pinnedResults.IntPtr;
-                            ECModuleDll.averaging(
+                            var ierr = ECModuleDll.averaging(
                                 ref meshGeometryDimensions,
                                 ref meshGeometry,
                                 ref startIndex,
@@ -139,6 +144,11 @@ namespace SharpMap.Api.ECModule
                                 ref relativeSearchSize,
                                 ref is3D,
                                 ref spherTriFlag);
+                            if (ierr != 0)
+                            {
+                                throw new InvalidOperationException(
+                                    string.Format("Native averaging returned error code {0}.", ierr));
+                            }
                         }
                     }
                 }
