@@ -125,14 +125,24 @@ namespace SharpMap.Layers
             get { return base.DataSource; }
             set
             {
+                if (base.DataSource != null)
+                {
+                    base.DataSource.FeaturesChanged -= DataSourceOnFeaturesChanged;
+                }
+                envelope = null;
+                minValue = null;
+                maxValue = null;
+
                 if (value == null)
                 {
-                    samples = null;
+                    base.DataSource = null;
+                    samples = new List<IPointValue>();
                     return;
                 }
                 if (!typeof(IPointValue).IsAssignableFrom(value.FeatureType))
                 {
                     base.DataSource = null;
+                    samples = new List<IPointValue>();
                     return;
                 }
                 
@@ -343,10 +353,11 @@ namespace SharpMap.Layers
         public PrimitivesRenderer RenderTechnology
         {
             get { return renderTechnology; }
-            // Synchronized locks on the layer instance, not on syncRoot.
-            [MethodImpl(MethodImplOptions.Synchronized)]
+            // The setter locks syncRoot, the same lock rendering holds.
             set
             {
+                lock (syncRoot)
+                {
                 if (renderer != null)
                 {
                     renderer.Dispose();
@@ -367,6 +378,7 @@ namespace SharpMap.Layers
                 }
 
                 RenderRequired = true;
+                }
             }
         }
 
