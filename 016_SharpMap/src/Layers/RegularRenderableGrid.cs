@@ -74,7 +74,7 @@ namespace SharpMap.Layers
             // inside it.
             var j = edgeIndex/(2*sizeX - 1);
             var i = edgeIndex - j*(2*sizeX - 1);
-            return j*sizeX + i;
+            return i < x.Length ? j*sizeX + i : j*sizeX + i - x.Length;
         }
 
         public int GetVertexToIndexForEdge(int edgeIndex)
@@ -83,7 +83,7 @@ namespace SharpMap.Layers
             var i = edgeIndex - j * (2 * sizeX - 1);
             // Offsets below x.Length join a vertex to its right neighbour, and the rest reach into
             // the next row.
-            return i < x.Length ? j*sizeX + i + 1 : (j + 1)*sizeX + i;
+            return i < x.Length ? j*sizeX + i + 1 : (j + 1)*sizeX + i - x.Length;
         }
 
         public bool IsEdgeBlocked(int edgeIndex)
@@ -116,14 +116,14 @@ namespace SharpMap.Layers
                     // is v - sizeX - j.
                     cellIndices.Add(vertexIndex - sizeX - j);
                 }
-                if (i < sizeY - 1)
+                if (i < sizeX - 1)
                 {
                     cellIndices.Add(vertexIndex - sizeX - j + 1);
                 }
             }
             if (j < sizeY - 1)
             {
-                if (i < x.Length - 1)
+                if (i < x.Length)
                 {
                     cellIndices.Add(vertexIndex - j);
                 }
