@@ -212,7 +212,7 @@ namespace SharpMap.Layers
 
             var spatialOperationSetLayer = layer as SpatialOperationSetLayer;
             return spatialOperationSetLayer != null && 
-                   Equals(spatialOperationSetLayer.SpatialOperationSet, spatialOperationSet);
+                   Equals(GetOperationFromLayer(spatialOperationSetLayer), spatialOperation);
         }
 
         [EntityEvent(typeof(INotifyPropertyChanged))]
@@ -252,10 +252,10 @@ namespace SharpMap.Layers
 
         private static void SetDataToLayer(ILayer layer, IFeatureProvider featureProvider)
         {
-            layer.DataSource = featureProvider;
             // The name is captured before the data source is assigned, because assigning it may
             // rename the layer.
             var layerName = layer.Name;
+            layer.DataSource = featureProvider;
             if (layer is ICoverageLayer &&
                 typeof(ICoverage).IsAssignableFrom(featureProvider.FeatureType))
             {
