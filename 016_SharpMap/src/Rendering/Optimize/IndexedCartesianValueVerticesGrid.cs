@@ -93,12 +93,11 @@ namespace SharpMap.Rendering.Optimize
         public CartesianValueVerticesGrid ValueVerticesGrid { get; private set; }
 
         /// <summary>
-        /// The cell index is passed through unmapped, unlike GetValue, which maps the view index to
-        /// an underlying index.
+        /// The cell index is mapped from the view index to an underlying index, like GetValue.
         /// </summary>
         public virtual IList<double[]> GetVertices(int cellIndex)
         {
-            return ValueVerticesGrid.GetVertices(cellIndex);
+            return ValueVerticesGrid.GetVertices(GetCartesianValueVerticesGridIndex(cellIndex));
         }
 
         public virtual int GetCellCount()
