@@ -370,9 +370,9 @@ namespace SharpMap.SpatialOperations
                 else
                 {
                     // other features
-                    foreach (IFeature feature in features.Where(f => f.Geometry is IPoint))
+                    foreach (IFeature feature in features)
                     {
-                        if (outerenvelope != null && outerenvelope.Contains(feature.Geometry.Coordinate.X, feature.Geometry.Coordinate.Y) && coordinates.Any(c => EqualCoordinates(c, feature.Geometry.Coordinate)))
+                        if (feature.Geometry is IPoint && outerenvelope != null && outerenvelope.Contains(feature.Geometry.Coordinate.X, feature.Geometry.Coordinate.Y) && coordinates.Any(c => EqualCoordinates(c, feature.Geometry.Coordinate)))
                         {
                             if (FilterInterior)
                                 yield return feature;
