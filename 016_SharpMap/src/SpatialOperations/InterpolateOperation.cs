@@ -212,9 +212,10 @@ namespace SharpMap.SpatialOperations
                 filteredSamples = samplesCloned.Features.OfType<IFeature>();
             }
 
-            // Only unstructured grid coverages supply a grid; for other coverages null is passed,
-            // and InterpolateToGrid reads grid.CoordinateSystem without a null check.
+            // Only unstructured grid coverages supply a grid; other coverages are rejected as an
+            // invalid target.
             var unstructuredGrid = targetCoverage is UnstructuredGridCoverage ? ((UnstructuredGridCoverage)targetCoverage).Grid : null;
+            if (unstructuredGrid == null) throw new ArgumentException("Invalid target");
             
             double[] interpolatedValues = InterpolateToGrid(filteredSamples.OfType<IPointValue>().ToList(), coverageCloned, unstructuredGrid);
 
