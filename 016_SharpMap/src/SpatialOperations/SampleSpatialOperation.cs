@@ -41,16 +41,22 @@ namespace SharpMap.SpatialOperations
             try
             {
                 var newPoints = GetPoints(); // can be empty
-                // An empty or null result returns here with an empty point cloud, so main-input
-                // points are not copied in that case either.
+                // An empty or null result without main input returns here with an empty point cloud;
+                // with main input, only the main-input points are copied.
                 if (newPoints == null || !newPoints.Any())
                 {
-                    Output.Provider = GetEmptyProviderOrNull();
-                    return;
+                    if (!HasMainInput)
+                    {
+                        Output.Provider = GetEmptyProviderOrNull();
+                        return;
+                    }
                 }
-                // Select is lazy: GetPoints is enumerated again and cloning runs only when ToList
-                // below materializes it, outside this try.
-                points = newPoints.Select(p => (IPointValue)p.Clone());
+                else
+                {
+                    // Select is lazy: GetPoints is enumerated again and cloning runs only when ToList
+                    // below materializes it, outside this try.
+                    points = newPoints.Select(p => (IPointValue)p.Clone());
+                }
             }
             catch (Exception e)
             {
