@@ -271,6 +271,27 @@ namespace SharpMap.SpatialOperations
                 return;
             }
 
+            if (e.Action == NotifyCollectionChangeAction.Remove)
+            {
+                // The later operations are already linked past the removed one: their results are
+                // brought up to date without running the removed one or refusing the removal.
+                try
+                {
+                    ExecuteOperationsFrom(e.Index + 1);
+                }
+                catch (Exception ex)
+                {
+                    Log.Error("Execution of spatial operation failed: " + ex.Message);
+                }
+                Dirty = false;
+                return;
+            }
+
+            if (e.Action != NotifyCollectionChangeAction.Add)
+            {
+                return;
+            }
+
             // Running the new operation before it is stored is the admission test: if it or any
             // later "input"-driven operation throws, the add is cancelled and the list stays as it
             // was.
