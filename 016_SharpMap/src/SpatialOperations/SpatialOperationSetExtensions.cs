@@ -295,7 +295,7 @@ namespace SharpMap.SpatialOperations
 
             // connect output of our new operation to the operation currently connected to our previous operation (if any)
             var operationWithMatchingInput = (from o in parentSet.Operations
-                                              where o.Inputs.Any() && Equals(o.GetInput("input").Source, previousOperation.Output)
+                                              where o.GetInput("input") != null && Equals(o.GetInput("input").Source, previousOperation.Output)
                                               select o).FirstOrDefault();
             // A nested set that follows keeps reading previousOperation's output, and the new
             // operation is not checked against it.
