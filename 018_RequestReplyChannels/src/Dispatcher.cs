@@ -30,13 +30,13 @@ namespace RequestReplyChannels {
     
     class Dispatcher: IDisposable, IContextUser, IGetContext, IGiveContext {
         /// <summary>
-        /// All four events start signaled, so the first wait on each returns at once; afterwards
-        /// each wait blocks until its paired Set.
+        /// Three events start signaled, so the first wait on each returns at once; the event for a
+        /// new context from the channel starts unsignaled. Afterwards each wait blocks until its paired Set.
         /// </summary>
         internal ManualResetEvent replyChannelWaitRorNeedNewRequest = new ManualResetEvent(true); //обработан ли предыдущий запрос
         internal ManualResetEvent writerWaitForNewContext = new ManualResetEvent(true); //был ли получен новый контекст от канала
         internal ManualResetEvent requestContextWaitForEndContextReply = new ManualResetEvent(true); //была ли получена информция о конце обработки контекста
-        internal ManualResetEvent waitForGettingNewContextFromChannel = new ManualResetEvent(true); //был ли нужен новый контекст и после этого новый контекст дали диспетчеру
+        internal ManualResetEvent waitForGettingNewContextFromChannel = new ManualResetEvent(false); //был ли нужен новый контекст и после этого новый контекст дали диспетчеру
 
         RequestContext currentContext;
 
@@ -73,9 +73,8 @@ namespace RequestReplyChannels {
          RequestContext object with help of events.
          */
         public void OnNeedRequest() {
-            // Starts signaled, so the first call passes at once even before any context was given;
-            // after that each pass needs a new GiveDispatcherNewContext, and the reset makes one
-            // context feed one request.
+            // Starts unsignaled, so each pass needs a new GiveDispatcherNewContext, and the reset
+            // makes one context feed one request.
             waitForGettingNewContextFromChannel.WaitOne();
             waitForGettingNewContextFromChannel.Reset();
 
