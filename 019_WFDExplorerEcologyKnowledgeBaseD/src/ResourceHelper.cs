@@ -76,7 +76,8 @@ namespace WFDExplorer.EcologyKnowledgeBase.DecisionTrees
             {
                 if (stream != null)
                 {
-                    image = new Bitmap(stream);
+                    using (var loaded = new Bitmap(stream))
+                        image = new Bitmap(loaded);
                 }
             }
             return image;
