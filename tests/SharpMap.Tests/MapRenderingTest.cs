@@ -54,6 +54,18 @@ namespace SharpMap.Tests
             Assert.NotEqual(Color.White.ToArgb(), PixelAt(map, image, 10, 0).ToArgb());
         }
 
+        [Fact]
+        public void APointCloudLayerWithoutDataHasAnEmptyExtent()
+        {
+            var layer = new PointCloudLayer { DataSource = TestData.CreatePointCloud(0, 0, 1, 10, 5, 2) };
+            Assert.Equal(10, layer.Envelope.MaxX);
+
+            layer.DataSource = null;
+
+            Assert.Null(layer.DataSource);
+            Assert.True(layer.Envelope.IsNull);
+        }
+
         private static Color PixelAt(Map map, Bitmap image, double x, double y)
         {
             var pixel = map.WorldToImage(new Coordinate(x, y));

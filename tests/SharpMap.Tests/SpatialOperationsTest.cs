@@ -224,5 +224,31 @@ namespace SharpMap.Tests
             Assert.NotSame(coverage, copy);
             Assert.Equal(new[] { 1.0, 2, 3, 4 }, copy.GetValues<double>().ToArray());
         }
+
+        [Fact]
+        public void RemovingAnOperationUpdatesTheOperationsAfterIt()
+        {
+            var set = TestData.CreateSet(new CoverageFeatureProvider { Coverage = CreateCellCoverage(1, 2, 3, 4) });
+            var first = new SetValueOperation { Name = "first", Value = 100, OperationType = PointwiseOperationType.Add };
+            first.SetInputData("mask", TestData.CreateMask(0, 0, 20, 20));
+            set.AddOperation(first);
+            var second = new SetValueOperation { Name = "second", Value = 1, OperationType = PointwiseOperationType.Add };
+            second.SetInputData("mask", TestData.CreateMask(0, 0, 20, 20));
+            set.AddOperation(second);
+            Assert.Equal(new[] { 102.0, 103, 104, 105 }, TestData.Values(set.Output.Provider));
+
+            Assert.True(set.RemoveOperation(first));
+            Assert.Equal(new[] { 2.0, 3, 4, 5 }, TestData.Values(set.Output.Provider));
+        }
+
+        [Fact]
+        public void AddingNoSamplesKeepsTheSamplesOfTheInput()
+        {
+            var set = TestData.CreateSet(TestData.CreatePointCloud(0, 0, 1, 10, 0, 2));
+            var addSamples = new AddSamplesOperation(true) { Name = "add" };
+            addSamples.SetInputData(AddSamplesOperation.SamplesInputName, TestData.CreatePointCloud(), false);
+            set.AddOperation(addSamples);
+            Assert.Equal(new[] { 1.0, 2 }, TestData.PointValues(set.Output.Provider));
+        }
     }
 }
