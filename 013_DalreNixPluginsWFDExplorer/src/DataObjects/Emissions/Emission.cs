@@ -8,7 +8,7 @@ using DalreNix.Plugins.WFDExplorer.Services;
 namespace DalreNix.Plugins.WFDExplorer.DataObjects.Emissions
 {
     /// <summary>
-    /// Fields are sized to keep many instances small: a short for hundredths of efficiency, a short
+    /// Fields are sized to keep many instances small: a short for hundredths of a percent of efficiency, a short
     /// for year and a byte for period.
     /// </summary>
     public class Emission : Unique<long>, INotifyPropertyChange, ISelfSerialized
@@ -47,7 +47,7 @@ namespace DalreNix.Plugins.WFDExplorer.DataObjects.Emissions
         }
 
         /// <summary>
-        /// Removal Efficiency as a fraction between 0 and 1
+        /// Removal Efficiency as a percentage between 0 and 100
         /// </summary>
         public float RemovalEfficiency
         {
@@ -55,8 +55,8 @@ namespace DalreNix.Plugins.WFDExplorer.DataObjects.Emissions
             set
             {
                 FireChanging("RemovalEfficiency");
-                // Stored as whole hundredths and truncated toward zero: 0.375 becomes 37 and reads
-                // back as 0.37.
+                // Stored as whole hundredths and truncated toward zero: 37.555 becomes 3755 and reads
+                // back as 37.55.
                 removalEfficiency = (short)(value*100);
                 FireChanged("RemovalEfficiency");
             }
