@@ -29,6 +29,14 @@ namespace DalreNix.Plugins.NetCDF.Tests
         }
 
         [Fact]
+        public void ChunksNeverExceedTheMaximumChunkSize()
+        {
+            var chunks = Chunker.GetChunks(new[] { 100, 20 }, Enumerable.Range(0, 2000), 39).ToList();
+            Assert.All(chunks, c => Assert.True(c.Array.Length <= 39));
+            Assert.Equal(Enumerable.Range(0, 2000), chunks.SelectMany(c => c.Array));
+        }
+
+        [Fact]
         public void TimeSeriesIsReadBackAndAppendedAfterReopening()
         {
             var path = Path.Combine(directory, "series.nc");

@@ -1,7 +1,11 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using DalreNix.Plugins.WFDExplorer.DataObjects.Metrics;
+using DalreNix.Plugins.WFDExplorer.DataObjects.Models;
 using DalreNix.Plugins.WFDExplorer.DataObjects.Models.Output;
+using DalreNix.Plugins.WFDExplorer.DataObjects.Network;
+using DalreNix.Plugins.WFDExplorer.DataObjects.Network.Nodes;
 using DalreNix.Plugins.WFDExplorer.DataObjects.Project;
 using DalreNix.Plugins.WFDExplorer.Forms.CaseWizard;
 using DalreNix.Plugins.WFDExplorer.Importers;
@@ -89,6 +93,62 @@ namespace DalreNix.Plugins.WFDExplorer.Tests
                 Assert.Equal(meanPhosphorus, (double) phosphorus[upperLake]);
                 Assert.True(files.Errors.Length == 0, string.Join("\n", files.Errors));
             }
+        }
+
+        [Fact]
+        public void WaterBodyAverageIsMissingWhenAUnitHasTheFloatMissingMarker()
+        {
+            var unit1 = new SurfaceWaterUnit { Name = "U1" };
+            var unit2 = new SurfaceWaterUnit { Name = "U2" };
+            var waterBody = new WaterBody { Name = "W" };
+            waterBody.SurfaceWaterUnits.Add(unit1);
+            waterBody.SurfaceWaterUnits.Add(unit2);
+            var values = new Dictionary<ISourceNode, float> { { unit1, 2f }, { unit2, -999.9f } };
+
+            Assert.Equal(-999.9f, WFDCalculationHelper.GetWaterBodyAverageValues(values, new[] { waterBody }).Single());
+        }
+
+        private class FailingWaterFlowModel : WaterFlowModel
+        {
+            public FailingWaterFlowModel() : base(new WFDProject()) { }
+            protected override string RunModelByApi(Period period) { return null; }
+        }
+
+        [Fact]
+        public void WaterFlowModelStaysFailedWhenAPeriodFails()
+        {
+            var model = new FailingWaterFlowModel();
+            model.CalculationPeriods.Add(new Period());
+            model.CalculationPeriods.Add(new Period());
+
+            model.Execute();
+
+            Assert.Equal(ActivityStatus.Failed, model.Status);
+        }
+
+        private class OutputOnlyEcologyRunner : StandardizedCsvFileEcologyRunner
+        {
+            protected override void PrepareEcologyRunner() {}
+            protected override void Calculate() {}
+            public void Parse(WFDProject project, WFDNetworkCoverage coverage)
+            {
+                ParseOutput(project.KnowledgeBaseModel.SupportedMetrics, project.WFDNetwork.SurfaceWaterUnits, new[] { coverage });
+            }
+        }
+
+        [Fact]
+        public void EcologyOutputWithoutAKnownUnitLeavesTheCoverageAsItIs()
+        {
+            var directory = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
+            File.WriteAllLines(Path.Combine(directory, "Outputdata.csv"), new[] {
+                "ID;Waterbody;Watertype;Meandering;Shading;Weirs;Banks;LevelControl;Maintenance;Shipping;Connectivity;BOD;Chloride;P-total;N-total;EQRfytoplankton;EQRaquaflora;EQRmacroinv;EQRfish",
+                "X9;WB1;M14;1;1;1;1;1;1;1;1;1;1;1;1;0.5;0.5;0.5;0.5" });
+            var coverage = new WFDNetworkCoverage("FISH");
+
+            new OutputOnlyEcologyRunner { WorkDirectory = directory }.Parse(new WFDProject(), coverage);
+
+            Assert.Empty(coverage.Features);
+            Directory.Delete(directory, true);
         }
     }
 }

@@ -16,6 +16,13 @@ namespace DalreNix.Plugins.WFDExplorer.Tests
     public class MeasuresTest
     {
         [Fact]
+        public void AnnualCostsAtZeroRateAreCostsOverPeriod()
+        {
+            var cost = new MeasureCostDefinition<object> { InvestmentCosts = 1000, InvestmentCostsDepreciationPeriod = 10, MaintenanceCosts = 5 };
+            Assert.Equal(105f, cost.Calculate(0).AnnualCosts, 3);
+        }
+
+        [Fact]
         public void MeasureOnAPointSourceLowersItsLoadInACaseAndIsCostedInTheReport()
         {
             using (var files = new TestNetwork())

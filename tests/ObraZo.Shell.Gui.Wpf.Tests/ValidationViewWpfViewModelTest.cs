@@ -43,6 +43,27 @@ namespace ObraZo.Shell.Gui.Wpf.Tests
         }
 
         [Fact]
+        public void SecondExecuteCancelsTheRunningValidation()
+        {
+            var started = new ManualResetEventSlim();
+            var viewModel = new ValidationViewWpfViewModel { ItemToValidate = new object() };
+            viewModel.ValidateFunction = (item, progress, token) =>
+                                             {
+                                                 started.Set();
+                                                 token.WaitHandle.WaitOne();
+                                                 token.ThrowIfCancellationRequested();
+                                                 return null;
+                                             };
+
+            viewModel.ValidateCommand.Execute(null);
+            Assert.True(started.Wait(10000));
+            viewModel.ValidateCommand.Execute(null); // second click cancels
+
+            Assert.True(SpinWait.SpinUntil(() => !viewModel.IsValidating, 10000));
+            Assert.Null(viewModel.RootValidationReport);
+        }
+
+        [Fact]
         public void ProgressArcFollowsThePercentageWithinAFullCircle()
         {
             var viewModel = new ValidationViewWpfViewModel();
