@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
@@ -13,11 +14,13 @@ using DalreNix.Plugins.CommonTools.Gui;
 using DalreNix.Plugins.SharpMapGis.Gui;
 using DalreNix.Plugins.SharpMapGis.Forms;
 using DalreNix.Plugins.WFDExplorer.DataObjects.Ecology;
+using DalreNix.Plugins.WFDExplorer.DataObjects.Network;
 using DalreNix.Plugins.WFDExplorer.DataObjects.Network.Branches;
 using DalreNix.Plugins.WFDExplorer.DataObjects.Network.Nodes;
 using DalreNix.Plugins.WFDExplorer.DataObjects.Project;
 using DalreNix.Plugins.WFDExplorer.Forms;
 using DalreNix.Plugins.WFDExplorer.Forms.CaseWizard;
+using DalreNix.Plugins.WFDExplorer.Forms.MeasureCosts;
 using DalreNix.Plugins.WFDExplorer.Forms.Tools;
 using DalreNix.Plugins.WFDExplorer.Exporters;
 using DalreNix.Plugins.WFDExplorer.Models;
@@ -41,6 +44,7 @@ using DalreNix.Plugins.WFDExplorer.DataObjects.Metrics;
 using DalreNix.Plugins.WFDExplorer.Importers;
 using ObraZo.Controls.Swf.Table;
 using Xunit;
+using OverviewView = DalreNix.Plugins.WFDExplorer.Forms.NetworkTreeViewItemView.NetworkTreeViewItemView;
 
 namespace DalreNix.Plugins.WFDExplorer.Gui.Tests
 {
@@ -510,6 +514,48 @@ namespace DalreNix.Plugins.WFDExplorer.Gui.Tests
         private static IEnumerable<Control> AllControls(Control parent)
         {
             return parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(AllControls(c)));
+        }
+
+        [Fact]
+        public void EmissionsOverviewShowsTheEmissionsWhetherTheProjectComesBeforeOrAfterItsData()
+        {
+            using (var files = new TestNetwork())
+            using (var opened = new OverviewView())
+            using (var reused = new OverviewView())
+            {
+                var project = new WFDProject();
+                files.ImportInto(project);
+                var item = new WFDNetworkTreeViewItem { Network = (WFDNetwork) project.WFDNetwork, WFDNetworkTreeViewItemType = WFDNetworkTreeViewItemType.PointSources };
+                // as the view is opened: data first, then the project
+                opened.Data = item;
+                opened.WFDProject = project;
+                reused.WFDProject = project;
+                reused.Data = item;
+
+                Assert.Equal(2, ((TableView) GetField(opened, "tableView")).RowCount);
+                Assert.Equal(2, ((TableView) GetField(reused, "tableView")).RowCount);
+            }
+        }
+
+        [Fact]
+        public void RateTypedWithADecimalCommaIsStoredAsThatPercentage()
+        {
+            var culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("nl-NL");
+            try
+            {
+                var project = new WFDProject();
+                using (var view = new MeasureCostReportView { Data = project.MeasureCostReport })
+                {
+                    ((TextBox) GetField(view, "textBoxRate")).Text = "4,5";
+                    typeof(MeasureCostReportView).GetMethod("TextBoxRateValidated", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(view, new object[] { null, EventArgs.Empty });
+                    Assert.Equal(0.045, project.MeasureCostReport.Rate, 5);
+                }
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
         }
 
         private static object GetField(object instance, string name)
