@@ -119,6 +119,10 @@ namespace DalreNix.Plugins.WFDExplorer.Containers
             var typedArray = array as TSourceType[];
             if (typedArray == null)
             {
+                for (int i = 0; i < list.Count; i++)
+                {
+                    array.SetValue(list[i], index + i);
+                }
                 return;
             }
             CopyTo(typedArray, index);
@@ -312,8 +316,7 @@ namespace DalreNix.Plugins.WFDExplorer.Containers
             if(CollectionChanged != null)
             {
                 // The index is recomputed against the view, because the index in the shared list
-                // does not carry over. For a Remove, the item is already gone, so the index comes
-                // out as -1.
+                // does not carry over.
                 int newIndex = IndexOf(notifyCollectionChangingEventArgs.Item);
                 NotifyCollectionChangingEventArgs eventArgs = new NotifyCollectionChangingEventArgs(notifyCollectionChangingEventArgs.Action, notifyCollectionChangingEventArgs.Item, newIndex, 0);
                 CollectionChanged( this, eventArgs );
@@ -352,15 +355,20 @@ namespace DalreNix.Plugins.WFDExplorer.Containers
                 case NotifyCollectionChangeAction.Add:
                     // Items that fail the filter never enter the view, and no collection event is
                     // raised for them.
-                    if (item == null || !filterFunction(item)) return;
+                    if (item == null || (filterFunction != null && !filterFunction(item))) return;
                     list.Add(item);
                     DoAddAction(item, true);
                     break;
                 case NotifyCollectionChangeAction.Remove:
-                    if (item == null || !filterFunction(item)) return;
+                    if (item == null || (filterFunction != null && !filterFunction(item))) return;
+                    var removedIndex = list.IndexOf(item);
                     list.Remove(item);
                     DoRemoveAction(item, true);
-                    break;
+                    if (CollectionChanged != null)
+                    {
+                        CollectionChanged(this, new NotifyCollectionChangingEventArgs(e.Action, e.Item, removedIndex, 0));
+                    }
+                    return;
                 case NotifyCollectionChangeAction.Replace:
                     ReplaceSourceItem(item);
                     break;
@@ -375,7 +383,7 @@ namespace DalreNix.Plugins.WFDExplorer.Containers
             // position.
             int oldItemIndex = list.IndexOf(replacedItem);
             bool oldItemExists = oldItemIndex != -1;
-            bool newItemPassesFilter = item != null && filterFunction(item);
+            bool newItemPassesFilter = item != null && (filterFunction == null || filterFunction(item));
 
             if(oldItemExists)
             {

@@ -116,6 +116,10 @@ namespace DalreNix.Plugins.WFDExplorer.Containers
         {
             if (!(array is TFilteredType[]))
             {
+                for (int i = 0; i < list.Count; i++)
+                {
+                    array.SetValue(list[i], index + i);
+                }
                 return;
             }
             CopyTo((array as TFilteredType[]), index);
@@ -307,9 +311,14 @@ namespace DalreNix.Plugins.WFDExplorer.Containers
                     DoAddAction(addedElement, true);
                     break;
                 case NotifyCollectionChangeAction.Remove:
+                    var removedIndex = list.IndexOf(addedElement);
                     list.Remove(addedElement);
                     DoRemoveAction(addedElement, true);
-                    break;
+                    if (CollectionChanged != null)
+                    {
+                        CollectionChanged(this, new NotifyCollectionChangingEventArgs(e.Action, e.Item, removedIndex, 0));
+                    }
+                    return;
                 default:
                     throw new ArgumentOutOfRangeException();
             }
