@@ -33,7 +33,7 @@ namespace RequestReplyChannels {
         /// Three events start signaled, so the first wait on each returns at once; the event for a
         /// new context from the channel starts unsignaled. Afterwards each wait blocks until its paired Set.
         /// </summary>
-        internal ManualResetEvent replyChannelWaitRorNeedNewRequest = new ManualResetEvent(true); //обработан ли предыдущий запрос
+        internal ManualResetEvent replyChannelWaitForNeedNewRequest = new ManualResetEvent(true); //обработан ли предыдущий запрос
         internal ManualResetEvent writerWaitForNewContext = new ManualResetEvent(true); //был ли получен новый контекст от канала
         internal ManualResetEvent requestContextWaitForEndContextReply = new ManualResetEvent(true); //была ли получена информция о конце обработки контекста
         internal ManualResetEvent waitForGettingNewContextFromChannel = new ManualResetEvent(false); //был ли нужен новый контекст и после этого новый контекст дали диспетчеру
@@ -62,7 +62,7 @@ namespace RequestReplyChannels {
             // have their own finalizers.
             if (disposing) {
                 waitForGettingNewContextFromChannel.Close();
-                replyChannelWaitRorNeedNewRequest.Close();
+                replyChannelWaitForNeedNewRequest.Close();
                 writerWaitForNewContext.Close();
                 requestContextWaitForEndContextReply.Close();
             }
@@ -96,12 +96,12 @@ namespace RequestReplyChannels {
             // The context waiter is released before the channel, so the old context is marked done
             // before the next request is accepted.
             requestContextWaitForEndContextReply.Set();
-            replyChannelWaitRorNeedNewRequest.Set();
+            replyChannelWaitForNeedNewRequest.Set();
         }
 
         public void ReplyChannelHaveMoreRequest() {
-            replyChannelWaitRorNeedNewRequest.WaitOne();
-            replyChannelWaitRorNeedNewRequest.Reset();
+            replyChannelWaitForNeedNewRequest.WaitOne();
+            replyChannelWaitForNeedNewRequest.Reset();
         }
 
         /*

@@ -437,12 +437,12 @@ namespace DalreNix.Plugins.WFDExplorer.Services
                 values.Append(string.Format(" {0}", emission.Value.ToString(UsCultureNumberInfo)));
             }
 
-            var milkshake = new StringBuilder();
-            milkshake.AppendLine(string.Format("ITEM '{0}' ; {1}", itemName, GetSourceId(nodeName, source)));
-            milkshake.AppendLine(concentration.ToString());
-            milkshake.AppendLine(data.ToString());
-            milkshake.AppendLine(values.ToString());
-            return milkshake.ToString();
+            var concentrationString = new StringBuilder();
+            concentrationString.AppendLine(string.Format("ITEM '{0}' ; {1}", itemName, GetSourceId(nodeName, source)));
+            concentrationString.AppendLine(concentration.ToString());
+            concentrationString.AppendLine(data.ToString());
+            concentrationString.AppendLine(values.ToString());
+            return concentrationString.ToString();
         }
 
         private static int AddAreaDivisionLoads(int loadItemOffset, int period, int year,

@@ -102,9 +102,9 @@ namespace DalreNix.Plugins.WFDExplorer.DataObjects.Network.Nodes
         public override int CompareTo(object other)
         {
             // Orders against any WFDNode by Name. Anything else, including null, sorts as -1.
-            var railEmission = other as WFDNode;
-            return (railEmission != null) ? 
-                Name.CompareTo(railEmission.Name) : -1;
+            var otherNode = other as WFDNode;
+            return (otherNode != null) ? 
+                Name.CompareTo(otherNode.Name) : -1;
         }
 
         #region serialization
