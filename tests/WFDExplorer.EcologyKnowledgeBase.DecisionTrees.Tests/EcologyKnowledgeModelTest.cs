@@ -9,7 +9,7 @@ using Xunit;
 namespace WFDExplorer.EcologyKnowledgeBase.DecisionTrees.Tests
 {
     /// <summary>
-    /// Runs the knowledge base on its embedded tables (019 src/Resources). Expected scores follow
+    /// Runs the knowledge base on its embedded tables (src/Resources of WFDExplorer.EcologyKnowledgeBase.DecisionTrees). Expected scores follow
     /// the trees in EcoRules.csv by hand and are read from EKR.csv.
     /// </summary>
     public class EcologyKnowledgeModelTest
