@@ -1976,8 +1976,7 @@ namespace DalreNix.Plugins.NetCDF
                     shape = new[] { shape[0] }; //for string (which is an array), we must remove one dimension level..
                 }
 
-                var array = CreateValuesArray(variable, shape, converted);
-                return array;
+                return CreateValuesArray(variable, shape, converted);
             }
 
             return CreateValuesArray(variable, shape, componentValues[0]);

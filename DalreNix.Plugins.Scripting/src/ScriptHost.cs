@@ -392,8 +392,7 @@ namespace DalreNix.Plugins.Scripting
         {
             options.TabCompletion = true;
 
-            var iConsole = base.CreateConsole(engine, commandLine, options);
-            return iConsole;
+            return base.CreateConsole(engine, commandLine, options);
         }
 
         protected override CommandLine CreateCommandLine()

@@ -802,8 +802,7 @@ namespace DalreNix.Plugins.WFDExplorer.Models
         /// </summary>
         private static EcotopeDataDefinition CreateEcotopeDataDefinition(Ecotope ecotope, EcotopeData ecotopeData)
         {
-            var ecotopeDataDefinition = new EcotopeDataDefinition { Ecotope = ecotope };
-            return ecotopeDataDefinition;
+            return new EcotopeDataDefinition { Ecotope = ecotope };
         }
 
         /// <summary>

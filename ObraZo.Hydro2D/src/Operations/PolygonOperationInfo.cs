@@ -29,8 +29,7 @@ namespace ObraZo.Hydro2D.Operations
         /// </summary>
         public override object Clone()
         {
-            var cloneInstance = (PolygonOperationInfo) base.Clone();
-            return cloneInstance;
+            return base.Clone();
         }
     }
 }

@@ -213,8 +213,7 @@ namespace DalreNix.Plugins.SharpMapGis.Gui.Forms.SpatialOperations
             var parentSet = operation.Parent;
             if (parentSet != null)
             {
-                var removed = parentSet.RemoveOperation(operation);
-                return removed;
+                return parentSet.RemoveOperation(operation);
                 
             }
             return false;

@@ -303,7 +303,7 @@ namespace DalreNix.Plugins.WFDExplorer.Forms.CaseWizard
             {
                 // Items whose value is not a network coverage, or whose variable is not requested,
                 // are skipped without linking.
-                var variable = (inputDataItem.Value as WFDNetworkCoverage) != null ? ((WFDNetworkCoverage)inputDataItem.Value).WFDVariable : null;
+                var variable = (inputDataItem.Value as WFDNetworkCoverage)?.WFDVariable;
                 if (variable == null || !variables.Contains(variable))
                 {
                     continue;
