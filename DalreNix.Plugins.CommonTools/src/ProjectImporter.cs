@@ -97,49 +97,48 @@ namespace DalreNix.Plugins.CommonTools
                 ModelBase.SaveLoadCounter++;
                 try
                 {
+                    var sourceFolder = tempProject.RootFolder;
 
-                var sourceFolder = tempProject.RootFolder;
+                    // The GUI context type is found by assembly-qualified name, so this assembly needs
+                    // no reference to the GUI assembly. The item is dropped from the temporary project
+                    // before cloning, so it is not imported.
+                    var guiContextItem = sourceFolder.Items.FirstOrDefault(i => i.GetType().Implements(Type.GetType("ObraZo.Shell.Gui.IGuiContextManager, ObraZo.Shell.Gui")));
 
-                // The GUI context type is found by assembly-qualified name, so this assembly needs
-                // no reference to the GUI assembly. The item is dropped from the temporary project
-                // before cloning, so it is not imported.
-                var guiContextItem = sourceFolder.Items.FirstOrDefault(i => i.GetType().Implements(Type.GetType("ObraZo.Shell.Gui.IGuiContextManager, ObraZo.Shell.Gui")));
-
-                if(guiContextItem != null)
-                {
-                    sourceFolder.Items.Remove(guiContextItem);
-                }
+                    if(guiContextItem != null)
+                    {
+                        sourceFolder.Items.Remove(guiContextItem);
+                    }
                 
-                var importedFolder = new Folder();
+                    var importedFolder = new Folder();
 
-                try
-                {
-                    importedFolder = sourceFolder.DeepClone();
-                }
-                catch (NotSupportedException exception)
-                {
-                    // A clone that is not supported is rethrown with a message advising to open
-                    // the project instead; the original stays as inner exception.
-                    throw new Exception(ObraZo.Shell.Core.Properties.Resources.ProjectImporter_ImportItem_This_type_of_project_cannot_be_imported__Please__try_opening_it_instead_, exception);
-                }
+                    try
+                    {
+                        importedFolder = sourceFolder.DeepClone();
+                    }
+                    catch (NotSupportedException exception)
+                    {
+                        // A clone that is not supported is rethrown with a message advising to open
+                        // the project instead; the original stays as inner exception.
+                        throw new Exception(ObraZo.Shell.Core.Properties.Resources.ProjectImporter_ImportItem_This_type_of_project_cannot_be_imported__Please__try_opening_it_instead_, exception);
+                    }
 
-                // The list holds references to the cloned items, so the relinking and file copying
-                // below still apply to what is returned.
-                itemList.AddRange(importedFolder.Items);
+                    // The list holds references to the cloned items, so the relinking and file copying
+                    // below still apply to what is returned.
+                    itemList.AddRange(importedFolder.Items);
 
-                //relink links
-                importedFolder.RelinkInternalDataItemLinks(sourceFolder);
+                    //relink links
+                    importedFolder.RelinkInternalDataItemLinks(sourceFolder);
 
-                //copy and relink external paths
-                var importTargetDataDirectory = tempHybridProjectRepository.CreateAndGetExternalDataDirectory(TargetDataDirectory);
-                // Copies file-based items from the temporary project's data directory into
-                // TargetDataDirectory, so it must run before the temporary repository is disposed.
-                importedFolder.CopyFileBasedItems(tempHybridProjectRepository.ProjectDataDirectory, TargetDataDirectory, importTargetDataDirectory, CopyLinkedDataIntoProject);
+                    //copy and relink external paths
+                    var importTargetDataDirectory = tempHybridProjectRepository.CreateAndGetExternalDataDirectory(TargetDataDirectory);
+                    // Copies file-based items from the temporary project's data directory into
+                    // TargetDataDirectory, so it must run before the temporary repository is disposed.
+                    importedFolder.CopyFileBasedItems(tempHybridProjectRepository.ProjectDataDirectory, TargetDataDirectory, importTargetDataDirectory, CopyLinkedDataIntoProject);
                 }
                 finally
                 {
-                // Pairs with the increment before cloning.
-                ModelBase.SaveLoadCounter--;
+                    // Pairs with the increment before cloning.
+                    ModelBase.SaveLoadCounter--;
                 }
             }
 

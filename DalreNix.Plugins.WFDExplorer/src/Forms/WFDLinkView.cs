@@ -48,13 +48,11 @@ namespace DalreNix.Plugins.WFDExplorer.Forms
                 data = (IWFDLink)value;
 
                 // With no link, the bindings are removed so the controls stop reading the previous
-                // link's properties.
+                // link's properties; those of the name and tag boxes are put back with the next link.
                 if (data == null)
                 {
                     StoreBindings(nameTextBox);
                     StoreBindings(tagTextBox);
-                    StoreBindings(sourceLabel);
-                    StoreBindings(targetLabel);
                     nameTextBox.DataBindings.Clear();
                     tagTextBox.DataBindings.Clear();
                     sourceLabel.DataBindings.Clear();

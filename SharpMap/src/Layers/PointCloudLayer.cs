@@ -358,26 +358,26 @@ namespace SharpMap.Layers
             {
                 lock (syncRoot)
                 {
-                if (renderer != null)
-                {
-                    renderer.Dispose();
-                }
+                    if (renderer != null)
+                    {
+                        renderer.Dispose();
+                    }
 
-                renderTechnology = value;
+                    renderTechnology = value;
 
-                switch (value)
-                {
-                    case PrimitivesRenderer.Software:
-                        renderer = new WorldToScreenRendererWrapper(new GdiPrimitivesRenderer());
-                        break;
-                    case PrimitivesRenderer.Hardware:
-                        renderer = new OpenGLTaoRenderer();
-                        break;
-                    default:
-                        throw new ArgumentOutOfRangeException("value");
-                }
+                    switch (value)
+                    {
+                        case PrimitivesRenderer.Software:
+                            renderer = new WorldToScreenRendererWrapper(new GdiPrimitivesRenderer());
+                            break;
+                        case PrimitivesRenderer.Hardware:
+                            renderer = new OpenGLTaoRenderer();
+                            break;
+                        default:
+                            throw new ArgumentOutOfRangeException("value");
+                    }
 
-                RenderRequired = true;
+                    RenderRequired = true;
                 }
             }
         }
