@@ -756,8 +756,14 @@ namespace DalreNix.Plugins.NetCDF
                     string.Format(Resources.NetCdfFunctionStore_Open_The_following_file_does_not_exist___0_, path));
             }
 
-            ReadSchemaFromFile();
-            isOpening = false;
+            try
+            {
+                ReadSchemaFromFile();
+            }
+            finally
+            {
+                isOpening = false;
+            }
             isEmpty = false;
         }
 

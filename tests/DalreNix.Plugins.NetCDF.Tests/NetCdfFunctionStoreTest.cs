@@ -64,6 +64,15 @@ namespace DalreNix.Plugins.NetCDF.Tests
             Assert.Equal(new[] { 1.5, 2.5, 3.5 }, function.Components[0].Values.Cast<double>());
             Assert.Equal(3.5, function[t0.AddHours(2)]);
             store.Close();
+
+            // a store that failed to open a file that is no NetCDF file opens the next one
+            var notNetCdf = Path.Combine(directory, "notes.nc");
+            File.WriteAllText(notNetCdf, "no netcdf");
+            store = new NetCdfFunctionStore();
+            Assert.ThrowsAny<Exception>(() => store.Open(notNetCdf));
+            store.Open(path);
+            Assert.Equal(new[] { 1.5, 2.5, 3.5 }, store.Functions.Single(f => f.Name == "discharge").Components[0].Values.Cast<double>());
+            store.Close();
         }
 
         [Fact]
