@@ -20,6 +20,11 @@ namespace DalreNix.Plugins.CommonTools.Tests
 
             Assert.Equal(Enumerable.Range(0, 10).Select(i => start.AddMinutes(10 * i)), series.Time.Values);
             Assert.Equal(Enumerable.Repeat(4.2, 10), series.Components[0].Values.Cast<double>());
+
+            // a second generation keeps the values already there and adds its rows after them
+            new GenerateDataService(series, series.Time, start.AddHours(2), TimeSpan.FromMinutes(10), new object[] { 5.0 }, 3).GenerateData();
+            Assert.Equal(13, series.Time.Values.Count);
+            Assert.Equal(Enumerable.Repeat(4.2, 10).Concat(Enumerable.Repeat(5.0, 3)), series.Components[0].Values.Cast<double>());
         }
 
         [Fact]

@@ -118,10 +118,6 @@ namespace DalreNix.Plugins.CommonTools.Functions
         {
             CheckInternalSettings(); // assert generate-able
 
-            // All existing values go first, so the generated rows replace any earlier data instead
-            // of merging with it.
-            function.Clear();
-            
             // generate new arguments
             object[] values = new object[RowsToAdd];
             // RowsToAdd must be at least 1: with zero the array is empty and this index throws,
