@@ -9,6 +9,7 @@ using NetTopologySuite.Extensions.Coverages;
 using NetTopologySuite.Extensions.Features;
 using NetTopologySuite.Extensions.Grids;
 using ObraZo.Shell.Core;
+using ObraZo.Utils.NetCdf;
 using SharpMap;
 using Xunit;
 
@@ -66,6 +67,14 @@ namespace DalreNix.Plugins.SharpMapGis.Tests
             File.WriteAllBytes(empty, new byte[0]);
             Assert.True(NetFileImporter.ImportGrid(empty).IsEmpty);
             Assert.Null(NetFileImporter.ImportGrid(Path.Combine(directory, "missing_net.nc")));
+
+            // a grid written again into its file keeps the kind of each link
+            var moved = TwoCellGrid();
+            moved.Edges[0].NetLinkType = 1;
+            NetFile.WriteToExisting(path, moved);
+            var file = NetCdfFile.OpenExisting(path, false);
+            Assert.Equal(new[] { 1, 2, 2, 2, 2, 2, 2 }, file.Read(file.GetVariableByName("NetLinkType")).Cast<int>());
+            file.Close();
         }
 
         [Fact]

@@ -146,9 +146,7 @@ namespace DalreNix.Plugins.SharpMapGis.ImportExport
                 // Write variable values
                 ncFile.Write(netNodeXVar, grid.Vertices.Select(c => c.X).ToArray());
                 ncFile.Write(netNodeYVar, grid.Vertices.Select(c => c.Y).ToArray());
-                // Every link is written with type 2 here, whereas Write stores each edge's own
-                // NetLinkType.
-                ncFile.Write(netLinkTypeVar, Enumerable.Repeat(2, grid.Edges.Count).ToArray());
+                ncFile.Write(netLinkTypeVar, grid.Edges.Select(e => e.NetLinkType).ToArray());
                 ncFile.Write(netLinkVar, CreateLinkData(grid.Edges));
 
                 // Commit the data to disk
