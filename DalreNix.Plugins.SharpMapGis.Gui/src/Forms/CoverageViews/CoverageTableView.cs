@@ -354,13 +354,14 @@ namespace DalreNix.Plugins.SharpMapGis.Gui.Forms.CoverageViews
 
         private void TimeValuesChanged(object sender, FunctionValuesChangingEventArgs e)
         {
+            // The refresh is deferred. UpdateTableView performs it once the filter points at the
+            // new time, and then clears this flag; it is set first, so a listener that moves the
+            // time selection at once gets the refresh.
+            tableViewDataOutOfDate = true;
             if (TimesChanged != null)
             {
                 TimesChanged();
             }
-            // The refresh is deferred. UpdateTableView performs it once the filter points at the
-            // new time, and then clears this flag.
-            tableViewDataOutOfDate = true;
         }
 
         private void InitializeTableView()
