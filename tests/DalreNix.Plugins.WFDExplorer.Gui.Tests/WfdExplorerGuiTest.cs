@@ -447,6 +447,20 @@ namespace DalreNix.Plugins.WFDExplorer.Gui.Tests
         }
 
         [Fact]
+        public void DisposedMeasureCollectionControlNoLongerFollowsItsLists()
+        {
+            var definitions = new ObraZo.Utils.Collections.Generic.EventedList<IMeasureDefinition>();
+            var plan = new MeasureCollection { Name = "Plan" };
+            var control = new Forms.Measures.MeasureCollectionControl { DefinedDefinitions = definitions, MeasureCollection = plan };
+            var table = GetField(control, "measureTableControlTotal");
+            control.Dispose();
+
+            definitions.Add(new PointSourceMeasureDefinition { Name = "Dephosphatation" });
+            plan.Definitions.Add(definitions[0]);
+            Assert.Null(GetField(table, "measureRows"));
+        }
+
+        [Fact]
         public void CalculationMethodChosenInTheNodeEditorIsStoredInTheUnit()
         {
             using (var files = new TestNetwork())

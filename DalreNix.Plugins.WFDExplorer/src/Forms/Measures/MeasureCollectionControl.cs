@@ -63,12 +63,12 @@ namespace DalreNix.Plugins.WFDExplorer.Forms.Measures
         {
             if (disposing)
             {
+                // Assigning null through the setters unsubscribes from lists that may outlive
+                // this control.
+                DefinedDefinitions = null;
+                MeasureCollection = null;
                 if (components != null)
                 {
-                    // Assigning null through the setters unsubscribes from lists that may outlive
-                    // this control.
-                    DefinedDefinitions = null;
-                    MeasureCollection = null;
                     components.Dispose();
                 }
             }
