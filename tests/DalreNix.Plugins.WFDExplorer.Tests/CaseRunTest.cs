@@ -1,6 +1,8 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using DalreNix.Plugins.WFDExplorer.DataObjects.Metrics;
 using DalreNix.Plugins.WFDExplorer.DataObjects.Models;
 using DalreNix.Plugins.WFDExplorer.DataObjects.Models.Output;
@@ -124,6 +126,33 @@ namespace DalreNix.Plugins.WFDExplorer.Tests
             model.Execute();
 
             Assert.Equal(ActivityStatus.Failed, model.Status);
+        }
+
+        [Fact]
+        public void WaterFlowRunFailsWhenItsInputCannotBeWrittenOrItsStatusFileIsCutShort()
+        {
+            using (var files = new TestNetwork())
+            {
+                var project = new WFDProject { WorkingDirectory = files.Directory };
+                files.ImportInto(project);
+                WaterFlowModelApi.WorkingDirectory = Path.Combine(files.Directory, "WaterFlowModel0D") + Path.DirectorySeparatorChar;
+                WaterFlowModelApi.UpdateDirectory();
+                var period = new Period { StartTime = new DateTime(2015, 1, 1) };
+                var output = WaterFlowModelApi.RunModel(project.WFDNetwork, period, project.KnowledgeBaseModel.WaterSubstance);
+                Assert.True(File.Exists(output));
+
+                // the segment file cannot be written, so the engine is not run (it would delete its output first)
+                var segmentFile = WaterFlowModelApi.WorkingDirectory + "segmentFile.txt";
+                File.Delete(segmentFile);
+                Directory.CreateDirectory(segmentFile);
+                Assert.Null(WaterFlowModelApi.RunModel(project.WFDNetwork, period, project.KnowledgeBaseModel.WaterSubstance));
+                Assert.True(File.Exists(output));
+
+                // the status file of a crashed run, without its end line
+                File.WriteAllText(WaterFlowModelApi.WorkingDirectory + "wabacore.sta", "0");
+                var statusCheck = typeof(WaterFlowModelApi).GetMethod("ModelErrorFileContainsErrors", BindingFlags.NonPublic | BindingFlags.Static);
+                Assert.False((bool) statusCheck.Invoke(null, new object[] { project.WFDNetwork }));
+            }
         }
 
         private class OutputOnlyEcologyRunner : StandardizedCsvFileEcologyRunner

@@ -242,7 +242,12 @@ namespace DalreNix.Plugins.WFDExplorer.Models
             }
 
             // The second status line holds the end state; anything other than "Normal end" counts
-            // as a failure.
+            // as a failure, and so does a file cut short before it.
+            if (statusFileLines.Count < 2)
+            {
+                Log.Error(string.Format("The status file {0} has no end state", WorkingDirectory + "wabacore.sta"));
+                return false;
+            }
             if (statusFileLines[1] != "Normal end")
             {
                 // When the message mentions a node, the first line is read as that node's
@@ -308,8 +313,6 @@ namespace DalreNix.Plugins.WFDExplorer.Models
                 return false;
             }
 
-            // A write failure is only logged, and true is still returned, so the run continues on
-            // whatever files already exist.
             try
             {
                 // Write data to disk
@@ -319,6 +322,7 @@ namespace DalreNix.Plugins.WFDExplorer.Models
             catch (Exception e)
             {
                 Log.Error(e.Message);
+                return false;
             }
             return true;
         }
