@@ -9,6 +9,7 @@ using DalreNix.Plugins.WFDExplorer.DataObjects.Models.Output;
 using DalreNix.Plugins.WFDExplorer.DataObjects.Network;
 using DalreNix.Plugins.WFDExplorer.DataObjects.Network.Nodes;
 using DalreNix.Plugins.WFDExplorer.DataObjects.Project;
+using DalreNix.Plugins.WFDExplorer.DataObjects.SubstancesAndProcesses;
 using DalreNix.Plugins.WFDExplorer.Forms.CaseWizard;
 using DalreNix.Plugins.WFDExplorer.Importers;
 using DalreNix.Plugins.WFDExplorer.Models;
@@ -108,6 +109,19 @@ namespace DalreNix.Plugins.WFDExplorer.Tests
             var values = new Dictionary<ISourceNode, float> { { unit1, 2f }, { unit2, -999.9f } };
 
             Assert.Equal(-999.9f, WFDCalculationHelper.GetWaterBodyAverageValues(values, new[] { waterBody }).Single());
+        }
+
+        [Fact]
+        public void SubstanceCoverageWithAReferenceConcentrationOfZeroGetsNoClasses()
+        {
+            var coverage = new WFDNetworkCoverage("P")
+            {
+                ThemeType = WFDNetworkCoverageThemeType.ReferenceConcentration,
+                WFDVariable = new Substance { Name = "P", ReferenceConcentration = 0 }
+            };
+            coverage[new SurfaceWaterUnit { Name = "U1" }] = 0.1;
+
+            Assert.Null(CoverageThemeBuilder.BuildTheme(coverage, null));
         }
 
         private class FailingWaterFlowModel : WaterFlowModel

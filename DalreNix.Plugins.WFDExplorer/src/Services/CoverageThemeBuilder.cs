@@ -79,14 +79,17 @@ namespace DalreNix.Plugins.WFDExplorer.Services
                 return null;
             }
            float referenceConcentration = ((ISubstance)coverage.WFDVariable).ReferenceConcentration;
+            // A reference concentration of 0 gives four equal limits, so there are no classes.
+            if (referenceConcentration == 0)
+            {
+                return null;
+            }
 
             double minValue = ((ObraZo.Functions.Generic.IVariable<double>)coverage.Components[0]).MinValue;
             double maxValue = ((ObraZo.Functions.Generic.IVariable<double>) coverage.Components[0]).MaxValue;
 
             Color emptyColor = Color.LightCyan;
 
-            // A reference concentration of 0 gives four equal keys, so this initializer throws on
-            // the duplicate key.
             Dictionary<float, Color> typedThemeDictionary = new Dictionary<float, Color>
                                                                 {
                                                                     {0.5f*referenceConcentration, Color.LightBlue},
